@@ -1,0 +1,10 @@
+/// <summary>
+/// Outcome of queuing an action for workers.
+/// </summary>
+public enum ActionQueueResult
+{
+
+    OK,
+    NoWorkers,
+    PathNotAvailable
+}

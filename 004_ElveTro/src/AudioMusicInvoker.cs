@@ -1,0 +1,73 @@
+using UnityEngine;
+using ElveTro.Audio;
+using ElveTro.Common.Times;
+
+public class AudioMusicInvoker : MonoBehaviour
+{
+	[SerializeField]
+	private AudioClip clip;
+	[SerializeField]
+	private bool playMenuAmbience;
+	[SerializeField]
+	private bool playMenuAmbience2;
+	private TimeActionAlterable fadeOutAction;
+	private TimeActionAlterable playAction;
+
+	/// <summary>
+	/// Any actions still pending are cancelled before playback restarts.
+	/// </summary>
+	public void Start()
+	{
+		fadeOutAction?.Cancel();
+		playAction?.Cancel();
+
+		Play();
+
+		// playMenuAmbience takes priority over playMenuAmbience2, and the default event is sent
+		// only when both are false.
+		if (playMenuAmbience)
+		{
+			EM.Trigger(EventsID.playSound, "Ambient_2");
+		}
+		else if (playMenuAmbience2)
+		{
+			EM.Trigger(EventsID.playSound, "Ambient");
+		}
+		else
+		{
+			EM.Trigger(EventsID.playMenuAmbience);
+		}
+
+		// Pending actions are held while music fades out and resumed when the fade ends.
+		EM.StartListening(EventsID.fadeOutMusicStarted, () =>
+		{
+			fadeOutAction?.Pause(true);
+			playAction?.Pause(true);
+		});
+
+		EM.StartListening(EventsID.fadeOutMusicEnded, () =>
+		{
+			fadeOutAction?.Pause(false);
+			playAction?.Pause(false);
+		});
+
+		EM.StartListening(EventsID.switchedProfile, () =>
+		{
+			fadeOutAction?.Cancel();
+			playAction?.Cancel();
+		});
+	}
+
+	public void Play()
+	{
+		AudioManager.PlayMusic(clip, true);
+		// The clip starts first and is paused at once if muted, so unmuting can resume it.
+		if (AudioManager.IsMusicMuted())
+		{
+			AudioManager.PauseMusic();
+			EM.Trigger(EventsID.pausedMusicEvent);
+			fadeOutAction?.Pause(true);
+			playAction?.Pause(true);
+		}
+	}
+}

@@ -1,0 +1,182 @@
+using System.Collections.Generic;
+using UnityEngine;
+using ElveTro.Common.Profile;
+using ElveTro.Gameplay.CharacterSystem;
+using ElveTro.Gameplay.ExperienceSystem;
+using ElveTro.Modules.Bonus.Settings;
+
+public class BonusManager : MonoBehaviour, IManager, IObject
+{
+    public string ObjectId { get => "BonusManager"; }
+
+    private int currentLevelIndex = -1;
+    private BonusSettings bonusSettings;
+    private BonusProfileData profile;
+
+    /// <summary>
+    /// Bonuses are turned off on levels "LVL_G-0" and "LVL_G-1".
+    /// </summary>
+    private bool CanUseBonuses => LoadManager.CurrentLevel != "LVL_G-0" && LoadManager.CurrentLevel != "LVL_G-1";
+
+    private void Awake()
+    {
+        EM.StartListening(94209, FindLevelIndex);
+        EM.StartListening(94214, ApplyBonusToStillObject);
+        EM.StartListening(94215, ApplyBonusToCharacter);
+    }
+
+    private void Start()
+    {
+        bonusSettings = SGContainer.Get<BonusSettings>();
+        profile = ProfileManager.GetProfileData<BonusProfileData>();
+    }
+
+    private void ApplyBonusToCharacter(object data)
+    {
+        if (!CanUseBonuses) return;
+        // Both handlers only lazily load settings and profile here; no bonus is applied in this
+        // method.
+        if (profile == null || bonusSettings == null) Start();
+    }
+
+    private void ApplyBonusToStillObject(object data)
+    {
+        if (!CanUseBonuses) return;
+        if (profile == null || bonusSettings == null) Start();
+    }
+
+
+    /// <summary>
+    /// Returns the experience needed for the next level. Below the first threshold it returns entry
+    /// 0, and at the last level it returns the last threshold. For example, with thresholds
+    /// [0,100,250] and a score of 120, the index is 1 and the result is 250.
+    /// </summary>
+    public int CurrentLevelScore
+    {
+        get
+        {
+            // Assumes Start has already set bonusSettings; before that, this throws.
+            if (currentLevelIndex == -1)
+                FindLevelIndex();
+
+            if (currentLevelIndex == -1)
+                return bonusSettings.ExpPerLevel[0];
+
+            if (currentLevelIndex + 1 < bonusSettings.ExpPerLevel.Length)
+                return bonusSettings.ExpPerLevel[currentLevelIndex + 1];
+
+            return bonusSettings.ExpPerLevel[currentLevelIndex];
+        }
+    }
+
+    /// <summary>
+    /// Picks the highest threshold that mainScore reaches, so the thresholds are expected to be
+    /// ascending. It then grants the bonus for that level only, not for lower levels.
+    /// </summary>
+    public void FindLevelIndex()
+    {
+        currentLevelIndex = -1;
+
+        if (bonusSettings.ExpPerLevel != null)
+        {
+            ExperienceProfileData experienceProfileData = ProfileManager.GetProfileData<ExperienceProfileData>();
+            for (int i = 0; i < bonusSettings.ExpPerLevel.Length; i++)
+            {
+                if (i < bonusSettings.ExpPerLevel.Length && experienceProfileData.mainScore >= bonusSettings.ExpPerLevel[i])
+                {
+                    currentLevelIndex = i;
+                }
+            }
+            // A score below every threshold grants no bonus and leaves the index at -1.
+            if (currentLevelIndex != -1) SetBonusByExpLevel(currentLevelIndex);
+        }
+    }
+
+    /// <summary>
+    /// Each list bonus is added once; the first id is checked as the guard, so calling this again
+    /// does not create duplicates. Levels above 11 only record expLevel and a bonus entry.
+    /// </summary>
+    public void SetBonusByExpLevel(int expLevel)
+    {
+        BonusProfileData profile = ProfileManager.GetProfileData<BonusProfileData>();
+
+        switch (expLevel)
+        {
+            #region first part
+
+            case 0:
+                profile.isAliceSpeedUp = true;
+                break;
+
+            case 1:
+                profile.isAltairCandy = true;
+                break;
+
+            case 2:
+                if (!profile.speedUpProdaction.Contains("factory_wood_lvl1"))
+                {
+                    profile.speedUpProdaction.AddRange(new List<string> { "factory_wood_lvl1", "factory_wood_lvl2", "factory_wood_lvl3" });
+                }
+                break;
+
+            case 3:
+                if (!profile.obstaclesIds.Contains("obstacle_chess_pawn"))
+                {
+                    profile.obstaclesIds.AddRange(new List<string> { "obstacle_chess_pawn", "obstacle_chess_knight", "obstacle_chess_queen" });
+                }
+                break;
+
+            case 4:
+                profile.isAltairWoods = true;
+                break;
+
+            case 5:
+                profile.isAliceSpeedUpActivate = true;
+                break;
+
+            case 6:
+                if (!profile.speedUpProdaction.Contains("factory_candy_lvl1"))
+                {
+                    profile.speedUpProdaction.AddRange(new List<string> { "factory_candy_lvl1", "factory_candy_lvl2", "factory_candy_lvl3" });
+                }
+                break;
+
+            case 7:
+                if (!profile.obstaclesIds.Contains("obstacle_pit_small"))
+                {
+                    profile.obstaclesIds.AddRange(new List<string> { "obstacle_pit_small", "obstacle_pit_jelly", "obstacle_pit_berries" });
+                }
+                break;
+
+            case 8:
+                profile.isTweedleSpeedUp = true;
+                break;
+
+            case 9:
+                profile.isUpgrade = true;
+                break;
+
+            case 10:
+                if (!profile.speedUpProdaction.Contains("factory_coin_lvl1"))
+                {
+                    profile.speedUpProdaction.AddRange(new List<string> { "factory_coin_lvl1", "factory_coin_lvl2", "factory_coin_lvl3" });
+                }
+                break;
+
+            case 11:
+                profile.isAltairCoins = true;
+                break;
+                #endregion
+        }
+
+        // Set on every call, so a lower expLevel overwrites a higher one.
+        profile.expLevel = expLevel;
+
+        // One bonus record per level id; a repeat call adds nothing.
+        var bonus = profile.bonuses.Find(x => x.id == expLevel);
+        if (bonus == null)
+        {
+            profile.bonuses.Add(new BonusProfileData.Bonus { id = expLevel });
+        }
+    }
+}

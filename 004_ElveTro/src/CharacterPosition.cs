@@ -1,0 +1,9 @@
+/// <summary>
+/// Side a character is shown on.
+/// </summary>
+public enum CharacterPosition
+{
+
+    LEFT,
+    RIGHT
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+using UnityEngine.Events;
+using ElveTro.Base;
+
+/// <summary>
+/// Raises onDone each time the start dialog closes.
+/// </summary>
+public class ClickToContinueDialogAction : MonoBehaviour
+{
+    [SerializeField] private UnityEvent onDone;
+
+    private void Awake()
+    {
+        EM.StartListening((int)EM.Events.OnDialogShowChange, OnSlideDone);
+    }
+
+    private void OnSlideDone()
+    {
+        onDone?.Invoke();
+    }
+}

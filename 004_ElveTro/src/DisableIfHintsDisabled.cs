@@ -1,0 +1,24 @@
+using UnityEngine;
+using ElveTro.Base.Profile;
+using ElveTro.Common.Profile;
+
+public class DisableIfHintsDisabled : MonoBehaviour
+{
+    void Awake()
+    {
+        var settings = ProfileManager.GetProfileData<CommonSettings>();
+
+        // The listener below is still added when this hides the object, so it can show again
+        // later.
+        gameObject.SetActive(settings.hints);
+
+        EM.StartListening(86021, OnVisibilityUpdate);
+    }
+
+    void OnVisibilityUpdate()
+    {
+        var settings = ProfileManager.GetProfileData<CommonSettings>();
+
+        gameObject.SetActive(settings.hints);
+    }
+}

@@ -1,0 +1,7 @@
+namespace ElveTro.Analytics {
+	/// <summary>
+	/// Same data as the base; the type name alone makes a separate event name.
+	/// </summary>
+	public class ReplayLevelEventDataLVL51_60 : ReplayLevelEventData {
+	}
+}

@@ -1,0 +1,10 @@
+namespace ElveTro.Animation
+{
+    /// <summary>
+    /// Animator trigger names.
+    /// </summary>
+    public static class AnimationTriggers
+    {
+        public const string WAIT = "Wait";
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace ElveTro.Common.Attributes
+{
+  public class ReadOnlyInInspectorAttribute : PropertyAttribute
+  {
+    public ReadOnlyInInspectorAttribute() { }
+  }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace ElveTro.Common.Attributes
+{
+  [AttributeUsage(AttributeTargets.Field)]
+  public class SortingLayerFieldAttribute : UnityEngine.PropertyAttribute
+  {
+    public SortingLayerFieldAttribute() { }
+  }
+}

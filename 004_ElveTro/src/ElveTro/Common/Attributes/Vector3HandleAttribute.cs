@@ -1,0 +1,9 @@
+using System;
+
+namespace ElveTro.Common.Attributes
+{
+  [AttributeUsage(AttributeTargets.Field)]
+  public class Vector3HandleAttribute : UnityEngine.PropertyAttribute
+  {
+  }
+}

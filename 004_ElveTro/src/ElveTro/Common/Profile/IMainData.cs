@@ -1,0 +1,16 @@
+namespace ElveTro.Common.Profile
+{
+
+    /// <summary>
+    /// Data grouped under a module name.
+    /// </summary>
+    public interface IMainData
+    {
+
+        string ModuleName
+        {
+            get;
+        }
+    }
+
+}

@@ -1,0 +1,10 @@
+namespace ElveTro.Cutscene
+{
+    /// <summary>
+    /// Event id for closing a cutscene.
+    /// </summary>
+    public class CutsceneEventTypes
+    {
+        public const int Close = 81921;
+    }
+}

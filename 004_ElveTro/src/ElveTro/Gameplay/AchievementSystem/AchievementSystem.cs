@@ -1,0 +1,538 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using ElveTro.Common;
+using ElveTro.Common.Profile;
+using ElveTro.Common.UI;
+using ElveTro.Gameplay.CharacterSystem;
+using ElveTro.Gameplay.LevelResultSystem;
+using ElveTro.Gameplay.MagicSystem;
+using ElveTro.Gameplay.MagicSystem.Profile;
+using ElveTro.Gameplay.ObjectSystem;
+using ElveTro.Puzzle;
+
+namespace ElveTro.Gameplay.AchievementSystem
+{
+	/// <summary>
+	/// Listens to gameplay events, updates saved counters and awards achievements by index. A
+	/// counter usually stops growing once its goal is reached.
+	/// </summary>
+	public class AchievementSystem : UpdateBehaviour
+	{
+		List<int> achievementsInLevel = null;
+		bool isGiveUpMagic = false;
+		bool isSpeedUpMagic = false;
+
+		List<string> chainIds = new List<string>()
+		{
+			"obstacle_chains_big",
+			"obstacle_chains_small",
+			"obstacle_chains_big_2",
+			"obstacle_chains_small_2",
+		};
+
+		AchievementProfileData achievementsStatistics = null;
+		/// <summary>
+		/// Not saved, so clicks count only within one session until the goal is met.
+		/// </summary>
+		int clickCount = 0;
+
+
+		#region Startup
+		private void Awake()
+		{
+			EM.StartListening(EventKeys.START_LEVEL, OnStartLevel);
+			EM.StartListening(EventKeys.END_OBJECT_USING, OnObjectEndUsing);
+			EM.StartListening(EventKeys.LEVEL_RESULT, OnLevelResult);
+
+			EM.StartListening(EventKeys.START_MAGIC_USING, OnMagicStartUsing);
+			EM.StartListening(EventKeys.END_MAGIC_USING, OnMagicEndUsing);
+
+			EM.StartListening(EventKeys.PUZZLE_COLLECTED, OnPuzzleCollected);
+			EM.StartListening(EventKeys.PUZZLE_COLLECTED_ENTIRE_PIECE, OnPuzzleCollectedEntirePiece);
+
+			EM.StartListening(EventKeys.ACTION_QUEUE_UPDATE, OnActionQueueUpdate);
+			EM.StartListening(EventKeys.START_MAGIC_USING_BY_INVOKER, OnMagicStartUsingByInvoker);
+			EM.StartListening(EventKeys.END_MAGIC_USING_BY_INVOKER, OnMagicEndUsingByInvoker);
+		}
+
+
+		private void OnDestroy()
+		{
+			EM.StopListening(EventKeys.START_LEVEL, OnStartLevel);
+			EM.StopListening(EventKeys.END_OBJECT_USING, OnObjectEndUsing);
+			EM.StopListening(EventKeys.LEVEL_RESULT, OnLevelResult);
+
+			EM.StopListening(EventKeys.START_MAGIC_USING, OnMagicStartUsing);
+			EM.StopListening(EventKeys.END_MAGIC_USING, OnMagicEndUsing);
+
+			EM.StopListening(EventKeys.PUZZLE_COLLECTED, OnPuzzleCollected);
+			EM.StopListening(EventKeys.PUZZLE_COLLECTED_ENTIRE_PIECE, OnPuzzleCollectedEntirePiece);
+
+			EM.StopListening(EventKeys.ACTION_QUEUE_UPDATE, OnActionQueueUpdate);
+			EM.StopListening(EventKeys.START_MAGIC_USING_BY_INVOKER, OnMagicStartUsingByInvoker);
+			EM.StopListening(EventKeys.END_MAGIC_USING_BY_INVOKER, OnMagicEndUsingByInvoker);
+		}
+
+
+		public override void OnStart()
+		{
+			// Until this runs, OnUpdate skips click counting because the statistics are still
+			// null.
+			achievementsStatistics = ProfileManager.GetProfileData<AchievementProfileData>();
+		}
+		#endregion
+
+		
+		public override void OnUpdate(float deltaTime)
+		{
+			if (achievementsStatistics == null)
+				return;
+
+			if (!achievementsStatistics.clicksCompleted && Input.GetMouseButtonDown(0))
+			{
+				clickCount++;
+				if (clickCount >= 150)
+				{
+					GiveAchievments(14);
+					achievementsStatistics.clicksCompleted = true;
+				}
+			}
+		}
+
+
+		/// <summary>
+		/// Awards an in-level achievement once. It records the index for the level result and
+		/// queues the pop-up through SHOW_NEW_ACHIEVEMENT. A repeated index does nothing.
+		/// </summary>
+		void GiveAchievments(int index)
+		{
+			achievementsStatistics = ProfileManager.GetProfileData<AchievementProfileData>();
+			if (achievementsStatistics.collected.Contains(index))
+				return;
+
+			// Created lazily and never cleared here, so the list sent with END_LEVEL keeps growing
+			// over the session.
+			if (achievementsInLevel == null)
+				achievementsInLevel = new List<int>();
+
+			achievementsInLevel.Add(index);
+			achievementsStatistics.collected.Add(index);
+
+			EM.Trigger(EventKeys.SHOW_NEW_ACHIEVEMENT, index);
+		}
+
+		
+		/// <summary>
+		/// Awards an achievement outside a level and shows it in the menu pop-up instead of the
+		/// level list.
+		/// </summary>
+		void GiveMenuAchievments(int index)
+		{
+			achievementsStatistics = ProfileManager.GetProfileData<AchievementProfileData>();
+			if (achievementsStatistics.collected.Contains(index))
+				return;
+
+			achievementsStatistics.collected.Add(index);
+			UIManager.GetController<UI.AchievementMenuPopup>().OnNewAchievment(index);
+		}
+
+
+		#region Level
+		void OnStartLevel()
+		{
+			GiveAchievments(27);
+
+			isGiveUpMagic = false;
+			isSpeedUpMagic = false;
+		}
+
+		
+		void OnEndLevel()
+		{
+			var statistics = ProfileManager.GetProfileData<LevelProfileData>();
+
+			// Counts main levels ("LVL-" keys) that have all 3 stars. The thresholds 5, 20 and 40
+			// each award a different index.
+			var count = statistics.Find(x => x.levelKey.Contains("LVL-") && x.stars == 3).Count();
+			if (count >= 5)
+			{
+				GiveAchievments(12);
+			}
+			if (count >= 20)
+			{
+				GiveAchievments(7);
+			}
+			if (count >= 40)
+			{
+				GiveAchievments(11);
+			}
+
+			var completedChapter3 = statistics.Find(x => (x.levelKey.Contains("LVL_B") || x.levelKey.Contains("LVL_P")) && x.stars == 3).Count();
+
+			// Fires only when the completed count equals exactly 52 (33 + 19), not at or above it.
+			if (statistics.CompleteLevelsCount == (33 + 19))
+			{
+				GiveAchievments(16);
+			}
+		}
+		
+		
+		void OnLevelResult(object data)
+		{
+			LevelResult result = (LevelResult)data;
+			var level = LoadManager.CurrentLevel;
+			if (result != null)
+			{
+				// A first clear has previousStars 0, so this award needs a replay that raises the
+				// stars to 3.
+				if (result.previousStars != 0)
+				{
+					if (result.previousStars < result.stars)
+					{
+						if (result.stars == 3)
+						{
+							GiveAchievments(18);
+						}
+					}
+				}
+			}
+
+			// The level's achievement checks must run before END_LEVEL is triggered, so that it
+			// carries their indices.
+			OnEndLevel();
+			EM.Trigger(EventKeys.END_LEVEL, achievementsInLevel);
+		}
+		#endregion
+
+
+		#region Magic
+		void OnActionQueueUpdate(object data)
+		{
+			// Fires only while speed-up magic is active, with more than 2 busy workers and at
+			// least one busy elf_alice.
+			if (isSpeedUpMagic && !ProfileManager.GetProfileData<AchievementProfileData>().collected.Contains(21))
+			{
+				var list = (List<Character>)data;
+				var peopleCount = list.Where(x => x.ObjectId == "worker").Where(x => !x.IsFree).Count();
+				if (peopleCount > 2)
+				{
+					var elfCount = list.Where(x => x.ObjectId == "elf_alice").Where(x => !x.IsFree).Count();
+					{
+						if (elfCount > 0)
+						{
+							GiveAchievments(21);
+						}
+					}
+				}
+			}
+		}
+
+
+		void OnMagicStartUsing(object data)
+		{
+			var statistics = ProfileManager.GetProfileData<MagicStatistics>();
+			var id = ((MagicData)data).Id; 
+			// The counter stops at 300. Note that the invoker path below awards the same index 9
+			// at 50.
+			if (statistics.magicUseCount < 300)
+			{
+				statistics.magicUseCount++;
+				if (statistics.magicUseCount >= 300)
+				{
+					GiveAchievments(9);
+				}
+			}
+			if (statistics.magicFreezeCount < 50)
+			{
+				if(id == "MagicTimeFreeze")
+				{
+					statistics.magicFreezeCount++;
+					if (statistics.magicFreezeCount >= 50)
+					{
+						GiveAchievments(13);
+					}
+				}
+			}
+			if (statistics.usedMagics.Count < 10)
+			{
+				var gameStarts = ProfileManager.GetProfileData<GameplayProfileData>();
+				if (!statistics.usedMagics.Contains(id))
+				{
+					statistics.usedMagics.Add(id);
+				}
+				// On Common complexity, the time-freeze magic is filled in once 9 distinct magics
+				// are used, so 10 can be reached without it.
+				if(statistics.usedMagics.Count == 9)
+				{
+					if(gameStarts.levelComplexity == LevelComplexity.Common)
+					{
+						statistics.usedMagics.Add("MagicTimeFreeze");
+					}
+				}
+				if (statistics.usedMagics.Count == 10)
+				{
+					GiveAchievments(17);
+				}
+			}
+
+			if(statistics.magicCandiesGenerationCount < 25)
+			{
+				if(id == "MagicGenerateObjectCandy" || id == "MagicAddResourcesCandy")
+				{
+					statistics.magicCandiesGenerationCount++;
+				}
+			}
+
+			// Every start overwrites both flags, so only the latest magic's flag is set.
+			isGiveUpMagic = id == "MagicUpGives";
+			isSpeedUpMagic = id == "MagicSpeedUp";
+		}
+		
+		
+		void OnMagicStartUsingByInvoker(object data)
+		{
+			string id = (string)data;
+			if(id == "MagicUpGives")
+			{
+				isGiveUpMagic = true;
+			}
+			else if(id == "MagicSpeedUp")
+			{
+				isSpeedUpMagic = true;
+			}
+
+			var statistics = ProfileManager.GetProfileData<MagicStatistics>();
+			if (statistics.magicUseCount < 50)
+			{
+				statistics.magicUseCount++;
+				if (statistics.magicUseCount >= 50)
+				{
+					GiveAchievments(9);
+				}
+			}
+		}
+		
+		
+		void OnMagicEndUsingByInvoker(object data)
+		{
+			string id = (string)data;
+			if(id == "MagicUpGives")
+			{
+				isGiveUpMagic = false;
+			}
+			else if(id == "MagicSpeedUp")
+			{
+				isSpeedUpMagic = false;
+			}
+		}
+
+
+		void OnMagicEndUsing(object data)
+		{
+			isSpeedUpMagic = false;
+			isGiveUpMagic = false;
+		}
+		#endregion
+
+
+		#region Puzzle
+		void OnPuzzleCollected()
+		{
+			var pieceProfile = ProfileManager.GetProfileData<PuzzleProfileSettings>();
+			if(pieceProfile.collectPieces.Count >= 28)
+			{
+				GiveAchievments(28);
+			}
+		}
+		
+		void OnPuzzleCollectedEntirePiece()
+		{
+		}
+
+		void OnPuzzleAssembled()
+		{
+			GiveMenuAchievments(29);
+		}
+
+		void OnAllComicsPainted()
+		{
+			GiveMenuAchievments(31);
+		}
+		#endregion
+
+		/// <summary>
+		/// Updates the resource, repair, upgrade and chain counters after an object finishes. The
+		/// "fish", "gold", "mana", "food" and "wood" keys map to those counters.
+		/// </summary>
+		void OnObjectEndUsing(object data)
+		{
+			var controller = (ObjectControl)data;
+
+			var take = controller.Params["Take Resources"] as ObjectResources;
+			var give = controller.Params["Give Resources"] as ObjectResources;
+
+			bool hasTake = take != null && take.Count > 0;
+			bool hasGive = give != null && give.Count > 0;
+
+			var magicStatistics = ProfileManager.GetProfileData<MagicStatistics>();
+			var statistics = ProfileManager.GetProfileData<AchievementProfileData>();
+
+			if (isGiveUpMagic)
+			{
+				if(magicStatistics.magicGiveupResourcesCount < 30)
+				{
+					if (hasGive)
+					{
+						// Adds the sum of all given resource amounts, so one use can push the
+						// total well past 30.
+						magicStatistics.magicGiveupResourcesCount += give.Values.Sum();
+						if(magicStatistics.magicGiveupResourcesCount >= 30)
+						{
+							GiveAchievments(8);
+						}
+					}
+				}
+			}
+			if(statistics.collectResourcesCount < 1500)
+			{
+				if (hasGive)
+				{
+					statistics.collectResourcesCount += give.Values.Sum();
+					if (statistics.collectResourcesCount >= 1500)
+					{
+						GiveAchievments(6);
+					}
+				}
+			}
+
+			if(statistics.spendImaginationCount < 500)
+			{
+				if (hasTake && take.TryGetValue("fish", out var manaSpend))
+				{
+					statistics.spendImaginationCount += manaSpend;
+					if (statistics.spendImaginationCount >= 500)
+					{
+						GiveAchievments(23);
+					}
+				}
+			}
+
+			if(statistics.spendCoinsCount < 500)
+			{
+				if (hasTake && take.TryGetValue("gold", out var goldSpend))
+				{
+					statistics.spendCoinsCount += goldSpend;
+					if (statistics.spendCoinsCount >= 500)
+					{
+						GiveAchievments(22);
+					}
+				}
+			}
+
+			if (statistics.repairedCount < 100)
+			{
+				// Repairs are matched by substrings of ObjectId, so any id containing these words
+				// counts.
+				if (controller.ObjectId.Contains("ruined") || controller.ObjectId.Contains("broken") || controller.ObjectId.Contains("unfinished_building"))
+				{
+					statistics.repairedCount++;
+					if (statistics.repairedCount >= 100)
+					{
+						GiveAchievments(2);
+					}
+				}
+			}
+
+			if (statistics.improvedCount < 100)
+			{
+				if (controller.ObjectId.Contains("factory") || controller.ObjectId.Contains("base") || controller.ObjectId.Contains("bed"))
+				{
+					statistics.improvedCount++;
+					if (statistics.improvedCount >= 100)
+					{
+						GiveAchievments(1);
+					}
+				}
+			}
+
+			if(statistics.removeChainsCount < 50)
+			{
+				if (chainIds.Contains(controller.ObjectId))
+				{
+					statistics.removeChainsCount++;
+					if(statistics.removeChainsCount >= 50)
+					{
+						GiveAchievments(5);
+					}
+				}
+			}
+
+			// give
+			if (hasGive && give.TryGetValue("fish", out var imagination))
+			{
+				statistics.giveImaginationCount += imagination;
+				if(statistics.giveImaginationCount >=  500)
+				{
+					GiveAchievments(25);
+				}
+			}
+			if (hasGive && give.TryGetValue("gold", out var coins))
+			{
+				statistics.giveCoinsCount += coins;
+
+				// Chest coins count toward both the chest total and the overall coin total.
+				if (statistics.coinsCountFromChest < 150)
+				{
+					if (controller.ObjectId == "exchange_chest")
+					{
+						statistics.coinsCountFromChest += coins;
+						if (statistics.coinsCountFromChest >= 150)
+						{
+							GiveAchievments(15);
+						}
+					}
+				}
+
+				if (statistics.giveCoinsCount >= 500)
+				{
+					GiveAchievments(24);
+				}
+			}
+			if (hasGive && give.TryGetValue("mana", out var magic))
+			{
+				statistics.imaginationCountFromBook += magic;
+				if (statistics.imaginationCountFromBook >= 150)
+				{
+					GiveAchievments(19);
+				}
+			}
+			if (hasGive && give.TryGetValue("food", out var food))
+			{
+				statistics.giveCandiesCount += food;
+				if (statistics.giveCandiesCount >= 100)
+				{
+					GiveAchievments(0);
+				}
+
+				if (statistics.giveCandiesCount >= 1000)
+				{
+					GiveAchievments(3);
+				}
+			}
+			if (hasGive && give.TryGetValue("wood", out var wood))
+			{
+				statistics.giveWoodCount += wood;
+
+				if (statistics.giveWoodCount >= 250)
+				{
+					GiveAchievments(20);
+				}
+				if (statistics.giveWoodCount >= 1000)
+				{
+					GiveAchievments(4);
+				}
+			}
+		}
+	}
+}

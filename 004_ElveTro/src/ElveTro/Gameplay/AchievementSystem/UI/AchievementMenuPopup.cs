@@ -1,0 +1,103 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using ElveTro.Common;
+using ElveTro.Common.UI;
+using ElveTro.Common.Ads;
+using ElveTro.Gameplay.ShopSystem;
+using UnityEngine.EventSystems;
+
+namespace ElveTro.Gameplay.AchievementSystem.UI
+{
+	/// <summary>
+	/// A menu pop-up that shows achievements queued by GiveMenuAchievments one at a time.
+	/// </summary>
+	public class AchievementMenuPopup : MonoBehaviour, IUIController
+    {
+		[SerializeField]
+		Text achievementName;
+
+		[SerializeField]
+		Image icon;
+
+		AchievementSettings achievementSettings;
+		CanvasAlphaLerp canvasLerp;
+		
+		List<int> toAdded = new List<int>();
+		bool isView = false;
+
+		public void OnNewAchievment(int index)
+		{
+			// The canvas lerp is rebuilt and hidden on every call. A call made while a pop-up is
+			// showing resets its alpha to 0.
+			canvasLerp = new CanvasAlphaLerp(GetComponent<CanvasGroup>(), 1f);
+			canvasLerp.SetAlphaWithoutLerp(0f);
+			
+			achievementSettings = SGContainer.Get<AchievementSettings>();
+
+			toAdded.Add(index);
+			Check();
+		}
+		
+		
+		void Show()
+		{
+			// Only UnityException is caught. If it is thrown, isView stays true, so the queue
+			// stops.
+			try
+			{
+				canvasLerp.SetAlpha(1f);
+				
+				var data = achievementSettings.Achievements[toAdded[0]];
+
+				achievementName.text = data.Name;
+				icon.sprite = data.icon;
+				toAdded.RemoveAt(0);
+
+				EM.Trigger(EventKeys.SHOW_NEW_POPUP);
+
+				// Visible for 3 s, then 0.5 s of fade, then the next queued index.
+				Invoke(nameof(HideAlpha), 3f);
+			}
+			catch (UnityException e)
+			{
+				Debug.LogError("Не удалось отображить ачивку! " + e.Message);
+			}
+		}
+
+
+		void PlaySound()
+		{
+			EM.Trigger(EventKeys.PLAY_POPUP_SOUND);
+		}
+
+
+		void HideAlpha()
+		{
+			canvasLerp.SetAlpha(0f);
+
+			Invoke(nameof(Hide), 0.5f);
+		}
+
+
+		public void Hide()
+		{
+			isView = false;
+			Check();
+		}
+
+
+		/// <summary>
+		/// The isView flag makes sure only one pop-up shows at a time; the rest wait in toAdded in
+		/// FIFO order.
+		/// </summary>
+		void Check()
+		{
+			if (!isView && toAdded.Count > 0)
+			{
+				isView = true;
+				Show();
+			}
+		}
+    }
+}

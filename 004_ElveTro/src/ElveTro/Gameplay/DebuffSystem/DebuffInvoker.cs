@@ -1,0 +1,40 @@
+using UnityEngine;
+using ElveTro.Common;
+using ElveTro.Common.Times;
+using ElveTro.Gameplay.ProcessorSystem;
+
+namespace ElveTro.Gameplay.DebuffSystem
+{
+    /// <summary>
+    /// Applies a debuff from settings to listening objects, optionally ending it after the set
+    /// time.
+    /// </summary>
+    public class DebuffInvoker : MonoBehaviour
+    {
+        [SerializeField] private string debuffId;
+        [SerializeField] private float time;
+
+        private IProcessor processor;
+        
+        public void Activate()
+        {
+            DebuffData data = SGContainer.Get<DebuffSettings>().Get(debuffId);
+            processor = DebuffProcessorFactory.GetProcessor(data);
+            EM.Trigger((int)Events.ApplyDebuff, processor);
+            // A time of zero keeps the debuff active until Deactivate is called.
+            if( time != 0) TimeManager.PutTimeAction(time, Deactivate);
+            // The production debuff also toggles the HUD icon through separate events.
+            if ( debuffId == "DebuffSpeedDownProduction" ) EM.Trigger((int)Events.ProductionSpeedDown);
+        }
+
+        public void Deactivate()
+        {
+            // Does nothing unless Activate ran first.
+            if (processor != null)
+            {
+                EM.Trigger((int)Events.EndDebuff, processor);
+                if ( debuffId == "DebuffSpeedDownProduction" ) EM.Trigger((int)Events.ProductionSpeedUp);
+            }
+        }
+    }
+}

@@ -1,0 +1,144 @@
+using UnityEngine;
+using ElveTro.Gameplay.CharacterSystem;
+using ElveTro.Gameplay.ProcessorSystem;
+using ElveTro.Common.Times;
+using System;
+using ElveTro.Common.Events;
+using UnityEngine.Events;
+
+namespace ElveTro.Gameplay.MagicSystem
+{
+   /// <summary>
+   /// Starts the magic named by magicId and, when time is non-zero, ends it after that many
+   /// seconds. Ids containing "BonusWorker" also bring the bonus character back to base.
+   /// </summary>
+   public class MagicInvoker : MonoBehaviour
+   {
+      [SerializeField]
+      public string magicId;
+      [SerializeField]
+      private float time;
+
+      private bool awaitCharacter = false;
+
+      [SerializeField]
+      private UnityEvent onReachBaseAction;
+      [SerializeField]
+      private Character bonusCharacter;
+
+      private IProcessor processor;
+
+      public void Awake()
+      {
+         EM.StartListening(CharacterEvents.ON_REACH_BASE, OnReachBase);
+         EM.StartListening(EventId.ON_MAGIC_STOP, DeactivateWorker);
+      }
+      
+      public void Activate()
+      {
+         // A new activation cancels any earlier wait for the bonus character to return.
+         awaitCharacter = false;
+
+         MagicData data = SGContainer.Get<MagicSettings>().Get(magicId);
+
+         processor = MagicProcessorFactory.GetProcessor(data);
+         EM.Trigger(EventId.ON_MAGIC_PROCESSOR_SELECTED, processor);
+         EM.Trigger(EventId.ON_MAGIC_ACTIVATED, magicId);
+
+         // A time of zero means no automatic deactivation.
+         if (time != 0)
+         {
+            TimeManager.PutTimeAction(time, Deactivate);
+         }
+
+         EM.Trigger(EventId.ON_MAGIC_END);
+         EM.Trigger(SpeedupManager.START_MAGIC_SPEED_UP_CHANGE);
+
+         if (magicId.Contains("BonusWorker"))
+         {
+            bonusCharacter.forceWalkByBonusDeactivation = false;
+         }
+      }
+
+      /// <summary>
+      /// If the bonus worker is away from base, shutdown is put off until OnReachBase.
+      /// forceWalkByBonusDeactivation is set so the worker heads back.
+      /// </summary>
+      public void Deactivate()
+      {
+         if (processor != null)
+         {
+            EM.Trigger(EventId.ON_MAGIC_DEACTIVATED, magicId);
+            EM.Trigger(EventId.ON_MAGIC_PROCESSOR_UNSELECTED, processor);
+         }
+
+         EM.Trigger(EventId.ON_MAGIC_END);
+
+
+         if (magicId.Contains("BonusWorker"))
+         {
+            if (bonusCharacter.IsOnBase)
+            {
+               bonusCharacter.forceWalkByBonusDeactivation = false;
+               onReachBaseAction.Invoke();
+               bonusCharacter.ForceDisable();
+               awaitCharacter = false;
+            }
+            else
+            {
+               bonusCharacter.forceWalkByBonusDeactivation = true;
+               awaitCharacter = true;
+            }
+         }
+      }
+
+      /// <summary>
+      /// Same shutdown as Deactivate, but on ON_MAGIC_STOP and only for bonus-worker magic.
+      /// </summary>
+      public void DeactivateWorker()
+      {
+         if (magicId.Contains("BonusWorker"))
+         {
+            if (processor != null)
+            {
+               EM.Trigger(EventId.ON_MAGIC_DEACTIVATED, magicId);
+               EM.Trigger(EventId.ON_MAGIC_PROCESSOR_UNSELECTED, processor);
+            }
+
+            EM.Trigger(EventId.ON_MAGIC_END);
+
+            if (bonusCharacter.IsOnBase)
+            {
+               bonusCharacter.forceWalkByBonusDeactivation = false;
+               onReachBaseAction.Invoke();
+               bonusCharacter.ForceDisable();
+               awaitCharacter = false;
+            }
+            else
+            {
+               bonusCharacter.forceWalkByBonusDeactivation = true;
+               awaitCharacter = true;
+            }
+         }
+      }
+      
+     
+      
+      /// <summary>
+      /// Finishes a put-off bonus-worker shutdown. Without awaitCharacter, ordinary arrivals at
+      /// base are ignored.
+      /// </summary>
+      public void OnReachBase()
+      {
+         if (magicId.Contains("BonusWorker") && awaitCharacter)
+         {
+            bonusCharacter.forceWalkByBonusDeactivation = false;
+            awaitCharacter = false;
+            onReachBaseAction.Invoke();
+            bonusCharacter.ForceDisable();
+
+         }
+      }
+     
+   }
+}

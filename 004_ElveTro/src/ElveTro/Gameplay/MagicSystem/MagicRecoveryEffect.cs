@@ -1,0 +1,24 @@
+using UnityEngine;
+using ElveTro.Common.Events;
+
+namespace ElveTro.Gameplay.MagicSystem
+{
+   public class MagicRecoveryEffect : MonoBehaviour
+   {
+      private ParticleSystem particles;
+      
+      private void Start()
+      {
+         EM.StartListening(EventId.ON_MAGIC_WAITING_FINISH, MagicRenewal);
+         particles = GetComponent<ParticleSystem>();
+      }
+
+      /// <summary>
+      /// The effect plays every time the waiting for a new magic offer finishes.
+      /// </summary>
+      private void MagicRenewal(object data)
+      {
+         particles.Play();
+      }
+   }
+}

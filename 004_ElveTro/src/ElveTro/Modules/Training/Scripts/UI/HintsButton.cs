@@ -1,0 +1,96 @@
+using UnityEngine;
+using ElveTro.Common.Profile;
+using ElveTro.Base.Profile;
+using UnityEngine.UI;
+using ElveTro.UI;
+using ElveTro.Common.UI;
+
+namespace ElveTro.Modules.Training.Scripts.UI
+{
+    /// <summary>
+    /// Switches between enable and disable hint buttons; both stay hidden on levels that don't
+    /// support training.
+    /// </summary>
+    public class HintsButton : MonoBehaviour
+    {
+        [SerializeField]
+        private Button enableHintsButton;
+        [SerializeField]
+        private Button disableHintsButton;
+        [SerializeField]
+        private bool hideEnableButton;
+
+        private void Awake()
+        {
+            EM.StartListening(12290, OnVisibilityUpdate);
+            EM.StartListening(200705, OnVisibilityUpdate);
+            EM.StartListening(86022, DisableButtonOnEvent);
+
+            // With hideEnableButton set, the enable button is never shown; OnVisibilityUpdate
+            // skips it too.
+            if (hideEnableButton)
+                enableHintsButton.gameObject.SetActive(false);
+
+            enableHintsButton.onClick.AddListener(() =>
+            {
+                EM.Trigger(4097);
+                var data = ProfileManager.GetProfileData<CommonSettings>();
+                data.hints = true;
+                EM.Trigger(86021);
+
+                ProfileManager.Save();
+                OnVisibilityUpdate();
+            });
+
+            disableHintsButton.onClick.AddListener(() =>
+            {
+                // Turning hints off asks first; turning them on happens at once.
+                UIManager.GetController<MessageYesNoDialog>().Show(Localization.Get("DISABLE_HINTS_QUESTION"), Localization.Get("Information"),
+                () =>
+                {
+                    var data = ProfileManager.GetProfileData<CommonSettings>();
+                    data.hints = false;
+                    EM.Trigger(86021);
+                    EM.Trigger(4116);
+
+                    ProfileManager.Save();
+                    OnVisibilityUpdate();
+
+                    // Closes any running training after saving, so the hints-off state is already
+                    // stored.
+                    ElveTro.TrainingSystem.TrainingSystem.CloseTraining();
+
+                });
+            });
+        }
+
+        private void OnEnable()
+        {
+            OnVisibilityUpdate();
+        }
+
+        private void OnVisibilityUpdate()
+        {
+            var data = ProfileManager.GetProfileData<CommonSettings>();
+            if (!hideEnableButton)
+                enableHintsButton.gameObject.SetActive(TrainingSystem.TrainingSystem.LevelSupportTraining && !data.hints);
+            disableHintsButton.gameObject.SetActive(TrainingSystem.TrainingSystem.LevelSupportTraining && data.hints);
+        }
+
+        // Приватные методы
+        private void OnVisibilityChanged(object data)
+        {
+            bool hintsEnable = (bool)data;
+            gameObject.SetActive(hintsEnable);
+        }
+
+        /// <summary>
+        /// Hides both buttons until the next visibility update shows them again.
+        /// </summary>
+        public void DisableButtonOnEvent()
+        {
+            enableHintsButton.gameObject.SetActive(false);
+            disableHintsButton.gameObject.SetActive(false);
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+namespace ElveTro.Survey
+{
+    using Common.Helpers;
+    using UI;
+    using Gameplay;
+    using Interactable;
+    using MovingObjects;
+    using Stars;
+    using Level;
+    using Common.Generic;
+
+    /// <summary>
+    /// Behaviour-free component.
+    /// </summary>
+    public class SurveyShowBrowser : MonoBehaviour
+    {
+
+    }
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+
+namespace ElveTro.TrainingSystem.TrainingOnMapInvokers
+{
+    using Character;
+    using Common.Profile;
+    using Common;
+    using Common.Times;
+    using Minimap;
+    using Gameplay.PuzzleObject;
+    using Puzzle;
+    using Common.Levels;
+    using Dialogues;
+    using Comics;
+    using Common.Generic;
+    using Level;
+
+    /// <summary>
+    /// Shows the minimap hint on the first map visit only; the completion flag is set as the hint
+    /// starts.
+    /// </summary>
+    public class MinimapTrainingInvoker : TrainingOnMapInvoker
+    {
+        public override void StartTrainingIfNeed()
+        {
+            var minimapProfile = ProfileManager.GetProfileData<MinimapProfileSettings>();
+            if(minimapProfile.isTrainingOnMapComplite == true)
+            {
+                closeAction?.Invoke();
+                return;
+            }
+            minimapProfile.isTrainingOnMapComplite = true;
+            TrainingSystem.StartTraining(trainingCase.TrainingId, closeAction);
+        }
+    }
+} 

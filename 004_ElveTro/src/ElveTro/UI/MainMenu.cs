@@ -1,0 +1,86 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Button = UnityEngine.UI.Button;
+using ElveTro.Common;
+using ElveTro.Common.Profile;
+using ElveTro.Common.UI;
+using ElveTro.Gameplay;
+using ElveTro.Level;
+using ElveTro.Level.Settings;
+
+namespace ElveTro.UI
+{
+	/// <summary>
+	/// Main menu: shows the profile name and game-mode icon, and starts the next level.
+	/// </summary>
+	public class MainMenu : MonoBehaviour, IUIController
+	{
+		[SerializeField] Image gameModeImage;
+		[SerializeField] Sprite[] gameModeIcons;
+		[SerializeField] Text profileName;
+
+		[SerializeField] GameObject map;
+		[SerializeField] UnityEngine.UI.Button playNextLavel;
+
+		void Start()
+		{
+
+			UpdateProfile();
+			// Only the profile-update listener is removed in OnDestroy; this one stays registered.
+			EM.StartListening(73733, LastProfileDeleted);
+			EM.StartListening(28673, UpdateProfile);
+
+			playNextLavel.onClick.AddListener(
+				() =>
+				{
+					LevelData levelSettings = LoadManager.NextOrLastLavel;
+					if (levelSettings != null)
+					{
+						map.SetActive(false);
+						LoadManager.Load(levelSettings.key);
+					}
+				}
+			);
+
+			// With no profile, the new-profile dialog opens and cannot be closed, so a profile
+			// must be created first.
+			if (!ProfileManager.HasProfile)
+			{
+				NewProfileDialog dialog = UIManager.GetController<NewProfileDialog>();
+				dialog.CanClose = false;
+				dialog.gameObject.SetActive(true);
+			}
+		}
+		
+		private void LastProfileDeleted()
+		{
+			profileName.text = "...";
+		}
+		
+		private void UpdateProfile()
+		{
+			if (!ProfileManager.HasProfile)
+			{
+				profileName.text = "...";
+				return;
+			}
+
+			profileName.text = ProfileManager.SelectedProfileName;
+
+			GameplayProfileData gameplay = ProfileManager.GetProfileData<GameplayProfileData>();
+			// levelComplexity is used as an index into gameModeIcons, so the array needs one
+			// sprite per complexity value.
+			gameModeImage.sprite = this.gameModeIcons[(int)gameplay.levelComplexity];
+		}
+
+		private void OnDestroy()
+		{
+			EM.StopListening(28673, UpdateProfile);
+		}
+
+		public void ApplicationExit()
+		{
+			Application.Quit();
+		}
+	}
+}

@@ -1,0 +1,93 @@
+using UnityEngine;
+using UnityEngine.UI;
+using ElveTro.Common.Localization;
+using ElveTro.Common.UI;
+
+namespace ElveTro.UI
+{
+    public class MenuDialog : UIDialog
+    {
+        public override string DialogId { get { return "MenuDialog"; } }
+
+        [SerializeField] Button options;
+        [SerializeField] Button restart;
+        [SerializeField] Button map;
+        [SerializeField] Button help;
+        [SerializeField] Button exit;
+
+        /// <summary>
+        /// Listeners are added in Awake, which runs once, so reopening the menu does not add
+        /// duplicates.
+        /// </summary>
+        private void Awake()
+        {
+            help.onClick.AddListener(() =>
+            {
+                EM.Trigger(GameEvents.OnClickButton);
+                // Closes the menu before opening the other dialog so only one is shown.
+                Close();
+                UIManager.GetController<DirectoryDialog>().Show();
+            });
+            options.onClick.AddListener(() =>
+            {
+                EM.Trigger(GameEvents.OnClickButton);
+                Close();
+                UIManager.GetController<OptionsDialog>().Show();
+            });
+
+            restart.onClick.AddListener(() =>
+            {
+                EM.Trigger(GameEvents.OnSelectResetSprite);
+                EM.Trigger(GameEvents.OnClickButton);
+                // The menu is passed as parent to the question. Both answers close the menu; yes
+                // first reloads the current level.
+                MessageBox.ShowYesNo(string.Format(Localization.Get("RESTART_QUESTION"), new object[] { }), () => {
+                    LoadManager.Reload();
+                    Close();
+                }, () => {
+                    Close();
+                }, this);
+            });
+
+            map.onClick.AddListener(() =>
+            {
+                EM.Trigger(GameEvents.OnClickButton);
+                EM.Trigger(GameEvents.OnSelectMainMenuSprite);
+                MessageBox.ShowYesNo(string.Format(Localization.Get("MAP_QUESTION"), new object[] { }), () => {
+                    // Starts loading the map, then closes the menu.
+                    LoadManager.Load("MapFromMenu");                    
+                    Close();
+                }, () => {
+                    Close();
+                }, this);
+            });
+
+            exit.onClick.AddListener(() =>
+            {
+                EM.Trigger(GameEvents.OnClickButton);
+                MessageBox.ShowYesNo(string.Format(Localization.Get("EXIT_QUESTION"), new object[] { }), () => {
+                    LoadManager.Load("MainMenu");
+                    Close();
+                }, () => {
+                    Close();
+                }, this);
+            });
+        }
+
+        /// <summary>
+        /// Paired with OnDisable so every OnMenuOpen is followed by OnMenuClose, however the menu
+        /// gets hidden.
+        /// </summary>
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            EM.Trigger(GameEvents.OnMenuOpen);
+        }
+        protected void OnDisable()
+        {
+            EM.Trigger(GameEvents.OnMenuClose);
+        }
+
+
+    } 
+}

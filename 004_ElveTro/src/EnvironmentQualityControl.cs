@@ -1,0 +1,23 @@
+using UnityEngine;
+using ElveTro.Common.Profile;
+
+public class EnvironmentQualityControl : MonoBehaviour
+{
+    private void Awake()
+    {
+        // Subscribes before the first refresh so that later GetRecords events re-apply the quality
+        // setting. The direct call covers the state at load time.
+        EM.StartListening((int)EM.Events.GetRecords, UpdateVisible);
+        UpdateVisible();
+    }
+
+    private void UpdateVisible()
+    {
+        var data = ProfileManager.GetProfileData<QualityProfileData>();
+
+        // This object is shown only in normal quality. Low quality hides it and also stops
+        // SpriteSkew updates.
+        gameObject.SetActive(!data.isLowQuality);
+        SpriteSkew.CanSkiwUpdate = !data.isLowQuality;
+    }
+}

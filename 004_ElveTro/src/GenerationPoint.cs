@@ -1,0 +1,11 @@
+using UnityEngine;
+using ElveTro.Common.Extensions;
+using ElveTro.Common.Attributes;
+using ElveTro.Gameplay.ObjectSystem;
+
+/// <summary>
+/// Marker component with no behaviour of its own.
+/// </summary>
+public class GenerationPoint : MonoBehaviour
+{
+}

@@ -1,0 +1,45 @@
+using System.Linq;
+using UnityEngine;
+using ElveTro.Gameplay.ObjectBehaviourSystem;
+using ElveTro.Gameplay.ObjectSystem;
+
+/// <summary>
+/// Highlights this object when it gives one of the resources that are reported as missing.
+/// </summary>
+[RequireComponent(typeof(ObjectControl))]
+public class HighlightAsSource : ObjectBehaviour
+{
+    public override void OnStart()
+    {
+        EM.StartListening(EventsList.ON_MISSING_RESOURCES_PROCESS, OnMissingResourcesProcess);
+    }
+
+    private void OnMissingResourcesProcess(object data) 
+    {
+        if(data == null )
+        {
+            return;
+        }
+
+        var missingResources = (ObjectResources)data;
+        // Params must contain "Give Resources"; the cast yields null when that value is not
+        // ObjectResources.
+        ObjectResources resources = GetComponent<ObjectControl>().Params["Give Resources"] as ObjectResources;
+
+        if(resources != null && resources.Keys.Any(x=>missingResources.ContainsKey(x)))
+        {
+            bool actionPosibility = false;
+
+            CharacterActivationProcessor characterActivation = GetComponent<CharacterActivationProcessor>();
+
+            if (characterActivation != null)
+            {
+                // True means the object cannot be activated right now, and the effect then uses
+                // the blocked colours.
+                actionPosibility = !characterActivation.CheckActivationPosibility();
+            }
+
+            gameObject.BroadcastMessage("OnMissingResources", actionPosibility, SendMessageOptions.DontRequireReceiver);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds only an id string.
+/// </summary>
+[System.Serializable]
+public class MechanicData
+{
+    public string Id;
+}

@@ -1,0 +1,43 @@
+using UnityEngine;
+using ElveTro.Gameplay.LevelSystem;
+
+public class PauseParticlesOnGamePause : MonoBehaviour {
+
+	/// <summary>
+	/// Records whether the system was playing at pause, so resume only restarts what was running or
+	/// set to play on awake.
+	/// </summary>
+	private bool wasPlaying = false;
+	void Awake()
+	{
+		if (GetComponent<ParticleSystem>() != null)
+		{
+			EM.StartListening(EventsData.ON_GAME_PAUSE, OnPause);
+		}
+	}
+	
+	void OnDestroy()
+	{
+		if (GetComponent<ParticleSystem>() != null)
+		{
+			EM.StartListening(EventsData.ON_GAME_PAUSE, OnPause);
+		}
+	}
+
+	void OnPause(object data)
+	{
+		// The payload must be a bool, where true means paused.
+		bool flag = (bool) data;
+		ParticleSystem particleSystem = GetComponent<ParticleSystem>();
+		if (!flag)
+		{
+			if (wasPlaying || particleSystem.main.playOnAwake)
+				particleSystem.Play(true);
+		}
+		else
+		{
+			wasPlaying = particleSystem.isPlaying;
+			particleSystem.Pause(true);
+		}
+	}
+}

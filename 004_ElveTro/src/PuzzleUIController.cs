@@ -1,0 +1,16 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Button targets. Each one only raises an event, and its listeners do the work.
+/// </summary>
+public class PuzzleUIController : MonoBehaviour
+{
+    public void Hint () {
+        EM.Trigger(94212);
+    }
+
+    public void SavePuzzle () {
+        EM.Trigger(94224);
+    }
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+using ElveTro.Common.UI;
+using ElveTro.UI;
+
+public class UIFocusApplicationChangedMenu : MonoBehaviour
+{
+    /// <summary>
+    /// Losing focus always raises the focus-out event; regaining it resumes only if the menu is
+    /// closed, otherwise game logic stays paused.
+    /// </summary>
+    private void OnApplicationFocus(bool hasFocus)
+    {
+        if (!hasFocus)
+        {
+            EM.Trigger(UIEvents.OutGameFocusOut);
+        }
+        else 
+        {
+            if (!UIManager.GetController<MenuDialog>().isActiveAndEnabled)
+            {
+                EM.Trigger(UIEvents.OutGameFocusIn);
+            }
+            else
+            {
+                EM.Trigger(GameEvents.PauseGameLogic);
+            }
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using ElveTro.Gameplay.LevelResultSystem.UI;
+
+public class VictoryFireworks : MonoBehaviour
+{
+    [SerializeField] private GameObject obj = default;
+
+    /// <summary>
+    /// Turns obj on when a level result arrives. The listener is never removed.
+    /// </summary>
+    void Start()
+    {
+        EM.StartListening((int) Messages.OnLevelResult, data =>
+        {
+            obj.SetActive(true);
+        });
+    }
+}
