@@ -52,7 +52,7 @@ public class CurvedLineRenderer : MonoBehaviour
             // tiles 12 times.
             line.material.SetTextureScale("_MainTex", new Vector2(lineLenght * onePointSize, 1));
 
-            Gradient gradient = new Gradient();
+            UnityEngine.Gradient gradient = new UnityEngine.Gradient();
             if (blockedIndex == -1)
             {
                 gradient.SetKeys(
@@ -94,7 +94,7 @@ public class CurvedLineRenderer : MonoBehaviour
     /// </summary>
     public void SetAlpha(float alpha)
     {
-        Gradient gradient = line.colorGradient;
+        UnityEngine.Gradient gradient = line.colorGradient;
         gradient.alphaKeys = new GradientAlphaKey[]
         {
             new GradientAlphaKey(alpha, 0f),

@@ -6,6 +6,7 @@ using ElveTro.Gameplay.CharacterSystem;
 using ElveTro.Gameplay.ObjectSystem;
 using ElveTro.Gameplay.NeighborSystem;
 using ElveTro.PathFind;
+using ElveTro.Gameplay.MagicSystem;
 
 
 /// <summary>
@@ -15,7 +16,7 @@ using ElveTro.PathFind;
 public sealed class ActionQueue : UpdateBehaviour
 {
     /// <summary>
-    /// Holds the id of the one magic started through ON_START_MAGIC; an empty string means none is
+    /// Holds the id of the one magic started through StartUsing; an empty string means none is
     /// running.
     /// </summary>
     public static string currentMagic = "";
@@ -50,11 +51,11 @@ public sealed class ActionQueue : UpdateBehaviour
         // The last ActionQueue to wake becomes the instance; the static members assume exactly one
         // exists before they are used.
         _inst = this;
-        EM.StartListening(EventsList.ON_RESET_DATA, ClearActionList);
-        EM.StartListening(EventsList.ON_START_MAGIC, OnStartMagic);
-        EM.StartListening(EventsList.ON_END_MAGIC, OnEndMagic);
-        EM.StartListening(EventsList.ON_START_MAGIC_BY_INVOKER, OnStartMagicByInvoker);
-        EM.StartListening(EventsList.ON_END_MAGIC_BY_INVOKER, OnEndMagicByInvoker);
+        EM.StartListening(CharacterEventTypes.ClearActions, ClearActionList);
+        EM.StartListening(MagicEventTypes.StartUsing, OnStartMagic);
+        EM.StartListening(MagicEventTypes.EndUsing, OnEndMagic);
+        EM.StartListening(MagicEventTypes.StartUsingByInvoker, OnStartMagicByInvoker);
+        EM.StartListening(MagicEventTypes.EndUsingByInvoker, OnEndMagicByInvoker);
 
     }
     public static bool HasFreeWorker
@@ -206,7 +207,7 @@ public sealed class ActionQueue : UpdateBehaviour
         }
 
         // Raised after every non-empty pass, even when no worker was assigned.
-        EM.Trigger(EventsList.ON_UPDATED_WORKERS, instance.workers);
+        EM.Trigger(EventTypes.ActionQueueUpdate, instance.workers);
     }
 
     /// <summary>

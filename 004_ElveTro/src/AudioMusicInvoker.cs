@@ -27,31 +27,31 @@ public class AudioMusicInvoker : MonoBehaviour
 		// only when both are false.
 		if (playMenuAmbience)
 		{
-			EM.Trigger(EventsID.playSound, "Ambient_2");
+			EM.Trigger(EventTypes.PlayAmbience, "Ambient_2");
 		}
 		else if (playMenuAmbience2)
 		{
-			EM.Trigger(EventsID.playSound, "Ambient");
+			EM.Trigger(EventTypes.PlayAmbience, "Ambient");
 		}
 		else
 		{
-			EM.Trigger(EventsID.playMenuAmbience);
+			EM.Trigger(EventTypes.StopMenuAmbience);
 		}
 
 		// Pending actions are held while music fades out and resumed when the fade ends.
-		EM.StartListening(EventsID.fadeOutMusicStarted, () =>
+		EM.StartListening(EventTypes.PauseMusicDelay, () =>
 		{
 			fadeOutAction?.Pause(true);
 			playAction?.Pause(true);
 		});
 
-		EM.StartListening(EventsID.fadeOutMusicEnded, () =>
+		EM.StartListening(EventTypes.UnpauseMusicDelay, () =>
 		{
 			fadeOutAction?.Pause(false);
 			playAction?.Pause(false);
 		});
 
-		EM.StartListening(EventsID.switchedProfile, () =>
+		EM.StartListening(EventTypes.CancelMusicDelay, () =>
 		{
 			fadeOutAction?.Cancel();
 			playAction?.Cancel();
@@ -65,7 +65,7 @@ public class AudioMusicInvoker : MonoBehaviour
 		if (AudioManager.IsMusicMuted())
 		{
 			AudioManager.PauseMusic();
-			EM.Trigger(EventsID.pausedMusicEvent);
+			EM.Trigger(EventTypes.PauseMusicDelay);
 			fadeOutAction?.Pause(true);
 			playAction?.Pause(true);
 		}

@@ -18,10 +18,10 @@ public class ButtonClickSound : MonoBehaviour
         // The close sound replaces the normal click sound; it is not played alongside it.
         if(useCloseClickSound)
         {
-            EM.Trigger(EventsID.playCloseDialogSound);
+            EM.Trigger(EventTypes.CloseClick);
             return;
         }
 
-        EM.Trigger(EventsID.playDialogSound);
+        EM.Trigger(EventTypes.ButtonClick);
     }
 }

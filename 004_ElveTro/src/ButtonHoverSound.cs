@@ -10,6 +10,6 @@ public class ButtonHoverSound : MonoBehaviour, IPointerEnterHandler
     /// </summary>
     public void OnPointerEnter(PointerEventData eventData)
     {
-        EM.Trigger(EventsID.playButtonHoverSound);
+        EM.Trigger(EventTypes.ButtonHover);
     }
 }

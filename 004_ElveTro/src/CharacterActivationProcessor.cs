@@ -137,7 +137,7 @@ public class CharacterActivationProcessor : ActivateProcessor
       return true;
     }
 
-    EM.Trigger(GameEvents.PlayErrorSound);
+    EM.Trigger(EventTypes.ErrorObjectClick);
 
     tooltipIndicator?.Hide();
     tooltipIndicator?.Show(Localization.Get("NO_PATH"));

@@ -15,6 +15,7 @@ using ElveTro.Gameplay.Behaviours;
 using ElveTro.Gameplay.QuestSystem;
 using ElveTro.TrainingSystem;
 using ElveTro.UI;
+using ElveTro.Common.UserSettingsSystem;
 
 /// <summary>
 /// Level-start dialog. It lists up to three tasks and offers hint, dialog and game-mode toggles.
@@ -44,14 +45,14 @@ public class ClickToContinueDialog : UIDialog, IUIController
     {
         tasksHeader.text = Localization.Get("TASKS");
 
-        EM.StartListening((int)EM.Events.OnProfileGameModeUpdate, UpdateGameMode);
-        // Each toggle saves the profile and triggers GetRecords before refreshing its own buttons,
+        EM.StartListening((int)EventTypes.GameModeChanged, UpdateGameMode);
+        // Each toggle saves the profile and triggers Changed before refreshing its own buttons,
         // so listeners such as EnvironmentQualityControl re-read settings.
         enableHintsButton.onClick.AddListener(() =>
         {
             ProfileManager.GetProfileData<CommonSettings>().hints = true;
             ProfileManager.Save();
-            EM.Trigger((int)EM.Events.GetRecords);
+            EM.Trigger((int)UserSettingsEventTypes.Changed);
             UpdateHintButtons();
         });
 
@@ -59,7 +60,7 @@ public class ClickToContinueDialog : UIDialog, IUIController
         {
             ProfileManager.GetProfileData<CommonSettings>().hints = false;
             ProfileManager.Save();
-            EM.Trigger((int)EM.Events.GetRecords);
+            EM.Trigger((int)UserSettingsEventTypes.Changed);
             UpdateHintButtons();
         });
 
@@ -67,7 +68,7 @@ public class ClickToContinueDialog : UIDialog, IUIController
         {
             ProfileManager.GetProfileData<CommonSettings>().disableDialogs = false;
             ProfileManager.Save();
-            EM.Trigger((int)EM.Events.GetRecords);
+            EM.Trigger((int)UserSettingsEventTypes.Changed);
             UpdateDialogButtons();
         });
 
@@ -75,7 +76,7 @@ public class ClickToContinueDialog : UIDialog, IUIController
         {
             ProfileManager.GetProfileData<CommonSettings>().disableDialogs = true;
             ProfileManager.Save();
-            EM.Trigger((int)EM.Events.GetRecords);
+            EM.Trigger((int)UserSettingsEventTypes.Changed);
             UpdateDialogButtons();
         });
 
@@ -87,8 +88,8 @@ public class ClickToContinueDialog : UIDialog, IUIController
             UpdateGameMode();
             gameModeButton.onClick.AddListener(() =>
             {
-                // Pauses before opening the mode dialog.
-                EM.Trigger((int)EM.Events.OnPause);
+                // Plays the click before opening the mode dialog.
+                EM.Trigger((int)EventTypes.ButtonClick);
                 UIManager.GetController<GameModeDialog>().Show(null);
             });
         }
@@ -106,10 +107,10 @@ public class ClickToContinueDialog : UIDialog, IUIController
 
     private void Play()
     {
-        // Close triggers OnPause as well. ClickToContinueDialogAction listens for the
-        // OnDialogShowChange event.
-        EM.Trigger((int)EM.Events.OnPause);
-        EM.Trigger((int)EM.Events.OnDialogShowChange);
+        // Close plays the click as well. ClickToContinueDialogAction listens for the
+        // StartLevelDialogClose event.
+        EM.Trigger((int)EventTypes.ButtonClick);
+        EM.Trigger((int)EventTypes.StartLevelDialogClose);
     }
 
     protected override void OnEnable()

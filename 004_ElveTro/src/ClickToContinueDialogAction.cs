@@ -11,7 +11,7 @@ public class ClickToContinueDialogAction : MonoBehaviour
 
     private void Awake()
     {
-        EM.StartListening((int)EM.Events.OnDialogShowChange, OnSlideDone);
+        EM.StartListening((int)EventTypes.StartLevelDialogClose, OnSlideDone);
     }
 
     private void OnSlideDone()

@@ -5,6 +5,7 @@ using SYROVIO.Localization;
 using ElveTro.Gameplay.LevelSystem;
 using ElveTro.Gameplay.QuestSystem;
 using Quest = ElveTro.Gameplay.QuestSystem.Quest;
+using ElveTro.Gameplay.ResourceSystem;
 
 /// <summary>
 /// Passes every received resource to collect quests that are running.
@@ -16,7 +17,7 @@ public class CollectResourcesLitener : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		EM.StartListening(ResourcesEvents.ON_RECEIVE_RESOURCE, OnResourcesRecieved);
+		EM.StartListening(ResourceEventTypes.Recieve, OnResourcesRecieved);
 		// The quest list is taken once at Start, so quests added later are not seen.
 		collectQuests = QuestSystem.Quests.Where((x) => x is CollectResourcesQuest).Select(x => x as CollectResourcesQuest).ToList();
 	}

@@ -1,6 +1,7 @@
 using UnityEngine;
 using ElveTro.Base.Profile;
 using ElveTro.Common.Profile;
+using ElveTro.Common.UserSettingsSystem;
 
 public class CursorManager : MonoBehaviour
 {
@@ -15,9 +16,9 @@ public class CursorManager : MonoBehaviour
     {
         cursorManager = this;
         
-        EM.StartListening(EM.EVENT_USERSETTINGS_CHANGED, OnUserSettingsChanged);
-        EM.StartListening(EM.EVENT_BEFORE_TRAINING, OnBeforeTraining);
-        EM.StartListening(EM.EVENT_UIDIALOG_VISIABLE_CHANGED, OnUIDialogVisibileChanged);
+        EM.StartListening(UserSettingsEventTypes.Changed, OnUserSettingsChanged);
+        EM.StartListening(EventTypes.BeforeTraining, OnBeforeTraining);
+        EM.StartListening(UIEventTypes.UIDialogVisibileChanged, OnUIDialogVisibileChanged);
 
         // Without a profile, isSystemCursor keeps false and the custom cursor is used.
         if (ProfileManager.HasProfile)

@@ -238,7 +238,7 @@ public class CutsceneUIControl : UIDialog, IUIController
             return;
         }
 
-        EM.Trigger(EM.BUTTON_CLICK);
+        EM.Trigger(EventTypes.ButtonClick);
 
         if (timeAction != null)
         {
@@ -310,7 +310,7 @@ public class CutsceneUIControl : UIDialog, IUIController
             return;
         }
 
-        EM.Trigger(EM.BUTTON_CLICK);
+        EM.Trigger(EventTypes.ButtonClick);
 
         if (timeAction != null)
         {
@@ -333,7 +333,7 @@ public class CutsceneUIControl : UIDialog, IUIController
     public void Skip()
     {
         // The click sound plays even if the skip is ignored mid-flip.
-        EM.Trigger(EM.BUTTON_CLICK);
+        EM.Trigger(EventTypes.ButtonClick);
 
         if (isFliping)
         {
@@ -356,7 +356,7 @@ public class CutsceneUIControl : UIDialog, IUIController
 
     public void Pause(bool isOn)
     {
-        EM.Trigger(EM.BUTTON_CLICK);
+        EM.Trigger(EventTypes.ButtonClick);
 
         isPause = isOn;
 
@@ -382,7 +382,7 @@ public class CutsceneUIControl : UIDialog, IUIController
 
     public void Finish()
     {
-        EM.Trigger(EM.CUTSCENE_CLOSED);
+        EM.Trigger(CutsceneEventTypes.Close);
         if (comicsType)
         {
             lastSlidePlayBackground.SetActive(false);
@@ -410,7 +410,7 @@ public class CutsceneUIControl : UIDialog, IUIController
             }
         }
         
-        EM.Trigger(EM.CUTSCENE_FINISHED);
+        EM.Trigger(CutsceneEventTypes.Finished);
     }
 
     private void OnChangeSlideNextPage()

@@ -47,14 +47,14 @@ public class DoubleLevelSystem : ObjectBehaviour
 
     protected override void OnAwake()
     {
-        EM.StartListening(EventsList.QUEST_ON_UPDATE, OnQuestsUpdate);
+        EM.StartListening(QuestEventTypes.QuestsUpdate, OnQuestsUpdate);
         raycastBlocker = FindObjectOfType<WorldUIRaycastBlocker>();
       
     }
 
     private void OnDestroy()
     {
-        EM.StopListening(EventsList.QUEST_ON_UPDATE, OnQuestsUpdate);
+        EM.StopListening(QuestEventTypes.QuestsUpdate, OnQuestsUpdate);
     }
 
     private void OnQuestsUpdate(object data)
@@ -99,7 +99,7 @@ public class DoubleLevelSystem : ObjectBehaviour
             x.CancelCurrentAction();
             // Clears the pending action queue; it is raised once per worker, which has the same
             // effect as raising it once.
-            EM.Trigger(EventsList.ON_RESET_DATA);
+            EM.Trigger(CharacterEventTypes.ClearActions);
             x.GoToBase();
         });
 
@@ -120,7 +120,7 @@ public class DoubleLevelSystem : ObjectBehaviour
 
         ResourceSystem.PutResources(startResources);
 
-        EM.Trigger(EventsList.REFRESH_RESOURCES);
+        EM.Trigger(EventTypes.UpdateConstruction);
 
         foreach (var item in ActionQueue.Workers)
         {

@@ -1,13 +1,14 @@
 using UnityEngine;
 using ElveTro.Common.Profile;
+using ElveTro.Common.UserSettingsSystem;
 
 public class EnvironmentQualityControl : MonoBehaviour
 {
     private void Awake()
     {
-        // Subscribes before the first refresh so that later GetRecords events re-apply the quality
+        // Subscribes before the first refresh so that later Changed events re-apply the quality
         // setting. The direct call covers the state at load time.
-        EM.StartListening((int)EM.Events.GetRecords, UpdateVisible);
+        EM.StartListening((int)UserSettingsEventTypes.Changed, UpdateVisible);
         UpdateVisible();
     }
 

@@ -136,16 +136,18 @@ public static class EventTypes
     public const int CustomApproach = 0x1078;
     public const int EndlessActivation = 0x1079;
 
+    public const int StopSpecialSounds = 0x1080;
+    public const int FinishShowMenu = 0x1081;
+    public const int SelectResetSprite = 0x1082;
+    public const int SelectMainMenuSprite = 0x1083;
+
 
 	#endregion
 
 
 	#region Levels logic
 
-	/// <summary>
-	/// Shares its value with LoseEventTypes.Lose.
-	/// </summary>
-	public const int LevelLoaded = LoseEventTypes.Lose;
+	public const int LevelLoaded = 0x3015;
     /// <summary>
     /// Level logic codes use the 0x3000 range.
     /// </summary>
@@ -168,6 +170,10 @@ public static class EventTypes
 	public const int LevelRestart = 0x3013;
 	
 	public const int LevelUnloadedTaskView = 0x3014;
+
+	public const int LevelPlayed = 0x3016;
+	public const int UpdateGameModeState = 0x3017;
+	public const int InitUI = 0x3018;
 
 
 
@@ -233,6 +239,9 @@ public static class EventTypes
 
     public const int DisableHintsButton = 0x15006;
 
+    public const int TutorialStart = 0x15007;
+    public const int GuideShown = 0x15008;
+
     public const int QuitTutorial = 0x16001;
 
     public const int StartLevelDialogClose = 0x16002;
@@ -259,7 +268,8 @@ public static class EventTypes
 	public const int PuzzleSave = 0x17010;
 	public const int OnAdditionalSaved = 0x17008;
 	public const int AchievementReceived = 0x17009;
-	public const int PuzzleCollectedEntirePiece = 0x17010;
+	public const int PuzzleCollectedEntirePiece = 0x17011;
+	public const int ComicsLoadPopUp = 0x17012;
 
 	#endregion
 	

@@ -14,7 +14,7 @@ public class GuideUIController : MonoBehaviour, IUIController
         // Init runs before activation so the dialog's OnEnable finds the sprites already set.
         guideDialog.Init(guideData);
         gameObject.SetActive(true);
-        EM.Trigger(EventsData.ON_GUIDE_ON_SCREEN);
+        EM.Trigger(EventTypes.GuideShown);
     }
 
     public void Hide()

@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using ElveTro.Gameplay.ObjectBehaviourSystem;
 using ElveTro.Gameplay.ObjectSystem;
+using ElveTro.Gameplay.ResourceSystem;
 
 /// <summary>
 /// Highlights this object when it gives one of the resources that are reported as missing.
@@ -11,7 +12,7 @@ public class HighlightAsSource : ObjectBehaviour
 {
     public override void OnStart()
     {
-        EM.StartListening(EventsList.ON_MISSING_RESOURCES_PROCESS, OnMissingResourcesProcess);
+        EM.StartListening(ResourceEventTypes.MissingResources, OnMissingResourcesProcess);
     }
 
     private void OnMissingResourcesProcess(object data) 

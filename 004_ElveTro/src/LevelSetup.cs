@@ -27,6 +27,8 @@ using ElveTro.TrainingSystem;
 using ElveTro.Gameplay.VisualToSpeakerSystem;
 using ElveTro.TutorialSystem;
 using ElveTro.UI;
+using ElveTro.Gameplay.CharacterSystem;
+using ElveTro.Gameplay.LevelResultSystem;
 
 public class LevelSetup : MonoBehaviour
 {
@@ -73,22 +75,22 @@ public class LevelSetup : MonoBehaviour
     {
         // The order matters: the level start and loaded messages go out before the listeners below
         // are added. InitUI sends LevelLoaded again so UI created later still receives it.
-        EM.Trigger((int)Messages.LevelPlayed);
-        EM.Trigger((int)Messages.LevelStart, LoadManager.CurrentLevel);
+        EM.Trigger((int)EventTypes.LevelPlayed);
+        EM.Trigger((int)EventTypes.StartLevel);
         UpdateTimerVisibility();
-        EM.Trigger((int) Messages.UpdateGameModeState);
-        EM.Trigger((int) Messages.OnShowScore);
-        EM.Trigger((int) Messages.LevelLoaded, LoadManager.CurrentLevel);
-        EM.StartListening((int)Messages.InitUI, () => EM.Trigger((int)Messages.LevelLoaded, LoadManager.CurrentLevel));
-        EM.StartListening((int) Messages.OnLevelResult, OnLevelResult);
-        EM.StartListening((int) Messages.OnGameModeChanged, OnGameModeChanged);
-        EM.StartListening((int) Messages.OnCutsceneClose, OnCutsceneClose);
-        EM.StartListening((int) Messages.CharacterFinished, OnCharactersFinished);
-        EM.StartListening((int) Messages.EngineerWin, EnableDebug);
-        EM.StartListening((int) Messages.TutorialComplete, OnLevelRestart);
+        EM.Trigger((int) EventTypes.UpdateGameModeState);
+        EM.Trigger((int) EventTypes.ScoreChanged);
+        EM.Trigger((int) EventTypes.LevelLoaded, LoadManager.CurrentLevel);
+        EM.StartListening((int)EventTypes.InitUI, () => EM.Trigger((int)EventTypes.LevelLoaded, LoadManager.CurrentLevel));
+        EM.StartListening((int) LevelResultEventTypes.LevelResult, OnLevelResult);
+        EM.StartListening((int) EventTypes.GameModeChanged, OnGameModeChanged);
+        EM.StartListening((int) CutsceneEventTypes.Close, OnCutsceneClose);
+        EM.StartListening((int) CharacterEventTypes.CharactersFinished, OnCharactersFinished);
+        EM.StartListening((int) EventTypes.EnableDebug, EnableDebug);
+        EM.StartListening((int) EventTypes.LevelRestart, OnLevelRestart);
         // Hides every active object whose name contains any of the given tags. The match is a
         // substring match, so a short tag can catch unrelated objects.
-        EM.StartListening((int) Messages.OnObjectDestroy, (data) =>
+        EM.StartListening((int) EventTypes.DisableGameObjectsWithName, (data) =>
         {
             var tags = (string[]) data;
 
@@ -176,21 +178,21 @@ public class LevelSetup : MonoBehaviour
     /// </summary>
     void OnDestroy()
     {
-        EM.Trigger((int) Messages.LevelUnloaded);
-        EM.StopListening((int) Messages.OnLevelResult, OnLevelResult);
-        EM.StopListening((int) Messages.OnCutsceneClose, OnCutsceneClose);
+        EM.Trigger((int) EventTypes.LevelUnloaded);
+        EM.StopListening((int) LevelResultEventTypes.LevelResult, OnLevelResult);
+        EM.StopListening((int) CutsceneEventTypes.Close, OnCutsceneClose);
     }
     
     /// <summary>
     /// Marks the game as finished so that closing a level-result cutscene loads "Map", then walks
-    /// the characters to the finish before CharacterFinished is sent.
+    /// the characters to the finish before CharactersFinished is sent.
     /// </summary>
     void OnLevelResult(object data)
     {
         gameIsFinished = true;
         GoToFinishPoint(() =>
         {
-            EM.Trigger((int) Messages.CharacterFinished);
+            EM.Trigger((int) CharacterEventTypes.CharactersFinished);
         });
     }
 
@@ -276,7 +278,7 @@ public class LevelSetup : MonoBehaviour
 
     void StartClickToContinueScreen()
     {
-        EM.Trigger((int) Messages.OnTuorialStart);
+        EM.Trigger((int) EventTypes.TutorialStart);
         // Every level except LVL-01 shows the click-to-continue screen.
         if (LoadManager.CurrentLevel != "LVL-01")
         {

@@ -22,7 +22,7 @@ public class LocalizeTMPro : MonoBehaviour
     /// </summary>
     private void Awake()
     {
-        EM.StartListening(GameEvents.LanguageChanged, Localize);
+        EM.StartListening(EventTypes.LanguageChanged, Localize);
     }
 
     public void Localize()

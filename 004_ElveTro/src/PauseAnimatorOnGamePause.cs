@@ -1,5 +1,6 @@
 using UnityEngine;
 using ElveTro.Gameplay.LevelSystem;
+using ElveTro.Common.Times;
 
 /// <summary>
 /// Freezes the child Animator while the game is paused; win animations may bring it back to full
@@ -17,8 +18,8 @@ public class PauseAnimatorOnGamePause : MonoBehaviour
 		// events.
 		if (animator != null)
 		{
-			EM.StartListening(EventsData.ON_GAME_PAUSE, OnPause);
-			EM.StartListening(EventsData.ON_WIN_DIALOG, WinDialog);
+			EM.StartListening(TimeEvents.Pause, OnPause);
+			EM.StartListening(TimeEvents.WinDialog, WinDialog);
 		}
 	}
     
@@ -26,7 +27,7 @@ public class PauseAnimatorOnGamePause : MonoBehaviour
 	{
 		if (animator != null)
 		{
-			EM.StartListening(EventsData.ON_GAME_PAUSE, OnPause);
+			EM.StartListening(TimeEvents.Pause, OnPause);
 		}
 	}
 

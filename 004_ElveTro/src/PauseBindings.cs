@@ -1,5 +1,6 @@
 using ElveTro.Common.Bindings;
 using ElveTro.Gameplay.LevelSystem;
+using ElveTro.Common.Times;
 
 /// <summary>
 /// Passes the GUI pause event on as the gameplay pause event with the same payload.
@@ -8,6 +9,6 @@ public class PauseBindings : Binding
 {
 	public override void Bind()
 	{
-		EM.StartListening(EventsData.ON_GUI_GAME_PAUSE, (data) => { EM.Trigger(EventsData.ON_GAME_PAUSE, data); });
+		EM.StartListening(UIEventTypes.UIDialogVisibileChanged, (data) => { EM.Trigger(TimeEvents.Pause, data); });
 	}
 }

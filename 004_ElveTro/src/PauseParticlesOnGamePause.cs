@@ -1,5 +1,6 @@
 using UnityEngine;
 using ElveTro.Gameplay.LevelSystem;
+using ElveTro.Common.Times;
 
 public class PauseParticlesOnGamePause : MonoBehaviour {
 
@@ -12,7 +13,7 @@ public class PauseParticlesOnGamePause : MonoBehaviour {
 	{
 		if (GetComponent<ParticleSystem>() != null)
 		{
-			EM.StartListening(EventsData.ON_GAME_PAUSE, OnPause);
+			EM.StartListening(TimeEvents.Pause, OnPause);
 		}
 	}
 	
@@ -20,7 +21,7 @@ public class PauseParticlesOnGamePause : MonoBehaviour {
 	{
 		if (GetComponent<ParticleSystem>() != null)
 		{
-			EM.StartListening(EventsData.ON_GAME_PAUSE, OnPause);
+			EM.StartListening(TimeEvents.Pause, OnPause);
 		}
 	}
 

@@ -4,6 +4,7 @@ using UnityEngine;
 using ElveTro.Gameplay.ObjectBehaviourSystem;
 using ElveTro.Gameplay.ObjectSystem;
 using ElveTro.Gameplay.ObjectSystem.Mechanics;
+using ElveTro.Gameplay.ResourceSystem;
 
 /// <summary>
 /// Tells children when a missing resource is one that this exchange's special items could give.
@@ -13,7 +14,7 @@ public class PotionHighlightAsSource : ObjectBehaviour {
 	private List<ObjectResources> listOfGiveResources;
 	public override void OnStart()
 	{
-		EM.StartListening(ResourcesEvents.ON_MISSING_RESOURCES, OnMissingResourcesProcess);
+		EM.StartListening(ResourceEventTypes.MissingResources, OnMissingResourcesProcess);
 		listOfGiveResources = new List<ObjectResources>();
 		// SpecialList is a comma-separated list of object ids; unknown ids and objects without
 		// "Give Resources" are skipped.

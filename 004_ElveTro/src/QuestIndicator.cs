@@ -40,10 +40,10 @@ public class QuestIndicator : MonoBehaviour
                 questId = trigger.QuestId;
         }
             
-        EM.StartListening((int) Messages.OnQuestsUpdate, OnQuestsUpdate);
-        EM.StartListening((int) Messages.OnTaskPointerEnter, OnTaskPointerEnter);
-        EM.StartListening((int) Messages.OnTaskPointerExit, OnTaskPointerExit);
-        // Applies the current quest state straight away, because the first OnQuestsUpdate message
+        EM.StartListening((int) QuestEventTypes.QuestsUpdate, OnQuestsUpdate);
+        EM.StartListening((int) QuestEventTypes.QuestPointerEnter, OnTaskPointerEnter);
+        EM.StartListening((int) QuestEventTypes.QuestPointerExit, OnTaskPointerExit);
+        // Applies the current quest state straight away, because the first QuestsUpdate message
         // may already have gone out before this subscription.
         OnQuestsUpdate(QuestSystem.Quests);
         // The hint starts hidden whatever its scene state, since it shows only on pointer enter.
@@ -88,17 +88,17 @@ public class QuestIndicator : MonoBehaviour
     /// </summary>
     public void Hide()
     {
-        EM.StopListening((int) Messages.OnQuestsUpdate, OnQuestsUpdate);
-        EM.StopListening((int) Messages.OnTaskPointerEnter, OnTaskPointerEnter);
-        EM.StopListening((int) Messages.OnTaskPointerExit, OnTaskPointerExit);
+        EM.StopListening((int) QuestEventTypes.QuestsUpdate, OnQuestsUpdate);
+        EM.StopListening((int) QuestEventTypes.QuestPointerEnter, OnTaskPointerEnter);
+        EM.StopListening((int) QuestEventTypes.QuestPointerExit, OnTaskPointerExit);
         gameObject.SetActive(false);
     }
 
     public void Show()
     {
-        EM.StartListening((int) Messages.OnQuestsUpdate, OnQuestsUpdate);
-        EM.StartListening((int) Messages.OnTaskPointerEnter, OnTaskPointerEnter);
-        EM.StartListening((int) Messages.OnTaskPointerExit, OnTaskPointerExit);
+        EM.StartListening((int) QuestEventTypes.QuestsUpdate, OnQuestsUpdate);
+        EM.StartListening((int) QuestEventTypes.QuestPointerEnter, OnTaskPointerEnter);
+        EM.StartListening((int) QuestEventTypes.QuestPointerExit, OnTaskPointerExit);
         gameObject.SetActive(true);
     }
     

@@ -62,7 +62,7 @@ public class RadialExchange : InteractableMechanic, IUsingTimeMultiplier
     radialMenu = GetComponentInChildren<RadialMenuControl>(true);
     radialMenu.onClosed += () => { TooltipInfo.Deactivate(gameObject); };
 
-    EM.StartListening(GameEvents.UpdateRadialMenuScreenPos, data => 
+    EM.StartListening(ResourceEventTypes.Update, data => 
     {
       radialMenu?.UpdateData();
     });

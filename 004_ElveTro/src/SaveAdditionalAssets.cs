@@ -27,7 +27,7 @@ public class SaveAdditionalAssets : MonoBehaviour
     {
         // Result handler: data is true only when access was denied; other failures are logged and
         // reported as success.
-        EM.StartListening(GameEvents.AdditionalDataSaved, (data) =>
+        EM.StartListening(EventTypes.OnAdditionalSaved, (data) =>
         {
             bool error = (bool)data;
             messageDialog.CanClose = true;
@@ -176,7 +176,7 @@ public class SaveAdditionalAssets : MonoBehaviour
                 // success and failure alike.
                 UnityDispatcher.Register(() =>
                 {
-                    EM.Trigger(GameEvents.AdditionalDataSaved, accessError);
+                    EM.Trigger(EventTypes.OnAdditionalSaved, accessError);
                 });
             }
         }

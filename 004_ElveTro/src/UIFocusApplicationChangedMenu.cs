@@ -12,17 +12,17 @@ public class UIFocusApplicationChangedMenu : MonoBehaviour
     {
         if (!hasFocus)
         {
-            EM.Trigger(UIEvents.OutGameFocusOut);
+            EM.Trigger(EventTypes.AppFocusOff);
         }
         else 
         {
             if (!UIManager.GetController<MenuDialog>().isActiveAndEnabled)
             {
-                EM.Trigger(UIEvents.OutGameFocusIn);
+                EM.Trigger(EventTypes.AppFocusOn);
             }
             else
             {
-                EM.Trigger(GameEvents.PauseGameLogic);
+                EM.Trigger(EventTypes.AppFocusOnMusic);
             }
         }
     }

@@ -6,12 +6,13 @@ using ElveTro.Common.Bindings;
 using ElveTro.Common.Profile;
 using ElveTro.Gameplay;
 using ElveTro.Gameplay.LevelResultSystem;
+using ElveTro.Common.UserSettingsSystem;
 
 public class UnityAnalyticsEventBindings : Binding
 {
 	public override void Bind()
 	{
-		EM.StartListening(EventsID.launchLevel, () =>
+		EM.StartListening(EventTypes.StartLevel, () =>
 		{
 			var gameplayModel = ProfileManager.GetProfileData<GameplayProfileData>();
 			var currentLevel = LoadManager.CurrentLevel;
@@ -140,7 +141,7 @@ public class UnityAnalyticsEventBindings : Binding
 				}
 			}
 		});
-		EM.StartListening(EventsID.openDialog, (data) =>
+		EM.StartListening(UIEventTypes.OpenDialog, (data) =>
 		{
 			// The payload must be a string; any other type throws on this cast.
 			var dialogName = (string) data;
@@ -149,7 +150,7 @@ public class UnityAnalyticsEventBindings : Binding
 				dialogName = dialogName
 			});
 		});
-		EM.StartListening(EventsID.createNewProfile, (data) =>
+		EM.StartListening(ProfileEventTypes.ProfileCreated, (data) =>
 		{
 			// The payload must be a boxed int; any other type throws on this cast.
 			var amountProfile = (int) data;
@@ -159,7 +160,7 @@ public class UnityAnalyticsEventBindings : Binding
 			});
 		});
 
-		EM.StartListening(EventsID.changeSetting, () =>
+		EM.StartListening(UserSettingsEventTypes.Changed, () =>
 		{
 			var gameplayModeModel = ProfileManager.GetProfileData<GameplayProfileData>();
 			var audioProfileData = ProfileManager.GetProfileData<AudioProfileData>();
@@ -180,7 +181,7 @@ public class UnityAnalyticsEventBindings : Binding
 
 		// Level scenes are skipped here because level starts are reported by the launchLevel
 		// handler.
-		EM.StartListening(EventsID.loadScene, (data) =>
+		EM.StartListening(EventTypes.SceneLoaded, (data) =>
 		{
 			if (!((string)data).Contains("LVL"))
 			{

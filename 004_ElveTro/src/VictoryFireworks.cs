@@ -1,5 +1,6 @@
 using UnityEngine;
 using ElveTro.Gameplay.LevelResultSystem.UI;
+using ElveTro.Gameplay.LevelResultSystem;
 
 public class VictoryFireworks : MonoBehaviour
 {
@@ -10,7 +11,7 @@ public class VictoryFireworks : MonoBehaviour
     /// </summary>
     void Start()
     {
-        EM.StartListening((int) Messages.OnLevelResult, data =>
+        EM.StartListening((int) LevelResultEventTypes.LevelResult, data =>
         {
             obj.SetActive(true);
         });

@@ -7,7 +7,7 @@ using UnityEngine;
         
         private void Awake()
         {
-            EM.StartListening(EM.EVENT_UIDIALOG_VISIABLE_CHANGED, OnUIDialogVisibileChanged);
+            EM.StartListening(UIEventTypes.UIDialogVisibileChanged, OnUIDialogVisibileChanged);
             // The collider starts off and is turned on only by dialog visibility or by SetBlock.
             GetComponent<BoxCollider2D>().enabled = false;
         }

@@ -77,7 +77,7 @@ namespace ElveTro.Audio
 
 
             // Only drops the object-to-sound links; the sources keep playing.
-            EM.StartListening(EventsID.StopSpecialSounds, () => { objsToSounds.Clear(); });
+            EM.StartListening(EventTypes.StopSpecialSounds, () => { objsToSounds.Clear(); });
         }
 
         /// <summary>

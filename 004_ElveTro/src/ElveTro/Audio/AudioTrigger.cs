@@ -7,22 +7,22 @@ namespace ElveTro.Audio
         public void PlaySound(string sound)
         {
             // Forwards to the event manager by id, so a listener decides what plays.
-            EM.Trigger(EventsID.PlaySound, sound);
+            EM.Trigger(EventTypes.AudioTriggerPlaySound, sound);
         }
 
         public void PlaySpecialSoundLoop(string sound)
         {
-            EM.Trigger(EventsID.PlaySpecialSoundLoop, sound);
+            EM.Trigger(EventTypes.AudioTriggerPlaySpecialSoundLoop, sound);
         }
 
         public void PlaySpecialSoundNoLoop(string sound)
         {
-            EM.Trigger(EventsID.PlaySpecialSoundNoLoop, sound);
+            EM.Trigger(EventTypes.AudioTriggerPlaySpecialSoundNoLoop, sound);
         }
 
         public void StopSpecialSoundLoop(string sound)
         {
-            EM.Trigger(EventsID.StopSpecialSoundLoop, sound);
+            EM.Trigger(EventTypes.AudioTriggerStopSpecialSoundLoop, sound);
         }
     }
 }

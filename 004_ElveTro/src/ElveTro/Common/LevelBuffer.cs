@@ -9,7 +9,7 @@ namespace ElveTro.Common
 {
 	/// <summary>
 	/// Keeps the scene's IObject instances and the subset that are also IManager, rebuilt on every
-	/// scene load or ChangeScene event.
+	/// scene load or SceneLoaded event.
 	/// </summary>
 	public class LevelBuffer : SingleObjectInScene<LevelBuffer>
 	{
@@ -35,10 +35,10 @@ namespace ElveTro.Common
         protected override void OnAwake()
         {
             OnInitScene();
-            // Both a scene load and a ChangeScene event rebuild the lists, so objects added with
+            // Both a scene load and a SceneLoaded event rebuild the lists, so objects added with
             // RegisterObject are dropped at the next scene.
             SceneManager.sceneLoaded += (s, l) => OnInitScene();
-            EM.StartListening((int) EventCodes.ChangeScene, s => OnInitScene());
+            EM.StartListening((int) EventTypes.SceneLoaded, s => OnInitScene());
 		}
 
         private void OnInitScene()

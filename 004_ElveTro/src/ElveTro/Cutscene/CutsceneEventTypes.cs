@@ -6,5 +6,6 @@ namespace ElveTro.Cutscene
     public class CutsceneEventTypes
     {
         public const int Close = 81921;
+        public const int Finished = 81922;
     }
 }

@@ -67,9 +67,9 @@ namespace ElveTro.Minimap
         {
             // Showing the map only raises the comics pop-up event; the view itself is refreshed in
             // Start and after a purchase.
-            EM.StartListening(Ev.MINIMAP_NEW_SHOW, () => { EM.Trigger(Ev.COMICS_LOAD_POP_UP); });
-            EM.StartListening(Ev.MINIMAP_NEW_UPGRADE, OnOpenButton);
-            EM.StartListening(Ev.MINIMAP_CONNECT_FRAGMENT_LAST, OnLastPiece);
+            EM.StartListening(EventTypes.MinimapButtonClick, () => { EM.Trigger(EventTypes.ComicsLoadPopUp); });
+            EM.StartListening(EventTypes.MinimapButtonBuildupClick, OnOpenButton);
+            EM.StartListening(EventTypes.MinimapLastPiece, OnLastPiece);
 
             // The first draw passes false, so no arrow animation plays when the screen opens.
             UpdateView(false);

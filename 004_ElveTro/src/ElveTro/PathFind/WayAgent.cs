@@ -188,7 +188,7 @@ namespace ElveTro.PathFind
                         // node, positionIndex + 1 equals currentPath.Count.
                         if (currentPath[positionIndex + 1] is WaypointConnector)
                         {
-                            EM.Trigger(Ev.SOCIAL_REGISTER_EXIT);
+                            EM.Trigger(EventTypes.OnTeleportEnter);
                         }
                         positionIndex++;
 

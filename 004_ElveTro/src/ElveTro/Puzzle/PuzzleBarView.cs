@@ -48,8 +48,8 @@ namespace ElveTro.Puzzle
 
         void Awake()
         {
-            EM.StartListening(EventsIDs.LEVEL_COMPLETE, UpdatePuzzleBar);
-            EM.StartListening(EventsIDs.START_GAME, OnDisable);
+            EM.StartListening(EventTypes.UpdatePuzzleBar, UpdatePuzzleBar);
+            EM.StartListening(EventTypes.StartLevel, OnDisable);
             if (_instance == null)
                 _instance = this;
         }
@@ -72,7 +72,7 @@ namespace ElveTro.Puzzle
 
 
         /// <summary>
-        /// Also runs on START_GAME: it cancels the slide and resets the panels and item views.
+        /// Also runs on StartLevel: it cancels the slide and resets the panels and item views.
         /// </summary>
         void OnDisable()
         {
@@ -97,7 +97,7 @@ namespace ElveTro.Puzzle
         }
 
         /// <summary>
-        /// Handles LEVEL_COMPLETE; the event data must be the level name as a string.
+        /// Handles UpdatePuzzleBar; the event data must be the level name as a string.
         /// </summary>
         void UpdatePuzzleBar(object data)
         {
@@ -225,7 +225,7 @@ namespace ElveTro.Puzzle
 
                 puzzleProgress.collectPieces.Add(pieceIndex);
                 ProfileManager.Save();
-                EM.Trigger(EventsIDs.PUZZLE_ADDED_TO_BAR);
+                EM.Trigger(EventTypes.PuzzleCollectedEntirePiece);
 
             }
         }

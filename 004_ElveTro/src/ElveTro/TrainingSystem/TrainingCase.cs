@@ -104,7 +104,7 @@ namespace ElveTro.TrainingSystem
             // Subscriptions are added on every enable and never removed in this class, so
             // re-enabling adds further listeners.
             startAction.Invoke();
-            EM.StartListening(GameEvents.LanguageChanged, OnLanguageChanged);
+            EM.StartListening(EventTypes.LanguageChanged, OnLanguageChanged);
 
             if (delayToDisable != 0)
             {
@@ -126,7 +126,7 @@ namespace ElveTro.TrainingSystem
                 UIManager.RegisterActiveUI(true);
             }
 
-            EM.StartListening(GameEvents.OpenButtonHint, OnOpenButton);
+            EM.StartListening(EventTypes.MinimapButtonClick, OnOpenButton);
         }
 
         private void OnDisable()

@@ -17,7 +17,7 @@ namespace ElveTro.TrainingSystem
         // Use this for initialization
         private void Start()
         {
-            EM.StartListening(TutorialEvents.SlideDone, OnSlideDone);
+            EM.StartListening(EventTypes.AfterSlideTraining, OnSlideDone);
         }
 
         private void OnSlideDone(object data)

@@ -40,7 +40,7 @@ namespace ElveTro.TrainingSystem
 
         public void DisableHintsButton()
         {
-            EM.Trigger(GameEvents.DisableHintButton);
+            EM.Trigger(EventTypes.DisableHintsButton);
         }
         #endregion
     }

@@ -10,7 +10,7 @@ namespace ElveTro.TrainingSystem
             var trainingCase = GetComponentInParent<TrainingCase>();
 
             TrainingSystem.CloseTraining(trainingCase.TrainingId);
-            EM.Trigger(UIEvents.GameMenuClick);
+            EM.Trigger(EventTypes.ConfirmMenuClick);
             // Follow-up actions run here for all hint types, before the hint is deactivated,
             // unlike Close, which skips them for puzzle and comics hints.
             trainingCase.afterAction.Invoke();

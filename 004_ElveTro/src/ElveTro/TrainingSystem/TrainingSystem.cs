@@ -75,15 +75,15 @@ namespace ElveTro.TrainingSystem
             // events and static calls.
             this.enabled = false;
 
-            EM.StartListening(EventsIDs.LEVEL_LOADED, OnLevelLoaded);
+            EM.StartListening(EventTypes.LevelLoaded, OnLevelLoaded);
 
-            EM.StartListening(EventsIDs.START_GAME, () =>
+            EM.StartListening(EventTypes.StartLevel, () =>
             {
                 // Once a game has started, training is not allowed for this level.
                 LevelSupportTraining = false; //если была запущена игра, запрет на обучение
             });
 
-            EM.StartListening(EventsIDs.LEVEL_COMPLEXITY_TRAINING, ShowComplexityTraining);
+            EM.StartListening(EventTypes.ShowComplexityTraining, ShowComplexityTraining);
         }
 
         /// <summary>
@@ -161,7 +161,7 @@ namespace ElveTro.TrainingSystem
             var commonSettings = ProfileManager.GetProfileData<CommonSettings>();
             if (!commonSettings.hints)
             {
-                EM.Trigger(EventsIDs.DEACTIVATION_REQUEST);
+                EM.Trigger(EventTypes.CloseTraining);
                 return;
             }
             var c = cases.Find(x => x.TrainingId == id);
@@ -239,7 +239,7 @@ namespace ElveTro.TrainingSystem
                 used.Add(id);
                 currentTrainingId = id;
 
-                EM.Trigger(EventsIDs.ACTIVATION_REQUEST);
+                EM.Trigger(EventTypes.BeforeTraining);
 
                 canContinue = false;
                 isTraining = true;
@@ -291,7 +291,7 @@ namespace ElveTro.TrainingSystem
                 if (!(currentCase is TrainingUICase)) cases.Remove(currentCase);
             }
 
-            EM.Trigger(EventsIDs.DEACTIVATION_REQUEST);
+            EM.Trigger(EventTypes.CloseTraining);
         }
 
         void SetContinue()

@@ -59,7 +59,7 @@ namespace ElveTro.UI
             if (UIManager.IsBlockedOnMap) return;
             if (mouseStartPos == Input.mousePosition)
             {
-                EM.Trigger(GameEvents.OnSelectLevelSprite);
+                EM.Trigger(EventTypes.CutsceneIconClick);
                 CutsceneSystem.ShowOnMap(cutsceneKey, true, true);
             }
         }

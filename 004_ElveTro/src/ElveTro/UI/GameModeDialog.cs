@@ -24,7 +24,7 @@ namespace ElveTro.UI
         {
             base.Start();
             okBtn.onClick.AddListener(() => {
-                EM.Trigger(GameEvents.OnClickButton);
+                EM.Trigger(EventTypes.ButtonClick);
                 Close();
             });
 
@@ -34,7 +34,7 @@ namespace ElveTro.UI
                 // value of i.
                 int idx = i;
                 modeBtns[i].onClick.AddListener(() => {
-                    EM.Trigger(GameEvents.OnClickButton);
+                    EM.Trigger(EventTypes.ButtonClick);
                     SetMode(idx);
                 });                
             }
@@ -82,10 +82,10 @@ namespace ElveTro.UI
 
         private void SetMode(int index)
         {
-            // Changes the profile data in place; listeners of OnComplexityUpdated react to the new
+            // Changes the profile data in place; listeners of GameModeChanged react to the new
             // value.
             ProfileManager.GetProfileData<GameplayProfileData>().levelComplexity = (LevelComplexity)index;            
-            EM.Trigger(GameEvents.OnComplexityUpdated);
+            EM.Trigger(EventTypes.GameModeChanged);
             UpdateData();
         }
 

@@ -230,7 +230,7 @@ namespace ElveTro.UI
             if (mouseStartPos == Input.mousePosition)
             {
                 if (UIManager.IsUIDialogVisible) return;
-                EM.Trigger(GameEvents.OnClickButton);
+                EM.Trigger(EventTypes.ButtonClick);
                 var levelSettings = SGContainer.Get<LevelSettings>();
                 var data = levelSettings.LevelDatas.Find(x => x.key == levelKey);
                 if (data.image2 != null)

@@ -19,8 +19,8 @@ namespace ElveTro.UI
         private void Start()
         {            
             UpdateLevelData();            
-            EM.Trigger(GameEvents.OnMapCanvasLoaded);
-            EM.Trigger(GameEvents.OnEnableDirectorySignals);
+            EM.Trigger(EventTypes.OnMapSceneLoaded);
+            EM.Trigger(EventTypes.RefreshMapButton);
             
         }
 

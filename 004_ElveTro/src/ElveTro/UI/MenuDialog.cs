@@ -23,22 +23,22 @@ namespace ElveTro.UI
         {
             help.onClick.AddListener(() =>
             {
-                EM.Trigger(GameEvents.OnClickButton);
+                EM.Trigger(EventTypes.ButtonClick);
                 // Closes the menu before opening the other dialog so only one is shown.
                 Close();
                 UIManager.GetController<DirectoryDialog>().Show();
             });
             options.onClick.AddListener(() =>
             {
-                EM.Trigger(GameEvents.OnClickButton);
+                EM.Trigger(EventTypes.ButtonClick);
                 Close();
                 UIManager.GetController<OptionsDialog>().Show();
             });
 
             restart.onClick.AddListener(() =>
             {
-                EM.Trigger(GameEvents.OnSelectResetSprite);
-                EM.Trigger(GameEvents.OnClickButton);
+                EM.Trigger(EventTypes.SelectResetSprite);
+                EM.Trigger(EventTypes.ButtonClick);
                 // The menu is passed as parent to the question. Both answers close the menu; yes
                 // first reloads the current level.
                 MessageBox.ShowYesNo(string.Format(Localization.Get("RESTART_QUESTION"), new object[] { }), () => {
@@ -51,8 +51,8 @@ namespace ElveTro.UI
 
             map.onClick.AddListener(() =>
             {
-                EM.Trigger(GameEvents.OnClickButton);
-                EM.Trigger(GameEvents.OnSelectMainMenuSprite);
+                EM.Trigger(EventTypes.ButtonClick);
+                EM.Trigger(EventTypes.SelectMainMenuSprite);
                 MessageBox.ShowYesNo(string.Format(Localization.Get("MAP_QUESTION"), new object[] { }), () => {
                     // Starts loading the map, then closes the menu.
                     LoadManager.Load("MapFromMenu");                    
@@ -64,7 +64,7 @@ namespace ElveTro.UI
 
             exit.onClick.AddListener(() =>
             {
-                EM.Trigger(GameEvents.OnClickButton);
+                EM.Trigger(EventTypes.ButtonClick);
                 MessageBox.ShowYesNo(string.Format(Localization.Get("EXIT_QUESTION"), new object[] { }), () => {
                     LoadManager.Load("MainMenu");
                     Close();
@@ -75,17 +75,17 @@ namespace ElveTro.UI
         }
 
         /// <summary>
-        /// Paired with OnDisable so every OnMenuOpen is followed by OnMenuClose, however the menu
+        /// Paired with OnDisable so every PauseSounds is followed by UnPauseSounds, however the menu
         /// gets hidden.
         /// </summary>
         protected override void OnEnable()
         {
             base.OnEnable();
-            EM.Trigger(GameEvents.OnMenuOpen);
+            EM.Trigger(EventTypes.PauseSounds);
         }
         protected void OnDisable()
         {
-            EM.Trigger(GameEvents.OnMenuClose);
+            EM.Trigger(EventTypes.UnPauseSounds);
         }
 
 

@@ -35,7 +35,7 @@ namespace ElveTro.UI
         public override void Close()
         {
             base.Close();
-            EM.Trigger(GameEvents.OnClickButton);
+            EM.Trigger(EventTypes.ButtonClick);
             _onClose?.Invoke();
         }
 

@@ -27,7 +27,7 @@ namespace ElveTro.UI
 
         void OnYes()
         {
-            EM.Trigger(GameEvents.OnClickButton);
+            EM.Trigger(EventTypes.ButtonClick);
             // Clears the no callback first, so the Close below does not also run it after yes.
             _noAction = null;
             _yesAction?.Invoke();            
@@ -36,7 +36,7 @@ namespace ElveTro.UI
 
         void OnNo()
         {
-            EM.Trigger(GameEvents.OnClickCancelButton);
+            EM.Trigger(EventTypes.ButtonBackClick);
             Close();
         }
 

@@ -61,7 +61,7 @@ namespace ElveTro.UI
             if (mouseStartPos == Input.mousePosition)
             {
                 onClick.Invoke();
-                EM.Trigger(GameEvents.OnClickOpenCloseMinimapButton);
+                EM.Trigger(EventTypes.MinimapButtonBuildupClick);
             }
         }
     }

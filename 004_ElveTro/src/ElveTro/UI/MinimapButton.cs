@@ -55,7 +55,7 @@ namespace ElveTro.UI
             if (UIManager.IsBlockedOnMap) return;
             if (mouseStartPos == Input.mousePosition)
             {
-                EM.Trigger(GameEvents.OnClickMenuButton);
+                EM.Trigger(EventTypes.MinimapButtonClick);
             }
         }
     }

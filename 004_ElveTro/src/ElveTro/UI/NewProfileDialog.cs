@@ -45,7 +45,7 @@ namespace ElveTro.UI
         void OnOK()
         {
             isError = false;
-            EM.Trigger(GameEvents.OnClickButton);
+            EM.Trigger(EventTypes.ButtonClick);
             try
             {
                 ProfileManager.CreateNewProfile(profileName.text);
@@ -53,7 +53,7 @@ namespace ElveTro.UI
                 // Starts the complexity tutorial only when the name list is empty right after
                 // creating a profile and that tutorial is unfinished.
                 if (lenght == 0 && !ProfileManager.GetMainData<TrainingMainData>().complexityTrainingCompleted) {
-                    EM.Trigger(GameEvents.OnStartComplexityTraining);
+                    EM.Trigger(EventTypes.ShowComplexityTraining);
                 }
                 // Opens the mode dialog with this one as parent before this closes.
                 gameModeDialog.Show(this);

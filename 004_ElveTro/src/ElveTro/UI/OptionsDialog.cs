@@ -8,6 +8,7 @@ using ElveTro.Gameplay.QuestSystem;
 using ElveTro.Common.UI;
 using SYROVIO.Container;
 using UCLocalizationSystem;
+using ElveTro.Common.UserSettingsSystem;
 
 namespace ElveTro.UI
 {
@@ -118,7 +119,7 @@ namespace ElveTro.UI
 
         void OnSave()
         {
-            EM.Trigger(MessageID.eUCButtonThrow);
+            EM.Trigger(EventTypes.ButtonClick);
             CommonSettings commonSettings = ProfileManager.GetProfileData<CommonSettings>();
             QualityProfileData qualityProfileData = ProfileManager.GetProfileData<QualityProfileData>();
             AudioProfileData audioProfileData = ProfileManager.GetProfileData<AudioProfileData>();
@@ -147,10 +148,10 @@ namespace ElveTro.UI
                     commonSettings.fullScreen = fullScreen.isOn;
                     qualityProfileData.isLowQuality = optimization.isOn;
                     ResolutionControl.UpdateResolution();
-                    EM.Trigger(MessageID.eResolutionUpdated);
+                    EM.Trigger(EventTypes.UpdateResolution);
                 }
 
-                EM.Trigger(MessageID.eAudioSettingsChange);
+                EM.Trigger(UserSettingsEventTypes.Changed);
 
                 if (languageDropdown != null)
                 {
@@ -161,8 +162,8 @@ namespace ElveTro.UI
                     {
                         LocalizeObserver.SetLanguage(commonSettings.language);
                         WindowsTitleNameControl.UpdateTitle();
-                        EM.Trigger(MessageID.eLanguageChange);
-                        EM.Trigger(MessageID.eUpdateQuestData, QuestSystem.Quests);
+                        EM.Trigger(EventTypes.LanguageChanged);
+                        EM.Trigger(QuestEventTypes.QuestsUpdate, QuestSystem.Quests);
                     }
                 }
 
@@ -174,7 +175,7 @@ namespace ElveTro.UI
 
         public void PlaySwitchSound()
         {
-            EM.Trigger(MessageID.eSwitchModel);
+            EM.Trigger(EventTypes.SwitchClick);
         }
 
         void ProfileSave()
@@ -188,7 +189,7 @@ namespace ElveTro.UI
 
         void OnCredits()
         {
-            EM.Trigger(MessageID.eUCButtonThrow);
+            EM.Trigger(EventTypes.ButtonClick);
             Close();
             UIManager.GetController<CreditsDialog>().Show(null);
         }

@@ -40,7 +40,7 @@ namespace ElveTro.UI
             base.Start();
             // Subscribes a lambda; OnDisable passes a new lambda, a different delegate instance
             // from this one.
-            EM.StartListening(MessageID.eModelChange, (() => SetEnabledButtons(true, true)));
+            EM.StartListening(ProfileEventTypes.ProfileChanged, (() => SetEnabledButtons(true, true)));
             for (int i = 0; i < setProfileBtn.Length; i++)
             {
                 // Copy of the loop index so each button's listener reads its own label, not the
@@ -64,7 +64,7 @@ namespace ElveTro.UI
 
         protected void OnDisable()
         {
-            EM.StopListening(MessageID.eModelChange, (() => SetEnabledButtons(true, true)));
+            EM.StopListening(ProfileEventTypes.ProfileChanged, (() => SetEnabledButtons(true, true)));
         }
 
         void OnUpdateData()
@@ -162,7 +162,7 @@ namespace ElveTro.UI
             // Stores the outgoing profile's quality flag in main data before switching profiles.
             mainQuality.previousQuality = quality.isLowQuality;
 
-            EM.Trigger(MessageID.eUCButtonThrow);
+            EM.Trigger(EventTypes.ButtonClick);
             ProfileManager.SetProfile(profileName);
 
             OnUpdateData();
@@ -170,7 +170,7 @@ namespace ElveTro.UI
 
         void OnDelete()
         {
-            EM.Trigger(MessageID.eUCButtonThrow);
+            EM.Trigger(EventTypes.ButtonClick);
             // Locked until the player answers the yes/no prompt; both callbacks re-enable the
             // buttons.
             CanClose = false;
@@ -188,7 +188,7 @@ namespace ElveTro.UI
                     catch (ProfilesNotFoundException)
                     {
                         setProfileTxt[0].text = "...";
-                        EM.Trigger(MessageID.eProfileNotFound);
+                        EM.Trigger(EventTypes.LastProfileDeleted);
                         SetEnabledButtons(false);
                         newProfileDialog.CanClose = false;
                         newProfileDialog.Show(this);
@@ -205,7 +205,7 @@ namespace ElveTro.UI
         }
         void OnNewProfile()
         {
-            EM.Trigger(MessageID.eUCButtonThrow);
+            EM.Trigger(EventTypes.ButtonClick);
             newProfileDialog.Show(this);
             Close();
             // Close runs before CanClose is cleared, so the close itself is not blocked.

@@ -70,7 +70,7 @@ namespace ElveTro.UI
 		private void Start()
 		{
 			blinked = false;
-			EM.StartListening(GameplayEvents.UI__RESOURCE__START_BLINK_REMOVED, UpdateData);
+			EM.StartListening(ResourceEventTypes.Update, UpdateData);
 		}
 
 		private void PrepareTooltipData(Data data)
@@ -195,7 +195,7 @@ namespace ElveTro.UI
                     // The blink event fires once per shown tooltip, not on every resource update.
                     if (!blinked)
                     {
-                        EM.Trigger(GameplayEvents.UI__RESOURCE__START_BLINK, rss);
+                        EM.Trigger(ResourceEventTypes.MissingResources, rss);
                         blinked = true;
                     }
                 }

@@ -37,7 +37,7 @@ namespace ElveTro.UI
 		{
 			left.onClick.AddListener(() =>
 			{
-				EM.Trigger(ProfileEvents.TOP_RECORDS_DIALOG__ARROW_LEFT);
+				EM.Trigger(EventTypes.ButtonBackClick);
 				// Arrows wrap around: left from 0 goes to maxLevelCount, right from maxLevelCount
 				// goes back to 0.
 				if (currentCategory - 1 >= 0)
@@ -52,7 +52,7 @@ namespace ElveTro.UI
 			});
 			right.onClick.AddListener(() =>
 			{
-				EM.Trigger(ProfileEvents.TOP_RECORDS_DIALOG__ARROW_RIGHT);
+				EM.Trigger(EventTypes.ButtonNextClick);
 				if (currentCategory + 1 <= maxLevelCount)
 				{
 					++currentCategory;

@@ -17,8 +17,8 @@ namespace ElveTro.Common.Events
     [SerializeField] UnityEvent actions2_CEOnly;
     void Awake()
     {
-      EM.StartListening(EventTypes.Object_Lisneter_PRESSED, OnTriggered);
-      EM.StartListening(EventTypes.Object_Lisneter_PRESSED2, OnTriggered2);
+      EM.StartListening(EventTypes.EventObjectTrigger, OnTriggered);
+      EM.StartListening(EventTypes.EventObjectTrigger2, OnTriggered2);
     }
 
     public void OnTriggered(object data)

@@ -8,12 +8,12 @@ namespace ElveTro.Common.Events
 
     public void Trigger()
     {
-      EM.Trigger(EventTypes.Object_Lisneter_PRESSED, triggerId);
+      EM.Trigger(EventTypes.EventObjectTrigger, triggerId);
     }
 
     public void Trigger2()
     {
-      EM.Trigger(EventTypes.Object_Lisneter_PRESSED2, triggerId);
+      EM.Trigger(EventTypes.EventObjectTrigger2, triggerId);
     }
   }
 }

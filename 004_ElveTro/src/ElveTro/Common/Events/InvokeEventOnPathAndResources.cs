@@ -18,7 +18,7 @@ namespace ElveTro.Common.Events
     public void Awake()
     {
       indicator = linkedObject.GetComponent<SelectionIndicator>();
-      EM.StartListening(EventTypes.LocalResourcesChangedEvent, Invoke);
+      EM.StartListening(EventTypes.ObjectChosen, Invoke);
     }
 
     public void Invoke()

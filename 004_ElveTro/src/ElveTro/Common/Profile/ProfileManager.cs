@@ -181,8 +181,8 @@ namespace ElveTro.Common.Profile
         Save();
 
         int count = GetProfileNames().Length;
-        EM.Trigger(EventTypes.ProfilesCountTriggerChanged, count);
-        EM.Trigger(EventTypes.SelectedProfileChangedEvent);
+        EM.Trigger(ProfileEventTypes.ProfileCreated, count);
+        EM.Trigger(ProfileEventTypes.ProfileChanged);
       }
     }
 
@@ -195,7 +195,7 @@ namespace ElveTro.Common.Profile
     {
       Load(profileName);
       PlayerPrefs.SetString("SELECTED_PROFILE", profileName);
-      EM.Trigger(EventTypes.SelectedProfileChangedEvent);
+      EM.Trigger(ProfileEventTypes.ProfileChanged);
     }
 
     public static void RemoveProfile()

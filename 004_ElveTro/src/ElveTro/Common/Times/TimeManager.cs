@@ -24,7 +24,7 @@ namespace ElveTro.Common.Times
 		/// </summary>
 		protected override void OnAwake()
 		{
-            EM.StartListening(EventKey.OnPauseChanged, OnPauseChanged);
+            EM.StartListening(TimeEvents.Pause, OnPauseChanged);
             
 			SceneManager.sceneUnloaded += (s) =>
             {

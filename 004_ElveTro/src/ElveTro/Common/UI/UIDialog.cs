@@ -61,7 +61,7 @@ namespace ElveTro.Common.UI
 				{
 					if (playDefaultCloseSound)
 					{
-						EM.Trigger((int)EventCodes.PlaySoundClose);
+						EM.Trigger((int)EventTypes.CloseClick);
 					}
 					
 					Close();
@@ -101,7 +101,7 @@ namespace ElveTro.Common.UI
 				}
 			}
 			
-			EM.Trigger((int)EventCodes.OpenDialogWindow, DialogId);
+			EM.Trigger((int)UIEventTypes.OpenDialog, DialogId);
 		}
 
 		protected virtual void OnClosed()

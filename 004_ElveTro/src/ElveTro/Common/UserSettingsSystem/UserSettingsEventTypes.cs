@@ -7,5 +7,6 @@ namespace ElveTro.Common.UserSettingsSystem
 	{
 		public const int Changed = 0x31001;
 		public const int Apply = 0x31002;
+		public const int Reset = 0x31003;
 	}
 }

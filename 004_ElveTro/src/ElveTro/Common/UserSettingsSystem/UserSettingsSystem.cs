@@ -15,8 +15,8 @@ namespace ElveTro.Common.UserSettingsSystem
 	{
 		private void Awake()
 		{
-			EM.StartListening((int) EventCodes.Reset, ApplyUserSetting);
-			EM.StartListening((int)EventCodes.OnProfileLoaded, ApplyUserSetting);
+			EM.StartListening((int) UserSettingsEventTypes.Reset, ApplyUserSetting);
+			EM.StartListening((int)ProfileEventTypes.ProfileChanged, ApplyUserSetting);
 		}
 
 		private void Start()
@@ -61,7 +61,7 @@ namespace ElveTro.Common.UserSettingsSystem
 				if (graphicsSettings.isLowQuality != isLowQuality || Screen.fullScreen != commonSettings.fullScreen)
 				{
 					ResolutionControl.UpdateResolution();
-					EM.Trigger((int) EventCodes.OnQualityChanged);
+					EM.Trigger((int) EventTypes.UpdateResolution);
 				}
 
 				var musicSettings = ProfileManager.GetProfileData<AudioProfileData>();
@@ -75,7 +75,7 @@ namespace ElveTro.Common.UserSettingsSystem
 
 				LocalizeObserver.SetLanguage(commonSettings.language);
 
-				EM.Trigger((int) EventCodes.ProfileSettingApplied);
+				EM.Trigger((int) UserSettingsEventTypes.Apply);
 			}
 			else
 			{

@@ -10,6 +10,7 @@ using ElveTro.Gameplay.MagicSystem;
 using ElveTro.Gameplay.MagicSystem.Profile;
 using ElveTro.Gameplay.ObjectSystem;
 using ElveTro.Puzzle;
+using ElveTro.Gameplay.ObjectSystem.Mechanics;
 
 namespace ElveTro.Gameplay.AchievementSystem
 {
@@ -41,37 +42,37 @@ namespace ElveTro.Gameplay.AchievementSystem
 		#region Startup
 		private void Awake()
 		{
-			EM.StartListening(EventKeys.START_LEVEL, OnStartLevel);
-			EM.StartListening(EventKeys.END_OBJECT_USING, OnObjectEndUsing);
-			EM.StartListening(EventKeys.LEVEL_RESULT, OnLevelResult);
+			EM.StartListening(EventTypes.StartLevel, OnStartLevel);
+			EM.StartListening(InteractableMechanicEventTypes.EndUsing, OnObjectEndUsing);
+			EM.StartListening(LevelResultEventTypes.LevelResult, OnLevelResult);
 
-			EM.StartListening(EventKeys.START_MAGIC_USING, OnMagicStartUsing);
-			EM.StartListening(EventKeys.END_MAGIC_USING, OnMagicEndUsing);
+			EM.StartListening(MagicEventTypes.StartUsing, OnMagicStartUsing);
+			EM.StartListening(MagicEventTypes.EndUsing, OnMagicEndUsing);
 
-			EM.StartListening(EventKeys.PUZZLE_COLLECTED, OnPuzzleCollected);
-			EM.StartListening(EventKeys.PUZZLE_COLLECTED_ENTIRE_PIECE, OnPuzzleCollectedEntirePiece);
+			EM.StartListening(EventTypes.PuzzleCollected, OnPuzzleCollected);
+			EM.StartListening(EventTypes.PuzzleCollectedEntirePiece, OnPuzzleCollectedEntirePiece);
 
-			EM.StartListening(EventKeys.ACTION_QUEUE_UPDATE, OnActionQueueUpdate);
-			EM.StartListening(EventKeys.START_MAGIC_USING_BY_INVOKER, OnMagicStartUsingByInvoker);
-			EM.StartListening(EventKeys.END_MAGIC_USING_BY_INVOKER, OnMagicEndUsingByInvoker);
+			EM.StartListening(EventTypes.ActionQueueUpdate, OnActionQueueUpdate);
+			EM.StartListening(MagicEventTypes.StartUsingByInvoker, OnMagicStartUsingByInvoker);
+			EM.StartListening(MagicEventTypes.EndUsingByInvoker, OnMagicEndUsingByInvoker);
 		}
 
 
 		private void OnDestroy()
 		{
-			EM.StopListening(EventKeys.START_LEVEL, OnStartLevel);
-			EM.StopListening(EventKeys.END_OBJECT_USING, OnObjectEndUsing);
-			EM.StopListening(EventKeys.LEVEL_RESULT, OnLevelResult);
+			EM.StopListening(EventTypes.StartLevel, OnStartLevel);
+			EM.StopListening(InteractableMechanicEventTypes.EndUsing, OnObjectEndUsing);
+			EM.StopListening(LevelResultEventTypes.LevelResult, OnLevelResult);
 
-			EM.StopListening(EventKeys.START_MAGIC_USING, OnMagicStartUsing);
-			EM.StopListening(EventKeys.END_MAGIC_USING, OnMagicEndUsing);
+			EM.StopListening(MagicEventTypes.StartUsing, OnMagicStartUsing);
+			EM.StopListening(MagicEventTypes.EndUsing, OnMagicEndUsing);
 
-			EM.StopListening(EventKeys.PUZZLE_COLLECTED, OnPuzzleCollected);
-			EM.StopListening(EventKeys.PUZZLE_COLLECTED_ENTIRE_PIECE, OnPuzzleCollectedEntirePiece);
+			EM.StopListening(EventTypes.PuzzleCollected, OnPuzzleCollected);
+			EM.StopListening(EventTypes.PuzzleCollectedEntirePiece, OnPuzzleCollectedEntirePiece);
 
-			EM.StopListening(EventKeys.ACTION_QUEUE_UPDATE, OnActionQueueUpdate);
-			EM.StopListening(EventKeys.START_MAGIC_USING_BY_INVOKER, OnMagicStartUsingByInvoker);
-			EM.StopListening(EventKeys.END_MAGIC_USING_BY_INVOKER, OnMagicEndUsingByInvoker);
+			EM.StopListening(EventTypes.ActionQueueUpdate, OnActionQueueUpdate);
+			EM.StopListening(MagicEventTypes.StartUsingByInvoker, OnMagicStartUsingByInvoker);
+			EM.StopListening(MagicEventTypes.EndUsingByInvoker, OnMagicEndUsingByInvoker);
 		}
 
 
@@ -103,7 +104,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 
 		/// <summary>
 		/// Awards an in-level achievement once. It records the index for the level result and
-		/// queues the pop-up through SHOW_NEW_ACHIEVEMENT. A repeated index does nothing.
+		/// queues the pop-up through NewAchievement. A repeated index does nothing.
 		/// </summary>
 		void GiveAchievments(int index)
 		{
@@ -111,7 +112,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 			if (achievementsStatistics.collected.Contains(index))
 				return;
 
-			// Created lazily and never cleared here, so the list sent with END_LEVEL keeps growing
+			// Created lazily and never cleared here, so the AchievementLevelResult list keeps growing
 			// over the session.
 			if (achievementsInLevel == null)
 				achievementsInLevel = new List<int>();
@@ -119,7 +120,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 			achievementsInLevel.Add(index);
 			achievementsStatistics.collected.Add(index);
 
-			EM.Trigger(EventKeys.SHOW_NEW_ACHIEVEMENT, index);
+			EM.Trigger(AchievementEventTypes.NewAchievement, index);
 		}
 
 		
@@ -198,10 +199,10 @@ namespace ElveTro.Gameplay.AchievementSystem
 				}
 			}
 
-			// The level's achievement checks must run before END_LEVEL is triggered, so that it
-			// carries their indices.
+			// The level's achievement checks must run before AchievementLevelResult is triggered, so
+			// that it carries their indices.
 			OnEndLevel();
-			EM.Trigger(EventKeys.END_LEVEL, achievementsInLevel);
+			EM.Trigger(AchievementEventTypes.AchievementLevelResult, achievementsInLevel);
 		}
 		#endregion
 

@@ -20,11 +20,11 @@ namespace ElveTro.Gameplay.DebuffSystem
         {
             DebuffData data = SGContainer.Get<DebuffSettings>().Get(debuffId);
             processor = DebuffProcessorFactory.GetProcessor(data);
-            EM.Trigger((int)Events.ApplyDebuff, processor);
+            EM.Trigger((int)ProcessorEventTypes.AddProcessor, processor);
             // A time of zero keeps the debuff active until Deactivate is called.
             if( time != 0) TimeManager.PutTimeAction(time, Deactivate);
             // The production debuff also toggles the HUD icon through separate events.
-            if ( debuffId == "DebuffSpeedDownProduction" ) EM.Trigger((int)Events.ProductionSpeedDown);
+            if ( debuffId == "DebuffSpeedDownProduction" ) EM.Trigger((int)EventTypes.SpeedDownIconOn);
         }
 
         public void Deactivate()
@@ -32,8 +32,8 @@ namespace ElveTro.Gameplay.DebuffSystem
             // Does nothing unless Activate ran first.
             if (processor != null)
             {
-                EM.Trigger((int)Events.EndDebuff, processor);
-                if ( debuffId == "DebuffSpeedDownProduction" ) EM.Trigger((int)Events.ProductionSpeedUp);
+                EM.Trigger((int)ProcessorEventTypes.RemoveProcessor, processor);
+                if ( debuffId == "DebuffSpeedDownProduction" ) EM.Trigger((int)EventTypes.SpeedDownIconOff);
             }
         }
     }

@@ -4,7 +4,7 @@ using ElveTro.Common;
 namespace ElveTro.Gameplay.DebuffSystem
 {
     /// <summary>
-    /// Shows the production debuff icon between the ProductionSpeedDown and ProductionSpeedUp
+    /// Shows the production debuff icon between the SpeedDownIconOn and SpeedDownIconOff
     /// events.
     /// </summary>
     public class SpeedDownProductionIcon : MonoBehaviour
@@ -12,8 +12,8 @@ namespace ElveTro.Gameplay.DebuffSystem
         public GameObject debuffIcon;
         void Awake()
         {
-            EM.StartListening((int)Events.ProductionSpeedDown, this.Show);
-            EM.StartListening((int)Events.ProductionSpeedUp, this.Hide);
+            EM.StartListening((int)EventTypes.SpeedDownIconOn, this.Show);
+            EM.StartListening((int)EventTypes.SpeedDownIconOff, this.Hide);
         }
 
         public void Show()

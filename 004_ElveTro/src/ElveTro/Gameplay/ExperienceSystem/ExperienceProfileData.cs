@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using ElveTro.Common.Profile;
-using Events = ElveTro.Common.Events;
 
 namespace ElveTro.Gameplay.ExperienceSystem
 {
@@ -29,14 +28,14 @@ namespace ElveTro.Gameplay.ExperienceSystem
         public ExperienceProfileData()
         {
             // Subscribes in the constructor, so every instance listens for level loads.
-            EM.StartListening((int) Events.LevelLoaded, OnLevelLoaded);
+            EM.StartListening((int) EventTypes.LevelLoaded, OnLevelLoaded);
         }
 
         /// <summary>
         /// Restores the stored best result for the new level, or leaves the previous value when the
         /// list is empty.
         /// </summary>
-        private void OnLevelLoaded()
+        private void OnLevelLoaded(object data)
         {
             string levelKey = LoadManager.CurrentLevel;
 

@@ -5,7 +5,7 @@ using ElveTro.Gameplay.LevelResultSystem;
 using ElveTro.Gameplay.ObjectSystem;
 using ElveTro.Gameplay.ProcessorSystem;
 using ElveTro.Gameplay.ResourceSystem;
-using Events = ElveTro.Common.Events;
+using ElveTro.Gameplay.ObjectSystem.Mechanics;
 
 namespace ElveTro.Gameplay.ExperienceSystem
 {
@@ -20,12 +20,12 @@ namespace ElveTro.Gameplay.ExperienceSystem
         
         void Awake()
         {
-            EM.StartListening((int)Events.LevelLoaded, OnStartLevel);
-            EM.StartListening((int)Events.ObjectEndUsing, OnObjectEndUsing);
-            EM.StartListening((int)Common.Events.LevelResult, OnLevelResult);
+            EM.StartListening((int)EventTypes.LevelLoaded, OnStartLevel);
+            EM.StartListening((int)InteractableMechanicEventTypes.EndUsing, OnObjectEndUsing);
+            EM.StartListening((int)LevelResultEventTypes.LevelResult, OnLevelResult);
         }
 
-        void OnStartLevel()
+        void OnStartLevel(object data)
         {
             currentLevelExp = new LevelExperience();
             score = 0;
@@ -194,7 +194,7 @@ namespace ElveTro.Gameplay.ExperienceSystem
 
             expData.mainScore += diff.score;
             
-            EM.Trigger((int) Events.ExperienceResult, expData);
+            EM.Trigger((int) ExperienceEventTypes.ExperienceResult, expData);
             
             // Listeners see expData before the save.
             ProfileManager.Save();

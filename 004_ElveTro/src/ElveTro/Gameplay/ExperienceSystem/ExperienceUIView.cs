@@ -21,8 +21,8 @@ namespace ElveTro.Gameplay.ExperienceSystem
         
         void Awake()
         {
-            EM.StartListening((int)Common.Events.ExperienceResult, OnExperienceResult);
-            EM.StartListening((int) Common.Events.LevelUnloaded, OnLevelUnloaded);
+            EM.StartListening((int)ExperienceEventTypes.ExperienceResult, OnExperienceResult);
+            EM.StartListening((int) EventTypes.LevelUnloaded, OnLevelUnloaded);
         }
 
         void OnLevelUnloaded()

@@ -4,6 +4,7 @@ using ElveTro.Gameplay.GameTimerSystem.UI;
 using ElveTro.Common.Profile;
 using ElveTro.Common.Times;
 using ElveTro.Common.UI;
+using ElveTro.Gameplay.LevelResultSystem;
 
 namespace ElveTro.Gameplay.GameTimerSystem
 {
@@ -38,14 +39,14 @@ namespace ElveTro.Gameplay.GameTimerSystem
         private void Start()
         {
             time = 0f;
-            EM.StartListening(Events.PUT_LEVEL_RESULT, OnLevelResult);
-            EM.StartListening(Events.TIME_PAUSE, OnPause);
+            EM.StartListening(LevelResultEventTypes.LevelResult, OnLevelResult);
+            EM.StartListening(GameTimerEventTypes.Pause, OnPause);
             
-            EM.StartListening(Events.UI_DIALOG_VISIBILITY_CHANGED, OnUIDialogVisibileChanged);
+            EM.StartListening(UIEventTypes.UIDialogVisibileChanged, OnUIDialogVisibileChanged);
             
             StartTimer();
 
-            EM.StartListening(Events.GAME_MODE_CHANGED, OnGameModeChanged);
+            EM.StartListening(EventTypes.GameModeChanged, OnGameModeChanged);
         }
 
         private void OnGameModeChanged()
@@ -87,17 +88,17 @@ namespace ElveTro.Gameplay.GameTimerSystem
                             // time2 is 120; one mark advances per tick.
                             if (currentMark == TIME_WARNING_MARK && time >= levelTimes.time2 - 30)
                             {
-                                EM.Trigger(Events.TIME_MARK, TIME_WARNING_MARK);
+                                EM.Trigger(GameTimerEventTypes.MarkPassed, TIME_WARNING_MARK);
                                 currentMark = TIME_2_MARK;
                             }
                             else if (currentMark == TIME_2_MARK && time >= levelTimes.time2)
                             {
-                                EM.Trigger(Events.TIME_MARK, TIME_2_MARK);
+                                EM.Trigger(GameTimerEventTypes.MarkPassed, TIME_2_MARK);
                                 currentMark = TIME_1_MARK;
                             }
                             else if (currentMark == TIME_1_MARK && time >= levelTimes.time1)
                             {
-                                EM.Trigger(Events.TIME_MARK, TIME_1_MARK);
+                                EM.Trigger(GameTimerEventTypes.MarkPassed, TIME_1_MARK);
                                 currentMark = END_MARK;
                             }
                         }
@@ -123,17 +124,17 @@ namespace ElveTro.Gameplay.GameTimerSystem
                         {
                             if (currentMark == TIME_WARNING_MARK && time >= levelTimes.time2 - 30)
                             {
-                                EM.Trigger(Events.TIME_MARK, TIME_WARNING_MARK);
+                                EM.Trigger(GameTimerEventTypes.MarkPassed, TIME_WARNING_MARK);
                                 currentMark = TIME_2_MARK;
                             }
                             else if (currentMark == TIME_2_MARK && time >= levelTimes.time2)
                             {
-                                EM.Trigger(Events.TIME_MARK, TIME_2_MARK);
+                                EM.Trigger(GameTimerEventTypes.MarkPassed, TIME_2_MARK);
                                 currentMark = TIME_1_MARK;
                             }
                             else if (currentMark == TIME_1_MARK && time >= levelTimes.time1)
                             {
-                                EM.Trigger(Events.TIME_MARK, TIME_1_MARK);
+                                EM.Trigger(GameTimerEventTypes.MarkPassed, TIME_1_MARK);
                                 currentMark = END_MARK;
                             }
                         }
@@ -189,7 +190,7 @@ namespace ElveTro.Gameplay.GameTimerSystem
         private void OnTimeOut()
         {
             if(ProfileManager.GetProfileData<GameplayProfileData>().levelComplexity == LevelComplexity.Hard)
-                EM.Trigger(Events.TIME_OUT);
+                EM.Trigger(GameTimerEventTypes.Timeout);
         }
         
         /// <summary>

@@ -34,9 +34,9 @@ namespace ElveTro.Gameplay.Indicators
                 TimeManager.PutTimeAction(time, DeactivateDebuff);
             }
 
-            EM.Trigger(Events.CHARACTER_COMPLETED);
+            EM.Trigger(EventTypes.UpdateBaseAfterDebuff);
             
-            EM.Trigger(Events.CHARACTERS_DATA_CHANGED);
+            EM.Trigger(EventTypes.UpdateCharacters);
         }
 
         /// <summary>
@@ -53,9 +53,9 @@ namespace ElveTro.Gameplay.Indicators
                 debuffCharacters.Clear();
             }
 
-            EM.Trigger(Events.CHARACTER_COMPLETED);
+            EM.Trigger(EventTypes.UpdateBaseAfterDebuff);
             
-            EM.Trigger(Events.CHARACTERS_DATA_CHANGED);
+            EM.Trigger(EventTypes.UpdateCharacters);
         }
     }
 }

@@ -23,12 +23,12 @@ namespace ElveTro.Gameplay.Indicators
             controller = UIManager.GetController<ResourceReciveIndicatorUIController>();
             resourceSettings = SGContainer.Get<ResourceSettings>();
 
-            EM.StartListening(Events.RECIEVE_RESOURCES, OnRecieveResources);
+            EM.StartListening(ResourceEventTypes.Recieve, OnRecieveResources);
         }
 
         private void OnDestroy()
         {
-            EM.StopListening(Events.RECIEVE_RESOURCES, OnRecieveResources);
+            EM.StopListening(ResourceEventTypes.Recieve, OnRecieveResources);
         }
 
         private void OnRecieveResources(object data)

@@ -41,7 +41,7 @@ namespace ElveTro.Gameplay.Indicators
             {
                 spriteRenderer.color = normalColor;
                 _enabled = true;
-                EM.Trigger(Events.SELECTION_INDICATOR_ACTIVATED);
+                EM.Trigger(EventTypes.ObjectChosen);
             }
             else
             {

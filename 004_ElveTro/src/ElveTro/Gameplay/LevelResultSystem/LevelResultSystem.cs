@@ -13,8 +13,8 @@ namespace ElveTro.Gameplay.LevelResultSystem
 
         private void Awake()
         {
-            EM.StartListening(Events.TIME_MARK, OnTimeMarkPassed);
-            EM.StartListening(Events.ALL_QUEST_COMPLETED, OnAllQuestCompleted);
+            EM.StartListening(GameTimerSystem.GameTimerEventTypes.MarkPassed, OnTimeMarkPassed);
+            EM.StartListening(QuestSystem.QuestEventTypes.AllQuestComplete, OnAllQuestCompleted);
         }
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace ElveTro.Gameplay.LevelResultSystem
             levelProfileData.PutLevelResult(result);
             // WinDialog and GameTimerSystem listen for this event, so the result must be stored
             // first.
-            EM.Trigger(Events.PUT_LEVEL_RESULT, result);
+            EM.Trigger(LevelResultEventTypes.LevelResult, result);
         }
     }
 }

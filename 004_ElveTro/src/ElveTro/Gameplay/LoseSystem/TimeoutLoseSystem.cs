@@ -1,6 +1,7 @@
 using UnityEngine;
 using ElveTro.Common.Profile;
 using ElveTro.Gameplay.LevelResultSystem;
+using ElveTro.Gameplay.GameTimerSystem;
 
 namespace ElveTro.Gameplay.LoseSystem
 {
@@ -11,7 +12,7 @@ namespace ElveTro.Gameplay.LoseSystem
     {
         void Start()
         {
-            EM.StartListening(GameEvents.TIME_OUT, OnTimeOut);
+            EM.StartListening(GameTimerEventTypes.Timeout, OnTimeOut);
         }
 
         protected virtual void OnTimeOut()
@@ -21,9 +22,9 @@ namespace ElveTro.Gameplay.LoseSystem
             if (result != null)
                 ++result.playedCount;
 
-            // On other complexities a timeout does not trigger GAME_OVER here.
+            // On other complexities a timeout does not trigger Lose here.
             if (gameplay.levelComplexity == LevelComplexity.Hard)
-                EM.Trigger(GameEvents.GAME_OVER);
+                EM.Trigger(LoseEventTypes.Lose);
         }
     }
 }

@@ -36,6 +36,8 @@ namespace ElveTro.Gameplay.MagicSystem
 		public const int StartUsingByInvoker = 0x9012;
 		public const int EndUsingByInvoker = 0x9013;
 
+		public const int SpeedUpChange = 0x9014;
+
     }
 
 }

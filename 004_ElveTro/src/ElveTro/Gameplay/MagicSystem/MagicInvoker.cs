@@ -30,8 +30,8 @@ namespace ElveTro.Gameplay.MagicSystem
 
       public void Awake()
       {
-         EM.StartListening(CharacterEvents.ON_REACH_BASE, OnReachBase);
-         EM.StartListening(EventId.ON_MAGIC_STOP, DeactivateWorker);
+         EM.StartListening(EventTypes.ReachBaseBonusCharacter, OnReachBase);
+         EM.StartListening(EventTypes.DisableBonusWorkerOnSecondPart, DeactivateWorker);
       }
       
       public void Activate()
@@ -42,8 +42,8 @@ namespace ElveTro.Gameplay.MagicSystem
          MagicData data = SGContainer.Get<MagicSettings>().Get(magicId);
 
          processor = MagicProcessorFactory.GetProcessor(data);
-         EM.Trigger(EventId.ON_MAGIC_PROCESSOR_SELECTED, processor);
-         EM.Trigger(EventId.ON_MAGIC_ACTIVATED, magicId);
+         EM.Trigger(ProcessorEventTypes.AddProcessor, processor);
+         EM.Trigger(MagicEventTypes.StartUsingByInvoker, magicId);
 
          // A time of zero means no automatic deactivation.
          if (time != 0)
@@ -51,8 +51,8 @@ namespace ElveTro.Gameplay.MagicSystem
             TimeManager.PutTimeAction(time, Deactivate);
          }
 
-         EM.Trigger(EventId.ON_MAGIC_END);
-         EM.Trigger(SpeedupManager.START_MAGIC_SPEED_UP_CHANGE);
+         EM.Trigger(EventTypes.UpdateCharacters);
+         EM.Trigger(MagicEventTypes.SpeedUpChange);
 
          if (magicId.Contains("BonusWorker"))
          {
@@ -68,11 +68,11 @@ namespace ElveTro.Gameplay.MagicSystem
       {
          if (processor != null)
          {
-            EM.Trigger(EventId.ON_MAGIC_DEACTIVATED, magicId);
-            EM.Trigger(EventId.ON_MAGIC_PROCESSOR_UNSELECTED, processor);
+            EM.Trigger(MagicEventTypes.EndUsingByInvoker, magicId);
+            EM.Trigger(ProcessorEventTypes.RemoveProcessor, processor);
          }
 
-         EM.Trigger(EventId.ON_MAGIC_END);
+         EM.Trigger(EventTypes.UpdateCharacters);
 
 
          if (magicId.Contains("BonusWorker"))
@@ -93,7 +93,8 @@ namespace ElveTro.Gameplay.MagicSystem
       }
 
       /// <summary>
-      /// Same shutdown as Deactivate, but on ON_MAGIC_STOP and only for bonus-worker magic.
+      /// Same shutdown as Deactivate, but on DisableBonusWorkerOnSecondPart and only for
+      /// bonus-worker magic.
       /// </summary>
       public void DeactivateWorker()
       {
@@ -101,11 +102,11 @@ namespace ElveTro.Gameplay.MagicSystem
          {
             if (processor != null)
             {
-               EM.Trigger(EventId.ON_MAGIC_DEACTIVATED, magicId);
-               EM.Trigger(EventId.ON_MAGIC_PROCESSOR_UNSELECTED, processor);
+               EM.Trigger(MagicEventTypes.EndUsingByInvoker, magicId);
+               EM.Trigger(ProcessorEventTypes.RemoveProcessor, processor);
             }
 
-            EM.Trigger(EventId.ON_MAGIC_END);
+            EM.Trigger(EventTypes.UpdateCharacters);
 
             if (bonusCharacter.IsOnBase)
             {

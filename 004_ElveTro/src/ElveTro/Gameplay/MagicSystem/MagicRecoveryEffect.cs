@@ -9,7 +9,7 @@ namespace ElveTro.Gameplay.MagicSystem
       
       private void Start()
       {
-         EM.StartListening(EventId.ON_MAGIC_WAITING_FINISH, MagicRenewal);
+         EM.StartListening(MagicEventTypes.StartRenewal, MagicRenewal);
          particles = GetComponent<ParticleSystem>();
       }
 

@@ -61,11 +61,11 @@ namespace ElveTro.Gameplay.MagicSystem
       
       private void Awake()
       {
-         EM.StartListening(EventId.ON_MAGIC_SELECTED, OnProcessorSelected);
+         EM.StartListening(MagicEventTypes.ProcessorSelected, OnProcessorSelected);
       }
       private void OnDestroy()
       {
-         EM.StopListening(EventId.ON_MAGIC_SELECTED, OnProcessorSelected);
+         EM.StopListening(MagicEventTypes.ProcessorSelected, OnProcessorSelected);
       }
 
       private void Start()
@@ -123,12 +123,12 @@ namespace ElveTro.Gameplay.MagicSystem
          if (currentMagicInterval >= magicIntervals.Count)
          {
             TimeManager.PutTimeAction(60, OnIntervalFinish);
-            EM.Trigger(EventId.ON_MAGIC_NEXT_INTERVAL_STARTED, 60f);
+            EM.Trigger(MagicEventTypes.StartInterval, 60f);
          }
          else
          {
             TimeManager.PutTimeAction(magicIntervals[currentMagicInterval].startTime, OnIntervalFinish);
-            EM.Trigger(EventId.ON_MAGIC_NEXT_INTERVAL_STARTED, magicIntervals[currentMagicInterval].startTime);
+            EM.Trigger(MagicEventTypes.StartInterval, magicIntervals[currentMagicInterval].startTime);
          }
          currentMagicState = MagicStates.WAITING;
          isReady = true;
@@ -183,7 +183,7 @@ namespace ElveTro.Gameplay.MagicSystem
          {
             currentInteval = magicIntervals[currentMagicInterval];
          }
-         EM.Trigger(EventId.ON_MAGIC_WAITING_FINISH, currentInteval);
+         EM.Trigger(MagicEventTypes.StartRenewal, currentInteval);
          // Past the list, the counter keeps growing, so every later interval takes the random
          // branch.
          currentMagicInterval++;
@@ -192,13 +192,13 @@ namespace ElveTro.Gameplay.MagicSystem
       private void OnResetProcessors()
       {
          currentMagicState = MagicStates.WAITING;
-         EM.Trigger(EventId.ON_MAGIC_PROCESSORS_RESETED);
+         EM.Trigger(MagicEventTypes.ResetProcessors);
       }
      
       private void OnResetSelectedProcessor()
       {
          currentMagicState = MagicStates.WAITING;
-         EM.Trigger(EventId.ON_MAGIC_SELECTED_PROCESSORS_RESETED);
+         EM.Trigger(MagicEventTypes.ResetSelectedProcessor);
       }
 
       /// <summary>
@@ -215,13 +215,13 @@ namespace ElveTro.Gameplay.MagicSystem
          {
             currentMagicState = MagicStates.USING;
             IProcessor processor = MagicProcessorFactory.GetProcessor(currentMagicData);
-            EM.Trigger(EventId.ON_MAGIC_PROCESSOR_SELECTED, processor);
-            EM.Trigger(EventId.ON_MAGIC_STARTED, currentMagicData);
+            EM.Trigger(ProcessorEventTypes.AddProcessor, processor);
+            EM.Trigger(MagicEventTypes.StartUsing, currentMagicData);
             timeAction = TimeManager.PutTimeActionAlterable(currentMagicData.Time, () =>
             {
-               EM.Trigger(EventId.ON_MAGIC_PROCESSOR_UNSELECTED, processor);
+               EM.Trigger(ProcessorEventTypes.RemoveProcessor, processor);
                OnResetSelectedProcessor();
-               EM.Trigger(EventId.ON_MAGIC_ENDED, currentMagicData);
+               EM.Trigger(MagicEventTypes.EndUsing, currentMagicData);
                // An interval that ended during the magic is handled now, before currentMagicData
                // is cleared.
                if (needStartNextInteval)

@@ -1,6 +1,7 @@
 using ElveTro.Common.Json;
 using ElveTro.Gameplay.ObjectSystem.Mechanics;
 using ElveTro.Gameplay.ProcessorSystem;
+using ElveTro.Gameplay.GameTimerSystem;
 
 namespace ElveTro.Gameplay.MagicSystem
 {
@@ -18,21 +19,21 @@ namespace ElveTro.Gameplay.MagicSystem
 
         public override void End(TimeFreezeMagicListener obj)
         {
-            // Unpauses the same instance that was sent with PAUSE_ALL_PROCESSORS, so listeners can
+            // Unpauses the same instance that was sent with AddProcessor, so listeners can
             // match it.
-            EM.Trigger(GameEvents.GAME_TIMER_FORCE_PAUSE, false);
+            EM.Trigger(GameTimerEventTypes.Pause, false);
 
             if (objectsProcessor != null)
-                EM.Trigger(GameEvents.UNPAUSE_ALL_PROCESSORS, objectsProcessor);
+                EM.Trigger(ProcessorEventTypes.RemoveProcessor, objectsProcessor);
         }
 
         public override void Start(TimeFreezeMagicListener obj)
         {
-            EM.Trigger(GameEvents.GAME_TIMER_FORCE_PAUSE, true);
+            EM.Trigger(GameTimerEventTypes.Pause, true);
             // A new instance on each Start; a second Start before End replaces the one End will
             // unpause.
             objectsProcessor = new TimeFreezeObjectsProcessor(null);
-            EM.Trigger(GameEvents.PAUSE_ALL_PROCESSORS, objectsProcessor);
+            EM.Trigger(ProcessorEventTypes.AddProcessor, objectsProcessor);
         }
     }
 }

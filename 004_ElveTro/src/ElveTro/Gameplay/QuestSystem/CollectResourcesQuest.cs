@@ -32,11 +32,11 @@ namespace ElveTro.Gameplay.QuestSystem
                 if (currentResourcesCount == resourcesCount)
                 {
                     SetState(States.Complete);
-                    EM.Trigger(EventId.ON_COMPLETE_QUEST, this);
+                    EM.Trigger(QuestEventTypes.QuestComplete, this);
                     QuestSystem.CheckComplete();
                 }
                 
-                EM.Trigger(EventId.ON_UPDATE_QUEST, this);
+                EM.Trigger(QuestEventTypes.CollectResourcesQuestUpdate, this);
             }
         }
     }

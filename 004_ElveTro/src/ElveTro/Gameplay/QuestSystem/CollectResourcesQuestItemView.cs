@@ -22,7 +22,7 @@ public class CollectResourcesQuestItemView : QuestItemView
     {
         // The event carries whichever quest gained resources, so each view filters by its own
         // linked quest below.
-        EM.StartListening(QuestSystem.ON_RESOURCE_ACQUIRED, data =>
+        EM.StartListening(QuestEventTypes.CollectResourcesQuestUpdate, data =>
         {
             UpdateTaskInfo(data as CollectResourcesQuest);
         });

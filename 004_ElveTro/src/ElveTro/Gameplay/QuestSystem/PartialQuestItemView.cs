@@ -25,7 +25,7 @@ public class PartialQuestItemView : QuestItemView
 
     private void Start()
     {
-        EM.StartListening(QuestSystem.ON_TASK_UPDATED, data =>
+        EM.StartListening(QuestEventTypes.PartialQuestUpdate, data =>
         {
             UpdateTaskInfo(data as PartialQuest);
         });

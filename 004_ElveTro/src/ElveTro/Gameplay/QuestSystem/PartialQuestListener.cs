@@ -13,7 +13,7 @@ namespace ElveTro.Gameplay.QuestSystem
         
         private void Start()
         {
-            EM.StartListening(EventId.ON_UPDATE_PARTIAL_QUEST, OnPartialQuestUpdate);
+            EM.StartListening(QuestEventTypes.PartialQuestUpdate, OnPartialQuestUpdate);
         }
 
         /// <summary>

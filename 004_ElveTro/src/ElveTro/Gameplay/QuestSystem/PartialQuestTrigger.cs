@@ -35,13 +35,13 @@ namespace ElveTro.Gameplay.QuestSystem
             if (pQuest.currentParts == pQuest.NumberOfParts)
             {
                 quest.SetState(Quest.States.Complete);
-                EM.Trigger(EventId.ON_COMPLETE_QUEST, quest);
+                EM.Trigger(QuestEventTypes.QuestComplete, quest);
             }
             
             actions?.Invoke();
 
             // The update event is sent after the actions, so listeners see the final part count.
-            EM.Trigger(EventId.ON_UPDATE_PARTIAL_QUEST, pQuest);
+            EM.Trigger(QuestEventTypes.PartialQuestUpdate, pQuest);
         }
     }
 

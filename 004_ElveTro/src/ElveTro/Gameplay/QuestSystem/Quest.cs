@@ -58,7 +58,7 @@ namespace ElveTro.Gameplay.QuestSystem
             {
                 completeTime = Time.time;
 
-                EM.Trigger(EventId.ON_START_QUEST_COMPLETE);
+                EM.Trigger(EventTypes.OnQuestCompleteSound);
 
                 onComplete?.Invoke();
             }

@@ -29,13 +29,13 @@ public class QuestItemView : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
         // hovering.
         defaultColor = questText.color;
         questText.color = Color.black;
-        EM.Trigger(QuestSystem.ON_QUEST_CURSOR_FOCUS_ENTERED, linkedQuest.Id);
+        EM.Trigger(QuestEventTypes.QuestPointerEnter, linkedQuest.Id);
     }
 
     public void OnPointerExit(PointerEventData eventData)
     {
         questText.color = defaultColor;
-        EM.Trigger(QuestSystem.ON_QUEST_CURSOR_FOCUS_EXITED, linkedQuest.Id);
+        EM.Trigger(QuestEventTypes.QuestPointerExit, linkedQuest.Id);
     }
 
     public virtual void UpdateTaskInfo(Quest quest)

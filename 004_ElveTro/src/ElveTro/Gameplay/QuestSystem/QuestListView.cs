@@ -41,10 +41,10 @@ public sealed class QuestListView : MonoBehaviour, IUIController
 
     private void Awake()
     {
-        EM.StartListening(QuestSystem.ON_QUESTS_UPDATED, OnQuestsUpdated);
-        EM.StartListening(ProjectEvents.ON_LEVEL_DESTROYED, OnLevelUnloaded);
-        EM.StartListening(ProjectEvents.ON_LEVEL_BROKEN, OnLevelUnloaded);
-        EM.StartListening(ProjectEvents.ON_LEVEL_UNLOADING, OnLevelUnloaded);
+        EM.StartListening(QuestEventTypes.QuestsUpdate, OnQuestsUpdated);
+        EM.StartListening(EventTypes.LevelUnloaded, OnLevelUnloaded);
+        EM.StartListening(EventTypes.LevelRestart, OnLevelUnloaded);
+        EM.StartListening(EventTypes.LevelUnloadedTaskView, OnLevelUnloaded);
     }
 
     /// <summary>

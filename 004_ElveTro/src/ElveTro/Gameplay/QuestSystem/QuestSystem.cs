@@ -26,7 +26,7 @@ namespace ElveTro.Gameplay.QuestSystem
 
         private void Start()
         {
-            EM.Trigger(EventId.ON_INIT_QUESTS, quests);
+            EM.Trigger(QuestEventTypes.QuestsUpdate, quests);
         }
 
         /// <summary>
@@ -36,9 +36,9 @@ namespace ElveTro.Gameplay.QuestSystem
         {
             if (instance.quests.All(x => x.State == Quest.States.Complete))
             {
-                EM.Trigger(EventId.ON_COMPLETE_QUESTS);
+                EM.Trigger(QuestEventTypes.AllQuestComplete);
             }
-            EM.Trigger(EventId.ON_INIT_QUESTS, instance.quests);
+            EM.Trigger(QuestEventTypes.QuestsUpdate, instance.quests);
         }
 
         public static Quest GetQuest(string id)
@@ -48,7 +48,7 @@ namespace ElveTro.Gameplay.QuestSystem
 
         public static void UpdateTasks()
         {
-            EM.Trigger(EventId.ON_INIT_QUESTS, instance.quests);
+            EM.Trigger(QuestEventTypes.QuestsUpdate, instance.quests);
         }
         
         /// <summary>
@@ -70,7 +70,7 @@ namespace ElveTro.Gameplay.QuestSystem
         }
 
         /// <summary>
-        /// Changes the state without raising ON_INIT_QUESTS and without invoking onActivate.
+        /// Changes the state without raising QuestsUpdate and without invoking onActivate.
         /// </summary>
         public void ActivateQuestWithoutUpdate(string id)
         {

@@ -128,9 +128,9 @@ namespace ElveTro.Gameplay.ResourceSystem
 
             // The first event carries only the delta that was added, and the last carries the full
             // totals.
-            EM.Trigger(EventId.ON_GET_RESOURCE, resources);
-            EM.Trigger(EventId.ON_GET_SAVE);
-            EM.Trigger(EventId.ON_RESOURCES_UPDATE, _resources);
+            EM.Trigger(ResourceEventTypes.Recieve, resources);
+            EM.Trigger(EventTypes.UpdateConstruction);
+            EM.Trigger(ResourceEventTypes.Update, _resources);
         }
         
         public static void PutResources(ObjectResources resources)
@@ -162,7 +162,7 @@ namespace ElveTro.Gameplay.ResourceSystem
                 }
             }
             
-            EM.Trigger(EventId.ON_RESOURCES_UPDATE, _res);
+            EM.Trigger(ResourceEventTypes.Update, _res);
         }
 
         /// <summary>
@@ -238,8 +238,8 @@ namespace ElveTro.Gameplay.ResourceSystem
                     }
                 }
 
-                EM.Trigger(EventId.ON_GET_SAVE);
-                EM.Trigger(EventId.ON_RESOURCES_UPDATE, _resources);
+                EM.Trigger(EventTypes.UpdateConstruction);
+                EM.Trigger(ResourceEventTypes.Update, _resources);
             }
         }
         

@@ -32,7 +32,7 @@ namespace ElveTro.TrainingSystem.TrainingOnMapInvokers
         void Start()
         {
             invokers = GetComponentsInChildren<TrainingOnMapInvoker>(true);
-            EM.StartListening(EventsIDs.MAP_LOADED, StartTraining);
+            EM.StartListening(EventTypes.OnMapSceneLoaded, StartTraining);
         }
 
         /// <summary>
@@ -64,7 +64,7 @@ namespace ElveTro.TrainingSystem.TrainingOnMapInvokers
             }            
         }
 
-        //calling by EventsIDs.MAP_LOADED
+        //calling by EventTypes.OnMapSceneLoaded
         void StartTraining()
         {
             // The hints wait for the map dialogue to end and then for a further 0.5 seconds before

@@ -138,7 +138,7 @@ namespace ElveTro.Common.UI.Controls
         {
             if (!IsEnabled)
             {
-                EM.Trigger(EventKey.OnFinishShowMenu);
+                EM.Trigger(EventTypes.FinishShowMenu);
                 gameObject.SetActive(true);
                 isEnabled = true;
             }

@@ -54,7 +54,7 @@ namespace ElveTro.Gameplay.AchievementSystem.UI
 				icon.sprite = data.icon;
 				toAdded.RemoveAt(0);
 
-				EM.Trigger(EventKeys.SHOW_NEW_POPUP);
+				EM.Trigger(AchievementEventTypes.NewMenuAchievement);
 
 				// Visible for 3 s, then 0.5 s of fade, then the next queued index.
 				Invoke(nameof(HideAlpha), 3f);
@@ -68,7 +68,7 @@ namespace ElveTro.Gameplay.AchievementSystem.UI
 
 		void PlaySound()
 		{
-			EM.Trigger(EventKeys.PLAY_POPUP_SOUND);
+			EM.Trigger(EventTypes.AchievementMenuPlaySound);
 		}
 
 

@@ -10,7 +10,7 @@ using UnityEngine.EventSystems;
 namespace ElveTro.Gameplay.AchievementSystem.UI
 {
 	/// <summary>
-	/// The in-level pop-up fed by SHOW_NEW_ACHIEVEMENT. It shows queued achievements one at a time.
+	/// The in-level pop-up fed by NewAchievement. It shows queued achievements one at a time.
 	/// </summary>
 	public class AchievementPopop : MonoBehaviour, IUIController
     {
@@ -29,7 +29,7 @@ namespace ElveTro.Gameplay.AchievementSystem.UI
 		{
 			// Subscribes in Awake but sets up canvasLerp in Start, so an event arriving between
 			// the two would hit a null lerp.
-			EM.StartListening(EventKeys.SHOW_NEW_ACHIEVEMENT, OnNewAchievment);
+			EM.StartListening(AchievementEventTypes.NewAchievement, OnNewAchievment);
 		}
 		
 
@@ -60,7 +60,7 @@ namespace ElveTro.Gameplay.AchievementSystem.UI
 			icon.sprite = data.icon;
 			toAdded.RemoveAt(0);
 
-			EM.Trigger(EventKeys.SHOW_NEW_POPUP);
+			EM.Trigger(AchievementEventTypes.NewMenuAchievement);
 
 			// The sound plays 0.2 s after the pop-up appears, while it fades in.
 			Invoke(nameof(PlaySound), 0.2f);

@@ -36,7 +36,7 @@ namespace ElveTro.Gameplay.GameTimerSystem.UI
         {
             // Freeze can come from a buff (MagicData) or a debuff (a plain string id), so both
             // event pairs toggle the same overlay.
-            EM.StartListening((int)Events.BuffIsActivated, (data) =>
+            EM.StartListening((int)MagicEventTypes.StartUsing, (data) =>
             {
                 if (((MagicData)data).Id == "MagicTimeFreeze")
                 {
@@ -44,7 +44,7 @@ namespace ElveTro.Gameplay.GameTimerSystem.UI
                 }
             });
 
-            EM.StartListening((int)Events.BuffIsDeactivated, (data) =>
+            EM.StartListening((int)MagicEventTypes.EndUsing, (data) =>
             {
                 if (((MagicData)data).Id == "MagicTimeFreeze")
                 {
@@ -52,7 +52,7 @@ namespace ElveTro.Gameplay.GameTimerSystem.UI
                 }
             });
 
-            EM.StartListening((int)Events.ApplyDebuff, (data) =>
+            EM.StartListening((int)MagicEventTypes.StartUsingByInvoker, (data) =>
             {
                 if ((string)data == "MagicTimeFreeze")
                 {
@@ -60,7 +60,7 @@ namespace ElveTro.Gameplay.GameTimerSystem.UI
                 }
             });
 
-            EM.StartListening((int)Events.EndDebuff, (data) =>
+            EM.StartListening((int)MagicEventTypes.EndUsingByInvoker, (data) =>
             {
                 if ((string)data == "MagicTimeFreeze")
                 {

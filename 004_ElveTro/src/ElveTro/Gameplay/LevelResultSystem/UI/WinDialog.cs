@@ -9,6 +9,8 @@ using ElveTro.Common.UI;
 using ElveTro.Common.UI.Controls;
 using UnityEngine.Events;
 using ElveTro.Gameplay.CommonResources;
+using ElveTro.Common.Times;
+using ElveTro.Gameplay.GameTimerSystem;
 
 namespace ElveTro.Gameplay.LevelResultSystem.UI
 {
@@ -43,7 +45,7 @@ namespace ElveTro.Gameplay.LevelResultSystem.UI
             
             // The result arrives by event before Show; without it Show leaves the star and time
             // display as it was.
-            EM.StartListening(Events.PUT_LEVEL_RESULT, data => levelResult = (LevelResult)data);
+            EM.StartListening(LevelResultEventTypes.LevelResult, data => levelResult = (LevelResult)data);
         }
 
         /// <summary>
@@ -63,27 +65,27 @@ namespace ElveTro.Gameplay.LevelResultSystem.UI
         private void OnReplay()
         {
             onCloseAction?.Invoke();
-            EM.Trigger(Events.TIME_CONTINUE);
+            EM.Trigger(GameTimerEventTypes.Pause, false);
             Close();
-            EM.Trigger(Events.LOADING_START);
+            EM.Trigger(EventTypes.LevelClosedFromDialog);
             LoadManager.Reload();
         }
 
         private void OnMap()
         {
             onCloseAction?.Invoke();
-            EM.Trigger(Events.TIME_CONTINUE);
+            EM.Trigger(GameTimerEventTypes.Pause, false);
             Close();
-            EM.Trigger(Events.LOADING_START);
+            EM.Trigger(EventTypes.LevelClosedFromDialog);
             LoadManager.Load("Map");
         }
 
         public override void Show(UIDialog parent = null)
         {
-            EM.Trigger(Events.DIALOG_WINODW_VISIBILITY_CHANGED, this);
+            EM.Trigger(EventTypes.OpenWinDialog, this);
             onShowAction?.Invoke();
             gameObject.SetActive(true);
-            EM.Trigger(Events.GAME_PAUSE);
+            EM.Trigger(TimeEvents.WinDialog);
             if (levelResult == null)
                 return;
             
@@ -105,7 +107,7 @@ namespace ElveTro.Gameplay.LevelResultSystem.UI
             for (var i = 0; i < starsCount; ++i)
             {
                 stars[i].SetActive(true);
-                EM.Trigger(Events.WIN_DIALOG_STAR_APPEARED);
+                EM.Trigger(EventTypes.PlayStarSound);
                 yield return new WaitForSeconds(0.3f);
             }
         }

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using ElveTro.Common.UI;
+using ElveTro.Gameplay.GameTimerSystem;
 
 namespace ElveTro.Gameplay.LoseSystem.UI
 {
@@ -32,11 +33,11 @@ namespace ElveTro.Gameplay.LoseSystem.UI
             // Forces the player to pick one of the three exits.
             CanClose = false;
             // Resume is sent before loading so the next scene does not start paused.
-            mainMenu.onClick.AddListener(() => { EM.Trigger(GameEvents.GAME_RESUME); Close(); onCloseAction?.Invoke(); LoadManager.Load("MainMenu"); });
-            map.onClick.AddListener(() => { EM.Trigger(GameEvents.GAME_RESUME); Close(); onCloseAction?.Invoke(); LoadManager.Load("Map"); });
-            replay.onClick.AddListener(() => { EM.Trigger(GameEvents.GAME_RESUME); Close(); onCloseAction?.Invoke(); LoadManager.Reload(); });
+            mainMenu.onClick.AddListener(() => { EM.Trigger(GameTimerEventTypes.Pause, false); Close(); onCloseAction?.Invoke(); LoadManager.Load("MainMenu"); });
+            map.onClick.AddListener(() => { EM.Trigger(GameTimerEventTypes.Pause, false); Close(); onCloseAction?.Invoke(); LoadManager.Load("Map"); });
+            replay.onClick.AddListener(() => { EM.Trigger(GameTimerEventTypes.Pause, false); Close(); onCloseAction?.Invoke(); LoadManager.Reload(); });
             
-            EM.StartListening(GameEvents.GAME_OVER, OnLose);
+            EM.StartListening(LoseEventTypes.Lose, OnLose);
             gameObject.SetActive(false);
             // Fired at startup as well, so listeners start in the closed state.
             onCloseAction?.Invoke();

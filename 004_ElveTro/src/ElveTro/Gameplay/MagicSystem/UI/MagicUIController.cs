@@ -6,6 +6,7 @@ using ElveTro.Common;
 using ElveTro.Common.Times;
 using ElveTro.Common.UI;
 using ElveTro.Common.UI.Controls;
+using ElveTro.Gameplay.LoseSystem;
 
 namespace ElveTro.Gameplay.MagicSystem.UI
 {
@@ -43,16 +44,16 @@ namespace ElveTro.Gameplay.MagicSystem.UI
 
         void Awake()
         {
-            EM.StartListening(GameEvents.GAME_OVER, FullReset);
-            EM.StartListening(GameEvents.MAGIC_RENEWAL, OnRenewal);
-            EM.StartListening(GameEvents.MAGIC_START_INTERVAL, OnStartInterval);
-            EM.StartListening(GameEvents.MAGIC_START_WARNING, OnStartWarning);
-            EM.StartListening(GameEvents.MAGIC_STOP_WARNING, OnStopWarning);
-            EM.StartListening(GameEvents.MAGIC_RESET_CURRENT, OnResetProcessors);
-            EM.StartListening(GameEvents.MAGIC_RESET_SELECTED, OnResetSelectedProcessor);
-            EM.StartListening(GameEvents.MAGIC_SELECTED, OnStartUsing);
+            EM.StartListening(LoseEventTypes.Lose, FullReset);
+            EM.StartListening(MagicEventTypes.StartRenewal, OnRenewal);
+            EM.StartListening(MagicEventTypes.StartInterval, OnStartInterval);
+            EM.StartListening(MagicEventTypes.StartWarning, OnStartWarning);
+            EM.StartListening(MagicEventTypes.StopWarning, OnStopWarning);
+            EM.StartListening(MagicEventTypes.ResetProcessors, OnResetProcessors);
+            EM.StartListening(MagicEventTypes.ResetSelectedProcessor, OnResetSelectedProcessor);
+            EM.StartListening(MagicEventTypes.StartUsing, OnStartUsing);
 
-            EM.StartListening(GameEvents.UPDATE_UI_RESOLUTION, OnUpdateResolution);
+            EM.StartListening(EventTypes.UpdateResolution, OnUpdateResolution);
             // Listeners are registered before the object is hidden, so events still reach it while
             // inactive.
             gameObject.SetActive(false);
@@ -79,7 +80,7 @@ namespace ElveTro.Gameplay.MagicSystem.UI
         void OnRenewal(object data)
         {
             // Closes any open magic view before new abilities are shown.
-            EM.Trigger(GameEvents.MAGIC_CLOSE);
+            EM.Trigger(EventTypes.MagicRenewal);
             var interval = (MagicInterval)data;
             for (int i = 0; i < magicUIAbilities.Count; i++)
             {
@@ -92,11 +93,11 @@ namespace ElveTro.Gameplay.MagicSystem.UI
 
         void OnProcessorSelected(MagicUIProcessorSelector selector)
         {
-            // MAGIC_USED is raised before the selection is stored, so listeners cannot see
+            // ProcessorSelected is raised before the selection is stored, so listeners cannot see
             // selectedAbility yet.
-            EM.Trigger(GameEvents.MAGIC_OPEN);
+            EM.Trigger(EventTypes.MagicSelected);
             OnStopWarning();
-            EM.Trigger(GameEvents.MAGIC_USED, selector.MagicId);
+            EM.Trigger(MagicEventTypes.ProcessorSelected, selector.MagicId);
             // Instant magic (Time 0) skips the selected-ability view and closes every offer right
             // away.
             if (selector.Time != 0)
@@ -141,7 +142,7 @@ namespace ElveTro.Gameplay.MagicSystem.UI
         /// Restores the selected slot at once, with no animation, so the panel is consistent after
         /// game over.
         /// </summary>
-        void FullReset(object data)
+        void FullReset()
         {
             if (selectedAbility != null)
             {

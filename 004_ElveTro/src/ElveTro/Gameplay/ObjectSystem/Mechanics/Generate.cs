@@ -287,7 +287,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
         private void GenerateObject()
         {
             GetComponentInChildren<Animator>()?.SetInteger("State", (int)AnimatorState.Idle);
-            EM.Trigger(ProfileEventTypes.TutorialReadyExchange, objectControl.ObjectId);
+            EM.Trigger(EventTypes.GenerateObjectDone, objectControl.ObjectId);
             progressBar?.HideProgressBar();
             onGenerateDone?.Invoke();
             var constructorResources = GetComponentInParent<ConstructionResources>();

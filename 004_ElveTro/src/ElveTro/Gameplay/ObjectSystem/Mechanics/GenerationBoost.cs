@@ -35,7 +35,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             radialMenu.onClosed += () => { TooltipInfo.Deactivate(gameObject); };
             // Keeps the menu's contents current whenever resources change. The listener is never
             // removed in the code shown.
-            EM.StartListening(ProfileEventTypes.OnResourceUpdate, (o) => { radialMenu?.UpdateData(); });
+            EM.StartListening(ResourceSystem.ResourceEventTypes.Update, (o) => { radialMenu?.UpdateData(); });
             string specialId = objectControl.Params["Special Id"] as string;
             var data = SGContainer.Get<ObjectSettings>().Get(specialId);
             giveResources = data["Give Resources"] as ObjectResources;

@@ -140,7 +140,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             {
                 // This lambda is never unsubscribed, so every re-enable adds one more resource
                 // listener.
-                EM.StartListening(ProfileEventTypes.OnResourceUpdate, (data) =>
+                EM.StartListening(ResourceSystem.ResourceEventTypes.Update, (data) =>
                     {
                         OnUpdateSelection();
                     }
@@ -232,7 +232,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                         {
                             // When the processor accepts but resources are lacking, a VIP preview
                             // is raised and the rejected tooltip is shown.
-                            EM.Trigger(ProfileEventTypes.VipPreview);
+                            EM.Trigger(EventTypes.ErrorObjectClick);
                             OnActionUnapproved();
                         }
 
@@ -289,7 +289,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                     }
                     else
                     {
-                        EM.Trigger(ProfileEventTypes.VipPreview);
+                        EM.Trigger(EventTypes.ErrorObjectClick);
                         OnActionUnapproved();
                     }
 
@@ -342,7 +342,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
         protected virtual void OnActionApprovedSound()
         {
             var objectType = this.objectControl.GetResourceType();
-            EM.Trigger(ProfileEventTypes.TutorialDoneCloud, objectControl.objectId);
+            EM.Trigger(EventTypes.OnActionApprovedSound, objectControl.objectId);
         }
     
         /// <summary>
@@ -380,12 +380,12 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             onStartUsing?.Invoke();
             if (objectControl.gameObject.GetComponent<AudioMainObject>() != null)
             {
-                EM.Trigger(AudioEventType.MainObject);
+                EM.Trigger(EventTypes.OnStartUsingSoundMainObject);
             }else
             {
-                EM.Trigger(AudioEventType.ActiveSound, objectControl.ObjectId);
+                EM.Trigger(EventTypes.OnStartUsingSound, objectControl.ObjectId);
             }
-            EM.Trigger(ProfileEventTypes.PutActivateObject, objectControl);
+            EM.Trigger(InteractableMechanicEventTypes.StartUsing, objectControl);
         }
         
         /// <summary>
@@ -397,29 +397,29 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             // see the object as idle.
             activateProcessor.CompleteActivation(this);
             State = States.Normal;
-            // Event-listener failures are logged and swallowed so that RemoveActivateObject below
+            // Event-listener failures are logged and swallowed so that StopSound below
             // still fires.
             try
             {
-                EM.Trigger(ProfileEventTypes.ActivateObject, objectControl);
+                EM.Trigger(InteractableMechanicEventTypes.EndUsing, objectControl);
                 onEndUsing?.Invoke();
                 // Magic towers report completion with their magic id instead of the object id and
                 // require a MagicInvoker component.
                 if (objectControl.ObjectId.Contains("magic_tower"))
                 {
                     var magicId = GetComponent<MagicSystem.MagicInvoker>().magicId;
-                    EM.Trigger(ProfileEventTypes.CompleteMagicPreparation, magicId);
+                    EM.Trigger(EventTypes.OnEndUsingSoundMagic, magicId);
                 }
                 else
                 {
-                    EM.Trigger(ProfileEventTypes.CompleteActivateObject, objectControl.ObjectId);
+                    EM.Trigger(EventTypes.OnEndUsingSound, objectControl.ObjectId);
                 }
             }
             catch(Exception e)
             {
                 Debug.LogError("Ошибка при использовании End Using на объекте " + objectControl.name + "! " + e.Message);
             }
-            EM.Trigger(ProfileEventTypes.RemoveActivateObject, objectControl);
+            EM.Trigger(EventTypes.StopSound, objectControl);
         }
 
         /// <summary>

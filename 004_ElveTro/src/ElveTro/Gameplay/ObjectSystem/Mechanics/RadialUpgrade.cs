@@ -85,7 +85,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             radialMenu.onClosed += () => UI.TooltipInfo.Deactivate(gameObject);
 
             // Refreshes menu interactability whenever resources change.
-            EM.StartListening(EM.EventsId.ResourcesChanged, data => radialMenu?.UpdateData());
+            EM.StartListening(ResourceSystem.ResourceEventTypes.Update, data => radialMenu?.UpdateData());
 
             usingEffect = GetComponentInChildren<PlayUsingEffect>();
 
@@ -129,7 +129,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                         // OnActionCanceled refunds them.
                         if (activateProcessor.PreProcessActivation(this))
                         {
-                            EM.Trigger(EM.EventsId.ObjectUpgraded);
+                            EM.Trigger(EventTypes.UpgradeRadialClick);
                             activateProcessor.ProcessActivation(this);
                             tooltipIndicator?.Hide();
                             HideSelection();
@@ -147,7 +147,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                     else
                     {
                         tooltipIndicator?.Show(Localization.Get(tooltipId), gameObject, takeResources, giveResources, true);
-                        EM.Trigger(EM.EventsId.ObjectNotUpgraded);
+                        EM.Trigger(EventTypes.ErrorClick);
                     }
                 },
                 onExit = () => UI.TooltipInfo.Deactivate(gameObject)
@@ -161,7 +161,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
         {
             // Sets the indicator once at start, then tracks resource changes.
             OnResourcesChanged(null);
-            EM.StartListening(EM.EventsId.ResourcesChanged, OnResourcesChanged);
+            EM.StartListening(ResourceSystem.ResourceEventTypes.Update, OnResourcesChanged);
         }
 
         void OnResourcesChanged(object data)
@@ -210,7 +210,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
         {
             base.OnEndUsing();
 
-            EM.Trigger(EM.EventsId.BoosterActivated);
+            EM.Trigger(EventTypes.UpgradeOnEndUsingBuilding);
             progressBar?.HideProgressBar();
             if (spentResources != null)
             {

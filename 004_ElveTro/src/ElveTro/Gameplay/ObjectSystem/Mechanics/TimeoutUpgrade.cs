@@ -59,14 +59,14 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
 
             // Listeners get a disable event for any stopped countdown, so tracking state stays
             // consistent.
-            EM.Trigger(EM.EventsId.TimeoutProcessDisable, objectControl);
+            EM.Trigger(EventTypes.OnStopProcessTimeoutUpgrade, objectControl);
 
 
         }
 
         void StartProcessing()
         {
-            EM.Trigger(EM.EventsId.TimeoutProcessStarted, objectControl);
+            EM.Trigger(EventTypes.OnStartProcessTimeoutUpgrade, objectControl);
 
             // timeout under 1 makes this pre-end event time non-positive.
             beforeTimeoutAction = TimeManager.PutTimeActionAlterable(timeout-1, null, OnBeforeProcessDone);
@@ -81,8 +81,8 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             beforeTimeoutAction?.Cancel();
             timeoutAction?.Cancel();
             timeoutSoundAction?.Cancel();
-            EM.Trigger(EM.EventsId.TimeoutProcessDisable, objectControl);
-            EM.Trigger(EM.EventsId.TimeoutProcessStarted, objectControl);
+            EM.Trigger(EventTypes.OnStopProcessTimeoutUpgrade, objectControl);
+            EM.Trigger(EventTypes.OnStartProcessTimeoutUpgrade, objectControl);
             beforeTimeoutAction = TimeManager.PutTimeActionAlterable(timeout - 1, null, OnBeforeProcessDone);
             timeoutSoundAction = TimeManager.PutTimeActionAlterable(timeout - 0.1f, null, OnProcessDoneSound);
             timeoutAction = TimeManager.PutTimeActionAlterable(timeout, (p) => {
@@ -100,13 +100,13 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
 
         void OnProcessDoneSound()
         {
-            EM.Trigger(EM.EventsId.TimeoutSoundPlay, objectControl.objectId);
+            EM.Trigger(EventTypes.OnAfterProcessTimeoutUpgrade, objectControl.objectId);
         }
 
         void OnBeforeProcessDone()
         {
-            EM.Trigger(EM.EventsId.TimeoutProcessDisable, objectControl);
-            EM.Trigger(EM.EventsId.TimeoutProcessDone, objectControl);
+            EM.Trigger(EventTypes.OnStopProcessTimeoutUpgrade, objectControl);
+            EM.Trigger(EventTypes.OnBeforeProcessTimeoutUpgrade, objectControl);
         }
 
         public void SetPause(bool isPause)

@@ -97,7 +97,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
         protected override void OnStart()
         {
             OnResourcesChanged(null);
-            EM.StartListening(EM.EventsId.ResourcesChanged, OnResourcesChanged);
+            EM.StartListening(ResourceSystem.ResourceEventTypes.Update, OnResourcesChanged);
         }
 
         void OnResourcesChanged(object data)
@@ -131,7 +131,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
 
         protected override void OnActionApproved()
         {
-            EM.Trigger(EM.EventsId.UpgradePressed);
+            EM.Trigger(EventTypes.UpgradeOnActionApprovedSound);
             ResourceSystem.ResourceSystem.GetResources(takeResources);
         }
 
@@ -153,10 +153,10 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
         protected override void OnEndUsing()
         {
             base.OnEndUsing();
-            // Only these object types raise FactoryUpgraded.
+            // Only these object types raise UpgradeOnEndUsingBuilding.
             if(objectControl.GetObjectType() == ObjectType.FACTORY || objectControl.GetObjectType() == ObjectType.BASE || objectControl.GetObjectType() == ObjectType.ALTAIR)
             {
-                EM.Trigger(EM.EventsId.FactoryUpgraded);
+                EM.Trigger(EventTypes.UpgradeOnEndUsingBuilding);
 
             }
             chainControl?.NextState();

@@ -43,8 +43,8 @@ namespace ElveTro.Gameplay.ResourceSystem.UI
             // The initial right offset is captured before any resize, so OnContentResize can
             // always shrink from the original width.
             startSize = GetComponent<RectTransform>().offsetMax.x;
-            EM.StartListening(EventId.ON_RESOURCES_UPDATE, SetResources);
-            EM.StartListening(EventId.ON_NOT_HAVE_RESOURCES, OnMissingResources);
+            EM.StartListening(ResourceEventTypes.Update, SetResources);
+            EM.StartListening(ResourceEventTypes.MissingResources, OnMissingResources);
             if (_instance == null)
             {
                 _instance = this;

@@ -1,0 +1,9 @@
+namespace SYROVIO.Container
+{
+    /// <summary>
+    /// Хранилище, которое SGContainer регистрирует по его типу.
+    /// </summary>
+    public interface IContainerObject
+    {
+    }
+}

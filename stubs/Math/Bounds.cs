@@ -1,0 +1,14 @@
+// Stand-in for UnityEngine's Bounds: an axis-aligned box as a centre and a size.
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Bounds
+    {
+        public Vector3 center;
+        public Vector3 size;
+
+        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+    }
+}
