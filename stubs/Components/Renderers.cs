@@ -39,7 +39,7 @@ namespace UnityEngine
             if (sprite == null)
                 return base.GetBounds();
             Rect r = sprite.rect;
-            float ppu = sprite.pixelsPerUnit > 0f ? sprite.pixelsPerUnit : 100f;
+            float ppu = sprite.pixelsPerUnit;
             Vector2 extent = drawMode == SpriteDrawMode.Simple ? new Vector2(r.width / ppu, r.height / ppu) : size;
             float px = r.width > 0f ? sprite.pivot.x / r.width : 0.5f, py = r.height > 0f ? sprite.pivot.y / r.height : 0.5f;
             float x0 = -px * extent.x, y0 = -py * extent.y;

@@ -1,0 +1,6 @@
+/// <summary>
+/// A scene manager that LevelBuffer lists among its IObjects.
+/// </summary>
+public interface IManager : IObject
+{
+}
