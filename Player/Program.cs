@@ -2,7 +2,9 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
+using ElveTro.Level.Settings;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -14,6 +16,7 @@ namespace Player
     //   click NAME        a click on the named object (its OnMouseDown, or a UI control's click)
     //   type NAME TEXT    text into the named input field
     //   key KEY           a key pressed for one frame (a KeyCode name), or typed text: key devconsole
+    //   show NAME         what the screen shows of the named object: its text, or whether it is shown
     //   quit              Application.Quit
     public static class Program
     {
@@ -28,10 +31,24 @@ namespace Player
             Resources.Roots = new List<string> { Path.Combine(root, "004_ElveTro", "Resources") };
             Application.dataPath = Path.Combine(root, "004_ElveTro");
             if (args.Length > 0)
+            {
                 Application.persistentDataPath = args[0];
+                // The profiles live in the user's local application data (LocalLow on Windows).
+                var local = Directory.CreateDirectory(Path.Combine(args[0], "Local")).FullName;
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", local);
+            }
             Directory.CreateDirectory(Application.persistentDataPath);
             PlayerPrefs.FilePath = Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
 
+            // Build settings: the UI scene (main menu) first, the map, then the levels.
+            var levels = Resources.Load<LevelSettings>("Container/LevelSettings").LevelDatas.Select(x => x.key);
+            EngineHost.BuildScenes = new[] { "UI", "Map" }.Concat(levels).ToArray();
+            // The UI scene holds the managers and the canvas with the menus and dialogs.
+            EngineHost.SceneLoading += scene =>
+            {
+                if (scene == "UI")
+                    GameObject.Instantiate(Resources.Load<GameObject>("Scenes/UI")).name = "UI";
+            };
             EngineHost.Start();
 
             new Thread(() =>
@@ -42,11 +59,12 @@ namespace Player
                 lines.Enqueue("quit");
             }) { IsBackground = true }.Start();
 
-            while (EngineHost.IsRunning)
+            for (int frame = 1; EngineHost.IsRunning; frame++)
             {
-                while (lines.TryDequeue(out var line))
-                    Perform(line.Trim());
                 EngineHost.Step(FrameTime);
+                // One input line each half second at most, so a dialog it opens has faded in.
+                if (frame % 30 == 0 && lines.TryDequeue(out var line))
+                    Perform(line.Trim());
                 Thread.Sleep(15);
             }
             return 0;
@@ -77,6 +95,10 @@ namespace Player
                         field.GetComponent<InputField>().text = parts[2];
                     else
                         Debug.LogWarning("No input field named " + parts[1]);
+                    break;
+                case "show" when parts.Length > 1:
+                    var shown = GameObject.Find(parts[1]);
+                    Console.WriteLine(parts[1] + ": " + (shown == null ? "not shown" : shown.GetComponent<Text>()?.text ?? "shown"));
                     break;
                 case "key" when parts.Length > 1:
                     if (Enum.TryParse<KeyCode>(parts[1], out var key))

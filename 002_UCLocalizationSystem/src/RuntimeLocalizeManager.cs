@@ -32,5 +32,6 @@ public class RuntimeLocalizeManager : MonoBehaviour
     {
         var loader = new DataLoader();
         runtimeData = loader.Load(typeof(RuntimeData)) as RuntimeData;
+        LocalizeObserver.Init();
     }
 }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using ElveTro.Base.Profile;
 using ElveTro.Common;
-using ElveTro.Common.LevelManager;
 using ElveTro.Common.Profile;
 using ElveTro.Common.UI;
 using ElveTro.Extensions;

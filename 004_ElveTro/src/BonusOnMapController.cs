@@ -4,11 +4,9 @@ using UnityEngine.Events;
 using ElveTro;
 using ElveTro.Base.Profile;
 using ElveTro.Common;
-using ElveTro.Common.LevelManager;
 using ElveTro.Common.Profile;
 using ElveTro.Gameplay.ExperienceSystem;
 using ElveTro.Modules.Bonus.Settings;
-using ElveTro.Modules.Inventory;
 using ElveTro.TrainingSystem;
 
 public class BonusOnMapController : MonoBehaviour

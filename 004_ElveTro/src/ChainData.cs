@@ -3,15 +3,11 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using ElveTro.Common;
-using ElveTro.Common.Clock;
 using ElveTro.Common.Profile;
 using ElveTro.Common.Times;
 using ElveTro.Gameplay;
-using ElveTro.Gameplay.GameModeSystem;
 using ElveTro.Gameplay.ObjectBehaviourSystem;
 using ElveTro.Gameplay.ObjectSystem.Mechanics;
-using ElveTro.Gameplay.ReactSystem;
-using ElveTro.Gameplay.StateSystem;
 using Random = UnityEngine.Random;
 
 [Serializable]

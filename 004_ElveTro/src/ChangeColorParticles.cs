@@ -6,9 +6,9 @@ using UnityEngine;
 public class ChangeColorParticles : MonoBehaviour
 {
     [SerializeField]
-    private Gradient gradientHover;
+    private UnityEngine.Gradient gradientHover;
     [SerializeField]
-    private Gradient gradientBlocked;
+    private UnityEngine.Gradient gradientBlocked;
 
     private ParticleSystem particles;
     private ParticleSystem.MinMaxGradient startGradient;

@@ -1,17 +1,11 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using ElveTro.Common.Extensions;
-using ElveTro.Common.Pooling;
 using ElveTro.Common.Json;
 using ElveTro.Common.Generic;
 using ElveTro.Common.Times;
-using ElveTro.Common.Resources;
 using ElveTro.Common.Attributes;
-using ElveTro.Common.Pathfinding;
-using ElveTro.Common.UI.Animation;
 using ElveTro.Common.UI.Controls;
-using ElveTro.Common.UI.Pannels;
 using ElveTro.Gameplay.NeighborSystem;
 using ElveTro.Gameplay.Indicators;
 using ElveTro.Gameplay.CharacterSystem;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using SYROVIO.Localization;
-using ElveTro.Gameplay.LevelSystem;
 using ElveTro.Gameplay.QuestSystem;
 using Quest = ElveTro.Gameplay.QuestSystem.Quest;
 using ElveTro.Gameplay.ResourceSystem;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ElveTro.Common.Extensions;
 using ElveTro.Common.Attributes;
 using ElveTro.Gameplay.ObjectSystem;
 using ElveTro.Gameplay.ResourceSystem;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using ElveTro.Base.Profile;
 using ElveTro.Common.Profile;
+using ElveTro.Common.UserSettingsSystem;
 
 public class DisableIfHintsDisabled : MonoBehaviour
 {
@@ -13,6 +14,7 @@ public class DisableIfHintsDisabled : MonoBehaviour
         gameObject.SetActive(settings.hints);
 
         EM.StartListening(86021, OnVisibilityUpdate);
+        EM.StartListening(UserSettingsEventTypes.Changed, OnVisibilityUpdate);
     }
 
     void OnVisibilityUpdate()

@@ -6,9 +6,10 @@ public class EnvironmentQualityControl : MonoBehaviour
 {
     private void Awake()
     {
-        // Subscribes before the first refresh so that later Changed events re-apply the quality
-        // setting. The direct call covers the state at load time.
+        // Subscribes before the first refresh so that later Changed and quality (UpdateResolution)
+        // events re-apply the quality setting. The direct call covers the state at load time.
         EM.StartListening((int)UserSettingsEventTypes.Changed, UpdateVisible);
+        EM.StartListening((int)EventTypes.UpdateResolution, UpdateVisible);
         UpdateVisible();
     }
 

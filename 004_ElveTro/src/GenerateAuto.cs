@@ -2,7 +2,6 @@ using UnityEngine;
 using ElveTro.Common.Times;
 using ElveTro.Common.Generic;
 using ElveTro.Common.Attributes;
-using ElveTro.Gameplay.BalanceSystem;
 using ElveTro.Gameplay.ObjectSystem;
 using ElveTro.Gameplay.NeighborSystem;
 using ElveTro.Gameplay.Indicators;

@@ -1,14 +1,10 @@
 using UnityEngine;
 using ElveTro.Common.Generic;
 using ElveTro.Common.Attributes;
-using ElveTro.Common.Resources;
 using ElveTro.Common.UI;
 using ElveTro.Common.UI.Controls;
-using ElveTro.Common.UI.Animation;
 using ElveTro.Common.Times;
-using ElveTro.System;
 
-using ElveTro.Gameplay.BalanceSystem;
 using ElveTro.Gameplay.CharacterSystem;
 using ElveTro.Gameplay.ObjectSystem.Mechanics;
 

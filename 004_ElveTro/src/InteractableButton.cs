@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using ElveTro.Common.UI;
-using ElveTro.Gameplay.Behaviours;
 using ElveTro.UI;
 
 /// <summary>

@@ -5,8 +5,6 @@ using ElveTro.Analytics;
 using ElveTro.Analytics.Data.Events;
 using ElveTro.Common;
 using ElveTro.Common.UI;
-using ElveTro.Gameplay.Behaviours;
-using ElveTro.Gameplay.Levels.Data;
 
 /// <summary>
 /// Shows a localized message box from inspector keys and raises onMessageClose when the box closes.

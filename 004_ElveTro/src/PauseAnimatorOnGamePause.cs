@@ -1,5 +1,4 @@
 using UnityEngine;
-using ElveTro.Gameplay.LevelSystem;
 using ElveTro.Common.Times;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using ElveTro.Common.Bindings;
-using ElveTro.Gameplay.LevelSystem;
 using ElveTro.Common.Times;
 
 /// <summary>

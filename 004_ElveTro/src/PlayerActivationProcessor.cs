@@ -1,8 +1,6 @@
 using UnityEngine;
 using ElveTro.Common.Attributes;
 using ElveTro.Common.Generic;
-using ElveTro.Common.Resources;
-using ElveTro.Gameplay.BalanceSystem;
 
 using ElveTro.Gameplay.CharacterSystem;
 using ElveTro.Gameplay.ObjectSystem.Mechanics;

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using UnityEngine;
 using ElveTro;
 using ElveTro.Common;
-using ElveTro.Common.Extensions;
 using ElveTro.UI;
 
 /// <summary>

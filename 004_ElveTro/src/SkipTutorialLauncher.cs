@@ -1,7 +1,5 @@
 using UnityEngine;
 using ElveTro.Common.UI;
-using ElveTro.Gameplay.Behaviours;
-using ElveTro.Gameplay.Levels.Data;
 using ElveTro.UI;
 
 /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using UIObject = UnityEngine.GameObject;
 using ElveTro.Common;
 using ElveTro.Common.UI;
-using ElveTro.Gameplay.Behaviours;
 using ElveTro.UI;
 
 /// <summary>

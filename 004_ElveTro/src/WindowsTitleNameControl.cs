@@ -1,14 +1,12 @@
-using System.Runtime.InteropServices;
 using UnityEngine;
 public static class WindowsTitleNameControl
 {
     private static System.IntPtr windowPtr;
 
-    [DllImport("user32.dll", EntryPoint = "SetWindowText", CharSet = CharSet.Auto)]
-    public static extern bool SetWindowText(System.IntPtr hwnd, string lpString);
+    // The user32 calls go to the stand-in in stubs/Runtime/User32.cs (no user32 here).
+    public static bool SetWindowText(System.IntPtr hwnd, string lpString) => User32.SetWindowText(hwnd, lpString);
 
-    [DllImport("user32.dll", EntryPoint = "FindWindow", CharSet = CharSet.Auto)]
-    public static extern System.IntPtr FindWindow(string className, string windowName);
+    public static System.IntPtr FindWindow(string className, string windowName) => User32.FindWindow(className, windowName);
 
     /// <summary>
     /// The handle is looked up once by window title, so it is found only if the window still bears

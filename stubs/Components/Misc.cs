@@ -31,21 +31,15 @@ namespace UnityEngine
             {
                 if (!Input.GetKeyUp(key))
                     continue;
+                current = new Event { type = EventType.KeyUp, keyCode = key };
                 foreach (var b in EngineHost.s_Behaviours.ToArray())
-                {
-                    if (!b.m_OnEnabled || b.m_Destroyed)
-                        continue;
-                    current = new Event { type = EventType.KeyUp, keyCode = key };
-                    EngineHost.Message(b, "OnGUI");
-                }
+                    if (b.m_OnEnabled && !b.m_Destroyed)
+                        EngineHost.Message(b, "OnGUI");
                 current = null;
             }
         }
     }
-}
 
-namespace UnityEngine
-{
     public class UnityException : System.Exception
     {
         public UnityException() { }

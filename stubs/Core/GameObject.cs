@@ -37,6 +37,7 @@ namespace UnityEngine
         internal static GameObject CreateAsset(string name) => new GameObject(name, null, false);
 
         public Transform transform => m_Transform;
+        public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public bool CompareTag(string tag) => this.tag == tag;
         public bool activeSelf => m_ActiveSelf;

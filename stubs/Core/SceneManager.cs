@@ -132,7 +132,10 @@ namespace UnityEngine.SceneManagement
                 s_Active = data;
                 activeSceneChanged?.Invoke(new Scene(old), new Scene(data));
             }
-            sceneLoaded?.Invoke(new Scene(data), mode);
+            // As in Unity, a handler that throws is logged and the others still run.
+            foreach (UnityAction<Scene, LoadSceneMode> handler in sceneLoaded?.GetInvocationList() ?? new Delegate[0])
+                try { handler(new Scene(data), mode); }
+                catch (Exception e) { Debug.LogError(e); }
         }
 
         static void Unload(SceneData s)

@@ -17,7 +17,7 @@ namespace ElveTro
 		/// <summary>
 		/// The header is always the localized "Information" text.
 		/// </summary>
-		public static void ShowYesNo(string message, UnityAction yes, UnityAction no, UIDialog parent)
+		public static void ShowYesNo(string message, UnityAction yes, UnityAction no, UIDialog parent = null)
 		{
 			UIManager.GetController<MessageYesNoDialog>().Show(message, Localization.Get("Information"),yes, no, parent);
 		}

@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using ElveTro.Common.Generic;
 using ElveTro.Common.Profile;
-using ElveTro.Common.Root;
 using ElveTro.Common.Times;
 using ElveTro.Gameplay.ObjectSystem;
 

@@ -164,7 +164,7 @@ namespace ElveTro.Comics {
                     currentLocation = 0;
             }
 
-            settings = SYROVIO.Container.SGContainer.Get<ComicsSettings>();
+            settings = SGContainer.Get<ComicsSettings>();
 
             TimeManager.PutTimeAction(startDelay, StartInterval);
         }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using SYROVIO.Localization;
 using SYROVIO.Container;
 using UnityEngine.UI;
 

@@ -44,7 +44,7 @@ namespace ElveTro.Comics
 
         private void OnEnable()
         {
-            var settings = SYROVIO.Container.SGContainer.Get<ComicsSettings>();
+            var settings = SGContainer.Get<ComicsSettings>();
             var data = ProfileManager.GetProfileData<ComicsProfileData>();
 
             var unlockedIndex = data.unlockedIndexs[CurrentPageIndex];
@@ -105,7 +105,7 @@ namespace ElveTro.Comics
 
             var profile = ProfileManager.GetProfileData<ComicsProfileData>();
 
-            var settings = SYROVIO.Container.SGContainer.Get<ComicsSettings>();
+            var settings = SGContainer.Get<ComicsSettings>();
             var unlockedIndex = profile.unlockedIndexs[pageIndex];
 
             if (unlockedIndex == settings.pageCosts.Length - 1)

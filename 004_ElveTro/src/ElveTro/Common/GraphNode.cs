@@ -1,5 +1,4 @@
 using SYROVIO.Common;
-using SYROVIO.Common.Variables;
 using System.Collections.Generic;
 using UnityEngine;
 using ElveTro.Common.Attributes;

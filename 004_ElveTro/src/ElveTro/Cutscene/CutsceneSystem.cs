@@ -5,7 +5,6 @@ using ElveTro.Common;
 using ElveTro.Common.Generic;
 using ElveTro.Common.UI;
 using ElveTro.Cutscene;
-using Localization = SYROVIO.Localization.Localization;
 
 namespace ElveTro.Cutscene
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using Localization = SYROVIO.Localization.Localization;
-using EM = ElveTro.Common.EventManager;
 using ElveTro.Base.Profile;
 using ElveTro.Common.Profile;
 using ElveTro.Common.UI;

@@ -4,7 +4,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using SYROVIO.Container;
-using SYROVIO.Common.Animation;
 using ElveTro.Comics;
 using ElveTro.Common;
 using ElveTro.Common.Times;

@@ -3,7 +3,6 @@ using UnityEngine;
 using ElveTro.Common;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using ElveTro.Scripts.DebugTools;
 
 namespace ElveTro.PathFind
 {

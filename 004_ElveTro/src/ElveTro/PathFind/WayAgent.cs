@@ -4,9 +4,7 @@ using UnityEngine.Events;
 using ElveTro.Comics;
 using ElveTro.Common;
 using ElveTro.Common.Times;
-using SYROVIO.Common.Animation;
 using ElveTro;
-using ElveTro.Scripts.DebugTools;
 
 namespace ElveTro.PathFind
 {

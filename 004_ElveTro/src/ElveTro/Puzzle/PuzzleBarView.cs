@@ -8,6 +8,7 @@ namespace ElveTro.Puzzle
     using Common.Profile;
     using Common.Times;
     using Common.UI;
+    using Gameplay.LevelResultSystem;
 
     /// <summary>
     /// Bar showing the puzzle pieces of the completed level. When every piece has been collected,
@@ -48,7 +49,7 @@ namespace ElveTro.Puzzle
 
         void Awake()
         {
-            EM.StartListening(EventTypes.UpdatePuzzleBar, UpdatePuzzleBar);
+            EM.StartListening(LevelResultEventTypes.LevelResult, UpdatePuzzleBar);
             EM.StartListening(EventTypes.StartLevel, OnDisable);
             if (_instance == null)
                 _instance = this;
@@ -97,11 +98,11 @@ namespace ElveTro.Puzzle
         }
 
         /// <summary>
-        /// Handles UpdatePuzzleBar; the event data must be the level name as a string.
+        /// Handles the level result; the bar shows the pieces of the result's level.
         /// </summary>
         void UpdatePuzzleBar(object data)
         {
-            var levelName = (string)data;
+            var levelName = ((LevelResult)data).levelKey;
             var subpieces = SGContainer.Get<PuzzleSubpieceSettings>();
             var puzzleProgress = ProfileManager.GetProfileData<PuzzleProfileSubpieceSettings>();
 

@@ -3,8 +3,6 @@ using UnityEngine.UI;
 
 namespace ElveTro.Puzzle
 {
-    using Gameplay.PuzzleObject;
-    using Profile;
 
     /// <summary>
     /// One slot in the bar; index holds the subpiece index.

@@ -5,9 +5,6 @@ namespace ElveTro.Survey
     using Common.Helpers;
     using UI;
     using Gameplay;
-    using Interactable;
-    using MovingObjects;
-    using Stars;
     using Level;
     using Common.Generic;
 

@@ -7,22 +7,15 @@ using UnityEngine.UI;
 
 namespace ElveTro.TrainingSystem
 {
-    using Profile;
     using Level;
     using Common.Profile;
     using Common.Helpers;
     using Base.Profile;
     using UI;
     using Gameplay;
-    using Gameplay.PuzzleObject;
     using Puzzle;
-    using Puzzle.Impl.View;
-    using Character;
-    using Menu;
-    using Times;
     using Common;
 	using Common.Generic;
-    using Game;
     using Minimap;
     using Comics;
 
@@ -111,8 +104,8 @@ namespace ElveTro.TrainingSystem
         }
 
         /// <summary>
-        /// The callback is added to the case's customAction before the checks run, so it stays
-        /// attached even when the hint ends up not being shown.
+        /// The callback is added to the case's customAction before the checks run; when a gate
+        /// keeps the hint hidden it is taken off and run at once, so a chain waiting on it goes on.
         /// </summary>
         void _StartTraining(string id, Action action)
         {
@@ -120,6 +113,11 @@ namespace ElveTro.TrainingSystem
             if (action != null)
                 c.customAction += action;
             _StartTraining(id);
+            if (action != null && !c.gameObject.activeSelf)
+            {
+                c.customAction -= action;
+                action();
+            }
         }
 
         public static void StartTraining(string id)

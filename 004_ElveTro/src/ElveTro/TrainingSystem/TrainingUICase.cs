@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 namespace ElveTro.TrainingSystem
 {
-	using Profile;
     using Common;
     using Common.Profile;
     using Minimap;
@@ -48,7 +47,7 @@ namespace ElveTro.TrainingSystem
             if (customAction != null)
                 customAction();
 
-            afterAction();
+            afterAction.Invoke();
         }
     }
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using ElveTro.Common.Localization;
 using ElveTro.Common.Profile;
 using ElveTro.Common.UI;
 using ElveTro.Gameplay;

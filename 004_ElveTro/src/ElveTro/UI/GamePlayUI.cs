@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
-using ElveTro.AI.UnitSystem;
-using ElveTro.Common.UI.BackButton;
 using ElveTro.Common.UI;
-using ElveTro.LifeSystem;
 using ElveTro.Level.Settings;
 using ElveTro.Level;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using SYROVIO.Localization;
 using UnityEngine;
 using ElveTro.Level.Settings;
 using ElveTro.Gameplay.LevelResultSystem;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ElveTro.Common.Localization;
 using ElveTro.Common.UI;
 
 namespace ElveTro.UI

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using ElveTro.Common.Localization;
 using ElveTro.Common.Profile;
 using ElveTro.Common.UI;
 

@@ -33,7 +33,7 @@ namespace ElveTro.UI
 
             id = quest.Id;
             // The row is shown only for pending quests or ones flagged to always appear.
-            if (quest.State == Quest.States.Pending || quest.alwaysShowInStartWindow)
+            if (quest.State == Quest.States.Active || quest.alwaysShowInStartWindow)
             {
                 taskIcon.gameObject.SetActive(true);
                 questDescriptionLabel.text = quest.ShortDescription;

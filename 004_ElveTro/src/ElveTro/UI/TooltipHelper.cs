@@ -34,7 +34,7 @@ namespace ElveTro.UI
 		/// Resizes the tooltip to fit text, never narrower than minWidth, then adds margin on each
 		/// axis.
 		/// </summary>
-		public static void UpdateSizeByText(this RectTransform transform, UITextSizeFilter textSizeFilter, string tooltip, Vector2 margin, float minWidth)
+		public static void UpdateSizeByText(this RectTransform transform, UITextSizeFilter textSizeFilter, string tooltip, Vector2 margin, float minWidth = 0f)
 		{
 			var newSize = textSizeFilter.ApplyTextWithResize(tooltip);
 			//

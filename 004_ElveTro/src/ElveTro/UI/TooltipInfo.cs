@@ -5,8 +5,6 @@ using ElveTro.Common;
 using ElveTro.Common.UI;
 using ElveTro.Gameplay.ResourceSystem;
 using ElveTro.Gameplay.ResourceSystem.UI;
-using ElveTro.Gameplay.UI;
-using ElveTro.UI.Effects.Shake;
 
 
 namespace ElveTro.UI
@@ -64,7 +62,7 @@ namespace ElveTro.UI
 			// all items are taken as the same width.
 			resourceItemSize = needs_items[0].GetComponent<RectTransform>().sizeDelta.x;
 			arrowSize = arrowObj.GetComponent<RectTransform>().sizeDelta.x;
-			resourceSettings = Container.SGContainer.Get<ResourceSettings>();
+			resourceSettings = SGContainer.Get<ResourceSettings>();
 		}
 
 		private void Start()
@@ -80,7 +78,7 @@ namespace ElveTro.UI
 			currentObject = data.callObject;
 			if (isMissingMode)
 			{
-				toolTip.text = Localization.Localization.Get("NEED_MORE");
+				toolTip.text = Localization.Get("NEED_MORE");
 			}
 			else
 			{
@@ -92,7 +90,7 @@ namespace ElveTro.UI
 
 			// Fills resource items before resizing, since UpdateData computes minWidth used by the
 			// resize.
-			UpdateData(ResourceSystem.ResourceSystem.Resources);
+			UpdateData(ElveTro.Gameplay.ResourceSystem.ResourceSystem.Resources);
 			
 			m_Transform.UpdateSizeByText(textSizeFilter, toolTip.text, margin, minWidth);
 
@@ -191,7 +189,7 @@ namespace ElveTro.UI
 
                 if (isMissingMode)
                 {
-                    rss = ResourceSystem.ResourceSystem.GetMissedResources(cacheTakes);
+                    rss = ElveTro.Gameplay.ResourceSystem.ResourceSystem.GetMissedResources(cacheTakes);
                     // The blink event fires once per shown tooltip, not on every resource update.
                     if (!blinked)
                     {
@@ -260,7 +258,7 @@ namespace ElveTro.UI
 					else if (resData.Icon == null)
 						Debug.LogError("Не найдена иконка ресурса " + res.Key + " для отображения в тултипе!");
 
-					gives_items[extIndex].SetInfo(res.Value, resData != null ? resData.Icon : null);
+					gives_items[extIndex].SetInfo(res.Value, resData != null ? resData.Icon : null, true, false);
 
 					extIndex++;
 				}

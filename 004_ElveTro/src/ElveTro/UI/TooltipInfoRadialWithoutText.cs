@@ -1,6 +1,5 @@
 using SYROVIO.Common;
 using UnityEngine;
-using ElveTro.Critters;
 using ElveTro.Gameplay.ResourceSystem;
 using ElveTro.Gameplay.ResourceSystem.UI;
 using UnityEngine.UI;
@@ -228,7 +227,7 @@ namespace ElveTro.UI
 					resourceData = resourceSettings.Get(pair.Key);
 					if (resourceData == null) Debug.LogError($"Не найдены настройки ресурса {pair.Key} для отображения в тултипе!");
 					else if (resourceData.Icon == null) Debug.LogError($"Не найдена иконка ресурса {pair.Key} для отображения в тултипе!");
-					gives_items[count].SetInfo(pair.Value, resourceData != null ? resourceData.Icon : null, true);
+					gives_items[count].SetInfo(pair.Value, resourceData != null ? resourceData.Icon : null, true, false);
 					count++;
 				}
 				minWidth += resourceItemSize * count;

@@ -1,6 +1,5 @@
 using SYROVIO.Common;
 using UnityEngine;
-using ElveTro.Critters;
 using ElveTro.Common;
 using UnityEngine.UI;
 

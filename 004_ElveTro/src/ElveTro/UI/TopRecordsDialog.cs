@@ -2,13 +2,11 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using ElveTro.Common.CameraSystem;
 using ElveTro.Common.UI;
 using ElveTro.Extensions;
 using ElveTro.Gameplay.ExperienceSystem;
 using ElveTro.Gameplay.LevelResultSystem;
 using ElveTro.Level.Settings;
-using ElveTro.UI.Effects.Shake;
 
 namespace ElveTro.UI
 {

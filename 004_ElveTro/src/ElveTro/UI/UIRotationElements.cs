@@ -1,5 +1,4 @@
 using SYROVIO.Common;
-using SYROVIO.Common.Variables;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;

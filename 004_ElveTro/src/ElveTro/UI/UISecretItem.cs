@@ -1,6 +1,5 @@
 using UnityEngine;
 using ElveTro.Common;
-using ElveTro.Secret;
 using UnityEngine.UI;
 
 namespace ElveTro.UI

@@ -5,8 +5,6 @@ using ElveTro.Common.Attributes;
 using ElveTro.Common.Generic;
 using ElveTro.Common.Helpers;
 using ElveTro.Gameplay;
-using ElveTro.Navigation;
-using ElveTro.Special.LevelObjects;
 
 namespace ElveTro.Common.Bindings
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using ElveTro.Gameplay.ObjectSystem;
 using ElveTro.Gameplay.Indicators;
-using ElveTro.Gameplay.Resources;
 
 namespace ElveTro.Common.Events
 {

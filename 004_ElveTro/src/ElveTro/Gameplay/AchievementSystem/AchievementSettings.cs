@@ -1,4 +1,3 @@
-using SYROVIO.Common.Attributes;
 using SYROVIO.Container;
 using System;
 using System.Collections.Generic;

@@ -266,7 +266,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 				// are used, so 10 can be reached without it.
 				if(statistics.usedMagics.Count == 9)
 				{
-					if(gameStarts.levelComplexity == LevelComplexity.Common)
+					if(gameStarts.levelComplexity == LevelComplexity.Easy)
 					{
 						statistics.usedMagics.Add("MagicTimeFreeze");
 					}

@@ -1,4 +1,3 @@
-using SYROVIO.CurvedElements.Components;
 using System;
 using System.Collections;
 using System.Linq;
@@ -6,15 +5,12 @@ using UnityEngine;
 using UnityEngine.Events;
 using ElveTro.Animation;
 using ElveTro.Common;
-using ElveTro.Common.Curved;
 using ElveTro.Common.Times;
 using ElveTro.Common.UI;
 using ElveTro.Gameplay.AchievementSystem;
-using ElveTro.Gameplay.AudioSystem;
 using ElveTro.Gameplay.NeighborSystem;
 using ElveTro.Gameplay.ObjectBehaviourSystem;
 using ElveTro.Gameplay.ObjectSystem;
-using ElveTro.Gameplay.QuestSystem.GameActions;
 using ElveTro.PathFind;
 
 namespace ElveTro.Gameplay.CharacterSystem
@@ -305,11 +301,11 @@ namespace ElveTro.Gameplay.CharacterSystem
                 {
                     if (action == null)
                     {
-                        animator.SetInteger("State", (int)AnimationStates.Action);
+                        animator.SetInteger("State", (int)AnimationStates.ACTIVATING);
                     }
                     else
                     {
-                        var state = (int)AnimationStates.Action;
+                        var state = (int)AnimationStates.ACTIVATING;
 
                         try
                         {
@@ -329,7 +325,7 @@ namespace ElveTro.Gameplay.CharacterSystem
 
                 if (animators != null)
                     foreach (var anim in animators)
-                        anim.SetInteger("State", (int)AnimationStates.Action);
+                        anim.SetInteger("State", (int)AnimationStates.ACTIVATING);
 
                 // Reads currentAction on arrival rather than capturing it, so a cancel (which
                 // nulls it) suppresses the callback.
@@ -349,7 +345,7 @@ namespace ElveTro.Gameplay.CharacterSystem
 
             foreach (var animator in m_animator)
             {
-                animator.SetInteger("State", (int)AnimationStates.Walk);
+                animator.SetInteger("State", (int)AnimationStates.RUN);
             }
 
             SetSkinEnable(true);
@@ -444,7 +440,7 @@ namespace ElveTro.Gameplay.CharacterSystem
 
             foreach (var animator in m_animator)
             {
-                animator.SetInteger("State", (int)AnimationStates.Idle);
+                animator.SetInteger("State", (int)AnimationStates.IDLE);
             }
 
             m_agent.CancelMove();
@@ -547,7 +543,7 @@ namespace ElveTro.Gameplay.CharacterSystem
 
                 foreach (var animator in m_animator)
                 {
-                    animator.SetInteger("State", (int)AnimationStates.Idle);
+                    animator.SetInteger("State", (int)AnimationStates.IDLE);
                 }
 
                 SkinLookAtCamera();
@@ -563,28 +559,28 @@ namespace ElveTro.Gameplay.CharacterSystem
             {
                 foreach (var animator in m_animator)
                 {
-                    animator.SetInteger("State", (int)AnimationStates.FreeWalk);
+                    animator.SetInteger("State", (int)AnimationStates.CARRY_RUN);
                 }
             }
             else if (forceWalkByBonusDeactivation)
             {
                 foreach (var animator in m_animator)
                 {
-                    animator.SetInteger("State", (int)AnimationStates.Walk);
+                    animator.SetInteger("State", (int)AnimationStates.RUN);
                 }
             }
             else if (!standardRun && canWalk)
             {
                 foreach (var animator in m_animator)
                 {
-                    animator.SetInteger("State", (int)AnimationStates.FullStepWalk);
+                    animator.SetInteger("State", (int)AnimationStates.WALK);
                 }
             }
             else
             {
                 foreach (var animator in m_animator)
                 {
-                    animator.SetInteger("State", (int)AnimationStates.Walk);
+                    animator.SetInteger("State", (int)AnimationStates.RUN);
                 }
             }
 
@@ -613,7 +609,7 @@ namespace ElveTro.Gameplay.CharacterSystem
             {
                 foreach (var animator in m_animator)
                 {
-                    animator.SetInteger("State", (int)AnimationStates.Idle);
+                    animator.SetInteger("State", (int)AnimationStates.IDLE);
                 }
 
                 SkinLookAtCamera();
@@ -633,7 +629,7 @@ namespace ElveTro.Gameplay.CharacterSystem
 
             foreach (var animator in m_animator)
             {
-                animator.SetInteger("State", (int)AnimationStates.Walk);
+                animator.SetInteger("State", (int)AnimationStates.RUN);
             }
         }
 

@@ -4,11 +4,8 @@ using ElveTro.Gameplay.ObjectBehaviourSystem;
 using ElveTro.Gameplay.Indicators;
 using System.Collections.Generic;
 using System.Linq;
-using ElveTro.Gameplay.AudioSystem;
 using ElveTro.Gameplay.AchievementSystem;
 using ElveTro.Gameplay.MagicSystem;
-using ElveTro.Gameplay.VisualEffectSystem;
-using ElveTro.Gameplay.SceneSystem;
 using Newtonsoft.Json;
 
 namespace ElveTro.Gameplay.CharacterSystem

@@ -20,7 +20,7 @@ namespace ElveTro.Gameplay.DebuffSystem
         public bool CheckPosibility(IProcessor processor)
         {
             // A set object type takes priority, and the per-flag settings are ignored.
-            if ( objectType != ObjectType.NONE )
+            if ( objectType != ObjectType.OTHER )
             {
                 return CheckObjectType(objectType, processor);
             }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Google2u;
 using ElveTro.Gameplay.GameTimerSystem.UI;
 using ElveTro.Common.Profile;
 using ElveTro.Common.Times;
@@ -58,7 +57,7 @@ namespace ElveTro.Gameplay.GameTimerSystem
         {
             var profileData = ProfileManager.GetProfileData<GameplayProfileData>();
             var timerView = UIManager.GetController<GameTimerView>();
-            if (profileData.levelComplexity != LevelComplexity.NONE)
+            if (profileData.levelComplexity != LevelComplexity.Easy)
             {
                 var levelTimes = LevelTimesHelper.GetTimesByComplexity(profileData.levelComplexity);
                 var doubleTime = LevelTimesHelper.GetDoubleTime(profileData.levelComplexity);
@@ -144,7 +143,7 @@ namespace ElveTro.Gameplay.GameTimerSystem
             }
             else
             {
-                // Without a level complexity only elapsed time is tracked and no view is shown.
+                // On Easy only elapsed time is tracked and no view is shown.
                 timeAction = TimeManager.PutTimeActionAlterable(10000, p =>
                 {
                     var currentTime = 10000 * (1f - p);

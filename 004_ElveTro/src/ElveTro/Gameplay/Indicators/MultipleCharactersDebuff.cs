@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using ElveTro.Common.Times;
 using ElveTro.Gameplay.CharacterSystem;
-using ElveTro.Gameplay.CharacterSystem.UI;
 using Character = ElveTro.Gameplay.CharacterSystem.Character;
 
 namespace ElveTro.Gameplay.Indicators

@@ -1,7 +1,5 @@
 using UnityEngine;
 using ElveTro.UI;
-using Google2u;
-using ElveTro.Common.Localization;
 
 namespace ElveTro.Gameplay.Indicators
 {

@@ -4,19 +4,14 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 using ElveTro.Common.Events;
-using ElveTro.Common.Localization;
-using ElveTro.Common.LogSystem;
 using ElveTro.Common.Profile;
 using ElveTro.Common.Times;
 using ElveTro.Gameplay.CharacterSystem;
-using ElveTro.Gameplay.ContentSystem;
 using ElveTro.Gameplay.ObjectSystem;
 using ElveTro.Gameplay.ObjectSystem.Mechanics;
 using ElveTro.Gameplay.ProcessorSystem;
 using ElveTro.Gameplay.QuestSystem;
-using ElveTro.Gameplay.RequirementSystem;
 using ElveTro.Gameplay.ResourceSystem;
-using ElveTro.Gameplay.ScreenSystem;
 
 namespace ElveTro.Gameplay.MagicSystem
 {
@@ -74,7 +69,7 @@ namespace ElveTro.Gameplay.MagicSystem
 
          // MagicTimeFreeze is left out on easy non-puzzle levels. Intervals that become empty are
          // dropped so no empty offer is made.
-         if (gameplayProfile.levelComplexity == LevelComplexity.EASY && !LoadManager.IsPuzzle)
+         if (gameplayProfile.levelComplexity == LevelComplexity.Easy && !LoadManager.IsPuzzle)
          {
             // The loop runs backwards so RemoveAt does not shift entries still to be visited.
             for (int i = magicIntervals.Count - 1; i >= 0; i--)
@@ -154,7 +149,7 @@ namespace ElveTro.Gameplay.MagicSystem
 
                var gameplayProfile = ProfileManager.GetProfileData<GameplayProfileData>();
 
-               if (gameplayProfile.levelComplexity == LevelComplexity.EASY)
+               if (gameplayProfile.levelComplexity == LevelComplexity.Easy)
                {
                   magics = magics.Where(x => x != "MagicTimeFreeze").ToArray();
                }

@@ -3,12 +3,9 @@ using UnityEngine;
 using ElveTro.Common.Profile;
 using ElveTro.Gameplay.ObjectSystem;
 using ElveTro.Gameplay.ProcessorSystem;
-using ElveTro.KeyValue;
 using ElveTro.PathFind;
-using ElveTro.Spines;
 using InstantRecoveryProcessor = ElveTro.Gameplay.MagicSystem.InstantRecoveryProcessor;
 using Random = UnityEngine.Random;
-using ResourcesKeyValue = ElveTro.Common.KeyValue.ResourcesKeyValue;
 
 namespace ElveTro.Gameplay.MagicSystem
 {
@@ -42,11 +39,11 @@ namespace ElveTro.Gameplay.MagicSystem
 
       /// <summary>
       /// A set objectType takes precedence and the per-magic flags are then ignored; the flags only
-      /// apply with ObjectType.NONE.
+      /// apply with ObjectType.OTHER.
       /// </summary>
       public bool CheckPosibility(IProcessor processor)
       {
-         if (objectType != ObjectType.NONE)
+         if (objectType != ObjectType.OTHER)
          {
             return CheckObjectType(objectType, processor);       
          }

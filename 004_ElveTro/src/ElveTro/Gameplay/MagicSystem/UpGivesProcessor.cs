@@ -1,5 +1,4 @@
 using UnityEngine;
-using Toolbox;
 using ElveTro.Common.Json;
 using ElveTro.Gameplay.ObjectSystem;
 using ElveTro.Gameplay.ProcessorSystem;

@@ -3,12 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using ElveTro.Common;
-using ElveTro.Common.Utils;
 using ElveTro.Gameplay.ObjectSystem;
 using ElveTro.Gameplay.ResourceSystem;
-using ElveTro.Gameplay.UI;
-using ElveTro.Gameplay.UI.Scripts.UIMain;
-using ElveTro.Gameplay.UI.Scripts.UIMain.Quest;
 
 namespace ElveTro.Gameplay.NeighborSystem
 {

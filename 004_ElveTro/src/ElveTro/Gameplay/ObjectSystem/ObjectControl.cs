@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
-using ElveTro.Common.Types;
-using ElveTro.Gameplay.Localization;
 using ElveTro.Gameplay.ObjectBehaviourSystem;
-using ElveTro.Gameplay.UserActions;
 
 namespace ElveTro.Gameplay.ObjectSystem
 {

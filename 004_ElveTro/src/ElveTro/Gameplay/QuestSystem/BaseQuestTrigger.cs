@@ -1,5 +1,4 @@
 using System;
-using ElveTro.Common.CustomEvents;
 using ElveTro.Gameplay.ObjectSystem.Mechanics;
 using UnityEngine.EventSystems;
 using ElveTro.Common.Times;

@@ -1,4 +1,3 @@
-using ElveTro.Common.CustomEvents;
 using ElveTro.Gameplay.ResourceSystem;
 using UnityEngine.EventSystems;
 using ElveTro.Gameplay.QuestSystem;

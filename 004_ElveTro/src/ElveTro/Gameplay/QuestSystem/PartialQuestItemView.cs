@@ -1,5 +1,4 @@
 using ElveTro.Extensions;
-using ElveTro.Common.CustomEvents;
 using ElveTro.Gameplay.ResourceSystem;
 using UnityEngine.EventSystems;
 using TMPro;

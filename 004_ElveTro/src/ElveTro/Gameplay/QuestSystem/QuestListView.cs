@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using ElveTro.Common.CustomEvents;
 using ElveTro.Gameplay.ResourceSystem;
 using UnityEngine.EventSystems;
 using ElveTro.Common;

@@ -14,6 +14,8 @@ namespace ElveTro.Gameplay.QuestSystem
 
         private List<Quest> quests;
 
+        private bool allComplete;
+
         public static List<Quest> Quests => instance?.quests;
 
         private void Awake()
@@ -30,12 +32,14 @@ namespace ElveTro.Gameplay.QuestSystem
         }
 
         /// <summary>
-        /// The quest list is republished on every call, whether or not all quests are complete.
+        /// The quest list is republished on every call, whether or not all quests are complete;
+        /// all-quests-complete is announced once.
         /// </summary>
         public static void CheckComplete()
         {
-            if (instance.quests.All(x => x.State == Quest.States.Complete))
+            if (!instance.allComplete && instance.quests.All(x => x.State == Quest.States.Complete))
             {
+                instance.allComplete = true;
                 EM.Trigger(QuestEventTypes.AllQuestComplete);
             }
             EM.Trigger(QuestEventTypes.QuestsUpdate, instance.quests);
@@ -90,7 +94,7 @@ namespace ElveTro.Gameplay.QuestSystem
             {
                 quest.SetState(Quest.States.Complete);
                 
-                UpdateTasks();
+                CheckComplete();
             }
         }
     }

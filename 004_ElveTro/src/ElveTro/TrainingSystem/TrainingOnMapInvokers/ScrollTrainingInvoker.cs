@@ -2,14 +2,11 @@ using UnityEngine;
 
 namespace ElveTro.TrainingSystem.TrainingOnMapInvokers
 {
-    using Character;
     using Common.Profile;
     using Common;
     using Common.Times;
     using Minimap;
-    using Gameplay.PuzzleObject;
     using Puzzle;
-    using Common.Levels;
     using Dialogues;
     using Comics;
     using Common.Generic;

@@ -4,20 +4,15 @@ using UnityEngine.UI;
 
 namespace ElveTro.TrainingSystem.TrainingOnMapInvokers
 {
-    using Character;
     using Common.Profile;
     using Common;
     using Common.Times;
     using Minimap;
-    using Gameplay.PuzzleObject;
     using Puzzle;
-    using Common.Levels;
     using Dialogues;
     using Comics;
     using Common.Generic;
     using Level;
-    using DialogueSystem.LowLevel;
-    using Dialogues.DialogueLoaders;
 
     /// <summary>
     /// Runs the invokers found among the children in hierarchy order, one after another, and keeps

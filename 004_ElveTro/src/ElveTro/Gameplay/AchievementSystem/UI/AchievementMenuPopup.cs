@@ -3,8 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using ElveTro.Common;
 using ElveTro.Common.UI;
-using ElveTro.Common.Ads;
-using ElveTro.Gameplay.ShopSystem;
 using UnityEngine.EventSystems;
 
 namespace ElveTro.Gameplay.AchievementSystem.UI

@@ -3,8 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using ElveTro.Common;
 using ElveTro.Common.UI;
-using ElveTro.Common.Ads;
-using ElveTro.Gameplay.ShopSystem;
 using UnityEngine.EventSystems;
 
 namespace ElveTro.Gameplay.AchievementSystem.UI
@@ -65,6 +63,12 @@ namespace ElveTro.Gameplay.AchievementSystem.UI
 			// The sound plays 0.2 s after the pop-up appears, while it fades in.
 			Invoke(nameof(PlaySound), 0.2f);
 			Invoke(nameof(HideAlpha), 3f);
+		}
+
+
+		void PlaySound()
+		{
+			EM.Trigger(EventTypes.AchievementReceived);
 		}
 
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using EM = ElveTro.Common.EventManager;
 namespace ElveTro.Gameplay.AchievementSystem.UI
 {
     /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Google2u;
 using UnityEngine;
 using UnityEngine.Playables;
 using UnityEngine.UI;
@@ -8,7 +7,6 @@ using UnityEngine.SceneManagement;
 using ElveTro.Common.UI;
 using ElveTro.Common.UI.Controls;
 using UnityEngine.Events;
-using ElveTro.Gameplay.CommonResources;
 using ElveTro.Common.Times;
 using ElveTro.Gameplay.GameTimerSystem;
 

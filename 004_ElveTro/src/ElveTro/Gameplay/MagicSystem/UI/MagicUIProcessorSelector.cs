@@ -15,7 +15,7 @@ namespace ElveTro.Gameplay.MagicSystem.UI
         [SerializeField] bool backgroundDisableByDefault;
         [SerializeField] Image backgroundImage;
         [SerializeField] Image image;
-        [SerializeField] Animation suttersAnimation;
+        [SerializeField] UnityEngine.Animation suttersAnimation;
 
         UnityAction<MagicUIProcessorSelector> onProcessorSelected;
 

@@ -1,8 +1,6 @@
 using UnityEngine;
 using ElveTro.Common;
 using ElveTro.Common.Generic;
-using ElveTro.Common.UI.Utility;
-using ElveTro.Common.UI.Windows;
 using ElveTro.Gameplay.Indicators;
 
 namespace ElveTro.Gameplay.ObjectSystem.Mechanics

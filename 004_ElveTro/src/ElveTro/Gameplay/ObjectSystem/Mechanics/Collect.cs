@@ -8,7 +8,6 @@ using ElveTro.Gameplay.Effects;
 using ElveTro.Gameplay.Indicators;
 using ElveTro.Gameplay.ResourceSystem;
 using ElveTro.Gameplay.ResourceSystem.UI;
-using ResourceSystem = ElveTro.Gameplay.ResourceSystem.ResourceSystem;
 
 namespace ElveTro.Gameplay.ObjectSystem.Mechanics
 {
@@ -64,9 +63,9 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                 var item = this.giveResources.Copy().FirstOrDefault();
                 
                 
-                var or = new Dictionary<string, int>();
+                var or = new ObjectResources();
                 or.Add(item.Key,0);
-                ResourceSystem.PutResources(or as ObjectResources);
+                ResourceSystem.ResourceSystem.PutResources(or);
                 return;
             }
             // A missing Using Time is logged and treated as zero, so the use ends at once.
@@ -148,7 +147,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
         
         protected override void OnSelectionApproved()
         {
-            tooltipIndicator?.Show(Localization.Localization.Get(this.objectControl.Params.Id), null, null, giveResources);
+            tooltipIndicator?.Show(Localization.Get(this.objectControl.Params.Id), null, null, giveResources);
         }
 
         public override void OnStartUsing()
@@ -307,7 +306,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
         {
 	        // Pays out the copy made at start; it stays null when the object has no Give
 	        // Resources.
-	        ResourceSystem.PutResources(this._toSend);
+	        ResourceSystem.ResourceSystem.PutResources(this._toSend);
         }
     }
 }

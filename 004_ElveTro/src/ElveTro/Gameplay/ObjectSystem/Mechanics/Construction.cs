@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using ElveTro.Common.Attributes;
-using ElveTro.Common.Extensions;
 using ElveTro.Common.Times;
 using ElveTro.Common.UI.Controls;
 using ElveTro.Gameplay.Indicators;
@@ -151,7 +150,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                     checkInteractable = () => ResourceSystem.ResourceSystem.CheckResources(constructionOptions[index].takeResources),
                     onEnter = (bool interactable) =>
                     {
-                        tooltipIndicator?.Show(Localization.Localization.Get(objControlLvl1.ObjectId), gameObject, constructionOptions[index].takeResources);
+                        tooltipIndicator?.Show(Localization.Get(objControlLvl1.ObjectId), gameObject, constructionOptions[index].takeResources);
 
                         if (workers != null)
                         {
@@ -201,7 +200,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                         {
                             // Unaffordable choice: the tooltip is shown in its alternate form and
                             // a separate event fires instead of building.
-                            tooltipIndicator?.Show(Localization.Localization.Get(objControlLvl1.ObjectId), gameObject, constructionOptions[index].takeResources, null, true);
+                            tooltipIndicator?.Show(Localization.Get(objControlLvl1.ObjectId), gameObject, constructionOptions[index].takeResources, null, true);
                             EM.Trigger(4100);
                         }
                     },
@@ -274,7 +273,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
         {
             if (!radialMenu.IsEnabled)
             {
-                tooltipIndicator?.Show(Localization.Localization.Get(objectControl.Params.Id));
+                tooltipIndicator?.Show(Localization.Get(objectControl.Params.Id));
             }
         }
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ElveTro.Common.Extensions;
 using ElveTro.Common.UI.Controls;
 using ElveTro.UI;
 
@@ -42,7 +41,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                 checkInteractable = () => true,
                 onEnter = (bool interactable) =>
                 {
-                    tooltipIndicator?.Show(Localization.Localization.Get("DESTROY"), gameObject, null, constructionResources?.spentResources, false);
+                    tooltipIndicator?.Show(Localization.Get("DESTROY"), gameObject, null, constructionResources?.spentResources, false);
                 },
                 onDown = (bool interactable) =>
                 {
@@ -89,7 +88,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
         {
             if (!radialMenu.IsEnabled)
             {
-                tooltipIndicator?.Show(Localization.Localization.Get(objectControl.Params.Id));
+                tooltipIndicator?.Show(Localization.Get(objectControl.Params.Id));
             }
         }
 

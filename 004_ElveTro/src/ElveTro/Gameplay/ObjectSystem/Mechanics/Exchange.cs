@@ -10,7 +10,6 @@ using ElveTro.Gameplay.ResourceSystem.UI;
 using ElveTro.Animation;
 using ElveTro.Gameplay.ResourceSystem;
 using ElveTro.Gameplay.Effects;
-using ZENRITRO.Balance;
 
 namespace ElveTro.Gameplay.ObjectSystem.Mechanics
 {
@@ -139,9 +138,9 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                 // The hover variant uses one-second usage and registers the first give resource
                 // with an amount of 0, putting that resource into the system before any payout.
                 var firstPair = giveResources.Copy().FirstOrDefault();
-                var otherResource = new Dictionary<string, int>();
+                var otherResource = new ObjectResources();
                 otherResource.Add(firstPair.Key, 0);
-                ResourceSystem.ResourceSystem.PutResources(otherResource as ObjectResources);
+                ResourceSystem.ResourceSystem.PutResources(otherResource);
             }
             else if(objectControl.Params["Using Time"] != null)
             {
@@ -320,7 +319,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
 
         protected override void OnSelectionApproved()
         {
-            tooltipIndicator?.Show(Localization.Localization.Get(objectControl.Params.Id), null, takeResources, giveResources);
+            tooltipIndicator?.Show(Localization.Get(objectControl.Params.Id), null, takeResources, giveResources);
         }
 
         protected override void OnActionApproved()
@@ -337,7 +336,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
         {
             if(!isCooldown)
             {
-                tooltipIndicator?.Show(Localization.Localization.Get(objectControl.Params.Id), null, takeResources, null, true);
+                tooltipIndicator?.Show(Localization.Get(objectControl.Params.Id), null, takeResources, null, true);
             }
         }
 

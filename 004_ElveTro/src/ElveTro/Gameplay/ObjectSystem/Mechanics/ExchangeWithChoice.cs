@@ -231,7 +231,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                     },
                     onEnter = (interactable) => 
                     { 
-                        tooltipIndicator?.Show(Localization.Localization.Get(exchangeOptions[index].id), gameObject, exchangeOptions[index].takeResources);
+                        tooltipIndicator?.Show(Localization.Get(exchangeOptions[index].id), gameObject, exchangeOptions[index].takeResources);
                     },
                     onDown = (interactable) =>
                     {
@@ -273,7 +273,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                         }
                         else
                         {
-                            tooltipIndicator?.Show(Localization.Localization.Get(exchangeOptions[index].id), gameObject, exchangeOptions[index].takeResources, null, true);
+                            tooltipIndicator?.Show(Localization.Get(exchangeOptions[index].id), gameObject, exchangeOptions[index].takeResources, null, true);
                             EM.Trigger(4100);
                         }
                         
@@ -411,15 +411,15 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             if(!radialMenu.IsEnabled)
             {
                 // The tooltip is kept from overwriting an active "NO_PATH" message.
-                if(TooltipText.GetTooltipText() != Localization.Localization.Get("NO_PATH"))
+                if(TooltipText.GetTooltipText() != Localization.Get("NO_PATH"))
                 {
-                    tooltipIndicator?.Show(Localization.Localization.Get(objectControl.Params.Id));
+                    tooltipIndicator?.Show(Localization.Get(objectControl.Params.Id));
                 }
                 else
                 {
                     if (!TooltipText.IsTooltipActive())
                     {
-                        tooltipIndicator?.Show(Localization.Localization.Get(objectControl.Params.Id));
+                        tooltipIndicator?.Show(Localization.Get(objectControl.Params.Id));
                     }
                 }
             }

@@ -6,7 +6,6 @@ using ElveTro.Gameplay.Indicators;
 using ElveTro.UI;
 using UnityEngine;
 using ElveTro.Common.Profile;
-using ElveTro.Gameplay.BoardSystem;
 using ElveTro.Gameplay.ObjectBehaviourSystem;
 
 namespace ElveTro.Gameplay.ObjectSystem.Mechanics
@@ -268,7 +267,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                 {
                     ResetAnimator();
                 }
-                animator.SetInteger("State", (int)AnimatorState.UP);
+                animator.SetInteger("State", (int)AnimationStates.RECHARGE);
             }
             rechargeAction = TimeManager.PutTimeActionAlterable(rechargeTime * RechargeTimeMultiplier, (p) => { progressBar?.ShowProgressBar(p); }, GenerateObject);
             isProcessGenerate = true;
@@ -286,7 +285,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
 
         private void GenerateObject()
         {
-            GetComponentInChildren<Animator>()?.SetInteger("State", (int)AnimatorState.Idle);
+            GetComponentInChildren<Animator>()?.SetInteger("State", (int)AnimationStates.IDLE);
             EM.Trigger(EventTypes.GenerateObjectDone, objectControl.ObjectId);
             progressBar?.HideProgressBar();
             onGenerateDone?.Invoke();

@@ -1,13 +1,8 @@
 using Newtonsoft.Json.Linq;
 using SYROVIO.Container;
-using SYROVIO.Localization;
 using ElveTro.Common.Profile;
 using ElveTro.Common.Times;
 using ElveTro.Common.UI.Controls;
-using ElveTro.Common.UI.Windows;
-using ElveTro.Gameplay.BoardSystem;
-using ElveTro.Gameplay.EnergyAppeal;
-using ElveTro.Gameplay.EnergyAppeal.Windows;
 using ElveTro.Gameplay.ObjectSystem;
 using ElveTro.UI;
 
@@ -53,13 +48,13 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                 
                 onEnter = (interactable) =>
                 {
-                    tooltipIndicator?.Show(Localization.Get("BOOST"), this.gameObject, giveResources: giveResources);
+                    tooltipIndicator?.Show(Localization.Get("BOOST"), this.gameObject, gives: giveResources);
                 },
                 
                 onDown = (interactable) =>
                 {
                     // interactable is false when the item cannot be used now; the tooltip is then
-                    // shown in its disabled form (en: true).
+                    // shown in its disabled form (isMissing: true).
                     if (interactable)
                     {
                         if(activateProcessor.PreProcessActivation(this))
@@ -72,7 +67,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                     }
                     else
                     {
-                        tooltipIndicator?.Show(Localization.Get(objectControl.ObjectId), this.gameObject, giveResources: giveResources, en: true);
+                        tooltipIndicator?.Show(Localization.Get(objectControl.ObjectId), this.gameObject, gives: giveResources, isMissing: true);
                     }
                 },
                 onExit = () => { TooltipInfo.Deactivate(gameObject); }

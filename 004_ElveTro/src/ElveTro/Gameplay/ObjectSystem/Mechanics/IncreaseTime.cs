@@ -2,13 +2,10 @@ using ElveTro.Audio;
 using ElveTro.Common;
 using ElveTro.Common.Attributes;
 using ElveTro.Common.Times;
-using ElveTro.Gameplay.Board;
 using ElveTro.Gameplay.Effects;
-using ElveTro.Gameplay.Flasks;
 using ElveTro.Gameplay.Indicators;
 using ElveTro.Gameplay.ResourceSystem;
 using UnityEngine;
-using ElveTro.Gameplay.Destroyable;
 using ElveTro.Gameplay.GameTimerSystem;
 
 namespace ElveTro.Gameplay.ObjectSystem.Mechanics
@@ -75,7 +72,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
 
         protected override void OnSelectionApproved()
         {
-            tooltipIndicator?.Show(Localization.Get(objectControl.Params.Id), null, takeResources: takeResources);
+            tooltipIndicator?.Show(Localization.Get(objectControl.Params.Id), null, takes: takeResources);
         }
 
         protected override void OnActionApproved()
@@ -87,7 +84,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
 
         protected override void OnActionUnapproved()
         {
-            tooltipIndicator?.Show(Localization.Get(objectControl.Params.Id), null, takeResources: takeResources, en: true);
+            tooltipIndicator?.Show(Localization.Get(objectControl.Params.Id), null, takes: takeResources, isMissing: true);
         }
 
         public override void OnStartUsing()

@@ -1,6 +1,4 @@
-using ElveTro.Common.Tweenly;
 using TMPro;
-using DG.Tweening;
 using UnityEngine;
 
 namespace ElveTro.Gameplay.ObjectSystem.Mechanics

@@ -166,7 +166,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
 
         void OnResourcesChanged(object data)
         {
-            if (State==States.Static && !isLastState)
+            if (State==States.Normal && !isLastState)
             {
                 UpdateUpgradeIndicator();
             }

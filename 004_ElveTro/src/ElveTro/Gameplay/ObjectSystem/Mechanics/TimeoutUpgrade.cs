@@ -1,5 +1,4 @@
 using System;
-using ElveTro.Common.UI.Indicators;
 using UnityEngine;
 using ElveTro.Common.Times;
 

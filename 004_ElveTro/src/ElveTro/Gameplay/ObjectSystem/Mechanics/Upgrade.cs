@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ElveTro.Common.UI.Indicators;
 using UnityEngine;
 using ElveTro.Common.Times;
 
@@ -102,7 +101,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
 
         void OnResourcesChanged(object data)
         {
-            if (State == States.Static && !isLastState)
+            if (State == States.Normal && !isLastState)
             {
                 UpdateUpgradeIndicator();
             }
