@@ -60,11 +60,4 @@ public class PathApproaches : MonoBehaviour
             BlockedWaypoint.countBlockers--;
         }
     }
-
-    void OnDestroy()
-    {
-        // Unity already calls OnDisable before destroy on an active object, so this call runs the
-        // decrement a second time.
-        OnDisable();
-    }
 }

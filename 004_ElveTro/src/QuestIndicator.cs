@@ -115,11 +115,12 @@ public class QuestIndicator : MonoBehaviour
     }
 
     /// <summary>
-    /// Clears the token so the next ShowHelp can start a new timer. It is also called on pointer
-    /// exit, while the timer may still be running.
+    /// Cancels and clears the token so the next ShowHelp starts a new timer. It is also called on
+    /// pointer exit, while the timer may still be running.
     /// </summary>
     public void DisableHelp()
     {
+        helpToken?.Cancel();
         helpToken = null;
         helpIndicator.SetActive(false);
     }

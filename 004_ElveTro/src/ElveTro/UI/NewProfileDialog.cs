@@ -47,10 +47,11 @@ namespace ElveTro.UI
             EM.Trigger(EventTypes.ButtonClick);
             try
             {
-                ProfileManager.CreateNewProfile(profileName.text);
+                // Counted before the new profile, whose file is written on another thread.
                 var lenght = ProfileManager.GetProfileNames().Length;
-                // Starts the complexity tutorial only when the name list is empty right after
-                // creating a profile and that tutorial is unfinished.
+                ProfileManager.CreateNewProfile(profileName.text);
+                // Starts the complexity tutorial for the first profile while that tutorial is
+                // unfinished.
                 if (lenght == 0 && !ProfileManager.GetMainData<TrainingMainData>().complexityTrainingCompleted) {
                     EM.Trigger(EventTypes.ShowComplexityTraining);
                 }

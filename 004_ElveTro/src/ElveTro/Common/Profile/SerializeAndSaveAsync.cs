@@ -6,6 +6,9 @@ namespace ElveTro.Common.Profile
 {
   public class SerializeAndSaveAsync
   {
+    // One save at a time: saves queued together (main and profile file, or two Saves in a row)
+    // would otherwise copy and write the same files at once.
+    private static readonly object gate = new object();
     private object data;
     private string path;
 
@@ -21,6 +24,12 @@ namespace ElveTro.Common.Profile
     }
 
     private void DoSave(object state)
+    {
+      lock(gate)
+        Write();
+    }
+
+    private void Write()
     {
       JsonSerializerSettings settings = new JsonSerializerSettings
       {

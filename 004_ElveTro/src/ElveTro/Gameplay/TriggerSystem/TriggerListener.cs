@@ -77,7 +77,7 @@ namespace ElveTro.Gameplay.TriggerSystem
 
         internal void UnregisterTrigger(Trigger trigger)
         {
-            if (!triggers.Contains(trigger))
+            if (triggers.Contains(trigger))
                 triggers.Remove(trigger);
         }
 

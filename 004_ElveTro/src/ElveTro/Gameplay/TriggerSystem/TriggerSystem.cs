@@ -20,7 +20,7 @@ namespace ElveTro.Gameplay.TriggerSystem
 
         public static void UnregisterListener(TriggerListener listener)
         {
-            if(!instance.listeners.Contains(listener))
+            if(instance.listeners.Contains(listener))
                 instance.listeners.Remove(listener);
         }
 

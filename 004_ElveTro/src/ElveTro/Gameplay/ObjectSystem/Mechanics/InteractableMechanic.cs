@@ -199,7 +199,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
         {
             // With a hover processor, entering the object behaves like a click. With other
             // processors, hover only selects the object and shows its tooltip.
-            if (activateProcessor.GetType() == typeof(HoverActivationProcessor))
+            if (activateProcessor?.GetType() == typeof(HoverActivationProcessor))
             {
                 // Hovering again over a queued object cancels its queued action.
                 if (State == States.WaitingQueue && CanCancel)

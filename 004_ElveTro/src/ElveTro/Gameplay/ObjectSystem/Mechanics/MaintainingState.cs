@@ -58,6 +58,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             // percentage points.
             increaseHealth = (float)objectControl.Params["Special Float"];
             rechargeTime = (float)objectControl.Params["Recharge Time"];
+            usingTime = (float?)objectControl.Params["Using Time"] ?? 0;
             try
             {
                 fineTime = (int)objectControl.Params["Special Int"];

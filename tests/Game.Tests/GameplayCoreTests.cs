@@ -1,0 +1,654 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using ElveTro.Common;
+using ElveTro.Common.UI.Controls;
+using ElveTro.Common.Times;
+using ElveTro.Gameplay.CharacterSystem;
+using ElveTro.Gameplay.Indicators;
+using ElveTro.Gameplay.NeighborSystem;
+using ElveTro.Gameplay.ObjectBehaviourSystem;
+using ElveTro.Gameplay.ObjectSystem;
+using ElveTro.Gameplay.ObjectSystem.Mechanics;
+using ElveTro.Gameplay.ResourceSystem;
+using ElveTro.Gameplay.TriggerSystem;
+using ElveTro.PathFind;
+using SYROVIO.Container;
+using SYROVIO.GoogleSheets;
+using UnityEngine;
+using Xunit;
+using Bank = ElveTro.Gameplay.ResourceSystem.ResourceSystem;
+
+namespace Game.Tests
+{
+    public class GameplayCoreTests : EngineTest
+    {
+        static T Set<T>(T target, string field, object value)
+        {
+            FieldInfo f = null;
+            for (var t = target.GetType(); f == null; t = t.BaseType)
+                f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            f.SetValue(target, value);
+            return target;
+        }
+
+        static Waypoint Point(float x, float y, bool connector = false)
+        {
+            var go = new GameObject("wp" + x + "_" + y);
+            go.transform.position = new Vector3(x, y);
+            var w = connector ? go.AddComponent<WaypointConnector>() : go.AddComponent<Waypoint>();
+            w.blockers = new List<PathApproaches>();
+            return w;
+        }
+
+        static void Link(params Waypoint[] chain)
+        {
+            for (int i = 0; i + 1 < chain.Length; i++)
+            {
+                chain[i].Neighbors.Add(chain[i + 1]);
+                chain[i + 1].Neighbors.Add(chain[i]);
+            }
+        }
+
+        // A place on the map at the door waypoint (blocked by it) above its approach waypoint, with
+        // its neighbour node. Left inactive for the caller to fill.
+        static GameObject Spot(string name, Waypoint approach, NeighborObject near)
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            go.transform.position = approach.transform.position + new Vector3(0, 2);
+            Set(go.AddComponent<PathApproaches>(), "approaches", new List<Waypoint> { approach });
+            var node = go.AddComponent<NeighborObject>();
+            if (near != null)
+            {
+                node.Neighbors.Add(near);
+                near.Neighbors.Add(node);
+            }
+            return go;
+        }
+
+        Waypoint[] road;
+        CharacterBase home;
+
+        // A level scene: its singletons, a road of waypoints 0..10 along x with a door above each,
+        // the elves' base at 0.
+        void Level(int elves = 1, Action<GameObject> atHome = null)
+        {
+            foreach (var f in typeof(EM).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => f.FieldType.IsGenericType))
+                ((System.Collections.IDictionary)f.GetValue(null)).Clear();
+            EngineHost.Start();
+            new GameObject("Level", typeof(TimeManager), typeof(UpdateSystem), typeof(ObjectBehaviourSystem),
+                typeof(ActionQueue), typeof(CharacterBaseSystem), typeof(Bank), typeof(CursorManager));
+            var line = new GameObject("line");
+            line.SetActive(false);
+            Set(new GameObject("PathRendererPool").AddComponent<PathRendererPool>(), "lineRendererPrefab", line.AddComponent<CurvedLineRenderer>());
+            road = new[] { Point(0, 0), Point(5, 0), Point(10, 0) };
+            Link(road);
+            foreach (var w in road)
+                Link(w, Point(w.transform.position.x, 2));
+            var go = Spot("base_elf", road[0], null);
+            home = Set(go.AddComponent<CharacterBase>(), "characterId", "elf");
+            atHome?.Invoke(go);
+            go.SetActive(true);
+            for (int i = 1; i <= elves; i++)
+            {
+                var elf = new GameObject("elf" + i);
+                elf.SetActive(false);
+                elf.AddComponent<WayAgent>();
+                var skin = new GameObject("skin");
+                skin.transform.SetParent(elf.transform);
+                Set(Set(Set(Set(elf.AddComponent<Character>(), "id", "elf"), "index", i), "startOnBase", true), "skinObject", skin);
+                elf.SetActive(true);
+            }
+        }
+
+        // An object of ObjectSettings used by an elf, at the end of the road.
+        T Thing<T>(string id, Waypoint approach = null, Type processor = null, bool tooltip = true, Action<GameObject> fill = null) where T : InteractableMechanic
+        {
+            var go = Spot(id, approach ?? road[2], home.GetComponent<NeighborObject>());
+            Set(go.AddComponent<ObjectControl>(), "objectId", id);
+            go.AddComponent(processor ?? typeof(CharacterActivationProcessor));
+            var mechanic = go.AddComponent<T>();
+            new GameObject("template", typeof(ObjectTemplate)).transform.SetParent(go.transform);
+            if (tooltip)
+                new GameObject("tooltip", typeof(TooltipIndicator)).transform.SetParent(go.transform);
+            fill?.Invoke(go);
+            go.SetActive(true);
+            return mechanic;
+        }
+
+        static void Click(Component thing) => thing.GetComponentInChildren<ObjectTemplate>().SendMessage("OnMouseDown");
+
+        static int Count(string resource) => Bank.Resources.TryGetValue(resource, out var n) ? n : 0;
+
+        [Fact]
+        public void Sheet_importers_fill_and_save_the_object_and_dialogue_settings()
+        {
+            EngineHost.Start();
+            var sheets = new GoogleSheetsManager(Path.Combine(RepoRoot, "004_ElveTro", "Sheets"));
+            var settings = SGContainer.Get<ObjectSettings>();
+            ((SYROVIO.Common.ICollectionSet<ObjectData>)settings).SetCollection(new List<ObjectData>());
+
+            new ObjectSettingsDataLoader().Load(sheets, new AssetSheetSaver(SaveDir));
+            new DialogueSettingsGoogleLoader().Load(sheets);
+
+            var exchange = settings.GetClone("exchange_gold");
+            Assert.Equal(new ObjectResources { { "wood", 2 } }, exchange["Take Resources"]);
+            Assert.Equal(1f, exchange["Using Time"]);
+            Assert.Equal(new List<string> { "elf" }, exchange["Workers"]);
+            Assert.Equal(30, settings.GetClone("hourglass")["Special Int"]);
+            Assert.Null(exchange["Special Int"]);
+            Assert.Contains("fire", settings.ids);
+            Assert.Equal("LVL-01_map_node_1", SGContainer.Get<DialogueSettings>().Blocks[2].nodes[1].storyText);
+
+            // The saved asset reads back as the shipped one does.
+            Resources.Roots = new List<string> { SaveDir };
+            Assert.Equal(0.5f, Resources.Load<ObjectSettings>("ObjectSettings").GetClone("fire")["Special Float"]);
+        }
+
+        [Fact]
+        public void Clicked_object_sends_the_worker_who_uses_it_pays_out_and_returns_to_base()
+        {
+            Level();
+            var exchange = Thing<Exchange>("exchange_gold");
+            Frames(2);
+            var elf = ActionQueue.Workers.Single();
+            Assert.True(elf.IsOnBase);
+            Bank.PutResources(new ObjectResources { { "wood", 5 } });
+
+            Click(exchange);
+            Assert.Equal(InteractableMechanic.States.WaitingQueue, exchange.State);
+            Assert.Equal(3, Count("wood"));
+            Frames(10);
+            Assert.Equal(InteractableMechanic.States.WaitingUse, exchange.State);
+            Assert.False(elf.IsOnBase);
+
+            Frames(200);
+            Assert.Equal(5, Count("gold"));
+            Assert.Equal(InteractableMechanic.States.Normal, exchange.State);
+            Assert.True(elf.IsOnBase && elf.IsFree);
+            Assert.Equal(road[0].Position, elf.Position);
+        }
+
+        [Fact]
+        public void Cancelling_a_queued_action_refunds_its_cost()
+        {
+            Level();
+            var busy = Thing<Exchange>("exchange_gold");
+            var queued = Thing<Exchange>("exchange_gold", road[1]);
+            Frames(2);
+            Bank.PutResources(new ObjectResources { { "wood", 4 } });
+            Click(busy);
+            Frames(2);
+            Click(queued);
+            Frames(2);
+            Assert.Equal(InteractableMechanic.States.WaitingQueue, queued.State);
+            Assert.Equal(0, Count("wood"));
+
+            Click(queued);
+            Assert.Equal(InteractableMechanic.States.Normal, queued.State);
+            Assert.Equal(2, Count("wood"));
+        }
+
+        [Fact]
+        public void Collecting_a_resource_adds_it_to_the_bank_and_hides_the_object()
+        {
+            Level();
+            var wood = Thing<Collect>("resource_wood");
+            Set(wood, "afterActivationAction", ActionType.Inactivate);
+            Frames(2);
+
+            Click(wood);
+            Frames(250);
+            Assert.Equal(3, Count("wood"));
+            Assert.False(wood.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void Resource_bank_puts_takes_checks_and_reports_missing_resources()
+        {
+            Level();
+            object update = null;
+            EM.StartListening(ResourceEventTypes.Update, data => update = data);
+            var bank = UnityEngine.Object.FindObjectOfType<Bank>();
+            Set(bank, "startResources", new List<CountData> { new CountData { key = "wood", count = 2 }, new CountData { key = "wood", count = 1 } });
+            Frames(1);
+            Assert.Equal(3, Count("wood"));
+
+            bank.PutResourcesAction("wood:3,gold:10");
+            Assert.Equal(6, Count("wood"));
+            Assert.True(Bank.CheckResources(new ObjectResources { { "wood", 6 }, { "gold", 10 } }));
+            Assert.False(Bank.CheckResources(new ObjectResources { { "wood", 7 } }));
+            Assert.Equal(new ObjectResources { { "wood", 4 }, { "berry", 1 } }, Bank.GetMissedResources(new ObjectResources { { "wood", 10 }, { "berry", 1 }, { "gold", 1 } }));
+
+            // Only what can be paid in full is taken.
+            Bank.GetResources(new ObjectResources { { "wood", 7 }, { "gold", 4 } });
+            Assert.Equal(6, Count("wood"));
+            Assert.Equal(6, Count("gold"));
+            Assert.Same(Bank.Resources, update);
+
+            Bank.RemoveResourceById("wood; gold");
+            Assert.Empty(Bank.Resources);
+        }
+
+        [Fact]
+        public void Path_finder_takes_the_cheapest_route_around_blocks_and_through_teleports()
+        {
+            new GameObject("Level", typeof(TimeManager), typeof(UpdateSystem));
+            // road: 0 - 5 - 10; a detour 0 - (5,5) - 10 and a teleport pair (0,-3) ~ (10,-3).
+            road = new[] { Point(0, 0), Point(5, 0), Point(10, 0) };
+            Link(road);
+            var up = Point(5, 5);
+            Link(road[0], up, road[2]);
+            var inA = Point(0, -3, true);
+            var inB = Point(10, -3, true);
+            Set(inA, "connectorId", 7);
+            Set(inB, "connectorId", 7);
+            Link(road[0], inA);
+            Link(inB, road[2]);
+
+            Assert.Equal(new[] { road[0], road[1], road[2] }, PathFinder.GetPath(road[0].Position, road[2]).path);
+            road[1].countBlockers = 1;
+            Assert.Equal(new[] { road[0], inA, inB, road[2] }, PathFinder.GetPath(road[0].Position, road[2]).path);
+            inA.countBlockers = 1;
+            Assert.Equal(new[] { road[0], up, road[2] }, PathFinder.GetPath(road[0].Position, road[2]).path);
+
+            // A walker through a connector jumps to its twin.
+            inA.countBlockers = 0;
+            var agent = new GameObject("walker").AddComponent<WayAgent>();
+            bool arrived = false;
+            agent.MoveTo(road[2], false, () => arrived = true);
+            Frames(100);
+            Assert.True(arrived);
+            Assert.Equal(road[2].Position, (Vector2)agent.transform.position);
+        }
+            [Fact]
+        public void Upgrade_sends_a_worker_then_moves_its_chain_to_the_next_state()
+        {
+            Level();
+            var chain = Spot("house_chain", road[2], home.GetComponent<NeighborObject>());
+            var control = chain.AddComponent<ChainControl>();
+            var states = new List<ObjectBehaviour>();
+            foreach (var name in new[] { "house", "house_2" })
+            {
+                var state = new GameObject(name);
+                state.transform.SetParent(chain.transform);
+                states.Add(Set(state.AddComponent<ObjectControl>(), "objectId", "house"));
+            }
+            states[0].gameObject.AddComponent<CharacterActivationProcessor>();
+            var upgrade = states[0].gameObject.AddComponent<Upgrade>();
+            new GameObject("template", typeof(ObjectTemplate)).transform.SetParent(states[0].transform);
+            new GameObject("tooltip", typeof(TooltipIndicator)).transform.SetParent(states[0].transform);
+            Set(control, "states", states);
+            chain.SetActive(true);
+            Frames(2);
+            Assert.False(states[1].gameObject.activeSelf);
+
+            Click(upgrade);
+            Assert.Equal(InteractableMechanic.States.Normal, upgrade.State);
+            Bank.PutResources(new ObjectResources { { "gold", 2 } });
+            Click(upgrade);
+            Assert.Equal(0, Count("gold"));
+            Frames(200);
+            Assert.Equal(1, control.CurrentState);
+            Assert.True(states[1].gameObject.activeSelf);
+            Assert.False(upgrade.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void Worker_base_shows_its_workers_at_home_and_the_bonus_worker_only_when_activated()
+        {
+            var icons = new List<SpriteSwap>();
+            Level(2, home =>
+            {
+                var indicator = new GameObject("icons");
+                indicator.transform.SetParent(home.transform);
+                for (int i = 0; i < 3; i++)
+                {
+                    var icon = new GameObject("icon" + i, typeof(SpriteRenderer)).AddComponent<SpriteSwap>();
+                    Set(icon, "sprites", new[] { Resources.Load<Sprite>("off"), Resources.Load<Sprite>("on") });
+                    icon.transform.SetParent(indicator.transform);
+                    icons.Add(icon);
+                }
+                Set(indicator.AddComponent<CharacterIconsIndicator>(), "icons", icons.ToArray());
+                Set(home.GetComponent<CharacterBase>(), "maxCharacterIndex", 2);
+            });
+            var bonus = new GameObject("bonus");
+            bonus.SetActive(false);
+            bonus.AddComponent<WayAgent>();
+            var skin = new GameObject("skin");
+            skin.transform.SetParent(bonus.transform);
+            var bonusElf = Set(Set(Set(Set(Set(bonus.AddComponent<Character>(), "id", "elf"), "index", 4), "isBonusCharacter", true), "startOnBase", true), "skinObject", skin);
+            bonus.SetActive(true);
+            var exchange = Thing<Exchange>("exchange_gold");
+            Frames(2);
+            Assert.Equal(new[] { "on", "on" }, icons.Take(2).Select(i => i.GetComponent<SpriteRenderer>().sprite.name));
+            Assert.False(icons[2].GetComponent<SpriteRenderer>().enabled);
+            Assert.False(bonusElf.IsReady);
+
+            Bank.PutResources(new ObjectResources { { "wood", 2 } });
+            Click(exchange);
+            Frames(10);
+            Assert.Equal("off", icons[1].GetComponent<SpriteRenderer>().sprite.name);
+
+            home.ActivateBonus();
+            Assert.True(bonusElf.IsReady && bonusElf.IsFree);
+        }
+
+        [Fact]
+        public void Blocked_object_draws_the_path_to_it_and_queues_nothing()
+        {
+            Level();
+            var exchange = Thing<Exchange>("exchange_gold");
+            var near = home.GetComponent<NeighborObject>();
+            var node = exchange.GetComponent<NeighborObject>();
+            near.Neighbors.Remove(node);
+            node.Neighbors.Remove(near);
+            Frames(2);
+            int errors = 0;
+            EM.StartListening(EventTypes.ErrorObjectClick, () => errors++);
+            Bank.PutResources(new ObjectResources { { "wood", 2 } });
+
+            Click(exchange);
+            Assert.Equal(InteractableMechanic.States.Normal, exchange.State);
+            Assert.Equal(2, Count("wood"));
+            Assert.Equal(1, errors);
+            var line = UnityEngine.Object.FindObjectOfType<PathRendererPool>().GetComponentInChildren<CurvedLineRenderer>(true);
+            Assert.True(line.line.positionCount > 0);
+        }
+
+        [Fact]
+        public void Neighbors_reach_through_disabled_objects_and_unblock_when_one_is_removed()
+        {
+            EngineHost.Start();
+            NeighborObject Node(string name)
+            {
+                var go = new GameObject(name);
+                return go.AddComponent<NeighborObject>();
+            }
+            void Join(NeighborObject a, NeighborObject b) { a.Neighbors.Add(b); b.Neighbors.Add(a); }
+            var a = Node("a"); var wall = Node("wall"); var b = Node("b"); var c = Node("c");
+            Join(a, wall); Join(wall, b); Join(b, c);
+            Frames(1);
+            Assert.True(NeighborManager.CheckBlock(a, b));
+            Assert.False(NeighborManager.CheckBlock(a, wall));
+
+            wall.ForceDisable();
+            Assert.False(NeighborManager.CheckBlock(a, b));
+            Assert.True(NeighborManager.CheckBlock(a, c));
+            b.enabled = false;
+            Assert.False(NeighborManager.CheckBlock(a, c));
+        }
+
+        [Fact]
+        public void Circle_triggers_raise_enter_stay_and_exit_and_stop_when_disabled()
+        {
+            EngineHost.Start();
+            new GameObject("Triggers").AddComponent<TriggerSystem>();
+            var listener = Set(new GameObject("listener").AddComponent<TriggerListener>(), "id", "gate");
+            var trigger = Set(new GameObject("trigger").AddComponent<Trigger>(), "id", "gate");
+            trigger.transform.position = new Vector3(5, 0);
+            var seen = new List<string>();
+            listener.onTriggerEnter += t => seen.Add("enter");
+            listener.onTriggerStay += t => seen.Add("stay");
+            listener.onTriggerExit += t => seen.Add("exit");
+            Frames(2);
+            trigger.transform.position = new Vector3(1, 0);
+            Frames(2);
+            trigger.transform.position = new Vector3(5, 0);
+            Frames(1);
+            Assert.Equal(new[] { "enter", "stay", "exit" }, seen);
+
+            // A disabled trigger or listener is no longer evaluated.
+            trigger.gameObject.SetActive(false);
+            trigger.transform.position = Vector3.zero;
+            Frames(1);
+            trigger.gameObject.SetActive(true);
+            listener.gameObject.SetActive(false);
+            UnityEngine.Object.Destroy(listener.gameObject);
+            Frames(2);
+            Assert.Equal(3, seen.Count);
+        }
+
+        [Fact]
+        public void Hover_item_registers_its_resource_in_the_bank_and_removed_objects_unblock_their_waypoint()
+        {
+            Level();
+            var berry = Thing<Collect>("resource_berry", road[1], typeof(HoverActivationProcessor));
+            var wood = Thing<Collect>("resource_wood", road[1]);
+            Frames(2);
+            Assert.Contains(new KeyValuePair<string, int>("berry", 0), Bank.Resources);
+            var door = berry.GetComponent<PathApproaches>().BlockedWaypoint;
+            Assert.Equal(2, door.countBlockers);
+
+            UnityEngine.Object.Destroy(berry.gameObject);
+            Frames(1);
+            Assert.True(door.IsBlocked);
+        }
+            [Fact]
+        public void Factory_produces_an_item_over_time_and_again_after_it_is_collected()
+        {
+            Level();
+            var factory = Spot("factory_berry", road[2], home.GetComponent<NeighborObject>());
+            Set(factory.AddComponent<ObjectControl>(), "objectId", "factory_berry");
+            var item = new GameObject("berry");
+            item.transform.SetParent(factory.transform);
+            var control = Set(item.AddComponent<ObjectControl>(), "objectId", "resource_berry");
+            item.AddComponent<CharacterActivationProcessor>();
+            var berry = Set(item.AddComponent<Collect>(), "afterActivationAction", ActionType.Inactivate);
+            new GameObject("template", typeof(ObjectTemplate)).transform.SetParent(item.transform);
+            new GameObject("tooltip", typeof(TooltipIndicator)).transform.SetParent(item.transform);
+            Set(factory.AddComponent<Generate>(), "generateObject", control);
+            factory.SetActive(true);
+            Frames(2);
+            Assert.False(item.activeSelf);
+
+            Frames(150);
+            Assert.True(item.activeSelf);
+            Click(berry);
+            Frames(200);
+            Assert.Equal(1, Count("berry"));
+            Assert.False(item.activeSelf);
+            Frames(150);
+            Assert.True(item.activeSelf);
+        }
+
+        [Fact]
+        public void Topping_up_a_decaying_object_keeps_it_alive_until_its_time_runs_out_unattended()
+        {
+            Level();
+            var fire = Thing<MaintainingState>("fire");
+            Set(Set(Set(fire, "afterActivationAction", ActionType.Inactivate), "intermediateSpriteStates", new Sprite[0]), "intermediateSpriteStatesPercents", new int[0]);
+            Bank.PutResources(new ObjectResources { { "wood", 1 } });
+            Frames(2);
+            Frames(250);
+            Assert.InRange(fire.rechargeAction.Progress, 0.2f, 0.3f);
+
+            Click(fire);
+            Assert.Equal(0, Count("wood"));
+            Frames(75);
+            Assert.Equal(InteractableMechanic.States.Use, fire.State);
+            Frames(75);
+            Assert.Equal(InteractableMechanic.States.Normal, fire.State);
+            Assert.InRange(fire.rechargeAction.Progress, 0f, 0.05f);
+            Frames(900);
+            Assert.True(fire.gameObject.activeSelf);
+            Frames(150);
+            Assert.False(fire.gameObject.activeSelf);
+        }
+            [Fact]
+        public void Hovering_an_object_highlights_it_and_shows_its_worker_cursor()
+        {
+            Level();
+            var glow = new GameObject("selection", typeof(SpriteRenderer));
+            var selection = glow.AddComponent<SelectionIndicator>();
+            selection.normalColor = Color.green;
+            selection.blockedColor = Color.red;
+            var exchange = Thing<Exchange>("exchange_gold", tooltip: false, fill: go => glow.transform.SetParent(go.transform));
+            Frames(2);
+            int chosen = 0;
+            EM.StartListening(EventTypes.ObjectChosen, () => chosen++);
+
+            var template = exchange.GetComponentInChildren<ObjectTemplate>();
+            template.SendMessage("OnMouseEnter");
+            Frames(5);
+            Assert.Equal("elf", Cursor.texture.name);
+            Assert.True(glow.GetComponent<SpriteRenderer>().enabled);
+            Assert.Equal(Color.red, glow.GetComponent<SpriteRenderer>().color);
+
+            Bank.PutResources(new ObjectResources { { "wood", 2 } });
+            template.SendMessage("OnMouseExit");
+            template.SendMessage("OnMouseEnter");
+            Frames(5);
+            Assert.Equal(Color.green, glow.GetComponent<SpriteRenderer>().color);
+            Assert.True(chosen > 0);
+
+            template.SendMessage("OnMouseExit");
+            Frames(5);
+            Assert.Equal("default", Cursor.texture.name);
+        }
+            static RadialMenuControl Radial(GameObject owner)
+        {
+            var prefabs = new GameObject("prefabs");
+            prefabs.SetActive(false);
+            var button = new GameObject("button", typeof(SpriteRenderer));
+            button.transform.SetParent(prefabs.transform);
+            var radial = new GameObject("radial").AddComponent<RadialMenuControl>();
+            radial.transform.SetParent(owner.transform);
+            Set(radial, "buttonPrefab", button.AddComponent<RadialMenuButton>());
+            return radial;
+        }
+
+        [Fact]
+        public void Plot_builds_the_chosen_building_and_demolishing_it_refunds_the_cost()
+        {
+            Level();
+            var plotChain = Spot("plot_chain", road[2], home.GetComponent<NeighborObject>());
+            plotChain.AddComponent<ConstructionResources>();
+            var plot = new GameObject("plot");
+            plot.transform.SetParent(plotChain.transform);
+            var plotControl = Set(plot.AddComponent<ObjectControl>(), "objectId", "plot");
+            plot.AddComponent<CharacterActivationProcessor>();
+            new GameObject("template", typeof(ObjectTemplate)).transform.SetParent(plot.transform);
+            new GameObject("tooltip", typeof(TooltipIndicator)).transform.SetParent(plot.transform);
+            var plotRadial = Radial(plot);
+            var factoryChain = new GameObject("factory_chain");
+            factoryChain.transform.SetParent(plotChain.transform);
+            var levels = new List<ObjectBehaviour>();
+            foreach (var name in new[] { "factory_berry", "factory_berry_2" })
+            {
+                var level = new GameObject(name);
+                level.transform.SetParent(factoryChain.transform);
+                levels.Add(Set(level.AddComponent<ObjectControl>(), "objectId", "factory_berry"));
+            }
+            new GameObject("template", typeof(ObjectTemplate)).transform.SetParent(levels[0].transform);
+            var destroyRadial = Radial(levels[0].gameObject);
+            var demolish = levels[0].gameObject.AddComponent<ConstructionDestroy>();
+            Set(factoryChain.AddComponent<ChainControl>(), "states", levels);
+            Set(plotChain.AddComponent<ChainControl>(), "states", new List<ObjectBehaviour> { plotControl, factoryChain.GetComponent<ChainControl>() });
+            var build = plot.AddComponent<Construction>();
+            plotChain.SetActive(true);
+            Bank.PutResources(new ObjectResources { { "wood", 3 } });
+            Frames(2);
+            Assert.False(factoryChain.activeSelf);
+
+            Click(build);
+            Assert.True(plotRadial.IsEnabled);
+            plotRadial.GetComponentInChildren<RadialMenuButton>().SendMessage("OnMouseDown");
+            Assert.Equal(1, Count("wood"));
+            Assert.Equal(InteractableMechanic.States.WaitingQueue, build.State);
+            Frames(250);
+            Assert.False(plot.activeSelf);
+            Assert.True(levels[0].gameObject.activeInHierarchy);
+
+            levels[0].GetComponentInChildren<ObjectTemplate>().SendMessage("OnMouseEnter");
+            Click(demolish);
+            destroyRadial.GetComponentInChildren<RadialMenuButton>().SendMessage("OnMouseDown");
+            Assert.Equal(3, Count("wood"));
+            Assert.True(plot.activeSelf);
+            Assert.False(factoryChain.activeSelf);
+        }
+            [Fact]
+        public void Exchange_with_a_choice_pays_the_chosen_option()
+        {
+            Level();
+            RadialMenuControl radial = null;
+            var exchange = Thing<ExchangeWithChoice>("exchange_potions", fill: go => radial = Radial(go));
+            Bank.PutResources(new ObjectResources { { "wood", 1 } });
+            Frames(2);
+
+            Click(exchange);
+            Assert.True(radial.IsEnabled);
+            radial.GetComponentInChildren<RadialMenuButton>().SendMessage("OnMouseDown");
+            Assert.Equal(0, Count("wood"));
+            Assert.Equal(InteractableMechanic.States.WaitingQueue, exchange.State);
+            Frames(250);
+            Assert.Equal(2, Count("gold"));
+            Assert.Equal(InteractableMechanic.States.Normal, exchange.State);
+        }
+            [Fact]
+        public void Hourglass_extends_the_level_timer()
+        {
+            Level();
+            var levelTime = TimeManager.PutTimeActionAlterable(100, () => { });
+            typeof(ElveTro.Gameplay.GameTimerSystem.GameTimerSystem).GetField("timeAction", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, levelTime);
+            var hourglass = Thing<IncreaseTime>("hourglass");
+            Bank.PutResources(new ObjectResources { { "gold", 1 } });
+            Frames(2);
+
+            Click(hourglass);
+            Assert.Equal(0, Count("gold"));
+            Frames(150);
+            Assert.Equal(130, levelTime.Time);
+        }
+            [Fact]
+        public void Completing_the_first_part_of_a_two_part_level_opens_the_second()
+        {
+            Level();
+            var questsGo = new GameObject("Quests");
+            questsGo.SetActive(false);
+            var gate = Set(questsGo.AddComponent<ElveTro.Gameplay.QuestSystem.Quest>(), "id", "q1");
+            var next = Set(Set(questsGo.AddComponent<ElveTro.Gameplay.QuestSystem.Quest>(), "id", "q2"), "state", ElveTro.Gameplay.QuestSystem.Quest.States.Inactive);
+            questsGo.AddComponent<ElveTro.Gameplay.QuestSystem.QuestSystem>();
+            questsGo.SetActive(true);
+            var part1 = new GameObject("part1").AddComponent<PartLevelControl>();
+            home.transform.SetParent(part1.transform);
+            var part2 = new GameObject("part2").AddComponent<PartLevelControl>();
+            var base2 = Spot("base_elf_2", road[1], null);
+            base2.transform.SetParent(part2.transform);
+            var home2 = Set(base2.AddComponent<CharacterBase>(), "characterId", "elf");
+            base2.SetActive(true);
+            var camera = Set(new GameObject("camera").AddComponent<ElveTro.Gameplay.DoubleLevel.LevelCameraMoveControl>(), "targetPosition", new Vector2(20, 0));
+            var go = new GameObject("double");
+            go.SetActive(false);
+            var system = go.AddComponent<DoubleLevelSystem>();
+            Set(system, "part1", part1);
+            Set(system, "part2", part2);
+            Set(system, "cameraControl", camera);
+            Set(system, "part2StartResources", new List<string> { "berry" });
+            Set(system, "part2ResourcesToRemove", new List<string> { "wood" });
+            Set(system, "questsToNextLevel", new List<string> { "q1" });
+            Set(system, "activateQuests", new List<string> { "q2" });
+            Set(system, "onSecondPartAction", new UnityEngine.Events.UnityEvent());
+            go.SetActive(true);
+            Bank.PutResources(new ObjectResources { { "wood", 5 } });
+            Frames(2);
+            Assert.False(part2.gameObject.activeSelf);
+
+            gate.SetState(ElveTro.Gameplay.QuestSystem.Quest.States.Complete);
+            ElveTro.Gameplay.QuestSystem.QuestSystem.CheckComplete();
+            Assert.True(part2.gameObject.activeSelf);
+            Assert.False(home.enabled);
+            Assert.Equal(new ObjectResources { { "berry", 0 } }, Bank.Resources);
+            Frames(100);
+            Assert.True(camera.transform.position == new Vector3(20, 0));
+            Assert.Equal(ElveTro.Gameplay.QuestSystem.Quest.States.Active, next.State);
+            Assert.True(part1 == null);
+            var elf = ActionQueue.Workers.Single();
+            Assert.Same(home2, elf.characterBase);
+            Assert.True(elf.IsOnBase);
+        }
+    }
+}

@@ -1,0 +1,670 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using ElveTro.Comics;
+using ElveTro.Common;
+using ElveTro.Common.Profile;
+using ElveTro.Common.Times;
+using ElveTro.Common.UI;
+using ElveTro.Common.UI.Controls;
+using ElveTro.Cutscene;
+using ElveTro.Dialogues;
+using ElveTro.Gameplay.Indicators;
+using ElveTro.Gameplay.LevelResultSystem;
+using ElveTro.Gameplay.LevelResultSystem.UI;
+using ElveTro.Gameplay.QuestSystem;
+using ElveTro.Minimap;
+using ElveTro.Puzzle;
+using ElveTro.TrainingSystem;
+using ElveTro.TrainingSystem.TrainingOnMapInvokers;
+using ElveTro.UI;
+using SYROVIO.DiarySystem;
+using TMPro;
+using UCLocalizationSystem;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class StoryTests : EngineTest
+    {
+        static T Set<T>(T target, string field, object value)
+        {
+            FieldInfo f = null;
+            for (var t = target.GetType(); f == null; t = t.BaseType)
+                f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            f.SetValue(target, value);
+            return target;
+        }
+
+        static GameObject Ui(string name, Transform parent = null, bool active = true)
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.SetActive(active);
+            if (parent != null) go.transform.SetParent(parent, false);
+            return go;
+        }
+
+        static T Add<T>(string name, Transform parent = null) where T : Component => Ui(name, parent).AddComponent<T>();
+
+        // A level scene's start: a profile, the level loaded, the time and update managers.
+        void Level(string level = "LVL-01")
+        {
+            // The event hub is static: listeners of the previous test's objects go, as in a new process.
+            foreach (var f in typeof(EM).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => f.FieldType.IsGenericType))
+                ((System.Collections.IDictionary)f.GetValue(null)).Clear();
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", SaveDir);
+            EngineHost.Start();
+            _ = ProfileManager.HasProfile; // the profile manager starts as the main menu finds it
+            ProfileManager.CreateNewProfile("tester" + Guid.NewGuid().ToString("N"));
+            LocalizeObserver.SetLanguage("English");
+            LoadManager.Load(level);
+            Frames(2);
+            new GameObject("Managers", typeof(TimeManager), typeof(UpdateSystem));
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+        }
+
+        // The UIManager and LevelBuffer find the scene's objects when they wake, so they come last.
+        static void Buffers()
+        {
+            new GameObject("UIManager").AddComponent<UIManager>();
+            new GameObject("LevelBuffer").AddComponent<LevelBuffer>();
+        }
+
+        static PageSelectorControl Pages(Transform parent, int count)
+        {
+            var selector = Add<PageSelectorControl>("Pages", parent);
+            selector.onPageChanged = new PageSelectorEvent();
+            Set(selector, "items", Enumerable.Range(0, count).Select(i => Add<Toggle>("Page" + i, selector.transform)).ToArray());
+            return selector;
+        }
+
+        static ComicsPiece PaintingPrefab()
+        {
+            var go = new GameObject("Painting");
+            var piece = go.AddComponent<ComicsPiece>();
+            Set(piece, "spriteRenderer", go.AddComponent<SpriteRenderer>());
+            var effect = new GameObject("Effect");
+            effect.SetActive(false);
+            effect.transform.SetParent(go.transform);
+            Set(piece, "onCollect", new UnityEvent());
+            return Set(piece, "destroyEffect", effect);
+        }
+
+        static PuzzleSubpieceObject Subpiece(int index)
+        {
+            var go = new GameObject("Subpiece" + index);
+            go.SetActive(false);
+            var piece = go.AddComponent<PuzzleSubpieceObject>();
+            Set(piece, "pieceIndex", index);
+            Set(piece, "spriteRenderer", go.AddComponent<SpriteRenderer>());
+            var effect = new GameObject("Effect");
+            effect.SetActive(false);
+            effect.transform.SetParent(go.transform);
+            Set(piece, "destroyEffect", effect);
+            Set(piece, "onCollected", new UnityEvent());
+            go.SetActive(true);
+            return piece;
+        }
+
+        static TrainingCase Case(string id, Transform parent)
+        {
+            var go = new GameObject(id);
+            go.SetActive(false);
+            go.transform.SetParent(parent);
+            var c = go.AddComponent<TrainingCase>();
+            c.trainingId = id;
+            c.startAction = new UnityEvent();
+            c.afterAction = new UnityEvent();
+            c.textObject = new GameObject("Text").AddComponent<TextMeshPro>();
+            c.textObject.transform.SetParent(go.transform);
+            c.linkedCases = new TrainingCase[0];
+            var ok = new GameObject("OK", typeof(SpriteRenderer));
+            ok.transform.SetParent(go.transform);
+            ok.AddComponent<TrainingOkButton>();
+            return c;
+        }
+
+        static void ClickOk(TrainingCase c) => c.GetComponentInChildren<TrainingOkButton>().SendMessage("OnMouseDown");
+
+        static Button Close(UIDialog dialog)
+        {
+            var close = Add<Button>("Close", dialog.transform);
+            Set(dialog, "close", close);
+            return close;
+        }
+
+        static void Click(UIDialog dialog)
+        {
+            Frames(2);
+            dialog.transform.Find("Close").GetComponent<Button>().onClick.Invoke();
+            Frames(20);
+        }
+
+        LevelSetup Setup(DiaryStartType diary, bool cutscene, bool dialogue, bool message, bool tutorial)
+        {
+            var go = new GameObject("LevelSetup");
+            go.SetActive(false);
+            var setup = go.AddComponent<LevelSetup>();
+            Set(setup, "startCutsceneOnStart", cutscene);
+            Set(setup, "startDialogOnStart", dialogue);
+            Set(setup, "startMessageOnStart", message);
+            Set(setup, "startMessageHeaderTag", LoadManager.CurrentLevel + "_start_header");
+            Set(setup, "startMessageTag", LoadManager.CurrentLevel + "_start_message");
+            Set(setup, "startTutorialOnStart", tutorial);
+            Set(setup, "diaryStartType", diary);
+            foreach (var e in new[] { "onLevelStart", "onShowWinDialog", "onRestart" })
+                Set(setup, e, new UnityEvent());
+            var quests = new GameObject("Quests");
+            quests.SetActive(false);
+            quests.AddComponent<QuestSystem>();
+            quests.SetActive(true);
+            go.SetActive(true);
+            return setup;
+        }
+
+        // Job 17
+        [Fact]
+        public void Job17_level_start_runs_cutscene_dialogue_message_start_window_diary_then_the_tutorial()
+        {
+            Level("LVL-02");
+            var cutscene = CutsceneUi(out _, out var skip, out var start, out _);
+            var dialogue = DialogueUi();
+            var messageGo = Ui("MessageDialog", null, false);
+            var message = messageGo.AddComponent<MessageDialog>();
+            Set(message, "header", Add<Text>("Header", messageGo.transform));
+            Set(message, "content", Add<Text>("Content", messageGo.transform));
+            Close(message);
+            var startGo = Ui("ClickToContinue", null, false);
+            var startWindow = startGo.AddComponent<ClickToContinueDialog>();
+            foreach (var f in new[] { "header", "dialogsText", "hintsText" })
+                Set(startWindow, f, Add<Text>(f, startGo.transform));
+            Set(startWindow, "tasksHeader", Add<TextMeshProUGUI>("Tasks", startGo.transform));
+            foreach (var f in new[] { "enableHintsButton", "disableHintsButton", "enableDialogsButton", "disableDialogsButton" })
+                Set(startWindow, f, Add<Button>(f, startGo.transform));
+            Set(startWindow, "taskItemViews", new List<StartUITaskItemView>());
+            Close(startWindow);
+            var diary = Diary();
+            new GameObject("Training").AddComponent<TrainingSystem>();
+            var hint = Case("LVL-02_start", new GameObject("Cases").AddComponent<TrainingCases>().transform);
+            Setup(DiaryStartType.AfterStartWindow, true, true, true, true);
+            Buffers();
+            Frames(3);
+
+            Assert.True(cutscene.gameObject.activeSelf);
+            skip.onClick.Invoke();
+            start.onClick.Invoke();
+            Frames(2);
+            Assert.Equal("The path is blocked by stones.", Said(dialogue, "Left"));
+            var nextLine = dialogue.transform.Find("Next").GetComponent<Button>();
+            Frames(15);
+            nextLine.onClick.Invoke();
+            Frames(15);
+            nextLine.onClick.Invoke();
+            Frames(20);
+            Assert.True(messageGo.activeSelf);
+            Assert.Equal("Clear the path of stones.", messageGo.transform.Find("Content").GetComponent<Text>().text);
+            Click(message);
+            Assert.True(startGo.activeSelf);
+            Assert.Equal(Localization.Get("LVL-02-Name"), startGo.transform.Find("header").GetComponent<Text>().text);
+            Click(startWindow);
+            Assert.Equal("Day 2", diary.transform.Find("Day").GetComponent<TextMeshProUGUI>().text);
+            Assert.False(hint.gameObject.activeSelf);
+            Click(diary);
+            Assert.True(hint.gameObject.activeSelf);
+            Assert.Equal("Collect wood to clear the stones.", hint.textObject.text);
+        }
+
+        [Fact]
+        public void Job17_at_the_level_result_the_diary_page_comes_before_the_win_dialog()
+        {
+            Level("LVL-02");
+            var diary = Diary();
+            var winGo = Ui("WinDialog", null, false);
+            var win = winGo.AddComponent<WinDialog>();
+            Add<Text>("Time", winGo.transform);
+            Set(win, "timeWriter", winGo.transform.Find("Time").gameObject.AddComponent<TimeTextWriter>());
+            Set(win, "stars", Enumerable.Range(0, 3).Select(i => Ui("Star" + i, winGo.transform)).ToArray());
+            Set(win, "replay", Add<Button>("Replay", winGo.transform));
+            Set(win, "map", Add<Button>("Map", winGo.transform));
+            winGo.SetActive(true);
+            Setup(DiaryStartType.BeforeWin, false, false, false, false);
+            Buffers();
+            Frames(2);
+
+            LevelResult("LVL-02");
+            Assert.True(diary.gameObject.activeSelf);
+            Assert.False(winGo.activeSelf);
+            Click(diary);
+            Assert.True(winGo.activeSelf);
+        }
+
+        // Job 45
+        [Fact]
+        public void Job45_a_painting_spawns_in_the_level_is_clicked_and_pays_for_a_comics_page_step()
+        {
+            Level();
+            ComicsManager.FirstPaintCollected = false;
+            var go = new GameObject("Comics");
+            go.SetActive(false);
+            var manager = go.AddComponent<ComicsManager>();
+            Set(manager, "positions", new List<Vector3> { new Vector3(3, 2, 0) });
+            Set(manager, "timeInterval", 5f);
+            Set(manager, "chancePercent", 100);
+            Set(manager, "comicsPiecePrefab", PaintingPrefab());
+            go.SetActive(true);
+            Frames(3);
+
+            var painting = go.GetComponentInChildren<ComicsPiece>();
+            Assert.Equal(new Vector3(3, 2, 0), painting.transform.position);
+            painting.SendMessage("OnMouseDown");
+            Frames(1);
+            Assert.False(painting);
+            var data = ProfileManager.GetProfileData<ComicsProfileData>();
+            Assert.Equal(1, data.paintCount);
+            Assert.True(ComicsManager.FirstPaintCollected);
+
+            var ui = Ui("ComicsUI", null, false);
+            var controller = ui.AddComponent<ComicsUIController>();
+            var paint = Add<Button>("Paint", ui.transform);
+            var count = Add<Text>("Count", ui.transform);
+            Set(controller, "pageSelector", Pages(ui.transform, 3));
+            Set(controller, "paintPanel", paint.gameObject);
+            Set(controller, "paintButton", paint);
+            Set(controller, "paintCountText", count);
+            ui.SetActive(true);
+            Frames(1);
+            Assert.Equal("1/1", count.text);
+            Assert.True(paint.interactable);
+
+            paint.onClick.Invoke();
+            Assert.Equal(1, data.unlockedIndexs[0]);
+            Assert.Equal("0/2", count.text);
+            Assert.False(paint.interactable);
+        }
+
+        PuzzleBarView PuzzleBar(out List<PuzzleItemBarView> slots)
+        {
+            var go = Ui("PuzzleBar", null, false);
+            var bar = go.AddComponent<PuzzleBarView>();
+            slots = Enumerable.Range(0, 5).Select(i =>
+            {
+                var slot = Add<PuzzleItemBarView>("Slot" + i, go.transform);
+                slot.icon = slot.gameObject.AddComponent<Image>();
+                return slot;
+            }).ToList();
+            Set(bar, "puzzleView", slots);
+            Set(bar, "normalPuzzle", Add<Image>("Normal", go.transform));
+            Set(bar, "disabledPuzzle", Add<Image>("Disabled", go.transform));
+            var normalBar = Add<PuzzleNormalBarView>("Bar", go.transform);
+            var three = Add<PuzzleTotemBarView>("Totem3", go.transform);
+            var five = Add<PuzzleTotemBarView>("Totem5", go.transform);
+            Set(bar, "normalBarView", normalBar);
+            Set(bar, "threeItemsTotem", three);
+            Set(bar, "fiveItemsTotem", five);
+            Set(bar, "normalBarViewTransform", normalBar.GetComponent<RectTransform>());
+            Set(bar, "threeItemsTotemTransform", three.GetComponent<RectTransform>());
+            Set(bar, "fiveItemsTotemTransform", five.GetComponent<RectTransform>());
+            go.SetActive(true);
+            return bar;
+        }
+
+        static void LevelResult(string level, int stars = 3) =>
+            EM.Trigger(LevelResultEventTypes.LevelResult, new LevelResult { levelKey = level, stars = stars });
+
+        // Job 46
+        [Fact]
+        public void Job46_picked_up_subpieces_fill_the_level_end_puzzle_bar_and_raise_the_totem()
+        {
+            Level();
+            PuzzleController.FirstPuzzleCollected = false;
+            var pieces = new[] { Subpiece(0), Subpiece(1), Subpiece(2) };
+            var bar = PuzzleBar(out var slots);
+            Buffers();
+            Frames(2);
+
+            foreach (var piece in pieces)
+                piece.SendMessage("OnMouseDown");
+            Frames(1);
+            Assert.All(pieces, p => Assert.False(p));
+            Assert.Equal(new[] { 0, 1, 2 }, ProfileManager.GetProfileData<PuzzleProfileSubpieceSettings>().collectPieces);
+            Assert.True(PuzzleController.FirstPuzzleCollected);
+
+            LevelResult("LVL-01");
+            Assert.Equal(Resources.Load<Sprite>("Puzzle/LVL-01_2"), slots[2].icon.sprite);
+            Assert.Contains(0, ProfileManager.GetProfileData<PuzzleProfileSettings>().collectPieces);
+            Assert.True(bar.transform.Find("Totem3").gameObject.activeSelf);
+            Frames(60);
+            Assert.Equal(95f, bar.transform.Find("Bar").GetComponent<RectTransform>().anchoredPosition.x, 3);
+        }
+
+        [Fact]
+        public void Puzzle_bar_greys_the_missing_subpieces_and_a_piece_collected_before_is_not_shown_again()
+        {
+            Level();
+            ProfileManager.GetProfileData<PuzzleProfileSubpieceSettings>().collectPieces.Add(1);
+            var piece = Subpiece(1);
+            PuzzleBar(out var slots);
+            Buffers();
+            Frames(2);
+            Assert.False(piece);
+
+            LevelResult("LVL-01");
+            Assert.Equal(Resources.Load<Sprite>("Puzzle/LVL-01_0_off"), slots[0].icon.sprite);
+            Assert.Equal(Resources.Load<Sprite>("Puzzle/LVL-01_1"), slots[1].icon.sprite);
+            Assert.Empty(ProfileManager.GetProfileData<PuzzleProfileSettings>().collectPieces);
+        }
+
+        // Job 47
+        [Fact]
+        public void Job47_stars_of_the_level_results_uncover_the_next_minimap_slice()
+        {
+            Level("Map");
+            ProfileManager.GetProfileData<LevelProfileData>().PutLevelResult(new LevelResult { levelKey = "LVL-01", stars = 4 });
+            var go = new GameObject("Minimap");
+            go.SetActive(false);
+            var minimap = go.AddComponent<MinimapNewController>();
+            var images = Enumerable.Range(0, 4).Select(i => new GameObject("Slice" + i).AddComponent<SpriteRenderer>()).ToArray();
+            Set(minimap, "images", images);
+            minimap.arrowAnimationsLevels = Enumerable.Range(0, 4).Select(i => new GameObject("Arrow" + i)).ToList();
+            var fragments = new GameObject("Fragments").AddComponent<TextMeshPro>();
+            var stars = new GameObject("Stars").AddComponent<TextMeshPro>();
+            Set(minimap, "fragmentCounter", fragments);
+            Set(minimap, "collectedStarsCounter", stars);
+            var star = new GameObject("Star", typeof(SpriteRenderer)).AddComponent<SpriteSwap>();
+            Set(star, "sprites", new[] { Resources.Load<Sprite>("Minimap/StarOff"), Resources.Load<Sprite>("Minimap/StarOn") });
+            Set(minimap, "star", star);
+            var open = new GameObject("Open").AddComponent<MinimapBuildupButton>();
+            Set(open, "background", open.gameObject.AddComponent<SpriteRenderer>());
+            open.onClick = new UnityEvent();
+            Set(minimap, "minimapOpenButton", open);
+            go.SetActive(true);
+            Frames(2);
+            Assert.Equal("1/4", fragments.text);
+            Assert.Equal("3/3", stars.text);
+            Assert.True(open.interactable);
+
+            open.SendMessage("OnMouseDown");
+            open.SendMessage("OnMouseUpAsButton");
+            var data = ProfileManager.GetProfileData<MinimapProfileSettings>();
+            Assert.Equal(new[] { "0", "1" }, data.collectedSlices);
+            Assert.Equal(3, data.usedStars);
+            Assert.Equal("2/4", fragments.text);
+            Assert.Equal("1/3", stars.text);
+            Assert.False(open.interactable);
+            Assert.True(images[1].gameObject.activeSelf);
+        }
+
+        DiaryDialog Diary()
+        {
+            new GameObject("Diary").AddComponent<DiarySystem>();
+            var go = Ui("DiaryDialog", null, false);
+            var dialog = go.AddComponent<DiaryDialog>();
+            Set(dialog, "close", Add<Button>("Close", go.transform));
+            Set(dialog, "dayLabel", Add<TextMeshProUGUI>("Day", go.transform));
+            Set(dialog, "descriptionText", Add<TextMeshProUGUI>("Text", go.transform));
+            Set(dialog, "onShow", new UnityEvent());
+            return dialog;
+        }
+
+        // Job 48
+        [Fact]
+        public void Job48_the_level_diary_page_is_shown_localized_and_closing_it_goes_on()
+        {
+            Level();
+            var dialog = Diary();
+            Buffers();
+            Frames(1);
+            bool closed = false;
+
+            DiarySystem.ShowPage(() => closed = true);
+            Assert.True(dialog.gameObject.activeSelf);
+            Assert.Equal("Day 1", dialog.transform.Find("Day").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal("Today we reached the river.", dialog.transform.Find("Text").GetComponent<TextMeshProUGUI>().text);
+
+            Frames(2);
+            dialog.transform.Find("Close").GetComponent<Button>().onClick.Invoke();
+            Frames(20);
+            Assert.True(closed);
+            Assert.False(dialog.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void Diary_without_a_page_for_the_level_goes_on_at_once_without_a_dialog()
+        {
+            Level("Map");
+            var dialog = Diary();
+            Buffers();
+            bool closed = false;
+
+            DiarySystem.ShowPage(() => closed = true);
+            Assert.True(closed);
+            Assert.False(dialog.gameObject.activeSelf);
+        }
+
+        DialogueUIController DialogueUi()
+        {
+            new GameObject("Dialogues").AddComponent<DialogueManager>();
+            var go = Ui("DialogueUI", null, false);
+            var ui = go.AddComponent<DialogueUIController>();
+            foreach (var f in new[] { "leftCharacter", "rightCharacter", "leftTextPanel", "rightTextPanel" })
+                Set(ui, f, Add<Image>(f, go.transform));
+            Set(ui, "leftText", Add<TextMeshProUGUI>("Left", go.transform));
+            Set(ui, "rightText", Add<TextMeshProUGUI>("Right", go.transform));
+            Add<Button>("Next", go.transform).onClick.AddListener(ui.Next);
+            return ui;
+        }
+
+        static string Said(DialogueUIController ui, string side) => ui.transform.Find(side).GetComponent<TextMeshProUGUI>().text;
+
+        // Job 49
+        [Fact]
+        public void Job49_a_level_dialogue_is_clicked_through_and_its_map_dialogue_plays_after_the_result()
+        {
+            Level();
+            var ui = DialogueUi();
+            var launcher = new GameObject("Launcher").AddComponent<DialogueLauncher>();
+            Set(launcher, "blockId", "LVL-01_start");
+            int closed = 0;
+            var onClose = new UnityEvent();
+            onClose.AddListener(() => closed++);
+            Set(launcher, "onDialogClose", onClose);
+            Buffers();
+            var next = ui.transform.Find("Next").GetComponent<Button>();
+
+            launcher.Show();
+            Assert.True(ui.gameObject.activeSelf);
+            Assert.Equal("The bridge is broken. We must fix it.", Said(ui, "Left"));
+            Frames(15);
+            next.onClick.Invoke();
+            Assert.Equal("Send the workers, I will help.", Said(ui, "Right"));
+            Frames(15);
+            next.onClick.Invoke();
+            Frames(20);
+            Assert.Equal(1, closed);
+            Assert.False(ui.gameObject.activeSelf);
+
+            LevelResult("LVL-01");
+            bool mapClosed = false;
+            LevelBuffer.GetManager<DialogueManager>().StartMapDialog(() => mapClosed = true);
+            Assert.Equal("Well done! The way is open.", Said(ui, "Left"));
+            Frames(15);
+            ui.Skip();
+            Assert.True(mapClosed);
+        }
+
+        [Fact]
+        public void Dialogues_switched_off_in_the_settings_go_on_at_once_without_showing()
+        {
+            Level();
+            var ui = DialogueUi();
+            Buffers();
+            ProfileManager.GetProfileData<ElveTro.Base.Profile.CommonSettings>().disableDialogs = true;
+            bool closed = false;
+
+            LevelBuffer.GetManager<DialogueManager>().ShowDialog("LVL-01_start", () => closed = true);
+            Assert.True(closed);
+            Assert.False(ui.gameObject.activeSelf);
+        }
+
+        static CutsceneUIControl CutsceneUi(out Button next, out Button skip, out Button start, out Button previous)
+        {
+            var system = new GameObject("Cutscenes").AddComponent<CutsceneSystem>();
+            Set(system, "slides", new List<SlideData>
+            {
+                new SlideData { description = "LVL-01_start_slide_0", image = Resources.Load<Sprite>("Cutscenes/1") },
+                new SlideData { description = "LVL-01_start_slide_1", image = Resources.Load<Sprite>("Cutscenes/2") },
+            });
+            var go = Ui("Cutscene", null, false);
+            var ui = go.AddComponent<CutsceneUIControl>();
+            next = Add<Button>("Next", go.transform);
+            previous = Add<Button>("Previous", go.transform);
+            skip = Add<Button>("Skip", go.transform);
+            start = Add<Button>("Start", go.transform);
+            Set(ui, "nextButton", next);
+            Set(ui, "previousButton", previous);
+            Set(ui, "finishButton", skip);
+            Set(ui, "startGameButton", start);
+            Set(ui, "textLabel", Add<Text>("Text", go.transform));
+            Set(ui, "cutsceneImage", Add<Image>("Image", go.transform));
+            Set(ui, "changeImage", Add<Image>("Change", go.transform));
+            Set(ui, "changeText", Add<Text>("ChangeText", go.transform));
+            return ui;
+        }
+
+        // Job 50
+        [Fact]
+        public void Job50_a_cutscene_pages_forward_and_back_skips_to_the_start_button_and_reports_its_close()
+        {
+            Level();
+            var ui = CutsceneUi(out var next, out var skip, out var start, out var previous);
+            var go = ui.gameObject;
+            Buffers();
+            int closes = 0;
+            EM.StartListening(CutsceneEventTypes.Close, () => closes++);
+            var text = go.transform.Find("Text").GetComponent<Text>();
+
+            CutsceneSystem.Show("LVL-01_start", false, true);
+            Frames(2);
+            Assert.Equal("Long ago the elves lived by the rivers.", text.text);
+            next.onClick.Invoke();
+            Frames(25);
+            Assert.Equal("Then the rivers ran dry.", text.text);
+            Assert.Equal(Resources.Load<Sprite>("Cutscenes/2"), go.transform.Find("Image").GetComponent<Image>().sprite);
+            previous.onClick.Invoke();
+            Frames(25);
+            Assert.Equal("Long ago the elves lived by the rivers.", text.text);
+
+            skip.onClick.Invoke();
+            Assert.False(next.gameObject.activeSelf);
+            Assert.True(start.gameObject.activeSelf);
+            start.onClick.Invoke();
+            Frames(20);
+            Assert.Equal(1, closes);
+            Assert.False(go.activeSelf);
+        }
+
+        // Job 51
+        [Fact]
+        public void Job51_a_level_hint_shows_localized_closes_on_OK_and_shows_once_per_level()
+        {
+            Level();
+            new GameObject("Training").AddComponent<TrainingSystem>();
+            var cases = new GameObject("Cases").AddComponent<TrainingCases>();
+            var hint = Case("LVL-01_start", cases.transform);
+            int closes = 0;
+            EM.StartListening(EventTypes.CloseTraining, () => closes++);
+            Frames(1);
+
+            TrainingSystem.StartTraining("LVL-01_start");
+            Assert.True(hint.gameObject.activeSelf);
+            Assert.Equal("Click the worker, then the bridge.", hint.textObject.text);
+
+            ClickOk(hint);
+            Assert.False(hint.gameObject.activeSelf);
+            Assert.Equal(1, closes);
+            TrainingSystem.StartTraining("LVL-01_start");
+            Assert.False(hint.gameObject.activeSelf);
+        }
+
+        TraininngOnMap MapChain(out TrainingCase minimapHint, out Button mapButton)
+        {
+            new GameObject("Training").AddComponent<TrainingSystem>();
+            new GameObject("Dialogues").AddComponent<DialogueManager>();
+            var go = new GameObject("MapTraining");
+            go.SetActive(false);
+            go.AddComponent<TrainingCases>();
+            minimapHint = Case("case_map_5", go.transform);
+            minimapHint.gameObject.AddComponent<MinimapTrainingInvoker>();
+            Case("case_map_3", go.transform).gameObject.AddComponent<ComicsTrainingInvoker>();
+            var chain = go.AddComponent<TraininngOnMap>();
+            mapButton = Add<Button>("MapButton");
+            chain.buttonsForSwitchInteractable = new[] { mapButton };
+            go.SetActive(true);
+            Buffers();
+            Frames(2);
+            return chain;
+        }
+
+        [Fact]
+        public void Job51_the_map_tutorial_chain_runs_after_the_map_loads_and_frees_the_map_buttons()
+        {
+            Level("Map");
+            ComicsManager.FirstPaintCollected = false;
+            MapChain(out var minimapHint, out var mapButton);
+
+            EM.Trigger(EventTypes.OnMapSceneLoaded);
+            Frames(30);
+            Assert.True(minimapHint.gameObject.activeSelf);
+            Assert.False(mapButton.interactable);
+            Assert.True(ProfileManager.GetProfileData<MinimapProfileSettings>().isTrainingOnMapComplite);
+
+            ClickOk(minimapHint);
+            Assert.True(mapButton.interactable);
+        }
+
+        [Fact]
+        public void Map_tutorial_chain_with_hints_switched_off_still_frees_the_map_buttons()
+        {
+            Level("Map");
+            ProfileManager.GetProfileData<ElveTro.Base.Profile.CommonSettings>().hints = false;
+            MapChain(out var minimapHint, out var mapButton);
+
+            EM.Trigger(EventTypes.OnMapSceneLoaded);
+            Frames(30);
+            Assert.False(minimapHint.gameObject.activeSelf);
+            Assert.True(mapButton.interactable);
+        }
+
+        [Fact]
+        public void Job51_the_guide_opens_on_its_first_picture_and_pages_through_the_others()
+        {
+            Level();
+            var go = Ui("Guide", null, false);
+            var dialog = go.AddComponent<GuideUIDialog>();
+            var selector = Pages(go.transform, 3);
+            Set(dialog, "pageSelector", selector);
+            Set(dialog, "image", Add<Image>("Picture", go.transform));
+            Set(dialog, "hintButton", Add<Button>("Hint", go.transform));
+            var controller = go.AddComponent<GuideUIController>();
+            Set(controller, "guideDialog", dialog);
+            var pictures = new List<Sprite> { Resources.Load<Sprite>("Guide/1"), Resources.Load<Sprite>("Guide/2") };
+            Set(new GameObject("GuideManager").AddComponent<GuideManager>(), "images", pictures);
+            Buffers();
+            int shown = 0;
+            EM.StartListening(EventTypes.GuideShown, () => shown++);
+            Frames(2);
+
+            Assert.True(go.activeSelf);
+            Assert.Equal(1, shown);
+            Assert.Equal(pictures[0], go.transform.Find("Picture").GetComponent<Image>().sprite);
+            Assert.False(selector.transform.Find("Page2").gameObject.activeSelf);
+            selector.transform.Find("Page1").GetComponent<Toggle>().isOn = true;
+            Assert.Equal(pictures[1], go.transform.Find("Picture").GetComponent<Image>().sprite);
+        }
+    }
+}
