@@ -13,5 +13,7 @@ public enum ObjectType {
 	EXCHANGER,
 	QUEST_RESOURCE,
 	QUEST,
-	OBSTACLE
+	OBSTACLE,
+	// No type set: the serialized default.
+	NONE = OTHER
 }

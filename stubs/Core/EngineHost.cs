@@ -176,7 +176,9 @@ namespace UnityEngine
         // again. Host settings (BuildScenes, SceneLoading/OnReset handlers) are kept.
         public static void Reset()
         {
-            DestroyAll();
+            // Objects that OnDisable/OnDestroy create while everything goes (lazy singletons) go too.
+            for (int i = 0; i < 3 && s_GameObjects.Exists(g => !g.m_Destroyed); i++)
+                DestroyAll();
             s_GameObjects.Clear();
             s_Behaviours.Clear();
             s_Coroutines.Clear();

@@ -85,6 +85,7 @@ namespace Game.Tests
 
         static void CreateProfile(string name)
         {
+            _ = ProfileManager.HasProfile; // the menu asks first, which loads the profile manager
             ProfileManager.CreateNewProfile(name);
             WaitFor(() => File.Exists(ProfileFile(name)) && File.ReadAllText(ProfileFile(name)).TrimEnd().EndsWith("}"));
         }
@@ -183,7 +184,10 @@ namespace Game.Tests
         [Fact]
         public void Profiles_are_saved_to_their_files_and_loaded_at_the_next_start()
         {
+            int count = 0;
+            EM.StartListening(ProfileEventTypes.ProfileCreated, data => count = (int)data);
             CreateProfile("Ann");
+            Assert.Equal(1, count);
             ProfileManager.GetProfileData<GameplayProfileData>().levelComplexity = LevelComplexity.Hard;
             ProfileManager.Save();
             WaitFor(() => File.ReadAllText(ProfileFile("Ann")).Contains("\"levelComplexity\": 2"));

@@ -13,11 +13,13 @@ using ElveTro.Gameplay.ObjectBehaviourSystem;
 using ElveTro.Gameplay.ObjectSystem;
 using ElveTro.Gameplay.ObjectSystem.Mechanics;
 using ElveTro.Gameplay.ResourceSystem;
+using ElveTro.Gameplay.ResourceSystem.UI;
 using ElveTro.Gameplay.TriggerSystem;
 using ElveTro.PathFind;
 using SYROVIO.Container;
 using SYROVIO.GoogleSheets;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Bank = ElveTro.Gameplay.ResourceSystem.ResourceSystem;
 
@@ -72,13 +74,21 @@ namespace Game.Tests
         Waypoint[] road;
         CharacterBase home;
 
+        // The event hub and the waypoint caches are static: the previous test's go, as in a new process.
+        static void Fresh()
+        {
+            foreach (var f in typeof(EM).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => f.FieldType.IsGenericType))
+                ((System.Collections.IDictionary)f.GetValue(null)).Clear();
+            foreach (var f in typeof(WaypointMap).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+                f.SetValue(null, null);
+            EngineHost.Start();
+        }
+
         // A level scene: its singletons, a road of waypoints 0..10 along x with a door above each,
         // the elves' base at 0.
         void Level(int elves = 1, Action<GameObject> atHome = null)
         {
-            foreach (var f in typeof(EM).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => f.FieldType.IsGenericType))
-                ((System.Collections.IDictionary)f.GetValue(null)).Clear();
-            EngineHost.Start();
+            Fresh();
             new GameObject("Level", typeof(TimeManager), typeof(UpdateSystem), typeof(ObjectBehaviourSystem),
                 typeof(ActionQueue), typeof(CharacterBaseSystem), typeof(Bank), typeof(CursorManager));
             var line = new GameObject("line");
@@ -236,6 +246,7 @@ namespace Game.Tests
         [Fact]
         public void Path_finder_takes_the_cheapest_route_around_blocks_and_through_teleports()
         {
+            Fresh();
             new GameObject("Level", typeof(TimeManager), typeof(UpdateSystem));
             // road: 0 - 5 - 10; a detour 0 - (5,5) - 10 and a teleport pair (0,-3) ~ (10,-3).
             road = new[] { Point(0, 0), Point(5, 0), Point(10, 0) };
@@ -255,14 +266,21 @@ namespace Game.Tests
             inA.countBlockers = 1;
             Assert.Equal(new[] { road[0], up, road[2] }, PathFinder.GetPath(road[0].Position, road[2]).path);
 
-            // A walker through a connector jumps to its twin.
+            // A walker through a connector jumps to its twin; the scale filter on its exit grows it.
             inA.countBlockers = 0;
+            var filter = new GameObject("exit", typeof(WayAgentScaleFilter));
+            filter.transform.position = new Vector3(10, -3.5f);
+            Set(filter.GetComponent<WayAgentScaleFilter>(), "scaleMultiplier", new Vector2(2, 2));
+            var exit = filter.AddComponent<Waypoint>();
+            Link(inB, exit);
             var agent = new GameObject("walker").AddComponent<WayAgent>();
+            agent.transform.position = inA.transform.position;
             bool arrived = false;
-            agent.MoveTo(road[2], false, () => arrived = true);
+            agent.MoveTo(exit, false, () => arrived = true);
             Frames(100);
             Assert.True(arrived);
-            Assert.Equal(road[2].Position, (Vector2)agent.transform.position);
+            Assert.Equal(exit.Position, (Vector2)agent.transform.position);
+            Assert.Equal(new Vector2(2, 2), (Vector2)agent.transform.localScale);
         }
             [Fact]
         public void Upgrade_sends_a_worker_then_moves_its_chain_to_the_next_state()
@@ -549,8 +567,15 @@ namespace Game.Tests
             Set(factoryChain.AddComponent<ChainControl>(), "states", levels);
             Set(plotChain.AddComponent<ChainControl>(), "states", new List<ObjectBehaviour> { plotControl, factoryChain.GetComponent<ChainControl>() });
             var build = plot.AddComponent<Construction>();
+            var icons = plotChain.AddComponent<ConstructionIcons>();
+            var marks = new[] { "changePossible", "possibleBuilding", "impossibleBuilding" }.Select(m => new GameObject(m)).ToArray();
+            for (int i = 0; i < 3; i++)
+                Set(icons, marks[i].name, marks[i]);
             plotChain.SetActive(true);
-            Bank.PutResources(new ObjectResources { { "wood", 3 } });
+            Bank.PutResources(new ObjectResources { { "wood", 1 } });
+            Assert.True(marks[2].activeSelf && !marks[1].activeSelf);
+            Bank.PutResources(new ObjectResources { { "wood", 2 } });
+            Assert.True(marks[1].activeSelf && !marks[2].activeSelf);
             Frames(2);
             Assert.False(factoryChain.activeSelf);
 
@@ -571,22 +596,29 @@ namespace Game.Tests
             Assert.False(factoryChain.activeSelf);
         }
             [Fact]
-        public void Exchange_with_a_choice_pays_the_chosen_option()
+        public void Exchange_with_a_choice_or_a_radial_item_pays_the_chosen_option()
         {
             Level();
-            RadialMenuControl radial = null;
+            RadialMenuControl radial = null, boost = null;
             var exchange = Thing<ExchangeWithChoice>("exchange_potions", fill: go => radial = Radial(go));
-            Bank.PutResources(new ObjectResources { { "wood", 1 } });
+            var radialExchange = Thing<RadialExchange>("potion_red", road[1], fill: go => boost = Radial(go));
+            Bank.PutResources(new ObjectResources { { "wood", 2 } });
             Frames(2);
 
             Click(exchange);
             Assert.True(radial.IsEnabled);
             radial.GetComponentInChildren<RadialMenuButton>().SendMessage("OnMouseDown");
-            Assert.Equal(0, Count("wood"));
+            Assert.Equal(1, Count("wood"));
             Assert.Equal(InteractableMechanic.States.WaitingQueue, exchange.State);
             Frames(250);
             Assert.Equal(2, Count("gold"));
             Assert.Equal(InteractableMechanic.States.Normal, exchange.State);
+
+            Click(radialExchange);
+            boost.GetComponentInChildren<RadialMenuButton>().SendMessage("OnMouseDown");
+            Assert.Equal(0, Count("wood"));
+            Frames(200);
+            Assert.Equal(4, Count("gold"));
         }
             [Fact]
         public void Hourglass_extends_the_level_timer()
@@ -649,6 +681,98 @@ namespace Game.Tests
             var elf = ActionQueue.Workers.Single();
             Assert.Same(home2, elf.characterBase);
             Assert.True(elf.IsOnBase);
+        }
+            [Fact]
+        public void Timed_objects_upgrade_or_vanish_when_their_time_is_up()
+        {
+            Level();
+            var chain = new GameObject("stone_chain");
+            chain.SetActive(false);
+            var states = new List<ObjectBehaviour>();
+            foreach (var name in new[] { "stone", "stone_2" })
+            {
+                var state = new GameObject(name);
+                state.transform.SetParent(chain.transform);
+                states.Add(Set(state.AddComponent<ObjectControl>(), "objectId", "obstacle_stone"));
+            }
+            states[0].gameObject.AddComponent<TimeoutUpgrade>();
+            Set(chain.AddComponent<ChainControl>(), "states", states);
+            var rubble = new GameObject("rubble");
+            rubble.SetActive(false);
+            Set(rubble.AddComponent<ObjectControl>(), "objectId", "obstacle_stone");
+            Set(rubble.AddComponent<TimeoutRemove>(), "afterTimeoutAction", ActionType.Remove);
+            chain.SetActive(true);
+            rubble.SetActive(true);
+            int before = 0;
+            EM.StartListening(EventTypes.OnBeforeProcessTimeoutUpgrade, data => before++);
+            Frames(2);
+
+            Frames(220);
+            Assert.Equal(1, before);
+            Assert.Equal(0, chain.GetComponent<ChainControl>().CurrentState);
+            Assert.True(rubble != null);
+            Frames(40);
+            Assert.Equal(1, chain.GetComponent<ChainControl>().CurrentState);
+            Assert.True(rubble == null);
+        }
+
+        [Fact]
+        public void Automatic_producers_pay_together_every_cycle()
+        {
+            Level();
+            var auto = new GameObject("auto");
+            auto.SetActive(false);
+            auto.AddComponent<GenerateAutoSystem>();
+            foreach (var id in new[] { "exchange_gold", "resource_wood" })
+            {
+                var go = new GameObject(id);
+                go.transform.SetParent(auto.transform);
+                Set(go.AddComponent<ObjectControl>(), "objectId", id);
+                go.AddComponent<GenerateAuto>();
+            }
+            auto.SetActive(true);
+            Frames(2);
+
+            Frames(150);
+            Assert.Equal(5, Count("gold"));
+            Assert.Equal(3, Count("wood"));
+            Frames(150);
+            Assert.Equal(10, Count("gold"));
+        }
+            [Fact]
+        public void Resource_bar_shows_the_bank_and_blinks_what_is_missing()
+        {
+            Level();
+            var bar = new GameObject("resources", typeof(RectTransform));
+            bar.SetActive(false);
+            var slots = new List<UIResourceItemBarView>();
+            for (int i = 0; i < 3; i++)
+            {
+                var slot = new GameObject("slot" + i, typeof(RectTransform), typeof(Animator));
+                slot.transform.SetParent(bar.transform);
+                var view = slot.AddComponent<UIResourceItemBarView>();
+                foreach (var field in new[] { "icon", "countText", "plusCountText" })
+                {
+                    var part = new GameObject(field, typeof(RectTransform));
+                    part.transform.SetParent(slot.transform);
+                    Set(view, field, field == "icon" ? (Component)part.AddComponent<Image>() : part.AddComponent<Text>());
+                }
+                slots.Add(view);
+            }
+            Set(bar.AddComponent<UIResourcesView>(), "resourcesView", slots);
+            bar.SetActive(true);
+            Frames(1);
+
+            Bank.PutResources(new ObjectResources { { "wood", 3 }, { "berry", 1 }, { "gold", 2 } });
+            Assert.Equal(new[] { "wood", "gold" }, slots.Take(2).Select(v => v.resName));
+            Assert.Equal("wood", slots[0].GetComponentInChildren<Image>().sprite.name);
+            Assert.Equal("+3", slots[0].transform.Find("plusCountText").GetComponent<Text>().text);
+            Assert.False(slots[2].gameObject.activeSelf);
+
+            EM.Trigger(ResourceEventTypes.MissingResources, new ObjectResources { { "gold", 1 } });
+            Frames(5);
+            Assert.NotEqual(Color.white, slots[1].GetColor());
+            Assert.Equal(Color.white, slots[0].GetColor());
         }
     }
 }

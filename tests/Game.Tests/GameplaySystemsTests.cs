@@ -59,13 +59,16 @@ namespace Game.Tests
 
         static Button Button(Transform parent) => Ui("Button", parent).AddComponent<Button>();
 
+        public GameplaySystemsTests()
+        {
+            // The profile manager and the waypoint list are static: the previous test's go, as in a new process.
+            typeof(ElveTro.Common.Generic.SingleObjectDontDestroy<ProfileManager>).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            typeof(WaypointMap).GetField("_allWaypoints", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        }
+
         // What a level scene starts from: a profile, the level loaded, the time and update managers.
         void Level(LevelComplexity complexity = LevelComplexity.Normal)
         {
-            // The event hub is static: listeners of the previous test's objects go, as in a new process.
-            foreach (var f in typeof(EM).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => f.FieldType.IsGenericType))
-                ((System.Collections.IDictionary)f.GetValue(null)).Clear();
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", SaveDir);
             EngineHost.Start();
             Assert.False(ProfileManager.HasProfile); // the profile manager starts as the main menu finds it
             ProfileManager.CreateNewProfile("tester");
@@ -558,6 +561,7 @@ namespace Game.Tests
             place.GetComponent<NeighborObject>().Neighbors.Add(home.GetComponent<NeighborObject>());
             home.GetComponent<NeighborObject>().Neighbors.Add(place.GetComponent<NeighborObject>());
             var elf = new GameObject("elf");
+            elf.transform.SetParent(new GameObject("Elves").transform);
             elf.SetActive(false);
             elf.AddComponent<WayAgent>();
             var skin = new GameObject("skin");
@@ -667,6 +671,37 @@ namespace Game.Tests
             Assert.Equal(Quest.States.Complete, logs.State);
             Assert.Equal("2/2", count.text);
             Assert.Equal(1, milestones);
+        }
+
+        [Fact]
+        public void Job41_the_bonus_worker_magic_adds_a_worker_who_leaves_when_it_ends()
+        {
+            Level();
+            new GameObject("Processors", typeof(ProcessorSystem));
+            var place = Road("spot");
+            var home = place.GetComponent<NeighborObject>().Neighbors[0].gameObject;
+            home.AddComponent<ObjectMagicListener>();
+            var bonus = new GameObject("bonus elf");
+            bonus.SetActive(false);
+            bonus.AddComponent<WayAgent>();
+            new GameObject("skin").transform.SetParent(bonus.transform);
+            var helper = Set(Set(Set(Set(Set(bonus.AddComponent<Character>(), "id", "elf"), "index", 4), "startOnBase", true), "skinObject", bonus.transform.GetChild(0).gameObject), "isBonusCharacter", true);
+            bonus.transform.SetParent(GameObject.Find("elf").transform.parent);
+            var invoker = Set(new GameObject("BonusMagic").AddComponent<MagicInvoker>(), "magicId", "MagicBonusWorker");
+            Set(invoker, "bonusCharacter", helper);
+            Set(invoker, "onReachBaseAction", new UnityEngine.Events.UnityEvent());
+            Frames(2);
+            Assert.Single(ActionQueue.Workers, w => w.IsReady);
+
+            invoker.Activate();
+            Frames(2);
+            Assert.True(bonus.activeSelf);
+            Assert.Equal(2, ActionQueue.Workers.Count(w => w.IsReady));
+
+            invoker.Deactivate();
+            Frames(2);
+            Assert.False(bonus.activeSelf);
+            Assert.Single(ActionQueue.Workers, w => w.IsReady);
         }
     }
 }

@@ -243,6 +243,34 @@ namespace Game.Tests
             Assert.True(winGo.activeSelf);
         }
 
+        [Fact]
+        public void Job17_on_LVL_01_the_skip_tutorial_window_comes_first_and_skipping_it_leaves_the_tutorial_out()
+        {
+            Level();
+            ProfileManager.GetProfileData<ElveTro.Gameplay.GameplayProfileData>().levelComplexity = ElveTro.Gameplay.LevelComplexity.Hard;
+            var go = Ui("SkipTutorial", null, false);
+            var window = go.AddComponent<SkipTutorialWindow>();
+            Set(window, "header", Add<Text>("Header", go.transform));
+            Set(window, "content", Add<Text>("Content", go.transform));
+            Set(window, "skip", Add<Button>("Skip", go.transform));
+            var diary = Diary();
+            new GameObject("Training").AddComponent<TrainingSystem>();
+            var hint = Case("LVL-01_start", new GameObject("Cases").AddComponent<TrainingCases>().transform);
+            Setup(DiaryStartType.AfterStartWindow, false, false, false, true);
+            Buffers();
+            Frames(3);
+
+            Assert.True(go.activeSelf);
+            Assert.Equal(Localization.Get("SKIP_TUTORIAL_MESSAGE"), go.transform.Find("Content").GetComponent<Text>().text);
+            go.transform.Find("Skip").GetComponent<Button>().onClick.Invoke();
+            Frames(20);
+            Assert.False(ProfileManager.GetProfileData<ElveTro.Base.Profile.CommonSettings>().hints);
+            Assert.Equal("Day 1", diary.transform.Find("Day").GetComponent<TextMeshProUGUI>().text);
+            Click(diary);
+            Assert.False(diary.gameObject.activeSelf);
+            Assert.False(hint.gameObject.activeSelf);
+        }
+
         // Job 45
         [Fact]
         public void Job45_a_painting_spawns_in_the_level_is_clicked_and_pays_for_a_comics_page_step()
@@ -625,6 +653,7 @@ namespace Game.Tests
 
             ClickOk(minimapHint);
             Assert.True(mapButton.interactable);
+            minimapHint.customAction = null; // else the case's OnDestroy runs the chain again as the test ends
         }
 
         [Fact]

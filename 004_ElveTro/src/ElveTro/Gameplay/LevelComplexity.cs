@@ -7,6 +7,8 @@ namespace ElveTro.Gameplay
     {
         Easy,
         Normal,
-        Hard
+        Hard,
+        // No complexity chosen: the serialized default.
+        NONE = Easy
     }
 }

@@ -67,6 +67,12 @@ namespace ElveTro.PathFind
 		protected override void OnAwake()
 		{
 			position = transform.position;
+			waypointAction = GetComponent<WaypointAction>();
+			if (waypointAction != null)
+			{
+				onEnter += waypointAction.OnAction;
+				onEnterBackward += waypointAction.OnActionBackward;
+			}
 		}
 
 		public void ClearWeights()

@@ -180,7 +180,8 @@ namespace ElveTro.Common.Profile
         PlayerPrefs.SetString("SELECTED_PROFILE", name);
         Save();
 
-        int count = GetProfileNames().Length;
+        // The new profile's file may not be written yet: it is counted by name.
+        int count = GetProfileNames().Count(x => x != name) + 1;
         EM.Trigger(ProfileEventTypes.ProfileCreated, count);
         EM.Trigger(ProfileEventTypes.ProfileChanged);
       }

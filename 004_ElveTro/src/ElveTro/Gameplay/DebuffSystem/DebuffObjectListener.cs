@@ -20,7 +20,7 @@ namespace ElveTro.Gameplay.DebuffSystem
         public bool CheckPosibility(IProcessor processor)
         {
             // A set object type takes priority, and the per-flag settings are ignored.
-            if ( objectType != ObjectType.OTHER )
+            if ( objectType != ObjectType.NONE )
             {
                 return CheckObjectType(objectType, processor);
             }

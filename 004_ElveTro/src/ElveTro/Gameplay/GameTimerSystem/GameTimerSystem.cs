@@ -57,7 +57,7 @@ namespace ElveTro.Gameplay.GameTimerSystem
         {
             var profileData = ProfileManager.GetProfileData<GameplayProfileData>();
             var timerView = UIManager.GetController<GameTimerView>();
-            if (profileData.levelComplexity != LevelComplexity.Easy)
+            if (profileData.levelComplexity != LevelComplexity.NONE)
             {
                 var levelTimes = LevelTimesHelper.GetTimesByComplexity(profileData.levelComplexity);
                 var doubleTime = LevelTimesHelper.GetDoubleTime(profileData.levelComplexity);
@@ -143,7 +143,7 @@ namespace ElveTro.Gameplay.GameTimerSystem
             }
             else
             {
-                // On Easy only elapsed time is tracked and no view is shown.
+                // Without a level complexity only elapsed time is tracked and no view is shown.
                 timeAction = TimeManager.PutTimeActionAlterable(10000, p =>
                 {
                     var currentTime = 10000 * (1f - p);

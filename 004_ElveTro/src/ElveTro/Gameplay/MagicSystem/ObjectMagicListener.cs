@@ -39,11 +39,11 @@ namespace ElveTro.Gameplay.MagicSystem
 
       /// <summary>
       /// A set objectType takes precedence and the per-magic flags are then ignored; the flags only
-      /// apply with ObjectType.OTHER.
+      /// apply with ObjectType.NONE.
       /// </summary>
       public bool CheckPosibility(IProcessor processor)
       {
-         if (objectType != ObjectType.OTHER)
+         if (objectType != ObjectType.NONE)
          {
             return CheckObjectType(objectType, processor);       
          }
