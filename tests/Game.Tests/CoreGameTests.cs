@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Threading;
 using ElveTro;
 using ElveTro.Common;
@@ -28,13 +27,6 @@ namespace Game.Tests
 
         public CoreGameTests()
         {
-            // The event hub is static: listeners of earlier tests' objects go, as in a new process.
-            foreach (var f in typeof(EM).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-                if (f.FieldType.IsGenericType)
-                    ((System.Collections.IDictionary)f.GetValue(null)).Clear();
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(SaveDir, "Local")).FullName);
-            // Nor a profile manager that an earlier test's teardown may have made.
-            typeof(ElveTro.Common.Generic.SingleObjectDontDestroy<ProfileManager>).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             EngineHost.BuildScenes = new[] { "UI", "Map", "LVL-01", "LVL-02", "SplashScreen" };
             EngineHost.SceneLoading += fillScene;
         }
@@ -42,9 +34,6 @@ namespace Game.Tests
         void IDisposable.Dispose()
         {
             EngineHost.SceneLoading -= fillScene;
-            EngineHost.Reset();
-            Thread.Sleep(250); // the profile files are written on the thread pool
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
             EngineHost.BuildScenes = new string[0];
             Dispose();
         }
@@ -53,16 +42,6 @@ namespace Game.Tests
         {
             public int updates;
             public override void OnUpdate(float deltaTime) => updates++;
-        }
-
-        static void Set(object target, string field, object value)
-        {
-            for (var t = target.GetType(); t != null; t = t.BaseType)
-            {
-                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-            throw new MissingFieldException(field);
         }
 
         static void WaitFor(Func<bool> done)

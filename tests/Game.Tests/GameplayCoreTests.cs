@@ -27,15 +27,6 @@ namespace Game.Tests
 {
     public class GameplayCoreTests : EngineTest
     {
-        static T Set<T>(T target, string field, object value)
-        {
-            FieldInfo f = null;
-            for (var t = target.GetType(); f == null; t = t.BaseType)
-                f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            f.SetValue(target, value);
-            return target;
-        }
-
         static Waypoint Point(float x, float y, bool connector = false)
         {
             var go = new GameObject("wp" + x + "_" + y);
@@ -74,21 +65,11 @@ namespace Game.Tests
         Waypoint[] road;
         CharacterBase home;
 
-        // The event hub and the waypoint caches are static: the previous test's go, as in a new process.
-        static void Fresh()
-        {
-            foreach (var f in typeof(EM).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => f.FieldType.IsGenericType))
-                ((System.Collections.IDictionary)f.GetValue(null)).Clear();
-            foreach (var f in typeof(WaypointMap).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-                f.SetValue(null, null);
-            EngineHost.Start();
-        }
-
         // A level scene: its singletons, a road of waypoints 0..10 along x with a door above each,
         // the elves' base at 0.
         void Level(int elves = 1, Action<GameObject> atHome = null)
         {
-            Fresh();
+            EngineHost.Start();
             new GameObject("Level", typeof(TimeManager), typeof(UpdateSystem), typeof(ObjectBehaviourSystem),
                 typeof(ActionQueue), typeof(CharacterBaseSystem), typeof(Bank), typeof(CursorManager));
             var line = new GameObject("line");
@@ -246,7 +227,7 @@ namespace Game.Tests
         [Fact]
         public void Path_finder_takes_the_cheapest_route_around_blocks_and_through_teleports()
         {
-            Fresh();
+            EngineHost.Start();
             new GameObject("Level", typeof(TimeManager), typeof(UpdateSystem));
             // road: 0 - 5 - 10; a detour 0 - (5,5) - 10 and a teleport pair (0,-3) ~ (10,-3).
             road = new[] { Point(0, 0), Point(5, 0), Point(10, 0) };
@@ -743,8 +724,7 @@ namespace Game.Tests
         public void Resource_bar_shows_the_bank_and_blinks_what_is_missing()
         {
             Level();
-            var bar = new GameObject("resources", typeof(RectTransform));
-            bar.SetActive(false);
+            var bar = Ui("resources", null, false);
             var slots = new List<UIResourceItemBarView>();
             for (int i = 0; i < 3; i++)
             {

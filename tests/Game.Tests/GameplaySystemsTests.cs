@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using ElveTro.Common;
 using ElveTro.Common.Profile;
-using ElveTro.Common.Times;
 using ElveTro.Common.UI;
 using ElveTro.Common.UI.Controls;
 using ElveTro.Gameplay;
@@ -41,31 +40,6 @@ namespace Game.Tests
 {
     public class GameplaySystemsTests : EngineTest
     {
-        static T Set<T>(T target, string field, object value)
-        {
-            FieldInfo f = null;
-            for (var t = target.GetType(); f == null; t = t.BaseType)
-                f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            f.SetValue(target, value);
-            return target;
-        }
-
-        static GameObject Ui(string name, Transform parent = null)
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            if (parent != null) go.transform.SetParent(parent, false);
-            return go;
-        }
-
-        static Button Button(Transform parent) => Ui("Button", parent).AddComponent<Button>();
-
-        public GameplaySystemsTests()
-        {
-            // The profile manager and the waypoint list are static: the previous test's go, as in a new process.
-            typeof(ElveTro.Common.Generic.SingleObjectDontDestroy<ProfileManager>).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            typeof(WaypointMap).GetField("_allWaypoints", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        }
-
         // What a level scene starts from: a profile, the level loaded, the time and update managers.
         void Level(LevelComplexity complexity = LevelComplexity.Normal)
         {
@@ -78,11 +52,6 @@ namespace Game.Tests
             Frames(2);
             Managers();
         }
-
-        static void Managers() => new GameObject("Managers", typeof(TimeManager), typeof(UpdateSystem));
-
-        // The UIManager finds the scene's controllers when it wakes, so it comes last.
-        static void UiManager() => new GameObject("UIManager").AddComponent<UIManager>();
 
         static QuestSystem Quests(params string[] ids)
         {

@@ -57,7 +57,7 @@ namespace Game.Tests
             var text = go.AddComponent<Text>();
             go.SetActive(false);
             var localize = go.AddComponent<LocalizeText>();
-            typeof(LocalizeText).GetField("key", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(localize, "ERROR");
+            Set(localize, "key", "ERROR");
             go.SetActive(true);
 
             LocalizeObserver.SetLanguage("English");

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using ElveTro.Comics;
 using ElveTro.Common;
 using ElveTro.Common.Profile;
-using ElveTro.Common.Times;
 using ElveTro.Common.UI;
 using ElveTro.Common.UI.Controls;
 using ElveTro.Cutscene;
@@ -32,46 +30,25 @@ namespace Game.Tests
 {
     public class StoryTests : EngineTest
     {
-        static T Set<T>(T target, string field, object value)
-        {
-            FieldInfo f = null;
-            for (var t = target.GetType(); f == null; t = t.BaseType)
-                f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            f.SetValue(target, value);
-            return target;
-        }
-
-        static GameObject Ui(string name, Transform parent = null, bool active = true)
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.SetActive(active);
-            if (parent != null) go.transform.SetParent(parent, false);
-            return go;
-        }
-
         static T Add<T>(string name, Transform parent = null) where T : Component => Ui(name, parent).AddComponent<T>();
 
         // A level scene's start: a profile, the level loaded, the time and update managers.
         void Level(string level = "LVL-01")
         {
-            // The event hub is static: listeners of the previous test's objects go, as in a new process.
-            foreach (var f in typeof(EM).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => f.FieldType.IsGenericType))
-                ((System.Collections.IDictionary)f.GetValue(null)).Clear();
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", SaveDir);
             EngineHost.Start();
             _ = ProfileManager.HasProfile; // the profile manager starts as the main menu finds it
             ProfileManager.CreateNewProfile("tester" + Guid.NewGuid().ToString("N"));
             LocalizeObserver.SetLanguage("English");
             LoadManager.Load(level);
             Frames(2);
-            new GameObject("Managers", typeof(TimeManager), typeof(UpdateSystem));
+            Managers();
             new GameObject("EventSystem").AddComponent<EventSystem>();
         }
 
         // The UIManager and LevelBuffer find the scene's objects when they wake, so they come last.
         static void Buffers()
         {
-            new GameObject("UIManager").AddComponent<UIManager>();
+            UiManager();
             new GameObject("LevelBuffer").AddComponent<LevelBuffer>();
         }
 
@@ -454,9 +431,7 @@ namespace Game.Tests
             Assert.Equal("Day 1", dialog.transform.Find("Day").GetComponent<TextMeshProUGUI>().text);
             Assert.Equal("Today we reached the river.", dialog.transform.Find("Text").GetComponent<TextMeshProUGUI>().text);
 
-            Frames(2);
-            dialog.transform.Find("Close").GetComponent<Button>().onClick.Invoke();
-            Frames(20);
+            Click(dialog);
             Assert.True(closed);
             Assert.False(dialog.gameObject.activeSelf);
         }
