@@ -202,7 +202,11 @@ namespace Game.Tests
             Assert.Equal(1, training);
             Assert.Equal("Bob", TextOf("ProfileName"));
             Assert.Equal(LevelComplexity.Hard, ProfileManager.GetProfileData<GameplayProfileData>().levelComplexity);
+            Assert.Equal("hard", GameObject.Find("GameModeImage").GetComponent<Image>().sprite.name);
             WaitFor(() => File.Exists(ProfileFile("Bob")));
+
+            UnityEngine.Object.FindObjectOfType<MainMenu>().ApplicationExit();
+            Assert.False(EngineHost.IsRunning);
         }
 
         [Fact]
@@ -253,6 +257,142 @@ namespace Game.Tests
             Assert.Equal(0, UIManager.CountActiveDialogs);
         }
 
+        // A tooltip as the scene holds it: active at load, its fields set before it wakes.
+        static T Tip<T>(params object[] fields) where T : Component
+        {
+            var go = Ui(typeof(T).Name, null, false);
+            go.AddComponent<CanvasGroup>();
+            var tip = go.AddComponent<T>();
+            for (int i = 0; i < fields.Length; i += 2) Set(tip, (string)fields[i], fields[i + 1]);
+            go.SetActive(true);
+            return tip;
+        }
+
+        static Text Label(string name = "Text") => Ui(name).AddComponent<Text>();
+        static UITextSizeFilter Filter() => Label().gameObject.AddComponent<UITextSizeFilter>();
+        static ElveTro.Gameplay.ResourceSystem.UI.UIResourceItemView Item()
+        {
+            var count = Label("Count");
+            var item = Tip<ElveTro.Gameplay.ResourceSystem.UI.UIResourceItemView>("icon", Ui("Icon").AddComponent<Image>(), "count", count);
+            count.transform.SetParent(item.transform, false);
+            return item;
+        }
+        static string Count(Component item) => item.gameObject.activeSelf ? item.GetComponentInChildren<Text>().text : null;
+
+        [Fact]
+        public void Tooltips_show_text_or_resources_the_missing_ones_blink_once_and_an_open_dialog_hides_them()
+        {
+            EngineHost.BuildScenes = new string[0];
+            EngineHost.Start();
+            UCLocalizationSystem.LocalizeObserver.SetLanguage("English");
+            var canvas = Ui("MAIN_CANVAS");
+            canvas.AddComponent<Canvas>();
+            canvas.GetComponent<RectTransform>().sizeDelta = new Vector2(800, 600);
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            new GameObject("Resources").AddComponent<ElveTro.Gameplay.ResourceSystem.ResourceSystem>();
+            UiManager();
+            ElveTro.Gameplay.ResourceSystem.ResourceSystem.PutResources(new ObjectResources { { "wood", 5 } });
+            Tip<TooltipText>("textSizeFilter", Filter(), "toolTip", Label(), "margin", new Vector2(10, 10));
+            var arrow = Ui("Arrow");
+            var needs = new[] { Item(), Item() };
+            var gives = new[] { Item() };
+            Tip<TooltipInfo>("toolTip", Label(), "textSizeFilter", Filter(), "arrowObj", arrow, "needs_items", needs, "gives_items", gives);
+            var blinks = new List<object>();
+            EM.StartListening(ElveTro.Gameplay.ResourceSystem.ResourceEventTypes.MissingResources, blinks.Add);
+
+            TooltipText.ShowByScreen(new TooltipText.Data { tooltip = "Mill", transformData = new TooltipTransformData { centerPosition = new Vector3(100, 100) } });
+            Assert.True(TooltipText.IsTooltipActive());
+            Assert.Equal("Mill", TooltipText.GetTooltipText());
+            var take = new ObjectResources { { "wood", 3 } };
+            var data = new TooltipInfo.Data { callObject = arrow, takeResources = take, givesResources = new ObjectResources { { "gold", 2 } }, tooltip = "Mill" };
+            TooltipInfo.ShowByScreen(data);
+            Assert.Equal(("3", null, "2", true), (Count(needs[0]), Count(needs[1]), Count(gives[0]), arrow.activeSelf));
+
+            take["wood"] = 8;
+            take.Add("gold", 1);
+            TooltipInfo.ShowMissingByWorld(data);
+            Frames(1);
+            Assert.Equal(Localization.Get("NEED_MORE"), TooltipInfo.GetTooltipText());
+            Assert.Equal(("3", "1", null, false), (Count(needs[0]), Count(needs[1]), Count(gives[0]), arrow.activeSelf));
+            ElveTro.Gameplay.ResourceSystem.ResourceSystem.PutResources(new ObjectResources { { "wood", 3 } });
+            Assert.Single(blinks);
+            Assert.Equal(new ObjectResources { { "wood", 3 }, { "gold", 1 } }, blinks[0]);
+            ElveTro.Gameplay.ResourceSystem.ResourceSystem.PutResources(new ObjectResources { { "gold", 1 } });
+            Assert.Equal("Mill", TooltipInfo.GetTooltipText());
+            Assert.Equal("2", Count(gives[0]));
+
+            UIManager.RegisterActiveUI(true);
+            Assert.False(TooltipText.IsTooltipActive() || TooltipInfo.IsTooltipActive());
+        }
+
+        [Fact]
+        public void Radial_menu_sorts_and_answers_its_buttons_counters_and_bars_ease_to_their_values_and_page_tabs_switch()
+        {
+            Managers();
+            var radial = Set(new GameObject("Radial").AddComponent<ElveTro.Common.UI.Controls.RadialMenuControl>(), "buttonPrefab",
+                new GameObject("Button", typeof(SpriteRenderer)).AddComponent<ElveTro.Common.UI.Controls.RadialMenuButton>());
+            var pressed = new List<string>();
+            int closed = 0;
+            radial.onClosed += () => closed++;
+            ElveTro.Common.UI.Controls.RadialMenuItemData Item(string icon, bool on) =>
+                new ElveTro.Common.UI.Controls.RadialMenuItemData { iconName = icon, checkInteractable = () => on, onDown = ok => pressed.Add(icon + ok) };
+            radial.Init(new[] { Item("destroy", true), Item("upgrade", false) });
+            radial.Show();
+            var buttons = radial.GetComponentsInChildren<ElveTro.Common.UI.Controls.RadialMenuButton>();
+            Assert.Equal(new[] { true, false }, Array.ConvertAll(buttons, b => b.transform.localPosition.x > 0)); // upgrade sorted first
+            Frames(1);
+            Input.SetMouseButton(0, true);
+            buttons[1].SendMessage("OnMouseDown");
+            Frames(1);
+            Assert.True(radial.gameObject.activeSelf);
+            buttons[0].SendMessage("OnMouseDown");
+            Input.SetMouseButton(0, false);
+            Assert.Equal((false, 1), (radial.gameObject.activeSelf, closed));
+            radial.Show();
+            Frames(1);
+            Input.SetMouseButton(0, true);
+            Frames(1);
+            Input.SetMouseButton(0, false);
+            Assert.Equal((false, 2), (radial.gameObject.activeSelf, closed));
+            Assert.Equal(new[] { "upgradeFalse", "destroyTrue" }, pressed);
+
+            int done = 0;
+            var score = Set(Ui("Score").AddComponent<Text>().gameObject.AddComponent<ElveTro.Common.UI.Controls.IntTextWriter>(), "speed", 5f);
+            var time = Set(Ui("Time").AddComponent<Text>().gameObject.AddComponent<ElveTro.Common.UI.Controls.TimeTextWriter>(), "speed", 5f);
+            var fill = Set(Ui("Fill").AddComponent<Image>().gameObject.AddComponent<ElveTro.Common.UI.Controls.IntProgressBarWriter>(), "speed", 5f);
+            var rect = Ui("Rect");
+            rect.GetComponent<RectTransform>().sizeDelta = new Vector2(200, 10);
+            var width = Set(rect.AddComponent<ElveTro.Common.UI.Controls.IntProgressBarRectWriter>(), "speed", 5f);
+            var material = new Material(Shader.Find("UI/Default"));
+            Set(Set(Set(Ui("Wave").AddComponent<ElveTro.Common.UI.Controls.WaveProgressBar>(), "mat", material), "Max", 10f), "value", 0.3f);
+            Set(Ui("Blur").AddComponent<ElveTro.Common.UI.Controls.BluredProgressBar>(), "mat", material).Value = 1.5f;
+            score.SetValue(100, () => done++);
+            time.SetSeconds(125);
+            fill.SetValue(2, 8);
+            width.SetValue(3, 4);
+            Assert.Equal("0", score.GetComponent<Text>().text);
+            Frames(60);
+            Assert.Equal(("100", 1, "02:05", 0.25f, 150f), (score.GetComponent<Text>().text, done, time.GetComponent<Text>().text,
+                fill.GetComponent<Image>().fillAmount, rect.GetComponent<RectTransform>().sizeDelta.x));
+            Assert.Equal((3f, 1f), (material.GetFloat("_Value"), material.GetFloat("_Progress")));
+
+            var tabs = new[] { Ui("Tab").AddComponent<Toggle>(), Ui("Tab").AddComponent<Toggle>(), Ui("Tab").AddComponent<Toggle>() };
+            var selector = Set(Ui("Pages", null, false).AddComponent<PageSelectorControl>(), "items", tabs);
+            var changed = new List<int>();
+            selector.onPageChanged = new PageSelectorEvent();
+            selector.onPageChanged.AddListener(changed.Add);
+            selector.gameObject.SetActive(true);
+            Frames(1);
+            tabs[2].OnPointerClick(null);
+            tabs[2].OnPointerClick(null);
+            Assert.Equal((false, true, false), (tabs[0].isOn, tabs[2].isOn, tabs[2].interactable));
+            selector.SetPageCount(2);
+            selector.gameObject.SetActive(false);
+            selector.gameObject.SetActive(true);
+            Assert.Equal(new[] { 2, 0 }, changed);
+            Assert.Equal((true, false, false, false), (tabs[0].isOn, tabs[0].interactable, tabs[2].isOn, tabs[2].gameObject.activeSelf));
+        }
+
         // Job 14
         [Fact]
         public void Main_menu_plays_the_next_level()
@@ -287,6 +427,46 @@ namespace Game.Tests
             Assert.Equal("UI", LoadManager.CurrentLevel);
             Assert.False(menu);
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<MainMenu>());
+        }
+
+        [Fact]
+        public void Esc_opens_and_closes_the_in_game_menu_whose_help_restart_and_map_buttons_work()
+        {
+            CreateProfile("Ann");
+            Action<string> help = s => { if (s == "UI") Ui("DirectoryDialog", GameObject.Find("MAIN_CANVAS").transform, false).AddComponent<DirectoryDialog>(); };
+            EngineHost.SceneLoading += help;
+            StartUI();
+            new GameObject("focus").AddComponent<UIFocusApplicationChanged>();
+            void Esc() { Input.SetKey(KeyCode.Escape, true); Frames(1); Input.SetKey(KeyCode.Escape, false); Frames(30); }
+
+            Esc();
+            Assert.True(Shown("MenuDialog"));
+            Esc();
+            Assert.Equal((false, 0), (Shown("MenuDialog"), UIManager.CountActiveDialogs));
+            Esc();
+            Click("HelpButton");
+            Frames(30);
+            Assert.Equal((false, true), (Shown("MenuDialog"), Shown("DirectoryDialog")));
+            Esc();  // a dialog closes on Esc
+            Assert.Equal((false, 0), (Shown("DirectoryDialog"), UIManager.CountActiveDialogs));
+
+            var menu = UnityEngine.Object.FindObjectOfType<MainMenu>();
+            Esc();
+            Click("RestartButton");
+            Frames(2);
+            Assert.Equal(Localization.Get("RESTART_QUESTION"), TextOf("QuestionContent"));
+            Click("YesButton");
+            Frames(120);
+            Assert.False(menu);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<MainMenu>());
+
+            UIManager.GetController<MenuDialog>().Show();
+            Click("MapButton");
+            Frames(2);
+            Click("YesButton");
+            Frames(120);
+            EngineHost.SceneLoading -= help;
+            Assert.Equal("Map", LoadManager.CurrentLevel);
         }
 
         // Job 15

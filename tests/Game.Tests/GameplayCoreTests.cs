@@ -70,6 +70,8 @@ namespace Game.Tests
         void Level(int elves = 1, Action<GameObject> atHome = null)
         {
             EngineHost.Start();
+            // As UserSettingsSystem applies it at start.
+            UCLocalizationSystem.LocalizeObserver.SetLanguage("English");
             new GameObject("Level", typeof(TimeManager), typeof(UpdateSystem), typeof(ObjectBehaviourSystem),
                 typeof(ActionQueue), typeof(CharacterBaseSystem), typeof(Bank), typeof(CursorManager));
             var line = new GameObject("line");
@@ -264,13 +266,14 @@ namespace Game.Tests
             Assert.Equal(new Vector2(2, 2), (Vector2)agent.transform.localScale);
         }
             [Fact]
-        public void Upgrade_sends_a_worker_then_moves_its_chain_to_the_next_state()
+        public void Upgrade_by_click_or_from_the_radial_menu_sends_a_worker_then_moves_its_chain_to_the_next_state()
         {
             Level();
             var chain = Spot("house_chain", road[2], home.GetComponent<NeighborObject>());
+            var spent = chain.AddComponent<ConstructionResources>();
             var control = chain.AddComponent<ChainControl>();
             var states = new List<ObjectBehaviour>();
-            foreach (var name in new[] { "house", "house_2" })
+            foreach (var name in new[] { "house", "house_2", "house_3" })
             {
                 var state = new GameObject(name);
                 state.transform.SetParent(chain.transform);
@@ -280,6 +283,10 @@ namespace Game.Tests
             var upgrade = states[0].gameObject.AddComponent<Upgrade>();
             new GameObject("template", typeof(ObjectTemplate)).transform.SetParent(states[0].transform);
             new GameObject("tooltip", typeof(TooltipIndicator)).transform.SetParent(states[0].transform);
+            states[1].gameObject.AddComponent<CharacterActivationProcessor>();
+            var radialUpgrade = states[1].gameObject.AddComponent<RadialUpgrade>();
+            new GameObject("template", typeof(ObjectTemplate)).transform.SetParent(states[1].transform);
+            var radial = Radial(states[1].gameObject);
             Set(control, "states", states);
             chain.SetActive(true);
             Frames(2);
@@ -294,6 +301,15 @@ namespace Game.Tests
             Assert.Equal(1, control.CurrentState);
             Assert.True(states[1].gameObject.activeSelf);
             Assert.False(upgrade.gameObject.activeSelf);
+
+            // The radial upgrade counts its cost as spent on the building.
+            Bank.PutResources(new ObjectResources { { "gold", 3 } });
+            Click(radialUpgrade);
+            radial.GetComponentInChildren<RadialMenuButton>().SendMessage("OnMouseDown");
+            Assert.Equal(1, Count("gold"));
+            Frames(200);
+            Assert.Equal(2, control.CurrentState);
+            Assert.Equal(new ObjectResources { { "gold", 2 } }, spent.spentResources);
         }
 
         [Fact]
@@ -412,18 +428,25 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Hover_item_registers_its_resource_in_the_bank_and_removed_objects_unblock_their_waypoint()
+        public void Hover_item_registers_its_resource_in_the_bank_is_collected_on_hover_and_removed_objects_unblock_their_waypoint()
         {
             Level();
-            var berry = Thing<Collect>("resource_berry", road[1], typeof(HoverActivationProcessor));
+            // The HUD's resource bars, where hovered items fly to.
+            var hud = Ui("hud", null, false);
+            var bars = new[] { "bar", "special" }.Select(n => Set(Ui(n, hud.transform).AddComponent<UIResourcesView>(), "resourcesView", new List<UIResourceItemBarView>())).ToArray();
+            Set(Set(hud.AddComponent<UIResourcesManager>(), "resourcesView", bars[0]), "specialResourcesView", bars[1]);
+            hud.SetActive(true);
+            var berry = Set(Thing<Collect>("resource_berry", road[1], typeof(HoverActivationProcessor)), "afterActivationAction", ActionType.Remove);
             var wood = Thing<Collect>("resource_wood", road[1]);
             Frames(2);
             Assert.Contains(new KeyValuePair<string, int>("berry", 0), Bank.Resources);
             var door = berry.GetComponent<PathApproaches>().BlockedWaypoint;
             Assert.Equal(2, door.countBlockers);
 
-            UnityEngine.Object.Destroy(berry.gameObject);
-            Frames(1);
+            berry.GetComponentInChildren<ObjectTemplate>().SendMessage("OnMouseEnter");
+            Frames(3);
+            Assert.Equal(1, Count("berry"));
+            Assert.True(berry == null);
             Assert.True(door.IsBlocked);
         }
             [Fact]
@@ -478,14 +501,27 @@ namespace Game.Tests
             Assert.False(fire.gameObject.activeSelf);
         }
             [Fact]
-        public void Hovering_an_object_highlights_it_and_shows_its_worker_cursor()
+        public void Hovering_an_object_highlights_it_and_shows_its_worker_cursor_and_its_costs()
         {
             Level();
+            // The UI scene's world tooltip: text, one cost and one reward item.
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            Ui("MAIN_CANVAS").AddComponent<Canvas>();
+            UiManager();
+            var info = Ui("info", null, false);
+            info.AddComponent<CanvasGroup>();
+            var text = Ui("text", info.transform).AddComponent<Text>();
+            var items = new[] { "need", "give" }.Select(n => Ui(n, info.transform)).Select(go => Set(Set(go.AddComponent<UIResourceItemView>(),
+                "icon", Ui("icon", go.transform).AddComponent<Image>()), "count", Ui("count", go.transform).AddComponent<Text>())).ToArray();
+            var tip = info.AddComponent<ElveTro.UI.TooltipInfo>();
+            Set(Set(Set(tip, "toolTip", text), "textSizeFilter", text.gameObject.AddComponent<ElveTro.UI.UITextSizeFilter>()), "arrowObj", Ui("arrow", info.transform));
+            Set(Set(tip, "needs_items", items.Take(1).ToArray()), "gives_items", items.Skip(1).ToArray());
+            info.SetActive(true);
             var glow = new GameObject("selection", typeof(SpriteRenderer));
             var selection = glow.AddComponent<SelectionIndicator>();
             selection.normalColor = Color.green;
             selection.blockedColor = Color.red;
-            var exchange = Thing<Exchange>("exchange_gold", tooltip: false, fill: go => glow.transform.SetParent(go.transform));
+            var exchange = Thing<Exchange>("exchange_gold", fill: go => glow.transform.SetParent(go.transform));
             Frames(2);
             int chosen = 0;
             EM.StartListening(EventTypes.ObjectChosen, () => chosen++);
@@ -496,9 +532,13 @@ namespace Game.Tests
             Assert.Equal("elf", Cursor.texture.name);
             Assert.True(glow.GetComponent<SpriteRenderer>().enabled);
             Assert.Equal(Color.red, glow.GetComponent<SpriteRenderer>().color);
+            Assert.True(info.activeSelf);
+            Assert.Equal(Localization.Get("exchange_gold"), text.text);
+            Assert.Equal(new[] { "2", "5" }, items.Select(i => i.GetComponentInChildren<Text>().text));
 
             Bank.PutResources(new ObjectResources { { "wood", 2 } });
             template.SendMessage("OnMouseExit");
+            Assert.False(info.activeSelf);
             template.SendMessage("OnMouseEnter");
             Frames(5);
             Assert.Equal(Color.green, glow.GetComponent<SpriteRenderer>().color);
@@ -577,12 +617,13 @@ namespace Game.Tests
             Assert.False(factoryChain.activeSelf);
         }
             [Fact]
-        public void Exchange_with_a_choice_or_a_radial_item_pays_the_chosen_option()
+        public void Exchange_with_a_choice_a_radial_item_or_a_free_production_boost_pays_the_chosen_option()
         {
             Level();
-            RadialMenuControl radial = null, boost = null;
+            RadialMenuControl radial = null, boost = null, free = null;
             var exchange = Thing<ExchangeWithChoice>("exchange_potions", fill: go => radial = Radial(go));
             var radialExchange = Thing<RadialExchange>("potion_red", road[1], fill: go => boost = Radial(go));
+            var generationBoost = Thing<GenerationBoost>("potion_red", road[1], fill: go => free = Radial(go));
             Bank.PutResources(new ObjectResources { { "wood", 2 } });
             Frames(2);
 
@@ -600,6 +641,13 @@ namespace Game.Tests
             Assert.Equal(0, Count("wood"));
             Frames(200);
             Assert.Equal(4, Count("gold"));
+
+            Click(generationBoost);
+            free.GetComponentInChildren<RadialMenuButton>().SendMessage("OnMouseDown");
+            Assert.Equal(InteractableMechanic.States.WaitingQueue, generationBoost.State);
+            Frames(200);
+            Assert.Equal(6, Count("gold"));
+            Assert.Equal(InteractableMechanic.States.Normal, generationBoost.State);
         }
             [Fact]
         public void Hourglass_extends_the_level_timer()

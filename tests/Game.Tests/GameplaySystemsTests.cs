@@ -104,6 +104,19 @@ namespace Game.Tests
             return dialog;
         }
 
+        // The scene's canvas, main camera, event system and text tooltip.
+        static void TextTooltip()
+        {
+            Ui("MAIN_CANVAS").AddComponent<Canvas>().GetComponent<RectTransform>().sizeDelta = new Vector2(800, 600);
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+            var tip = Ui("TooltipText", null, false);
+            tip.AddComponent<CanvasGroup>();
+            var label = Ui("Label", tip.transform).AddComponent<Text>();
+            Set(Set(tip.AddComponent<TooltipText>(), "toolTip", label), "textSizeFilter", label.gameObject.AddComponent<UITextSizeFilter>());
+            tip.SetActive(true);
+        }
+
         static LevelResult StoredResult() => ProfileManager.GetProfileData<LevelProfileData>().GetLevelResult("LVL-01");
 
         [Fact]
@@ -213,6 +226,17 @@ namespace Game.Tests
             Frames(2);
             Assert.Equal("LVL-01", SceneManager.GetActiveScene().name);
             Assert.True(lose == null);
+
+            foreach (var (button, scene) in new[] { ("map", "Map"), ("mainMenu", "UI") }) // the main menu is the "UI" scene
+            {
+                lose = Lose();
+                UiManager();
+                EM.Trigger(LoseEventTypes.Lose);
+                Assert.True(lose.gameObject.activeSelf);
+                ((Button)typeof(LoseDialog).GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(lose)).onClick.Invoke();
+                Frames(2);
+                Assert.Equal(scene, SceneManager.GetActiveScene().name);
+            }
         }
 
         // The level's scoring parts; LevelSetup announces the loaded level as here.
@@ -257,7 +281,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job44_bonuses_are_given_by_experience_level_and_announced_on_the_map()
+        public void Job44_bonuses_are_given_by_experience_level_announced_on_the_map_and_shown_on_the_bonus_screen()
         {
             Level();
             ProfileManager.GetProfileData<ElveTro.Gameplay.ExperienceSystem.ExperienceProfileData>().mainScore = 16000;
@@ -287,6 +311,23 @@ namespace Game.Tests
 
             expBar.SetActive(true);
             Assert.Equal("16 000/30 000", expText.text);
+
+            // The bonus screen shows the item of the level reached, new once, with its description on hover.
+            TextTooltip();
+            int news = 0;
+            var items = Enumerable.Range(0, 3).Select(i =>
+            {
+                var onNew = new UnityEngine.Events.UnityEvent();
+                onNew.AddListener(() => news++);
+                return Set(new GameObject("Bonus" + i, typeof(SpriteRenderer)).AddComponent<BonusObjectController>(), "onNew", onNew);
+            }).ToList();
+            Set(new GameObject("Bonuses").AddComponent<BonusObjectsController>(), "items", items);
+            Frames(1);
+            Assert.Equal(new[] { false, true, false }, items.Select(x => x.gameObject.activeSelf));
+            Assert.Equal(1, news);
+            Assert.Equal(BonusProfileData.Bonus.BonusState.NotifiedOnBonuses, bonus.bonuses.Single(x => x.id == 1).state);
+            items[1].SendMessage("OnMouseEnter");
+            Assert.Equal(Localization.Get("BONUS_1"), TooltipText.GetTooltipText());
         }
 
         [Fact]
@@ -437,7 +478,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job43_achievements_are_counted_popped_up_in_the_level_and_listed_with_the_result()
+        public void Job43_achievements_are_counted_popped_up_in_the_level_and_listed_with_the_result_with_tooltips()
         {
             Level();
             var system = Quests("a");
@@ -468,7 +509,7 @@ namespace Game.Tests
                 Set(tip, f, Ui(f, tipGo.transform).AddComponent<Text>());
             Set(tip, "iconImage", Ui("Icon", tipGo.transform).AddComponent<Image>());
             tipGo.SetActive(true);
-            new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+            TextTooltip();
             var showcase = new GameObject("a_1000_wood");
             showcase.SetActive(false);
             var item = showcase.AddComponent<AchievementItemController>();
@@ -495,6 +536,10 @@ namespace Game.Tests
             Assert.Single(shown);
             Assert.Same(ImageBuffer.GetSprite("achievements/a_start"), shown[0].GetComponent<Image>().sprite);
             Assert.NotNull(shown[0].GetComponent<Image>().sprite);
+            shown[0].OnPointerEnter(null);
+            Assert.Equal("Start", TooltipText.GetTooltipText());
+            shown[0].OnPointerExit(null);
+            Assert.False(TooltipText.IsTooltipActive());
 
             // A showcase item not yet earned is dimmed, and hovering it tells the progress.
             Assert.Equal(0.5f, showcase.GetComponent<SpriteRenderer>().color.a);
@@ -503,6 +548,8 @@ namespace Game.Tests
             Assert.Equal(Localization.Get("a_1000_wood"), tipGo.transform.Find("textName").GetComponent<Text>().text);
             Assert.Equal("0/1000", tipGo.transform.Find("textCollect").GetComponent<Text>().text);
             Assert.Same(ImageBuffer.GetSprite("achievements/a_1000_wood-off"), tipGo.transform.Find("Icon").GetComponent<Image>().sprite);
+            showcase.SendMessage("OnMouseExit");
+            Assert.False(tipGo.activeSelf);
         }
 
         // As a level lays it out: a road 0..5 with a door point above each end, the elves' base at 0

@@ -8,11 +8,16 @@ using ElveTro.Common.UI;
 using ElveTro.Common.UI.Controls;
 using ElveTro.Cutscene;
 using ElveTro.Dialogues;
+using ElveTro.Gameplay.AchievementSystem;
+using ElveTro.Gameplay.AchievementSystem.UI;
+using ElveTro.Gameplay.CharacterSystem;
+using ElveTro.Gameplay.ObjectBehaviourSystem;
 using ElveTro.Gameplay.Indicators;
 using ElveTro.Gameplay.LevelResultSystem;
 using ElveTro.Gameplay.LevelResultSystem.UI;
 using ElveTro.Gameplay.QuestSystem;
 using ElveTro.Minimap;
+using ElveTro.PathFind;
 using ElveTro.Puzzle;
 using ElveTro.TrainingSystem;
 using ElveTro.TrainingSystem.TrainingOnMapInvokers;
@@ -196,10 +201,37 @@ namespace Game.Tests
             Assert.Equal("Collect wood to clear the stones.", hint.textObject.text);
         }
 
+        // The elf's base at one end of a road, the level's finish point at the other.
+        static Character FinishRoad()
+        {
+            new GameObject("Level", typeof(ObjectBehaviourSystem), typeof(ActionQueue), typeof(CharacterBaseSystem));
+            var road = new[] { 0f, 5f }.Select(x => new GameObject("wp").AddComponent<Waypoint>()).ToArray();
+            road[1].transform.position = new Vector3(5, 0);
+            road[1].isFinishPoint = true;
+            road[0].Neighbors.Add(road[1]);
+            road[1].Neighbors.Add(road[0]);
+            foreach (var w in road)
+                w.blockers = new List<PathApproaches>();
+            var home = new GameObject("base_elf");
+            home.SetActive(false);
+            Set(home.AddComponent<PathApproaches>(), "approaches", new List<Waypoint> { road[0] });
+            Set(home.AddComponent<CharacterBase>(), "characterId", "elf");
+            home.SetActive(true);
+            var elf = new GameObject("elf");
+            elf.SetActive(false);
+            elf.AddComponent<WayAgent>();
+            var skin = new GameObject("skin");
+            skin.transform.SetParent(elf.transform);
+            var character = Set(Set(Set(elf.AddComponent<Character>(), "id", "elf"), "startOnBase", true), "skinObject", skin);
+            elf.SetActive(true);
+            return character;
+        }
+
         [Fact]
-        public void Job17_at_the_level_result_the_diary_page_comes_before_the_win_dialog()
+        public void Job17_at_the_level_result_the_workers_walk_to_the_finish_then_the_diary_page_comes_before_the_win_dialog()
         {
             Level("LVL-02");
+            var elf = FinishRoad();
             var diary = Diary();
             var winGo = Ui("WinDialog", null, false);
             var win = winGo.AddComponent<WinDialog>();
@@ -214,6 +246,9 @@ namespace Game.Tests
             Frames(2);
 
             LevelResult("LVL-02");
+            Assert.False(diary.gameObject.activeSelf);
+            Frames(60);
+            Assert.Equal(new Vector2(5, 0), elf.Position);
             Assert.True(diary.gameObject.activeSelf);
             Assert.False(winGo.activeSelf);
             Click(diary);
@@ -250,7 +285,7 @@ namespace Game.Tests
 
         // Job 45
         [Fact]
-        public void Job45_a_painting_spawns_in_the_level_is_clicked_and_pays_for_a_comics_page_step()
+        public void Job45_a_painting_spawns_in_the_level_is_clicked_pays_for_a_comics_page_step_and_the_third_page_pops_up_its_achievement()
         {
             Level();
             ComicsManager.FirstPaintCollected = false;
@@ -282,14 +317,44 @@ namespace Game.Tests
             Set(controller, "paintButton", paint);
             Set(controller, "paintCountText", count);
             ui.SetActive(true);
+            var steps = Enumerable.Range(0, 6).Select(i => Ui("Step" + i, null, false).AddComponent<SpriteRenderer>()).ToArray();
+            Set(new GameObject("ComicsPages").AddComponent<ComicsController>(), "pages", new List<PageData> { new PageData { images = steps.Take(3).ToArray() }, new PageData { images = steps.Skip(3).ToArray() } });
+            var popup = Add<AchievementMenuPopup>("AchievementMenuPopup");
+            popup.gameObject.AddComponent<CanvasGroup>();
+            Set(popup, "achievementName", Add<Text>("Name", popup.transform));
+            Set(popup, "icon", Add<Image>("Icon", popup.transform));
+            UiManager();
+            int sounds = 0;
+            EM.StartListening(EventTypes.AchievementMenuPlaySound, () => sounds++);
             Frames(1);
             Assert.Equal("1/1", count.text);
             Assert.True(paint.interactable);
+            Assert.True(steps[0].gameObject.activeSelf);
 
             paint.onClick.Invoke();
             Assert.Equal(1, data.unlockedIndexs[0]);
             Assert.Equal("0/2", count.text);
             Assert.False(paint.interactable);
+            Assert.True(steps[1].gameObject.activeSelf);
+            Assert.False(steps[0].gameObject.activeSelf);
+
+            // Finishing the third page (two done before) gives the artist achievement in the menu popup.
+            data.paintCount = 9;
+            data.unlockedIndexs = new[] { 2, 1, 2 };
+            ProfileManager.GetProfileData<AchievementProfileData>().picturesPaintedCount = 2;
+            ui.transform.Find("Pages/Page1").GetComponent<Toggle>().isOn = true;
+            Assert.True(steps[4].gameObject.activeSelf);
+            Assert.False(steps[1].gameObject.activeSelf);
+            Assert.Equal("2/2", count.text);
+            paint.onClick.Invoke();
+            Frames(60);
+            Assert.True(steps[5].gameObject.activeSelf);
+            Assert.Equal("Artist", popup.transform.Find("Name").GetComponent<Text>().text);
+            Assert.Same(ImageBuffer.GetSprite("achievements/a_artist"), popup.transform.Find("Icon").GetComponent<Image>().sprite);
+            Assert.Equal(1f, popup.GetComponent<CanvasGroup>().alpha);
+            Assert.Equal(1, sounds);
+            Frames(200);
+            Assert.Equal(0f, popup.GetComponent<CanvasGroup>().alpha);
         }
 
         PuzzleBarView PuzzleBar(out List<PuzzleItemBarView> slots)

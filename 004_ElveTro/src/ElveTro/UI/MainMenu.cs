@@ -26,9 +26,10 @@ namespace ElveTro.UI
 		{
 
 			UpdateProfile();
-			// Only the profile-update listener is removed in OnDestroy; this one stays registered.
+			// Only the profile-update listeners are removed in OnDestroy; this one stays registered.
 			EM.StartListening(73733, LastProfileDeleted);
 			EM.StartListening(28673, UpdateProfile);
+			EM.StartListening(EventTypes.GameModeChanged, UpdateProfile);
 
 			playNextLavel.onClick.AddListener(
 				() =>
@@ -76,6 +77,7 @@ namespace ElveTro.UI
 		private void OnDestroy()
 		{
 			EM.StopListening(28673, UpdateProfile);
+			EM.StopListening(EventTypes.GameModeChanged, UpdateProfile);
 		}
 
 		public void ApplicationExit()

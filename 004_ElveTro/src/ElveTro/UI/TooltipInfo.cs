@@ -67,7 +67,6 @@ namespace ElveTro.UI
 
 		private void Start()
 		{
-			blinked = false;
 			EM.StartListening(ResourceEventTypes.Update, UpdateData);
 		}
 

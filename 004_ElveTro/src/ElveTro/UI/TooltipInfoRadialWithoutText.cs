@@ -56,7 +56,6 @@ namespace ElveTro.UI
 		}
 		void Start()
 		{
-			blinked = false;
 			// Resource changes arrive through this event, so the shown counts and the completion
 			// marks refresh while the tooltip is open.
 			EM.StartListening(143362, UpdateData);

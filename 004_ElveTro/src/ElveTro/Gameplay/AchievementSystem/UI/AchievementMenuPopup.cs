@@ -54,6 +54,7 @@ namespace ElveTro.Gameplay.AchievementSystem.UI
 
 				EM.Trigger(AchievementEventTypes.NewMenuAchievement);
 
+				Invoke(nameof(PlaySound), 0.2f);
 				// Visible for 3 s, then 0.5 s of fade, then the next queued index.
 				Invoke(nameof(HideAlpha), 3f);
 			}
