@@ -410,6 +410,15 @@ namespace Game.Tests
             Assert.True(bar.transform.Find("Totem3").gameObject.activeSelf);
             Frames(60);
             Assert.Equal(95f, bar.transform.Find("Bar").GetComponent<RectTransform>().anchoredPosition.x, 3);
+
+            // The puzzle screen's hint and save buttons announce themselves.
+            var heard = new List<int>();
+            EM.StartListening(EventTypes.PuzzleHint, () => heard.Add(EventTypes.PuzzleHint));
+            EM.StartListening(EventTypes.PuzzleSave, () => heard.Add(EventTypes.PuzzleSave));
+            var puzzleUI = new GameObject("PuzzleUI").AddComponent<PuzzleUIController>();
+            puzzleUI.Hint();
+            puzzleUI.SavePuzzle();
+            Assert.Equal(new[] { EventTypes.PuzzleHint, EventTypes.PuzzleSave }, heard);
         }
 
         [Fact]
