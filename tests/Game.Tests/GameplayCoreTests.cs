@@ -265,7 +265,7 @@ namespace Game.Tests
             Assert.Equal(exit.Position, (Vector2)agent.transform.position);
             Assert.Equal(new Vector2(2, 2), (Vector2)agent.transform.localScale);
         }
-            [Fact]
+        [Fact]
         public void Upgrade_by_click_or_from_the_radial_menu_sends_a_worker_then_moves_its_chain_to_the_next_state()
         {
             Level();
@@ -449,7 +449,7 @@ namespace Game.Tests
             Assert.True(berry == null);
             Assert.True(door.IsBlocked);
         }
-            [Fact]
+        [Fact]
         public void Factory_produces_an_item_over_time_and_again_after_it_is_collected()
         {
             Level();
@@ -500,7 +500,7 @@ namespace Game.Tests
             Frames(150);
             Assert.False(fire.gameObject.activeSelf);
         }
-            [Fact]
+        [Fact]
         public void Hovering_an_object_highlights_it_and_shows_its_worker_cursor_and_its_costs()
         {
             Level();
@@ -616,7 +616,7 @@ namespace Game.Tests
             Assert.True(plot.activeSelf);
             Assert.False(factoryChain.activeSelf);
         }
-            [Fact]
+        [Fact]
         public void Exchange_with_a_choice_a_radial_item_or_a_free_production_boost_pays_the_chosen_option()
         {
             Level();
@@ -649,7 +649,7 @@ namespace Game.Tests
             Assert.Equal(6, Count("gold"));
             Assert.Equal(InteractableMechanic.States.Normal, generationBoost.State);
         }
-            [Fact]
+        [Fact]
         public void Hourglass_extends_the_level_timer()
         {
             Level();
@@ -664,7 +664,7 @@ namespace Game.Tests
             Frames(150);
             Assert.Equal(130, levelTime.Time);
         }
-            [Fact]
+        [Fact]
         public void Completing_the_first_part_of_a_two_part_level_opens_the_second()
         {
             Level();
@@ -711,7 +711,7 @@ namespace Game.Tests
             Assert.Same(home2, elf.characterBase);
             Assert.True(elf.IsOnBase);
         }
-            [Fact]
+        [Fact]
         public void Timed_objects_upgrade_or_vanish_when_their_time_is_up()
         {
             Level();
@@ -768,7 +768,7 @@ namespace Game.Tests
             Frames(150);
             Assert.Equal(10, Count("gold"));
         }
-            [Fact]
+        [Fact]
         public void Resource_bar_shows_the_bank_and_blinks_what_is_missing()
         {
             Level();
