@@ -566,12 +566,26 @@ namespace Game.Tests
             Assert.False(ui.gameObject.activeSelf);
 
             LevelResult("LVL-01");
-            bool mapClosed = false;
-            LevelBuffer.GetManager<DialogueManager>().StartMapDialog(() => mapClosed = true);
+            // The map is another scene, with its own DialogueManager.
+            LoadManager.Load("MapFromMenu");
+            Frames(2);
+            ui = DialogueUi();
+            Buffers();
+            new GameObject("DialogueOnMap").AddComponent<DialogueOnMap>();
+            Frames(1);
+            Assert.True(ui.gameObject.activeSelf);
             Assert.Equal("Well done! The way is open.", Said(ui, "Left"));
             Frames(15);
             ui.Skip();
+            Frames(20);
+            Assert.False(ui.gameObject.activeSelf);
+
+            // A level without a map block plays none.
+            LevelResult("LVL-02");
+            bool mapClosed = false;
+            LevelBuffer.GetManager<DialogueManager>().StartMapDialog(() => mapClosed = true);
             Assert.True(mapClosed);
+            Assert.False(ui.gameObject.activeSelf);
         }
 
         [Fact]

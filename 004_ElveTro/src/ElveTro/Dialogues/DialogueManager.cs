@@ -23,7 +23,8 @@ namespace ElveTro.Dialogues
         Action onClose = null;
         bool isEnable = false;
 
-        private string mapDialogId;
+        // Static: set by the level scene's manager, read by the map scene's one.
+        private static string mapDialogId;
 
         private void Awake()
         {
