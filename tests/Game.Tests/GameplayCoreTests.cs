@@ -561,7 +561,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Plot_builds_the_chosen_building_and_demolishing_it_refunds_the_cost()
+        public void Plot_builds_the_chosen_building_and_demolishing_it_refunds_the_cost_of_the_build_alone()
         {
             Level();
             var plotChain = Spot("plot_chain", road[2], home.GetComponent<NeighborObject>());
@@ -600,6 +600,11 @@ namespace Game.Tests
             Frames(2);
             Assert.False(factoryChain.activeSelf);
 
+            // An order cancelled before the build is refunded once, not again by the demolition.
+            Click(build);
+            plotRadial.GetComponentInChildren<RadialMenuButton>().SendMessage("OnMouseDown");
+            Click(build);
+            Assert.Equal(3, Count("wood"));
             Click(build);
             Assert.True(plotRadial.IsEnabled);
             plotRadial.GetComponentInChildren<RadialMenuButton>().SendMessage("OnMouseDown");

@@ -280,8 +280,11 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
         public override void OnActionCanceled()
         {
             base.OnActionCanceled();
-            // Refunds the cost of the cancelled option in full.
+            // Refunds the cost of the cancelled option in full, and takes it out of what a
+            // demolition refunds.
             ResourceSystem.ResourceSystem.PutResources(constructionOptions[currentOptionIndex].takeResources);
+            var constructionResources = GetComponentInParent<ConstructionResources>();
+            foreach (var r in constructionOptions[currentOptionIndex].takeResources) { constructionResources.spentResources[r.Key] -= r.Value; }
         }
 
         #region CALLBACKS
