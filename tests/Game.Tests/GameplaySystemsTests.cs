@@ -185,6 +185,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void A_replayed_level_counts_every_win_in_its_stored_result()
+        {
+            Level();
+            for (int win = 1; win <= 2; win++)
+            {
+                new GameObject("LevelResult").AddComponent<LevelResultSystem>();
+                Quests("a").CompleteQuest("a");
+                Assert.Equal(win, StoredResult().completeCount);
+                LoadManager.Reload();
+                Frames(2);
+                Managers();
+            }
+        }
+
+        [Fact]
         public void Job39_the_timer_lowers_the_stars_at_its_marks_and_stops_while_a_dialog_is_open()
         {
             Level();

@@ -71,9 +71,9 @@ namespace ElveTro.Gameplay.LevelResultSystem
             }
 
             // The incoming result is not stored on a repeat play; it only carries the updated best
-            // time for display.
+            // time for display. The stored entry counts the new completion.
             result.bestTime = oldResult.bestTime;
-            ++result.completeCount;
+            ++oldResult.completeCount;
         }
     }
 }

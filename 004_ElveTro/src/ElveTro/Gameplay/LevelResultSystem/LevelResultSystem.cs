@@ -52,8 +52,8 @@ namespace ElveTro.Gameplay.LevelResultSystem
                 previousResult = oldResult
             };
 
-            // On a repeat play the counts start one above the stored ones, and PutLevelResult then
-            // adds one more to completeCount.
+            // On a repeat play the counts start one above the stored ones, as PutLevelResult counts
+            // the completion on the stored entry.
             if (oldResult != null)
             {
                 result.completeCount = oldResult.completeCount + 1;
