@@ -102,6 +102,7 @@ namespace ElveTro.Common.UserSettingsSystem
 			}
 
 			WindowsTitleNameControl.UpdateTitle();
+			EM.Trigger(EventTypes.LanguageChanged);
 		}
 	}
 }
