@@ -33,8 +33,8 @@ public class SplashScreenVariants : MonoBehaviour
         objectCustom.gameObject.SetActive(true);
         var customLogo = "logo";
         var customSplash = "splash";
-        // Paths are joined with a backslash, so the resulting paths use Windows separators.
-        string pathChar = "\\";
+        // Paths are joined with the platform's separator.
+        string pathChar = Path.DirectorySeparatorChar.ToString();
 
         //get sprites
         //logo popup

@@ -476,8 +476,22 @@ namespace Game.Tests
             EngineHost.BuildScenes = new[] { "SplashScreen", "UI", "Map" };
             CreateProfile("Ann");
             EngineHost.Start();
-            new GameObject("splash").AddComponent<SplashScreenControl>().DoStartCustom(0.5f);
-            Frames(40);
+            // The splash images in StreamingAssets/logo, shown in order for their times, then the UI scene.
+            var logo = Directory.CreateDirectory(Path.Combine(Application.streamingAssetsPath = Path.Combine(SaveDir, "StreamingAssets"), "logo")).FullName;
+            File.WriteAllText(Path.Combine(logo, "splashes.txt"), "[{\"pic\":\"a.png\",\"time\":1},{\"pic\":\"b.png\",\"time\":1}]");
+            File.WriteAllBytes(Path.Combine(logo, "a.png"), new Texture2D(1, 1).EncodeToPNG());
+            File.WriteAllBytes(Path.Combine(logo, "b.png"), new Texture2D(2, 1).EncodeToPNG());
+            var go = new GameObject("splash");
+            go.SetActive(false);
+            var image = new GameObject("custom").AddComponent<SpriteRenderer>();
+            Set(Set(go.AddComponent<SplashScreenVariants>(), "objectCustom", image), "control", go.AddComponent<SplashScreenControl>());
+            go.SetActive(true);
+            Frames(10, 0.1f);
+            Assert.Equal(1, image.sprite.texture.width);
+            Frames(10, 0.1f);
+            Assert.Equal(2, image.sprite.texture.width);
+            Assert.Equal("SplashScreen", SceneManager.GetActiveScene().name);
+            Frames(10, 0.1f);
             Assert.Equal("UI", SceneManager.GetActiveScene().name);
             string loaded = null;
             EM.StartListening(EventTypes.SceneLoaded, data => loaded = (string)data);
