@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using Button = UnityEngine.UI.Button;
 using ElveTro.Common;
 using ElveTro.Common.Profile;
+using ElveTro.Common.Times;
 using ElveTro.Common.UI;
 using ElveTro.Gameplay;
 using ElveTro.Level;
@@ -67,6 +68,14 @@ namespace ElveTro.UI
 			}
 
 			profileName.text = ProfileManager.SelectedProfileName;
+
+			// Once the frame rate has settled, a profile not yet asked is asked about low quality.
+			TimeManager.PutTimeAction(5f, () =>
+			{
+				QualityAnalizerManager quality = LevelBuffer.GetManager<QualityAnalizerManager>();
+				if (quality != null && !ProfileManager.GetProfileData<QualityProfileData>().messageReceived)
+					quality.CheckSystem(() => { });
+			});
 
 			GameplayProfileData gameplay = ProfileManager.GetProfileData<GameplayProfileData>();
 			// levelComplexity is used as an index into gameModeIcons, so the array needs one
