@@ -3,6 +3,8 @@ using UnityEngine;
 using ElveTro.Common.Profile;
 using ElveTro.Gameplay.CharacterSystem;
 using ElveTro.Gameplay.ExperienceSystem;
+using ElveTro.Gameplay.ObjectSystem;
+using ElveTro.Gameplay.ObjectSystem.Mechanics;
 using ElveTro.Modules.Bonus.Settings;
 
 public class BonusManager : MonoBehaviour, IManager, IObject
@@ -31,18 +33,55 @@ public class BonusManager : MonoBehaviour, IManager, IObject
         profile = ProfileManager.GetProfileData<BonusProfileData>();
     }
 
+    /// <summary>
+    /// Each bonus value is a speed factor: 1.5 walks 1.5 times faster or divides a time by 1.5.
+    /// Magic and debuffs multiply and divide by their own factors, so the bonus outlasts them.
+    /// </summary>
     private void ApplyBonusToCharacter(object data)
     {
         if (!CanUseBonuses) return;
-        // Both handlers only lazily load settings and profile here; no bonus is applied in this
-        // method.
         if (profile == null || bonusSettings == null) Start();
+
+        var character = (Character)data;
+        if (profile.isAliceSpeedUp && character.ObjectId == "elf_alice")
+            character.SpeedMultiplier *= bonusSettings.aliceSpeedMultiplier;
+        if (profile.isTweedleSpeedUp && character.ObjectId.Contains("tweedle"))
+            character.SpeedMultiplier *= bonusSettings.tweedleSpeedMultiplier;
     }
 
     private void ApplyBonusToStillObject(object data)
     {
         if (!CanUseBonuses) return;
         if (profile == null || bonusSettings == null) Start();
+
+        var obj = (ObjectControl)data;
+        var recharge = obj.GetComponent<IRechargeTimeMultiplier>();
+        var usingTime = obj.GetComponent<IUsingTimeMultiplier>();
+        var resource = obj.GetResourceType();
+
+        if (recharge != null)
+        {
+            if (obj.GetObjectType() == ObjectType.ALTAIR && (profile.isAltairCandy && resource == ResourceType.CANDY
+                || profile.isAltairWoods && resource == ResourceType.WOOD || profile.isAltairCoins && resource == ResourceType.COIN))
+                recharge.RechargeTimeMultiplier /= bonusSettings.altairsSpeedMultiplier;
+
+            if (profile.speedUpProdaction.Contains(obj.ObjectId))
+                foreach (var bonus in bonusSettings.speedUpProdactionObjects)
+                    if (bonus.id == obj.ObjectId) recharge.RechargeTimeMultiplier /= bonus.value;
+        }
+
+        // Alice's faster activation goes to the objects she works at.
+        if (profile.isAliceSpeedUpActivate && usingTime != null && (obj.Params["Workers"] as List<string>)?.Contains("elf_alice") == true)
+            usingTime.UsingTimeMultiplier /= bonusSettings.aliceActivationMultiplier;
+
+        var upgrade = obj.GetComponent<Upgrade>();
+        if (profile.isUpgrade && upgrade != null)
+            upgrade.UsingTimeMultiplier /= bonusSettings.upgradeSpeedMultiplier;
+
+        // An obstacle's cost goes down by its count.
+        if (profile.obstaclesIds.Contains(obj.ObjectId) && obj.Params["Take Resources"] is ObjectResources cost)
+            foreach (var obstacle in bonusSettings.obstacleObjects)
+                if (obstacle.key == obj.ObjectId) cost += -obstacle.count;
     }
 
 

@@ -331,6 +331,54 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Job44_a_level_applies_the_profile_bonuses_to_elf_alice_and_a_listed_factory_but_LVL_G_0_does_not()
+        {
+            Level();
+            var bonus = ProfileManager.GetProfileData<BonusProfileData>();
+            bonus.isAliceSpeedUp = true;
+            bonus.speedUpProdaction.Add("factory_wood_lvl1");
+            (Character, Character, Exchange) Scene()
+            {
+                new GameObject("Systems", typeof(ObjectBehaviourSystem), typeof(ProcessorSystem), typeof(ActionQueue), typeof(BonusManager));
+                var workers = new[] { "elf_alice", "elf" }.Select(id =>
+                {
+                    var go = new GameObject(id, typeof(WayAgent), typeof(SpeedUpMagicListener));
+                    go.SetActive(false);
+                    Set(Set(go.AddComponent<Character>(), "id", id), "skinObject", new GameObject("skin"));
+                    go.SetActive(true);
+                    return go.GetComponent<Character>();
+                }).ToList();
+                var factory = new GameObject("factory_wood_lvl1");
+                factory.SetActive(false);
+                Set(factory.AddComponent<ObjectControl>(), "objectId", "factory_wood_lvl1");
+                factory.AddComponent<PlayerActivationProcessor>();
+                new GameObject("template", typeof(ObjectTemplate)).transform.SetParent(factory.transform);
+                factory.SetActive(true);
+                return (workers[0], workers[1], factory.AddComponent<Exchange>());
+            }
+            var (alice, elf, mill) = Scene();
+            var tower = Set(Set(new GameObject("MagicTower").AddComponent<MagicInvoker>(), "magicId", "MagicSpeedUp"), "time", 10f);
+            Frames(1);
+            Assert.Equal(1.5f, alice.SpeedMultiplier);
+            Assert.Equal(1f, elf.SpeedMultiplier);
+            Assert.Equal(1 / 1.5f, mill.RechargeTimeMultiplier);
+
+            // A speed-up magic on top ends; the bonus stays, neither lost nor doubled.
+            tower.Activate();
+            Assert.Equal(2.25f, alice.SpeedMultiplier);
+            Frames(11, 1f);
+            Assert.Equal(1.5f, alice.SpeedMultiplier);
+
+            LoadManager.Load("LVL_G-0");
+            Frames(2);
+            Managers();
+            (alice, _, mill) = Scene();
+            Frames(1);
+            Assert.Equal(1f, alice.SpeedMultiplier);
+            Assert.Equal(1f, mill.RechargeTimeMultiplier);
+        }
+
+        [Fact]
         public void On_easy_the_timer_is_hidden_but_still_counts_the_time_that_the_result_stores()
         {
             Level(LevelComplexity.Easy);

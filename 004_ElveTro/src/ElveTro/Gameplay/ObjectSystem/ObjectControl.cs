@@ -65,6 +65,12 @@ namespace ElveTro.Gameplay.ObjectSystem
             this.mechanics = GetComponents<ObjectMechanic>();
         }
 
+        public override void OnStart3()
+        {
+            // The still-object counterpart of the Character's 94215: the level's bonuses apply now.
+            EM.Trigger(94214, this);
+        }
+
         public bool IsBusy
         {
             get
