@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using ElveTro.Level.Settings;
 using SYROVIO.Container;
 using SYROVIO.Container.Exceptions;
@@ -18,6 +19,11 @@ namespace Game.Tests
     }
     public class TestHashDictionary : ContainerHashDictionary<TestItem> { }
     public class TestListDictionary : ContainerDictionary<TestItem> { }
+    public class LocalizeCounter : MonoBehaviour
+    {
+        public int calls;
+        public void Count() { calls++; }
+    }
 
     public class LibraryTests : EngineTest
     {
@@ -71,6 +77,46 @@ namespace Game.Tests
             Assert.Equal(new List<string> { "English", "Russian" }, Localization.Languages);
             Assert.Equal("Missing localization", Localization.Get("NO_SUCH_KEY"));
             Assert.Equal("Empty tag", Localization.Get(null));
+        }
+
+        [Fact]
+        public void Localization_without_an_item_for_the_stored_language_keeps_the_texts_and_drops_callbacks_of_destroyed_objects()
+        {
+            // A first start: no sheet item chosen yet.
+            Set(Resources.Load<TextSheet>("Localization/TextSheet"), "currentItem", null);
+            var go = new GameObject("label");
+            var text = go.AddComponent<Text>();
+            text.text = "Label";
+            go.SetActive(false);
+            Set(go.AddComponent<LocalizeText>(), "key", "ERROR");
+            go.SetActive(true);
+            var counter = new GameObject("counter").AddComponent<LocalizeCounter>();
+            Localization.OnLocalize(counter.Count);
+
+            LocalizeObserver.SetLanguage("German");
+            Assert.Equal("Label", text.text);
+            Assert.Equal(1, counter.calls);
+
+            Object.DestroyImmediate(counter.gameObject);
+            LocalizeObserver.SetLanguage("Russian");
+            Assert.Equal("Ошибка", text.text);
+            Assert.Equal(1, counter.calls);
+        }
+
+        [Fact]
+        public void Localization_picks_the_stored_language_when_its_item_is_the_first_in_the_sheet_folder()
+        {
+            var root = Path.Combine(SaveDir, "Resources");
+            Directory.CreateDirectory(Path.Combine(root, "Localization", "TextSheet"));
+            File.Copy(Path.Combine(Resources.Roots[0], "SettingsSheet.json"), Path.Combine(root, "SettingsSheet.json"));
+            File.WriteAllText(Path.Combine(root, "Localization", "TextSheet", "TextSheetItem_German.json"),
+                "{\"m_Script\": \"UCLocalizationSystem.Common.TextSheetItem\", \"languageKey\": \"German\", \"values\": [{\"Key\": \"ERROR\", \"Value\": \"Fehler\"}]}");
+            Resources.Roots = new List<string> { root };
+            PlayerPrefs.SetString("LANG_KEY", "German");
+
+            var sheet = ScriptableObject.CreateInstance<TextSheet>();
+            sheet.LoadCache();
+            Assert.Equal("Fehler", sheet.GetValue("ERROR"));
         }
 
         [Fact]

@@ -44,8 +44,7 @@ namespace UCLocalizationSystem
         }
 
         /// <summary>
-        /// Registrations are never removed from the action list, so a callback added twice runs
-        /// twice.
+        /// A callback added twice runs twice; callbacks of destroyed objects are dropped.
         /// </summary>
         readonly List<ILocalize> localizeComponents = new List<ILocalize>();
         readonly List<Action> localizeActions = new List<Action>();
@@ -124,6 +123,7 @@ namespace UCLocalizationSystem
             // Components run before plain callbacks, so callbacks see updated text.
             for (int i = 0; i < localizeComponents.Count; i++)
                 localizeComponents[i].Localize(dataContainer);
+            localizeActions.RemoveAll(x => x.Target is UnityEngine.Object owner && owner == null);
             for (int i = 0; i < localizeActions.Count; i++)
                 localizeActions[i].Invoke();
         }

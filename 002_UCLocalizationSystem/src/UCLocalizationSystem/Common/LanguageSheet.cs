@@ -29,10 +29,9 @@ namespace UCLocalizationSystem.Common
                 if (string.IsNullOrEmpty(languageKey))
                     return;
                 var ttype = GetType().Name;
-                // Loads every asset under RESOURCES_RUNTIME_PATH/<type name>; the loop starts at
-                // index 1, so the first loaded asset is never picked.
-                var array = Resources.LoadAll(string.Format(UCLocalizationConsts.RESOURCES_RUNTIME_PATH, ttype));
-                for (int i = 1; i < array.Length; i++)
+                // Loads every asset under RESOURCES_RUNTIME_PATH/<type name>.
+                var array = Resources.LoadAll(System.IO.Path.Combine(UCLocalizationConsts.RESOURCES_RUNTIME_PATH, ttype));
+                for (int i = 0; i < array.Length; i++)
                 {
                     var item = array[i] as TSheetItem;
                     if (item != null && item.LanguageKey == languageKey)
@@ -42,8 +41,8 @@ namespace UCLocalizationSystem.Common
                         return;
                     }
                 }
-                // Only reached when no item matched; a null currentItem throws here.
-                lastLanguageKey = currentItem.LanguageKey;
+                // Only reached when no item matched; the current item stays, possibly null.
+                lastLanguageKey = currentItem?.LanguageKey;
             }
         }
 

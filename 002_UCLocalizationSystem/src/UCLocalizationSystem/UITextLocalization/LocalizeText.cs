@@ -17,7 +17,7 @@ namespace UCLocalizationSystem.UITextLocalization
                 return;
             var text = GetComponent<Text>();
             var sheet = data.Get<TextSheet>();
-            if (sheet == null) return;
+            if (sheet == null || sheet.currentItem == null) return;
             // If the key is absent, the text is left as it is; only an empty value shows the
             // placeholder.
             if (sheet.currentItem.Data.ContainsKey(key))
