@@ -185,6 +185,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Victory_fireworks_leave_no_level_result_listener_behind_when_the_level_goes()
+        {
+            Level();
+            int before = Listeners(LevelResultEventTypes.LevelResult);
+            Set(new GameObject("Fireworks").AddComponent<VictoryFireworks>(), "obj", new GameObject("Sparks"));
+            Frames(1);
+            LoadManager.Reload();
+            Frames(2);
+            Assert.Equal(before, Listeners(LevelResultEventTypes.LevelResult));
+        }
+
+        [Fact]
         public void A_replayed_level_counts_every_win_in_its_stored_result()
         {
             Level();
@@ -193,6 +205,7 @@ namespace Game.Tests
                 new GameObject("LevelResult").AddComponent<LevelResultSystem>();
                 Quests("a").CompleteQuest("a");
                 Assert.Equal(win, StoredResult().completeCount);
+                Assert.Equal(win - 1, StoredResult().playedCount); // the replays after the first win
                 LoadManager.Reload();
                 Frames(2);
                 Managers();
@@ -219,6 +232,37 @@ namespace Game.Tests
             system.CompleteQuest("a");
             Assert.Equal(2, StoredResult().stars);
             Assert.InRange(StoredResult().time, 184, 187);
+        }
+
+        [Fact]
+        public void A_game_mode_change_restarts_the_timer_and_a_dialog_still_stops_it()
+        {
+            Level();
+            new GameObject("Timer").AddComponent<GameTimerSystem>();
+            TimerView();
+            var win = Win();
+            UiManager();
+            Frames(50, 1f);
+            EM.Trigger(EventTypes.GameModeChanged); // as the game-mode dialog does
+            Frames(10, 1f);
+            win.Show();
+            var paused = GameTimerSystem.Time;
+            Assert.InRange(paused, 9, 11);
+            Frames(10, 1f);
+            Assert.Equal(paused, GameTimerSystem.Time);
+        }
+
+        [Fact]
+        public void The_timer_view_leaves_no_magic_listeners_behind_when_its_scene_goes()
+        {
+            Level();
+            var ids = new[] { MagicEventTypes.StartUsing, MagicEventTypes.EndUsing, MagicEventTypes.StartUsingByInvoker, MagicEventTypes.EndUsingByInvoker };
+            var before = ids.Select(Listeners).ToArray();
+            TimerView();
+            Frames(1);
+            LoadManager.Reload();
+            Frames(2);
+            Assert.Equal(before, ids.Select(Listeners).ToArray());
         }
 
         [Fact]
@@ -293,6 +337,25 @@ namespace Game.Tests
             Assert.Equal(40500, exp.mainScore);
             Assert.Equal(40500, exp.previousLevelExp.score);
             Assert.Equal(3000, exp.currentLevelExp.score);
+        }
+
+        [Fact]
+        public void A_replay_that_betters_the_level_score_adds_its_gain_to_the_experience_once()
+        {
+            Level();
+            var exp = ProfileManager.GetProfileData<ElveTro.Gameplay.ExperienceSystem.ExperienceProfileData>();
+            foreach (var seconds in new[] { 250, 100, 100 }) // 3000, then 40500 twice
+            {
+                var system = Quests("a");
+                ScoredLevel();
+                Frames(seconds, 1f);
+                system.CompleteQuest("a");
+                LoadManager.Reload();
+                Frames(2);
+                Managers();
+            }
+            Assert.Equal(40500, exp.mainScore);
+            Assert.Equal(40500, exp.levelsExp.Single(x => x.levelKey == "LVL-01").score);
         }
 
         [Fact]
@@ -613,6 +676,69 @@ namespace Game.Tests
             Assert.Same(ImageBuffer.GetSprite("achievements/a_1000_wood-off"), tipGo.transform.Find("Icon").GetComponent<Image>().sprite);
             showcase.SendMessage("OnMouseExit");
             Assert.False(tipGo.activeSelf);
+        }
+
+        [Fact]
+        public void The_level_result_lists_only_the_achievements_earned_in_that_level()
+        {
+            Level();
+            var achievements = new GameObject("Achievements");
+            achievements.AddComponent<ElveTro.Gameplay.AchievementSystem.AchievementSystem>();
+            UnityEngine.Object.DontDestroyOnLoad(achievements); // it counts over the session
+            List<int> listed = null;
+            EM.StartListening(AchievementEventTypes.AchievementLevelResult, data => listed = (List<int>)data);
+            foreach (var level in new[] { "LVL-01", "LVL-02" })
+            {
+                LoadManager.Load(level);
+                Frames(2);
+                Managers();
+                new GameObject("LevelResult").AddComponent<LevelResultSystem>();
+                var system = Quests("a");
+                Frames(1);
+                EM.Trigger(EventTypes.StartLevel); // as LevelSetup starts the level; the first gives a_start (27)
+                system.CompleteQuest("a");
+                Assert.Equal(level == "LVL-01", listed != null && listed.Contains(27));
+            }
+        }
+
+        [Fact]
+        public void Magic_cast_by_an_invoker_earns_the_300_magic_achievement_at_300_uses()
+        {
+            Level();
+            new GameObject("Achievements").AddComponent<ElveTro.Gameplay.AchievementSystem.AchievementSystem>();
+            new GameObject("Processors", typeof(ProcessorSystem));
+            var tower = Set(new GameObject("MagicTower").AddComponent<MagicInvoker>(), "magicId", "MagicSpeedUp");
+            Frames(1);
+            var collected = ProfileManager.GetProfileData<AchievementProfileData>().collected;
+            ProfileManager.GetProfileData<ElveTro.Gameplay.MagicSystem.Profile.MagicStatistics>().magicUseCount = 49;
+            tower.Activate();
+            tower.Deactivate();
+            Assert.DoesNotContain((int)AchievenentTypes.a_300_magic, collected);
+            ProfileManager.GetProfileData<ElveTro.Gameplay.MagicSystem.Profile.MagicStatistics>().magicUseCount = 299;
+            tower.Activate();
+            Assert.Contains((int)AchievenentTypes.a_300_magic, collected);
+        }
+
+        [Fact]
+        public void A_menu_achievement_queued_while_one_shows_waits_for_it()
+        {
+            Level();
+            var popup = Ui("AchievementMenuPopup");
+            popup.AddComponent<CanvasGroup>();
+            var menu = popup.AddComponent<AchievementMenuPopup>();
+            var name = Ui("Name", popup.transform).AddComponent<Text>();
+            Set(menu, "achievementName", name);
+            Set(menu, "icon", Ui("Icon", popup.transform).AddComponent<Image>());
+            UiManager();
+            Frames(1);
+
+            UIManager.GetController<AchievementMenuPopup>().OnNewAchievment((int)AchievenentTypes.a_artist); // as the comics page does
+            Frames(60);
+            UIManager.GetController<AchievementMenuPopup>().OnNewAchievment((int)AchievenentTypes.a_junior_collector);
+            Assert.Equal(1f, popup.GetComponent<CanvasGroup>().alpha);
+            Assert.Equal("Artist", name.text);
+            Frames(150); // its 3 s and the fade, then the next
+            Assert.Equal(Localization.Get("a_junior_collector"), name.text);
         }
 
         // As a level lays it out: a road 0..5 with a door point above each end, the elves' base at 0

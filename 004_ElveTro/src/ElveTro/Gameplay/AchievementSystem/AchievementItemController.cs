@@ -166,8 +166,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 				case AchievenentTypes.a_1000_candies:
 					return $"{Mathf.Clamp(statistics.giveCandiesCount, 0, 1000)}/1000";
 				case AchievenentTypes.a_300_magic:
-					// This shows 50, while OnMagicStartUsing only awards index 9 at 300 uses.
-					return $"{Mathf.Clamp(magicStatistics.magicUseCount, 0, 50)}/50";
+					return $"{Mathf.Clamp(magicStatistics.magicUseCount, 0, 300)}/300";
 				case AchievenentTypes.a_artist:
 					return $"{Mathf.Clamp(statistics.picturesPaintedCount, 0, 3)}/3";
 			}

@@ -112,8 +112,8 @@ namespace ElveTro.Gameplay.AchievementSystem
 			if (achievementsStatistics.collected.Contains(index))
 				return;
 
-			// Created lazily and never cleared here, so the AchievementLevelResult list keeps growing
-			// over the session.
+			// Created lazily and dropped when a level starts, so the AchievementLevelResult list holds
+			// only this level's indices.
 			if (achievementsInLevel == null)
 				achievementsInLevel = new List<int>();
 
@@ -142,6 +142,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 		#region Level
 		void OnStartLevel()
 		{
+			achievementsInLevel = null;
 			GiveAchievments(27);
 
 			isGiveUpMagic = false;
@@ -234,8 +235,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 		{
 			var statistics = ProfileManager.GetProfileData<MagicStatistics>();
 			var id = ((MagicData)data).Id; 
-			// The counter stops at 300. Note that the invoker path below awards the same index 9
-			// at 50.
+			// The counter stops at 300, on this path and on the invoker path below.
 			if (statistics.magicUseCount < 300)
 			{
 				statistics.magicUseCount++;
@@ -304,10 +304,10 @@ namespace ElveTro.Gameplay.AchievementSystem
 			}
 
 			var statistics = ProfileManager.GetProfileData<MagicStatistics>();
-			if (statistics.magicUseCount < 50)
+			if (statistics.magicUseCount < 300)
 			{
 				statistics.magicUseCount++;
-				if (statistics.magicUseCount >= 50)
+				if (statistics.magicUseCount >= 300)
 				{
 					GiveAchievments(9);
 				}

@@ -187,10 +187,11 @@ namespace ElveTro.Gameplay.ExperienceSystem
             
             
             // score already holds the Exp bonus; adding the capped components completes it.
-            // mainScore grows only by the improvement over the previous best.
+            // mainScore grows only by the improvement over the previous best, which is raised by it.
             currentLevelExp.score +=  currentLevelExp.timeScore + currentLevelExp.stockScore + currentLevelExp.spendScore;
             diff.score = expData.currentLevelExp.score - expData.previousLevelExp.score;
             if (diff.score < 0) diff.score = 0;
+            expData.previousLevelExp.score += diff.score;
 
             expData.mainScore += diff.score;
             

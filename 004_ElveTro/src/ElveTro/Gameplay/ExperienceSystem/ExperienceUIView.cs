@@ -44,7 +44,7 @@ namespace ElveTro.Gameplay.ExperienceSystem
             // that case.
             ExperienceLevelSettings setting = SGContainer.Get<ExperienceSettings>().MaxLevels[LoadManager.CurrentLevel];
             
-            if (current != null)
+            if (last != null)
             {
                 if(timeScoreLastProgress != null) timeScoreLastProgress.enabled = true;
                 if(stockScoreLastProgress != null) stockScoreLastProgress.enabled = true;

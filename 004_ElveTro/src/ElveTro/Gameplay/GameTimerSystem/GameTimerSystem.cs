@@ -50,6 +50,7 @@ namespace ElveTro.Gameplay.GameTimerSystem
 
         private void OnGameModeChanged()
         {
+            timeAction?.Cancel();
             StartTimer();
         }
 

@@ -71,9 +71,10 @@ namespace ElveTro.Gameplay.LevelResultSystem
             }
 
             // The incoming result is not stored on a repeat play; it only carries the updated best
-            // time for display. The stored entry counts the new completion.
+            // time for display. The stored entry counts the new completion and play.
             result.bestTime = oldResult.bestTime;
             ++oldResult.completeCount;
+            ++oldResult.playedCount;
         }
     }
 }

@@ -26,10 +26,13 @@ namespace ElveTro.Gameplay.AchievementSystem.UI
 
 		public void OnNewAchievment(int index)
 		{
-			// The canvas lerp is rebuilt and hidden on every call. A call made while a pop-up is
-			// showing resets its alpha to 0.
-			canvasLerp = new CanvasAlphaLerp(GetComponent<CanvasGroup>(), 1f);
-			canvasLerp.SetAlphaWithoutLerp(0f);
+			// The canvas lerp is built and hidden on the first call only, so a pop-up that is
+			// showing stays visible while the next one waits.
+			if (canvasLerp == null)
+			{
+				canvasLerp = new CanvasAlphaLerp(GetComponent<CanvasGroup>(), 1f);
+				canvasLerp.SetAlphaWithoutLerp(0f);
+			}
 			
 			achievementSettings = SGContainer.Get<AchievementSettings>();
 

@@ -2,6 +2,7 @@ using ElveTro.Common.UI;
 using ElveTro.Common.UI.Controls;
 using ElveTro.Gameplay.MagicSystem;
 using UnityEngine;
+using UnityEngine.Events;
 
 namespace ElveTro.Gameplay.GameTimerSystem.UI
 {
@@ -24,6 +25,7 @@ namespace ElveTro.Gameplay.GameTimerSystem.UI
         
         private float m_time;
         private float starPointsPanelWidth;
+        private UnityAction<object> onStartUsing, onEndUsing, onStartUsingByInvoker, onEndUsingByInvoker;
         
         public float Time
         {
@@ -36,7 +38,7 @@ namespace ElveTro.Gameplay.GameTimerSystem.UI
         {
             // Freeze can come from a buff (MagicData) or a debuff (a plain string id), so both
             // event pairs toggle the same overlay.
-            EM.StartListening((int)MagicEventTypes.StartUsing, (data) =>
+            EM.StartListening((int)MagicEventTypes.StartUsing, onStartUsing = (data) =>
             {
                 if (((MagicData)data).Id == "MagicTimeFreeze")
                 {
@@ -44,7 +46,7 @@ namespace ElveTro.Gameplay.GameTimerSystem.UI
                 }
             });
 
-            EM.StartListening((int)MagicEventTypes.EndUsing, (data) =>
+            EM.StartListening((int)MagicEventTypes.EndUsing, onEndUsing = (data) =>
             {
                 if (((MagicData)data).Id == "MagicTimeFreeze")
                 {
@@ -52,7 +54,7 @@ namespace ElveTro.Gameplay.GameTimerSystem.UI
                 }
             });
 
-            EM.StartListening((int)MagicEventTypes.StartUsingByInvoker, (data) =>
+            EM.StartListening((int)MagicEventTypes.StartUsingByInvoker, onStartUsingByInvoker = (data) =>
             {
                 if ((string)data == "MagicTimeFreeze")
                 {
@@ -60,7 +62,7 @@ namespace ElveTro.Gameplay.GameTimerSystem.UI
                 }
             });
 
-            EM.StartListening((int)MagicEventTypes.EndUsingByInvoker, (data) =>
+            EM.StartListening((int)MagicEventTypes.EndUsingByInvoker, onEndUsingByInvoker = (data) =>
             {
                 if ((string)data == "MagicTimeFreeze")
                 {
@@ -69,6 +71,14 @@ namespace ElveTro.Gameplay.GameTimerSystem.UI
             });
             
             starPointsPanelWidth = starPointsPanel.GetComponent<RectTransform>().sizeDelta.x;
+        }
+
+        private void OnDestroy()
+        {
+            EM.StopListening((int)MagicEventTypes.StartUsing, onStartUsing);
+            EM.StopListening((int)MagicEventTypes.EndUsing, onEndUsing);
+            EM.StopListening((int)MagicEventTypes.StartUsingByInvoker, onStartUsingByInvoker);
+            EM.StopListening((int)MagicEventTypes.EndUsingByInvoker, onEndUsingByInvoker);
         }
         
         /// <summary>
