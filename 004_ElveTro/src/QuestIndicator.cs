@@ -101,6 +101,13 @@ public class QuestIndicator : MonoBehaviour
         EM.StartListening((int) QuestEventTypes.QuestPointerExit, OnTaskPointerExit);
         gameObject.SetActive(true);
     }
+
+    private void OnDestroy()
+    {
+        EM.StopListening((int) QuestEventTypes.QuestsUpdate, OnQuestsUpdate);
+        EM.StopListening((int) QuestEventTypes.QuestPointerEnter, OnTaskPointerEnter);
+        EM.StopListening((int) QuestEventTypes.QuestPointerExit, OnTaskPointerExit);
+    }
     
     private void ShowHelp()
     {

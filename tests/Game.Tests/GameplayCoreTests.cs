@@ -806,6 +806,11 @@ namespace Game.Tests
             Frames(5);
             Assert.NotEqual(Color.white, slots[1].GetColor());
             Assert.Equal(Color.white, slots[0].GetColor());
+
+            var listening = Listeners(ResourceEventTypes.Update);
+            UnityEngine.Object.Destroy(bar);
+            Frames(1);
+            Assert.Equal(listening - 1, Listeners(ResourceEventTypes.Update));
         }
     }
 }

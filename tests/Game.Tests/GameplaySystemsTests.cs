@@ -149,6 +149,11 @@ namespace Game.Tests
             Assert.Equal("5/5", woodView.transform.Find("Count").GetComponent<TextMeshProUGUI>().text);
             Frames(60);
             Assert.False(repair.gameObject.activeSelf);
+
+            var listening = Listeners(QuestEventTypes.CollectResourcesQuestUpdate);
+            UnityEngine.Object.Destroy(list.gameObject);
+            Frames(1);
+            Assert.Equal(listening - 1, Listeners(QuestEventTypes.CollectResourcesQuestUpdate));
         }
 
         [Fact]
@@ -443,6 +448,25 @@ namespace Game.Tests
             Assert.False(icon.activeSelf);
         }
 
+        [Fact]
+        public void A_debuff_or_magic_invoked_again_before_its_time_is_up_ends_both_times()
+        {
+            Level();
+            new GameObject("Systems", typeof(ObjectBehaviourSystem), typeof(ProcessorSystem));
+            var worker = new GameObject("worker", typeof(WayAgent), typeof(SpeedDownDebuffListener), typeof(SpeedUpMagicListener)).GetComponent<WayAgent>();
+            var slow = Set(Set(new GameObject("Slow").AddComponent<DebuffInvoker>(), "debuffId", "DebuffSpeedDown"), "time", 20f);
+            var tower = Set(Set(new GameObject("MagicTower").AddComponent<MagicInvoker>(), "magicId", "MagicSpeedUp"), "time", 10f);
+            Frames(1);
+
+            slow.Activate();
+            tower.Activate();
+            Frames(5, 1f);
+            slow.Activate();
+            tower.Activate();
+            Frames(30, 1f);
+            Assert.Equal(1f, worker.AgentSpeedMultiplier);
+        }
+
         // A gold exchange of ObjectSettings that a production debuff listens for.
         static Exchange Factory()
         {
@@ -520,6 +544,80 @@ namespace Game.Tests
             Assert.Equal(1.5f, worker.AgentSpeedMultiplier);
             Frames(2, 1f);
             Assert.Equal(1f, worker.AgentSpeedMultiplier);
+        }
+
+        [Fact]
+        public void An_offer_taken_while_the_last_magic_slides_back_stays_selected_and_ends_on_time()
+        {
+            Level();
+            new GameObject("Systems", typeof(ObjectBehaviourSystem), typeof(ProcessorSystem));
+            var worker = new GameObject("worker", typeof(WayAgent), typeof(SpeedUpMagicListener)).GetComponent<WayAgent>();
+            var selector = MagicHud();
+            Set(UnityEngine.Object.FindObjectOfType<MagicSystem>(), "magicIntervals", Enumerable.Range(0, 2).Select(i => new MagicInterval { startTime = 5, magicIds = new List<string> { "MagicSpeedUp" } }).ToList());
+            UiManager();
+            Frames(6, 1f);
+            selector.GetComponent<Button>().onClick.Invoke();
+            Frames(20, 1f); // the magic ends, its slot slides back for 1 s and the second offer shows at once
+            Assert.True(selector.GetComponent<Button>().interactable);
+
+            selector.GetComponent<Button>().onClick.Invoke();
+            Frames(2, 1f);
+            Assert.Equal("Selected", selector.transform.parent.name);
+            Frames(20, 1f);
+            Assert.Equal(1f, worker.AgentSpeedMultiplier);
+        }
+
+        [Fact]
+        public void Destroyed_magic_HUD_and_recovery_effect_stop_listening_for_offers()
+        {
+            Level();
+            var hud = MagicHud().transform.parent.parent.gameObject;
+            new GameObject("RecoveryEffect", typeof(ParticleSystem), typeof(MagicRecoveryEffect));
+            Frames(1);
+            Assert.Equal(2, Listeners(MagicEventTypes.StartRenewal));
+
+            UnityEngine.Object.Destroy(hud);
+            UnityEngine.Object.Destroy(GameObject.Find("RecoveryEffect"));
+            Frames(1);
+            Assert.Equal(0, Listeners(MagicEventTypes.StartRenewal));
+        }
+
+        [Fact]
+        public void A_disable_resources_magic_zeroes_the_resource_named_by_its_resources_parameter()
+        {
+            Level();
+            new GameObject("Systems", typeof(ObjectBehaviourSystem), typeof(ProcessorSystem));
+            var factory = Factory();
+            Set(factory.gameObject.AddComponent<ObjectMagicListener>(), "objectType", ObjectType.FACTORY);
+            Frames(1);
+            var takes = (ObjectResources)factory.GetComponent<ObjectControl>().Params["Take Resources"];
+            var magic = new DisableResourcesProcessor(new ElveTro.Common.Json.JsonParameters("{\"resources\": \"wood\"}"));
+            EM.Trigger(ProcessorEventTypes.AddProcessor, magic);
+            Assert.Equal(0, takes["wood"]);
+            EM.Trigger(ProcessorEventTypes.RemoveProcessor, magic);
+            Assert.Equal(2, takes["wood"]);
+        }
+
+        [Fact]
+        public void A_production_boost_pulses_the_building_and_eases_it_back_when_it_ends()
+        {
+            Level();
+            new GameObject("Systems", typeof(ObjectBehaviourSystem), typeof(ProcessorSystem));
+            var factory = Factory();
+            Set(factory.gameObject.AddComponent<ObjectMagicListener>(), "objectType", ObjectType.FACTORY);
+            var sprite = new GameObject("sprite");
+            sprite.SetActive(false);
+            sprite.transform.SetParent(factory.transform);
+            Set(Set(sprite.AddComponent<SpeedUpProductionEffect>(), "minMaxSize", new Vector2(1.2f, 1.5f)), "axis", new Vector3(1, 1, 0));
+            sprite.SetActive(true);
+            var tower = Set(Set(new GameObject("MagicTower").AddComponent<MagicInvoker>(), "magicId", "MagicSpeedUpProduction"), "time", 5f);
+            Frames(1);
+
+            tower.Activate();
+            Frames(100);
+            Assert.InRange(sprite.transform.localScale.x, 1.2f, 1.5f);
+            Frames(400); // the boost ends after 5 s
+            Assert.InRange((sprite.transform.localScale - Vector3.one).magnitude, 0f, 0.16f);
         }
 
         [Fact]
@@ -716,6 +814,11 @@ namespace Game.Tests
             Assert.Equal(Quest.States.Complete, QuestSystem.GetQuest("wood").State);
             Assert.False(indicator.activeSelf);
             Assert.NotNull(StoredResult());
+
+            var listening = Listeners(QuestEventTypes.QuestPointerEnter);
+            UnityEngine.Object.Destroy(wood);
+            Frames(1);
+            Assert.Equal(listening - 1, Listeners(QuestEventTypes.QuestPointerEnter));
         }
 
         [Fact]
@@ -781,6 +884,11 @@ namespace Game.Tests
             Frames(2);
             Assert.False(bonus.activeSelf);
             Assert.Single(ActionQueue.Workers, w => w.IsReady);
+
+            var listening = Listeners(EventTypes.ReachBaseBonusCharacter);
+            UnityEngine.Object.Destroy(invoker.gameObject);
+            Frames(1);
+            Assert.Equal(listening - 1, Listeners(EventTypes.ReachBaseBonusCharacter));
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using ElveTro.Common;
 using ElveTro.Common.Times;
@@ -14,12 +15,14 @@ namespace ElveTro.Gameplay.DebuffSystem
         [SerializeField] private string debuffId;
         [SerializeField] private float time;
 
-        private IProcessor processor;
+        // Each Deactivate ends the oldest active processor, so a timer ends the one its Activate started.
+        private Queue<IProcessor> processors = new Queue<IProcessor>();
         
         public void Activate()
         {
             DebuffData data = SGContainer.Get<DebuffSettings>().Get(debuffId);
-            processor = DebuffProcessorFactory.GetProcessor(data);
+            IProcessor processor = DebuffProcessorFactory.GetProcessor(data);
+            processors.Enqueue(processor);
             EM.Trigger((int)ProcessorEventTypes.AddProcessor, processor);
             // A time of zero keeps the debuff active until Deactivate is called.
             if( time != 0) TimeManager.PutTimeAction(time, Deactivate);
@@ -30,9 +33,9 @@ namespace ElveTro.Gameplay.DebuffSystem
         public void Deactivate()
         {
             // Does nothing unless Activate ran first.
-            if (processor != null)
+            if (processors.Count > 0)
             {
-                EM.Trigger((int)ProcessorEventTypes.RemoveProcessor, processor);
+                EM.Trigger((int)ProcessorEventTypes.RemoveProcessor, processors.Dequeue());
                 if ( debuffId == "DebuffSpeedDownProduction" ) EM.Trigger((int)EventTypes.SpeedDownIconOff);
             }
         }

@@ -17,8 +17,7 @@ namespace ElveTro.Gameplay.MagicSystem
             ("Для магии DisableResources не заданы параметры. Для этой магии обязателен параметр 'resources'");
          }
 
-         // Reads "resource". A config that supplies only 'resources' passes the IsLoaded check.
-         resourceId = parameters.Get<string>("resource");
+         resourceId = parameters.Get<string>("resources");
       }
       
       /// <summary>

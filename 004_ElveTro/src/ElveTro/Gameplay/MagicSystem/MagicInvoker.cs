@@ -3,6 +3,7 @@ using ElveTro.Gameplay.CharacterSystem;
 using ElveTro.Gameplay.ProcessorSystem;
 using ElveTro.Common.Times;
 using System;
+using System.Collections.Generic;
 using ElveTro.Common.Events;
 using UnityEngine.Events;
 
@@ -26,12 +27,19 @@ namespace ElveTro.Gameplay.MagicSystem
       [SerializeField]
       private Character bonusCharacter;
 
-      private IProcessor processor;
+      // Each deactivation ends the oldest active processor, so a timer ends the one its Activate started.
+      private Queue<IProcessor> processors = new Queue<IProcessor>();
 
       public void Awake()
       {
          EM.StartListening(EventTypes.ReachBaseBonusCharacter, OnReachBase);
          EM.StartListening(EventTypes.DisableBonusWorkerOnSecondPart, DeactivateWorker);
+      }
+
+      private void OnDestroy()
+      {
+         EM.StopListening(EventTypes.ReachBaseBonusCharacter, OnReachBase);
+         EM.StopListening(EventTypes.DisableBonusWorkerOnSecondPart, DeactivateWorker);
       }
       
       public void Activate()
@@ -41,7 +49,8 @@ namespace ElveTro.Gameplay.MagicSystem
 
          MagicData data = SGContainer.Get<MagicSettings>().Get(magicId);
 
-         processor = MagicProcessorFactory.GetProcessor(data);
+         IProcessor processor = MagicProcessorFactory.GetProcessor(data);
+         processors.Enqueue(processor);
          EM.Trigger(ProcessorEventTypes.AddProcessor, processor);
          EM.Trigger(MagicEventTypes.StartUsingByInvoker, magicId);
 
@@ -66,10 +75,10 @@ namespace ElveTro.Gameplay.MagicSystem
       /// </summary>
       public void Deactivate()
       {
-         if (processor != null)
+         if (processors.Count > 0)
          {
             EM.Trigger(MagicEventTypes.EndUsingByInvoker, magicId);
-            EM.Trigger(ProcessorEventTypes.RemoveProcessor, processor);
+            EM.Trigger(ProcessorEventTypes.RemoveProcessor, processors.Dequeue());
          }
 
          EM.Trigger(EventTypes.UpdateCharacters);
@@ -100,10 +109,10 @@ namespace ElveTro.Gameplay.MagicSystem
       {
          if (magicId.Contains("BonusWorker"))
          {
-            if (processor != null)
+            if (processors.Count > 0)
             {
                EM.Trigger(MagicEventTypes.EndUsingByInvoker, magicId);
-               EM.Trigger(ProcessorEventTypes.RemoveProcessor, processor);
+               EM.Trigger(ProcessorEventTypes.RemoveProcessor, processors.Dequeue());
             }
 
             EM.Trigger(EventTypes.UpdateCharacters);

@@ -13,6 +13,11 @@ namespace ElveTro.Gameplay.MagicSystem
          particles = GetComponent<ParticleSystem>();
       }
 
+      private void OnDestroy()
+      {
+         EM.StopListening(MagicEventTypes.StartRenewal, MagicRenewal);
+      }
+
       /// <summary>
       /// The effect plays every time the waiting for a new magic offer finishes.
       /// </summary>

@@ -31,8 +31,8 @@ namespace ElveTro.Gameplay.MagicSystem
         {
             m_Transform = GetComponent<Transform>();
             startScale = m_Transform.localScale;
-            // Starts disabled so OnUpdate runs only after StartPinpong; StopPinpong below leaves
-            // it disabled too.
+            // Starts disabled so OnUpdate runs only after StartPinpong or StopPinpong below; the
+            // ease-back disables it again once the start scale is reached.
             enabled = false;
 
             if (enabledByDefault)
@@ -89,9 +89,8 @@ namespace ElveTro.Gameplay.MagicSystem
 
         public void StopPinpong()
         {
-            enabled = false;
-            // Sets isFinishing but also disables the behaviour, so the ease-back branch in
-            // OnUpdate runs only if something re-enables it.
+            // The behaviour must stay enabled so OnUpdate can run the ease-back.
+            enabled = true;
             isFinishing = true;
 
             if (useGlowEffect && glowEffect != null)

@@ -17,14 +17,21 @@ public class CollectResourcesQuestItemView : QuestItemView
 
     [SerializeField] private Image resourceImage;
 
+    private UnityAction<object> onQuestUpdate;
+
     private void Start()
     {
         // The event carries whichever quest gained resources, so each view filters by its own
         // linked quest below.
-        EM.StartListening(QuestEventTypes.CollectResourcesQuestUpdate, data =>
+        EM.StartListening(QuestEventTypes.CollectResourcesQuestUpdate, onQuestUpdate = data =>
         {
             UpdateTaskInfo(data as CollectResourcesQuest);
         });
+    }
+
+    private void OnDestroy()
+    {
+        EM.StopListening(QuestEventTypes.CollectResourcesQuestUpdate, onQuestUpdate);
     }
 
     public override void UpdateTaskInfo(Quest quest)

@@ -59,6 +59,20 @@ namespace ElveTro.Gameplay.MagicSystem.UI
             gameObject.SetActive(false);
         }
 
+        void OnDestroy()
+        {
+            EM.StopListening(LoseEventTypes.Lose, FullReset);
+            EM.StopListening(MagicEventTypes.StartRenewal, OnRenewal);
+            EM.StopListening(MagicEventTypes.StartInterval, OnStartInterval);
+            EM.StopListening(MagicEventTypes.StartWarning, OnStartWarning);
+            EM.StopListening(MagicEventTypes.StopWarning, OnStopWarning);
+            EM.StopListening(MagicEventTypes.ResetProcessors, OnResetProcessors);
+            EM.StopListening(MagicEventTypes.ResetSelectedProcessor, OnResetSelectedProcessor);
+            EM.StopListening(MagicEventTypes.StartUsing, OnStartUsing);
+
+            EM.StopListening(EventTypes.UpdateResolution, OnUpdateResolution);
+        }
+
         void UpdateProgressBar(float progress)
         {
             progressBar.Value = MAX_PROGRESS_BAR_VALUE * progress;
@@ -193,20 +207,30 @@ namespace ElveTro.Gameplay.MagicSystem.UI
 
         void HideSelectedMagic()
         {
-            var tr = selectedAbility.GetComponent<RectTransform>();
+            // The hidden ability and its start are kept here, since a selection made during the
+            // animation replaces the fields.
+            var hidden = selectedAbility;
+            var startScale = selectedStartScale;
+            var startPosition = selectedStartPosition;
+            selectedAbility = null;
+            var tr = hidden.GetComponent<RectTransform>();
 
             TimeManager.PutTimeAction(1,
                 (float p) => {
-                    tr.anchoredPosition = Vector2.Lerp(selectedAbilityTargetPos, selectedStartPosition, p);
-                    tr.localScale = Vector2.Lerp(selectedAbilityTargetSize, selectedStartScale, p);
+                    tr.anchoredPosition = Vector2.Lerp(selectedAbilityTargetPos, startPosition, p);
+                    tr.localScale = Vector2.Lerp(selectedAbilityTargetSize, startScale, p);
                 },
                 () => {
-                    tr.localScale = selectedStartScale;
-                    tr.anchoredPosition = selectedStartPosition;
-                    // selectedAbility is cleared only when the animation ends; a selection made
-                    // during it gets overwritten.
-                    selectedAbility.transform.parent = magicAbilitiesTr;
-                    selectedAbility = null;
+                    // The same ability selected again stays shown, and returns to its own start later.
+                    if (selectedAbility == hidden)
+                    {
+                        selectedStartScale = startScale;
+                        selectedStartPosition = startPosition;
+                        return;
+                    }
+                    tr.localScale = startScale;
+                    tr.anchoredPosition = startPosition;
+                    hidden.transform.parent = magicAbilitiesTr;
                 });
         }
 

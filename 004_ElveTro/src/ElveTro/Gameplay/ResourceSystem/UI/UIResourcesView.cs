@@ -51,6 +51,12 @@ namespace ElveTro.Gameplay.ResourceSystem.UI
             }
         }
 
+        private void OnDestroy()
+        {
+            EM.StopListening(ResourceEventTypes.Update, SetResources);
+            EM.StopListening(ResourceEventTypes.MissingResources, OnMissingResources);
+        }
+
         private void Start()
         {
             OnContentResize();
