@@ -13,7 +13,7 @@ public class AddResourcesProcessor : Processor<AddResourcesMagicListener>
     private int resourceCount;
 
     /// <summary>
-    /// Reads the single resource id from "resource" and the amount from "count". It throws only
+    /// Reads the single resource id from "resources" and the amount from "count". It throws only
     /// when the parameters are missing or not loaded.
     /// </summary>
     public AddResourcesProcessor(JsonParameters parameters)
@@ -23,7 +23,7 @@ public class AddResourcesProcessor : Processor<AddResourcesMagicListener>
             throw new System.ArgumentException("Для магии AddResources не заданы параметры. Для этой магии обязателен параметр 'resources'");
         }
 
-        this.resourceId = parameters.Get<string>("resource");
+        this.resourceId = parameters.Get<string>("resources");
         this.resourceCount = parameters.Get<int>("count");
     }
     

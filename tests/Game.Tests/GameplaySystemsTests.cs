@@ -646,7 +646,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void A_disable_resources_magic_zeroes_the_resource_named_by_its_resources_parameter()
+        public void Resource_magics_read_the_resource_named_by_their_resources_parameter()
         {
             Level();
             new GameObject("Systems", typeof(ObjectBehaviourSystem), typeof(ProcessorSystem));
@@ -659,6 +659,12 @@ namespace Game.Tests
             Assert.Equal(0, takes["wood"]);
             EM.Trigger(ProcessorEventTypes.RemoveProcessor, magic);
             Assert.Equal(2, takes["wood"]);
+
+            new GameObject("Resources").AddComponent<ElveTro.Gameplay.ResourceSystem.ResourceSystem>();
+            new GameObject("Bank").AddComponent<AddResourcesMagicListener>();
+            Frames(1);
+            EM.Trigger(ProcessorEventTypes.AddProcessor, new AddResourcesProcessor(new ElveTro.Common.Json.JsonParameters("{\"resources\": \"gold\", \"count\": 3}")));
+            Assert.True(ElveTro.Gameplay.ResourceSystem.ResourceSystem.CheckResources(new ObjectResources { { "gold", 3 } }));
         }
 
         [Fact]
