@@ -42,15 +42,13 @@ public class SplashScreenVariants : MonoBehaviour
 
         if (Directory.Exists(pathLogoLvl))
         {
-            // If the folder exists but splashes.txt does not, ReadAllText throws here, outside the
-            // try block.
-            var info = File.ReadAllText(Path.Combine(pathLogoLvl + pathChar, "splashes.txt"));
             splashInfos = new List<SplashInfo>();
 
             try
             {
-                // A parse failure is only logged. The later code then sees an empty sprite list,
-                // or null splashInfos.
+                var info = File.ReadAllText(Path.Combine(pathLogoLvl + pathChar, "splashes.txt"));
+                // A missing splashes.txt or a parse failure is only logged. The later code then
+                // sees an empty sprite list, or null splashInfos.
                 splashInfos = SerializeHelper.Deserialize<List<SplashInfo>>(info);
 
                 foreach (var item in splashInfos)
@@ -72,11 +70,11 @@ public class SplashScreenVariants : MonoBehaviour
 
             if (Directory.Exists(pathSplash))
             {
-                var info = File.ReadAllText(Path.Combine(pathSplash + pathChar, "splashes.txt"));
                 splashInfos = new List<SplashInfo>();
 
                 try
                 {
+                    var info = File.ReadAllText(Path.Combine(pathSplash + pathChar, "splashes.txt"));
                     splashInfos = SerializeHelper.Deserialize<List<SplashInfo>>(info);
 
                     foreach (var item in splashInfos)
