@@ -101,6 +101,7 @@ namespace ElveTro.UI
             EM.Trigger(4146);
             isDisplayed = true;
             toProgress = 0f;
+            currentProgress = 0f;
         }
         public void SetProgress(float progress)
         {
