@@ -131,8 +131,11 @@ namespace ElveTro.Common.UI
 				}
 
 				// Invoke calls Hide by name, so renaming Hide breaks fade-out closing; Close
-				// called twice during the fade queues Hide twice and counts down twice.
-				Invoke("Hide", FADE_DELAY);
+				// called again during the fade leaves the queued Hide as the only one.
+				if (!IsInvoking("Hide"))
+				{
+					Invoke("Hide", FADE_DELAY);
+				}
 			}
 			else
 			{
