@@ -80,12 +80,11 @@ namespace ElveTro.UI
 			cacheOrigTooltip = data.tooltip;
 			cacheTakes = data.takeResources;
 			cacheGives = data.givesResources;
+			// Stored so the tooltip can rebuild itself when missing mode ends on its own.
+			lastData = data;
 
 			UpdateData(ElveTro.Gameplay.ResourceSystem.ResourceSystem.Resources);
 			TooltipHelper.UpdateSizeByText(m_Transform, textSizeFilter, toolTip.text, margin, minWidth);
-
-			// Stored so the tooltip can rebuild itself when missing mode ends on its own.
-			lastData = data;
 		}
 		public static void ShowByWorld(Data data)
 		{
