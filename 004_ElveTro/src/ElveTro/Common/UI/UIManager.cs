@@ -51,8 +51,8 @@ namespace ElveTro.Common.UI
         {
 			get
             {
-                // The list is built once and not cleared on scene change, so restrictions from an
-                // earlier scene stay until the instance is gone.
+                // The list is built once per scene and cleared when the scene's controllers are
+                // found again.
                 if (instance.orbitRestrictions == null)
 					instance.orbitRestrictions = GetControllers<UIOrbitRestriction>().ToList();
 
@@ -101,6 +101,7 @@ namespace ElveTro.Common.UI
 			// Hide.
 			CountActiveDialogs = 0;
 			instance.controllers = InterfaceHelper.FindObjects<IUIController>().ToArray();
+			instance.orbitRestrictions = null;
 		}
 
         /// <summary>
