@@ -27,7 +27,6 @@ namespace ElveTro.UI
 		{
 
 			UpdateProfile();
-			// Only the profile-update listeners are removed in OnDestroy; this one stays registered.
 			EM.StartListening(73733, LastProfileDeleted);
 			EM.StartListening(28673, UpdateProfile);
 			EM.StartListening(EventTypes.GameModeChanged, UpdateProfile);
@@ -85,6 +84,7 @@ namespace ElveTro.UI
 
 		private void OnDestroy()
 		{
+			EM.StopListening(73733, LastProfileDeleted);
 			EM.StopListening(28673, UpdateProfile);
 			EM.StopListening(EventTypes.GameModeChanged, UpdateProfile);
 		}
