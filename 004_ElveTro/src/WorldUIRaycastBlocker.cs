@@ -12,6 +12,11 @@ using UnityEngine;
             GetComponent<BoxCollider2D>().enabled = false;
         }
 
+        private void OnDestroy()
+        {
+            EM.StopListening(UIEventTypes.UIDialogVisibileChanged, OnUIDialogVisibileChanged);
+        }
+
         private void OnUIDialogVisibileChanged(object data)
         {
             // After SetBlock(true), visibility events are ignored until SetBlock(false).
