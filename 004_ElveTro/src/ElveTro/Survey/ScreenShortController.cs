@@ -12,8 +12,8 @@ namespace ElveTro.Survey
         [SerializeField] Transform maximizeTransform;
         Transform tr;
 
-        Vector2 maxScale;
-        Vector2 maxPos;
+        Vector3 maxScale;
+        Vector3 maxPos;
 
         bool isMove;
 
