@@ -36,7 +36,7 @@ namespace ElveTro.Extensions
         /// </summary>
         public static string NumberToString(this int value)
         {
-            return value.ToString("### ### ### ###").TrimStart(' ');
+            return value.ToString("### ### ### ##0").TrimStart(' ');
         }
     }
 }
