@@ -257,6 +257,44 @@ namespace Game.Tests
             Assert.Equal(0, UIManager.CountActiveDialogs);
         }
 
+        [Fact]
+        public void A_second_close_during_the_fade_out_counts_the_dialog_closed_once()
+        {
+            CreateProfile("Ann");
+            StartUI();
+            MessageBox.ShowYesNo("Sure?", () => { }, () => { });
+            UIManager.GetController<MenuDialog>().Show();
+            Frames(2);
+            Assert.Equal(2, UIManager.CountActiveDialogs);
+
+            Click("MenuCloseButton");
+            Click("MenuCloseButton");
+            Frames(30);
+
+            Assert.False(Shown("MenuDialog"));
+            Assert.Equal(1, UIManager.CountActiveDialogs);
+        }
+
+        [Fact]
+        public void Popup_restrictions_follow_the_scene_for_a_UI_manager_that_lives_on()
+        {
+            SceneManager.LoadScene("Map");
+            Frames(1);
+            Ui("MapEdge").AddComponent<UIOrbitRestriction>();
+            UiManager();
+            UnityEngine.Object.DontDestroyOnLoad(GameObject.Find("UIManager"));
+            Assert.Single(UIManager.OrbitRestrictions);
+            UIOrbitRestriction edge = null;
+            Action<string> level = s => edge = Ui("LevelEdge").AddComponent<UIOrbitRestriction>();
+            EngineHost.SceneLoading += level;
+
+            SceneManager.LoadScene("LVL-01");
+            Frames(1);
+            EngineHost.SceneLoading -= level;
+
+            Assert.Same(edge, Assert.Single(UIManager.OrbitRestrictions));
+        }
+
         // A tooltip as the scene holds it: active at load, its fields set before it wakes.
         static T Tip<T>(params object[] fields) where T : Component
         {
@@ -323,6 +361,29 @@ namespace Game.Tests
 
             UIManager.RegisterActiveUI(true);
             Assert.False(TooltipText.IsTooltipActive() || TooltipInfo.IsTooltipActive());
+        }
+
+        [Fact]
+        public void A_missing_resources_tooltip_with_nothing_missing_shows_the_object_it_was_opened_for()
+        {
+            EngineHost.BuildScenes = new string[0];
+            EngineHost.Start();
+            UCLocalizationSystem.LocalizeObserver.SetLanguage("English");
+            Ui("MAIN_CANVAS").AddComponent<Canvas>().GetComponent<RectTransform>().sizeDelta = new Vector2(800, 600);
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            new GameObject("Resources").AddComponent<ElveTro.Gameplay.ResourceSystem.ResourceSystem>();
+            UiManager();
+            ElveTro.Gameplay.ResourceSystem.ResourceSystem.PutResources(new ObjectResources { { "wood", 5 } });
+            var needs = new[] { Item() };
+            Tip<TooltipInfoRadialWithoutText>("toolTip", Label(), "textSizeFilter", Filter(), "arrowObj", Ui("Arrow"), "needs_items", needs, "gives_items", new[] { Item() });
+            var well = new GameObject("Well");
+            TooltipInfoRadialWithoutText.ShowByWorld(new TooltipInfoRadialWithoutText.Data { callObject = new GameObject("Mill"), takeResources = new ObjectResources { { "wood", 3 } }, tooltip = "Mill" });
+
+            TooltipInfoRadialWithoutText.ShowMissingByWorld(new TooltipInfoRadialWithoutText.Data { callObject = well, takeResources = new ObjectResources { { "wood", 2 } }, tooltip = "Well" });
+
+            Assert.Equal(("Well", "2"), (TooltipInfoRadialWithoutText.GetTooltipText(), Count(needs[0])));
+            TooltipInfoRadialWithoutText.Deactivate(well);
+            Assert.False(TooltipInfoRadialWithoutText.IsTooltipActive());
         }
 
         [Fact]
@@ -393,6 +454,26 @@ namespace Game.Tests
             Assert.Equal((true, false, false, false), (tabs[0].isOn, tabs[0].interactable, tabs[2].isOn, tabs[2].gameObject.activeSelf));
         }
 
+        // Survey build screens
+        [Fact]
+        public void A_clicked_screenshot_grows_into_its_inspector_pose_in_front()
+        {
+            Managers();
+            var view = new GameObject("Maximized");
+            view.transform.position = new Vector3(1, 2, -5);
+            view.transform.localScale = new Vector3(3, 3, 1);
+            view.SetActive(false);
+            var thumbnail = new GameObject("Thumbnail", typeof(BoxCollider2D));
+            thumbnail.SetActive(false);
+            Set(thumbnail.AddComponent<ElveTro.Survey.ScreenShortController>(), "maximizeTransform", view.transform);
+            thumbnail.SetActive(true);
+
+            thumbnail.SendMessage("OnMouseDown");
+            Frames(150);
+
+            Assert.Equal((new Vector3(1, 2, -5), new Vector3(3, 3, 1)), (view.transform.position, view.transform.localScale));
+        }
+
         // Job 14
         [Fact]
         public void Main_menu_plays_the_next_level()
@@ -406,6 +487,7 @@ namespace Game.Tests
 
             Assert.Equal("LVL-01", LoadManager.CurrentLevel);
             Assert.Null(UnityEngine.Object.FindObjectOfType<MainMenu>());
+            Assert.Equal(0, Listeners(EventTypes.LastProfileDeleted));
         }
 
         [Fact]
@@ -504,6 +586,43 @@ namespace Game.Tests
 
             Assert.Equal("Map", LoadManager.CurrentLevel);
             Assert.Equal("Map", loaded);
+        }
+
+        [Fact]
+        public void A_splash_folder_without_its_list_still_leads_to_the_UI_scene()
+        {
+            EngineHost.BuildScenes = new[] { "SplashScreen", "UI" };
+            EngineHost.Start();
+            Directory.CreateDirectory(Path.Combine(Application.streamingAssetsPath = Path.Combine(SaveDir, "StreamingAssets"), "logo"));
+            var go = new GameObject("splash");
+            go.SetActive(false);
+            Set(Set(go.AddComponent<SplashScreenVariants>(), "objectCustom", new GameObject("custom").AddComponent<SpriteRenderer>()), "control", go.AddComponent<SplashScreenControl>());
+            go.SetActive(true);
+            Frames(10, 0.1f);
+
+            Assert.Equal("UI", SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void A_second_load_whose_scene_is_ready_at_once_still_fills_the_bar_and_lets_the_scene_in()
+        {
+            var go = Ui("LoadWindow", null, false);
+            var bar = Ui("Bar").AddComponent<Image>();
+            var window = Set(Set(Set(Set(go.AddComponent<LoadWindow>(), "loadingSoundClips", Array.ConvertAll(new int[3], i => new GameObject("Sound").AddComponent<AudioSource>())),
+                "window", Ui("Window")), "progressBar", bar), "opacityLayers", new List<Image>());
+            go.SetActive(true);
+            int finished = 0;
+
+            // As LoadManager.Load does, twice, with a scene already loaded to 0.9 at the start.
+            for (int load = 1; load <= 2; load++)
+            {
+                window.InitProgress();
+                window.onProgressFinished = () => finished++;
+                window.SetProgress(0.9f);
+                Frames(60);
+                Assert.Equal((load, true), (finished, bar.fillAmount > 0.9f));
+                window.Hide();
+            }
         }
 
         [Fact]

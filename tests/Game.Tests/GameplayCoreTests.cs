@@ -717,6 +717,18 @@ namespace Game.Tests
             Assert.True(elf.IsOnBase);
         }
         [Fact]
+        public void The_input_blocker_of_a_two_part_level_leaves_the_event_hub_when_destroyed()
+        {
+            int listeners = Listeners(UIEventTypes.UIDialogVisibileChanged);
+            var blocker = new GameObject("blocker", typeof(BoxCollider2D), typeof(WorldUIRaycastBlocker));
+            Assert.Equal(listeners + 1, Listeners(UIEventTypes.UIDialogVisibileChanged));
+
+            UnityEngine.Object.Destroy(blocker);
+            Frames(1);
+
+            Assert.Equal(listeners, Listeners(UIEventTypes.UIDialogVisibileChanged));
+        }
+        [Fact]
         public void Timed_objects_upgrade_or_vanish_when_their_time_is_up()
         {
             Level();

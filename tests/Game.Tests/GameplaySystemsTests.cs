@@ -346,6 +346,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Job44_the_bonus_screen_of_a_new_profile_shows_a_score_of_0()
+        {
+            Level();
+            new GameObject("BonusManager").AddComponent<BonusManager>();
+            var expBar = Ui("Exp");
+            expBar.SetActive(false);
+            var bonusUi = expBar.AddComponent<BonusUIController>();
+            Set(bonusUi, "expProgressBar", Set(Ui("Bar", expBar.transform).AddComponent<BluredProgressBar>(), "mat", Resources.Load<Material>("UI/ExpBar")));
+            var expText = Ui("Text", expBar.transform).AddComponent<Text>();
+            Set(bonusUi, "expText", expText);
+            new GameObject("LevelBuffer").AddComponent<LevelBuffer>();
+            UiManager();
+            Frames(2);
+
+            expBar.SetActive(true);
+
+            Assert.Equal("0/5 000", expText.text);
+        }
+
+        [Fact]
         public void Job44_a_level_applies_the_profile_bonuses_to_elf_alice_and_a_listed_factory_but_LVL_G_0_does_not()
         {
             Level();
