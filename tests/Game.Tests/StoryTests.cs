@@ -355,6 +355,11 @@ namespace Game.Tests
             Assert.Equal(1, sounds);
             Frames(200);
             Assert.Equal(0f, popup.GetComponent<CanvasGroup>().alpha);
+
+            // Leaving the comics screen takes its page images off the event hub.
+            LoadManager.Load("Map");
+            Frames(2);
+            Assert.Equal(0, Listeners(EventTypes.OnComicsChanged));
         }
 
         PuzzleBarView PuzzleBar(out List<PuzzleItemBarView> slots)

@@ -36,6 +36,11 @@ namespace ElveTro.Comics
             EM.StartListening(94213, SetActiveImage);
         }
 
+        private void OnDestroy()
+        {
+            EM.StopListening(94213, SetActiveImage);
+        }
+
         private void Start()
         {
             var data = ProfileManager.GetProfileData<ComicsProfileData>();

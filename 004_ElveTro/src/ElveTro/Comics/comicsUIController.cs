@@ -93,6 +93,7 @@ namespace ElveTro.Comics
                         achievementPopup.OnNewAchievment(achievementId);
                     }
                 }
+                ProfileManager.Save();
             }
         }
 
