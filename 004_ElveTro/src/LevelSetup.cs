@@ -47,6 +47,8 @@ public class LevelSetup : MonoBehaviour
     private bool gameIsFinished;
     private int? customApproach;
     private bool endlessActivation;
+    private UnityAction onInitUI;
+    private UnityAction<object> onDisableGameObjectsWithName;
     
     public static bool IsGameplayLevel { get => instance != null; }
     public static bool StartCutsceneOnStart { get => instance == null ? false : instance.startCutsceneOnStart; }
@@ -74,7 +76,7 @@ public class LevelSetup : MonoBehaviour
         EM.Trigger((int) EventTypes.UpdateGameModeState);
         EM.Trigger((int) EventTypes.ScoreChanged);
         EM.Trigger((int) EventTypes.LevelLoaded, LoadManager.CurrentLevel);
-        EM.StartListening((int)EventTypes.InitUI, () => EM.Trigger((int)EventTypes.LevelLoaded, LoadManager.CurrentLevel));
+        EM.StartListening((int)EventTypes.InitUI, onInitUI = () => EM.Trigger((int)EventTypes.LevelLoaded, LoadManager.CurrentLevel));
         EM.StartListening((int) LevelResultEventTypes.LevelResult, OnLevelResult);
         EM.StartListening((int) EventTypes.GameModeChanged, OnGameModeChanged);
         EM.StartListening((int) CutsceneEventTypes.Close, OnCutsceneClose);
@@ -83,7 +85,7 @@ public class LevelSetup : MonoBehaviour
         EM.StartListening((int) EventTypes.LevelRestart, OnLevelRestart);
         // Hides every active object whose name contains any of the given tags. The match is a
         // substring match, so a short tag can catch unrelated objects.
-        EM.StartListening((int) EventTypes.DisableGameObjectsWithName, (data) =>
+        EM.StartListening((int) EventTypes.DisableGameObjectsWithName, onDisableGameObjectsWithName = (data) =>
         {
             var tags = (string[]) data;
 
@@ -166,14 +168,17 @@ public class LevelSetup : MonoBehaviour
         onShowWinDialog.Invoke();
     }
 
-    /// <summary>
-    /// Only two of the listeners added in Start are removed here.
-    /// </summary>
     void OnDestroy()
     {
         EM.Trigger((int) EventTypes.LevelUnloaded);
+        EM.StopListening((int)EventTypes.InitUI, onInitUI);
         EM.StopListening((int) LevelResultEventTypes.LevelResult, OnLevelResult);
+        EM.StopListening((int) EventTypes.GameModeChanged, OnGameModeChanged);
         EM.StopListening((int) CutsceneEventTypes.Close, OnCutsceneClose);
+        EM.StopListening((int) CharacterEventTypes.CharactersFinished, OnCharactersFinished);
+        EM.StopListening((int) EventTypes.EnableDebug, EnableDebug);
+        EM.StopListening((int) EventTypes.LevelRestart, OnLevelRestart);
+        EM.StopListening((int) EventTypes.DisableGameObjectsWithName, onDisableGameObjectsWithName);
     }
     
     /// <summary>
@@ -331,6 +336,10 @@ public class LevelSetup : MonoBehaviour
             // The counter must reach the number of matching workers. Inactive ones count at once,
             // but if a character never arrives, finishAction never runs.
             var countFinish = ActionQueue.Workers.Count(x => x.canGoToFinishPoint && !x.IsBonusCharacter && x.characterBase != null);
+            if (countFinish == 0)
+            {
+                finishAction.Invoke();
+            }
             int indexFinish = 0;
             var goedToFinish = new List<string>();
             var checkFinish = new UnityAction(() =>

@@ -256,6 +256,39 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Level_result_with_a_finish_point_but_no_worker_to_walk_there_goes_on_to_the_diary_page()
+        {
+            Level("LVL-02");
+            new GameObject("Level", typeof(ObjectBehaviourSystem), typeof(ActionQueue), typeof(CharacterBaseSystem));
+            var finish = new GameObject("wp").AddComponent<Waypoint>();
+            finish.isFinishPoint = true;
+            finish.blockers = new List<PathApproaches>();
+            var diary = Diary();
+            Setup(DiaryStartType.BeforeWin, false, false, false, false);
+            Buffers();
+            Frames(2);
+
+            LevelResult("LVL-02");
+            Frames(2);
+            Assert.True(diary.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void Leaving_a_level_takes_the_LevelSetup_listeners_off_the_event_hub()
+        {
+            Level("LVL-02");
+            Setup(DiaryStartType.BeforeWin, false, false, false, false);
+            Buffers();
+            Frames(2);
+            var ids = new[] { EventTypes.InitUI, EventTypes.GameModeChanged, CharacterEventTypes.CharactersFinished, EventTypes.EnableDebug, EventTypes.LevelRestart, EventTypes.DisableGameObjectsWithName };
+            Assert.All(ids, id => Assert.Equal(1, Listeners(id)));
+
+            LoadManager.Load("LVL-03");
+            Frames(2);
+            Assert.All(ids, id => Assert.Equal(0, Listeners(id)));
+        }
+
+        [Fact]
         public void Job17_on_LVL_01_the_skip_tutorial_window_comes_first_and_skipping_it_leaves_the_tutorial_out()
         {
             Level();
