@@ -44,6 +44,10 @@ public class PuzzleObject : MonoBehaviour {
         startColor = spriteRenderer.color;
     }
 
+    private void OnDestroy () {
+        EM.StopListening (200705, OnVisibilityChanged);
+    }
+
     private void OnCollected () {
         onCollected.Invoke ();
     }

@@ -40,6 +40,10 @@ public class PuzzleSubpieceObject : MonoBehaviour {
         startColor = spriteRenderer.color;
     }
 
+    private void OnDestroy () {
+        EM.StopListening (200705, OnVisibilityChanged);
+    }
+
     private void OnCollected () {
         onCollected.Invoke ();
     }

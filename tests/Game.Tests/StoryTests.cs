@@ -476,6 +476,28 @@ namespace Game.Tests
             Assert.Empty(ProfileManager.GetProfileData<PuzzleProfileSettings>().collectPieces);
         }
 
+        [Fact]
+        public void Collected_puzzle_pieces_shown_only_without_hints_stop_listening_to_the_settings()
+        {
+            Level();
+            ProfileManager.GetProfileData<ElveTro.Base.Profile.CommonSettings>().hints = false;
+            var subpiece = Set(Subpiece(0), "showOnlyIfHintsDisabled", true);
+            var go = new GameObject("Piece");
+            var piece = go.AddComponent<PuzzleObject>();
+            Set(piece, "spriteRenderer", go.AddComponent<SpriteRenderer>());
+            Set(piece, "destroyEffect", new GameObject("Effect"));
+            Set(piece, "onCollected", new UnityEvent());
+            Set(piece, "showOnlyIfHintsDisabled", true);
+            Buffers();
+            Frames(2);
+            Assert.Equal(2, Listeners(ElveTro.Common.UserSettingsSystem.UserSettingsEventTypes.Changed));
+
+            subpiece.SendMessage("OnMouseDown");
+            piece.SendMessage("OnMouseDown");
+            Frames(1);
+            Assert.Equal(0, Listeners(ElveTro.Common.UserSettingsSystem.UserSettingsEventTypes.Changed));
+        }
+
         // Job 47
         [Fact]
         public void Job47_stars_of_the_level_results_uncover_the_next_minimap_slice()
