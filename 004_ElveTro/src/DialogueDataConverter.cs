@@ -13,7 +13,7 @@ public class DialogueDataConverter : IRowDataConverter<DialogueBlock>
         // Row 0 is the header row; the first row with an empty first cell ends the import.
         for (int i = 1; i < table.Count; i++)
         {
-            if (string.IsNullOrEmpty((string)table[i][0]))
+            if (table[i].Count == 0 || string.IsNullOrEmpty((string)table[i][0]))
                 break;
             DialogueBlock block = new DialogueBlock()
             {

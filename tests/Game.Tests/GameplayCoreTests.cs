@@ -142,6 +142,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Dialogue_import_ends_at_a_blank_row()
+        {
+            EngineHost.Start();
+            File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(SaveDir, "Dialogues")).FullName, "Dialogues.csv"), "ID,Speaker 1\nLVL-01_start,Elf\n,\nnotes,Elf\n");
+
+            new DialogueSettingsGoogleLoader().Load(new GoogleSheetsManager(SaveDir));
+
+            Assert.Equal(new[] { "LVL-01_start" }, SGContainer.Get<DialogueSettings>().Blocks.Select(b => b.id));
+        }
+
+        [Fact]
         public void Clicked_object_sends_the_worker_who_uses_it_pays_out_and_returns_to_base()
         {
             Level();
