@@ -256,6 +256,39 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Level_result_with_a_finish_point_but_no_worker_to_walk_there_goes_on_to_the_diary_page()
+        {
+            Level("LVL-02");
+            new GameObject("Level", typeof(ObjectBehaviourSystem), typeof(ActionQueue), typeof(CharacterBaseSystem));
+            var finish = new GameObject("wp").AddComponent<Waypoint>();
+            finish.isFinishPoint = true;
+            finish.blockers = new List<PathApproaches>();
+            var diary = Diary();
+            Setup(DiaryStartType.BeforeWin, false, false, false, false);
+            Buffers();
+            Frames(2);
+
+            LevelResult("LVL-02");
+            Frames(2);
+            Assert.True(diary.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void Leaving_a_level_takes_the_LevelSetup_listeners_off_the_event_hub()
+        {
+            Level("LVL-02");
+            Setup(DiaryStartType.BeforeWin, false, false, false, false);
+            Buffers();
+            Frames(2);
+            var ids = new[] { EventTypes.InitUI, EventTypes.GameModeChanged, CharacterEventTypes.CharactersFinished, EventTypes.EnableDebug, EventTypes.LevelRestart, EventTypes.DisableGameObjectsWithName };
+            Assert.All(ids, id => Assert.Equal(1, Listeners(id)));
+
+            LoadManager.Load("LVL-03");
+            Frames(2);
+            Assert.All(ids, id => Assert.Equal(0, Listeners(id)));
+        }
+
+        [Fact]
         public void Job17_on_LVL_01_the_skip_tutorial_window_comes_first_and_skipping_it_leaves_the_tutorial_out()
         {
             Level();
@@ -355,6 +388,11 @@ namespace Game.Tests
             Assert.Equal(1, sounds);
             Frames(200);
             Assert.Equal(0f, popup.GetComponent<CanvasGroup>().alpha);
+
+            // Leaving the comics screen takes its page images off the event hub.
+            LoadManager.Load("Map");
+            Frames(2);
+            Assert.Equal(0, Listeners(EventTypes.OnComicsChanged));
         }
 
         PuzzleBarView PuzzleBar(out List<PuzzleItemBarView> slots)
@@ -436,6 +474,28 @@ namespace Game.Tests
             Assert.Equal(Resources.Load<Sprite>("Puzzle/LVL-01_0_off"), slots[0].icon.sprite);
             Assert.Equal(Resources.Load<Sprite>("Puzzle/LVL-01_1"), slots[1].icon.sprite);
             Assert.Empty(ProfileManager.GetProfileData<PuzzleProfileSettings>().collectPieces);
+        }
+
+        [Fact]
+        public void Collected_puzzle_pieces_shown_only_without_hints_stop_listening_to_the_settings()
+        {
+            Level();
+            ProfileManager.GetProfileData<ElveTro.Base.Profile.CommonSettings>().hints = false;
+            var subpiece = Set(Subpiece(0), "showOnlyIfHintsDisabled", true);
+            var go = new GameObject("Piece");
+            var piece = go.AddComponent<PuzzleObject>();
+            Set(piece, "spriteRenderer", go.AddComponent<SpriteRenderer>());
+            Set(piece, "destroyEffect", new GameObject("Effect"));
+            Set(piece, "onCollected", new UnityEvent());
+            Set(piece, "showOnlyIfHintsDisabled", true);
+            Buffers();
+            Frames(2);
+            Assert.Equal(2, Listeners(ElveTro.Common.UserSettingsSystem.UserSettingsEventTypes.Changed));
+
+            subpiece.SendMessage("OnMouseDown");
+            piece.SendMessage("OnMouseDown");
+            Frames(1);
+            Assert.Equal(0, Listeners(ElveTro.Common.UserSettingsSystem.UserSettingsEventTypes.Changed));
         }
 
         // Job 47
