@@ -358,6 +358,8 @@ namespace Game.Tests
             ElveTro.Gameplay.ResourceSystem.ResourceSystem.PutResources(new ObjectResources { { "gold", 1 } });
             Assert.Equal("Mill", TooltipInfo.GetTooltipText());
             Assert.Equal("2", Count(gives[0]));
+            TooltipInfo.ShowMissingByWorld(new TooltipInfo.Data { callObject = arrow, takeResources = new ObjectResources { { "wood", 1 } }, tooltip = "Well" });
+            Assert.Equal(("Well", "1"), (TooltipInfo.GetTooltipText(), Count(needs[0])));
 
             UIManager.RegisterActiveUI(true);
             Assert.False(TooltipText.IsTooltipActive() || TooltipInfo.IsTooltipActive());

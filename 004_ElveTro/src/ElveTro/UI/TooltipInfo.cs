@@ -86,14 +86,13 @@ namespace ElveTro.UI
 			cacheOrigTooltip = data.tooltip;
 			cacheTakes = data.takeResources;
 			cacheGives = data.givesResources;
+			lastData = data;
 
 			// Fills resource items before resizing, since UpdateData computes minWidth used by the
 			// resize.
 			UpdateData(ElveTro.Gameplay.ResourceSystem.ResourceSystem.Resources);
 			
 			m_Transform.UpdateSizeByText(textSizeFilter, toolTip.text, margin, minWidth);
-
-			lastData = data;
 		}
 
 		public static void ShowByWorld(Data data)
