@@ -147,9 +147,12 @@ namespace Game.Tests
             EngineHost.Start();
             File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(SaveDir, "Dialogues")).FullName, "Dialogues.csv"), "ID,Speaker 1\nLVL-01_start,Elf\n,\nnotes,Elf\n");
 
+            var settings = SGContainer.Get<DialogueSettings>();
+            var shipped = settings.Blocks;
             new DialogueSettingsGoogleLoader().Load(new GoogleSheetsManager(SaveDir));
 
-            Assert.Equal(new[] { "LVL-01_start" }, SGContainer.Get<DialogueSettings>().Blocks.Select(b => b.id));
+            Assert.Equal(new[] { "LVL-01_start" }, settings.Blocks.Select(b => b.id));
+            settings.Blocks = shipped; // the registry lives on into the next test
         }
 
         [Fact]
