@@ -24,7 +24,10 @@ public class AnimationStateRandomize : StateMachineBehaviour
         base.OnStateUpdate(animator, stateInfo, layerIndex);
         
         // normalizedTime keeps growing across loops, so comparing it with stateProgress detects
-        // each new loop once; e.g. at 2.1 with stateProgress 2, the third loop has started.
+        // each new loop once; e.g. at 2.1 with stateProgress 2, the third loop has started. It
+        // starts again at zero when the state is entered again, and so does the count.
+        if (stateInfo.normalizedTime < stateProgress)
+            stateProgress = 0;
         if (stateInfo.normalizedTime - stateProgress >= 1)
         {
             OnRestartAnimation(animator);

@@ -61,6 +61,8 @@ public class ChangeAlphaByInterval : MonoBehaviour
 
     public void Disable()
     {
+        CancelInvoke("OnNextInterval");
+
         if (timeAction != null)
         {
             timeAction.Cancel();

@@ -59,9 +59,8 @@ public class DoubleLevelSystem : ObjectBehaviour
 
     private void OnQuestsUpdate(object data)
     {
-        // All() is true on an empty set, so an update that contains none of the listed quests also
-        // triggers the switch.
-        if (((List<Quest>)data).Where(x => questsToNextLevel.Contains(x.Id)).All(x => x.State == Quest.States.Complete))
+        // Every listed quest must be in the update and complete.
+        if (questsToNextLevel.All(id => ((List<Quest>)data).Any(x => x.Id == id && x.State == Quest.States.Complete)))
         {
             NextPart();
             // Unsubscribes so that later quest updates cannot start the switch a second time.

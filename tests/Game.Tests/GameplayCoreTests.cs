@@ -264,6 +264,14 @@ namespace Game.Tests
             Assert.True(arrived);
             Assert.Equal(exit.Position, (Vector2)agent.transform.position);
             Assert.Equal(new Vector2(2, 2), (Vector2)agent.transform.localScale);
+
+            // A path that ends on the far connector ends with the jump.
+            agent.transform.position = inA.transform.position;
+            arrived = false;
+            agent.MoveTo(inB, false, () => arrived = true);
+            Frames(5);
+            Assert.True(arrived);
+            Assert.Equal(inB.Position, (Vector2)agent.transform.position);
         }
         [Fact]
         public void Upgrade_by_click_or_from_the_radial_menu_sends_a_worker_then_moves_its_chain_to_the_next_state()
@@ -352,6 +360,53 @@ namespace Game.Tests
             Assert.True(bonusElf.IsReady && bonusElf.IsFree);
         }
 
+        // A bonus worker at its base (left inactive for the caller to fill).
+        static Character BonusWorker(string id)
+        {
+            var go = new GameObject("bonus_" + id);
+            go.SetActive(false);
+            go.AddComponent<WayAgent>();
+            var skin = new GameObject("skin");
+            skin.transform.SetParent(go.transform);
+            var worker = Set(Set(Set(Set(Set(go.AddComponent<Character>(), "id", id), "index", 4), "isBonusCharacter", true), "startOnBase", true), "skinObject", skin);
+            go.SetActive(true);
+            return worker;
+        }
+
+        [Fact]
+        public void Each_base_sends_home_its_own_bonus_worker()
+        {
+            Level();
+            var gnomes = Spot("base_gnome", road[2], null);
+            Set(gnomes.AddComponent<CharacterBase>(), "characterId", "gnome");
+            gnomes.SetActive(true);
+            var gnome = BonusWorker("gnome");
+            var elf = BonusWorker("elf");
+            Frames(2);
+
+            home.DisableBonus();
+            Assert.False(elf.gameObject.activeSelf);
+            Assert.True(gnome.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void Overlapping_debuffs_each_end_on_their_own_worker()
+        {
+            Level(2);
+            var first = GameObject.Find("elf1").GetComponent<Character>();
+            var second = GameObject.Find("elf2").GetComponent<Character>();
+            Frames(2);
+
+            first.ActivateDebuff(5);
+            Frames(100);
+            second.ActivateDebuff(5);
+            Frames(175);
+            Assert.False(first.disabledByDebuff);
+            Assert.True(second.disabledByDebuff);
+            Frames(100);
+            Assert.False(second.disabledByDebuff);
+        }
+
         [Fact]
         public void Blocked_object_draws_the_path_to_it_and_queues_nothing()
         {
@@ -389,6 +444,11 @@ namespace Game.Tests
             Frames(1);
             Assert.True(NeighborManager.CheckBlock(a, b));
             Assert.False(NeighborManager.CheckBlock(a, wall));
+            // The path found is trimmed at its start by startOffset, at its end by endOffset, and
+            // not at all when the offsets leave nothing.
+            NeighborManager.GetBlockedPath(a, b);
+            Assert.Equal(new[] { wall, b }, AStar.GetPathForNode(b, 1, 0));
+            Assert.Equal(new[] { a, wall, b }, AStar.GetPathForNode(b, 2, 1));
 
             wall.ForceDisable();
             Assert.False(NeighborManager.CheckBlock(a, b));
@@ -806,6 +866,50 @@ namespace Game.Tests
             Frames(5);
             Assert.NotEqual(Color.white, slots[1].GetColor());
             Assert.Equal(Color.white, slots[0].GetColor());
+        }
+
+        // Visual helpers.
+        [Fact]
+        public void Animation_variant_changes_at_each_loop_also_after_the_state_is_entered_again()
+        {
+            var animator = new GameObject("elf", typeof(Animator)).GetComponent<Animator>();
+            var randomize = ScriptableObject.CreateInstance<AnimationStateRandomize>();
+            randomize.parameter = "Variant";
+            randomize.animationsCount = 1000;
+            // As the engine calls it, once a frame while the state plays.
+            void Play(int frames)
+            {
+                for (int i = 0; i < frames; i++)
+                {
+                    Frames(1);
+                    randomize.OnStateUpdate(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+                }
+            }
+            animator.Play("idle");
+            Play(260);
+            animator.Play("idle", 0, 0f);
+            Play(1);
+            var variant = animator.GetFloat("Variant");
+            Play(60);
+            Assert.NotEqual(variant, animator.GetFloat("Variant"));
+        }
+
+        [Fact]
+        public void Alpha_blink_disabled_in_its_pause_stays_still()
+        {
+            Managers();
+            var go = new GameObject("glow", typeof(SpriteRenderer));
+            go.SetActive(false);
+            var blink = go.AddComponent<ChangeAlphaByInterval>();
+            Set(blink, "randomTimeInterval", new Vector2(1, 1));
+            Set(blink, "alphaInterval", new Vector2(0, 1));
+            Set(blink, "delayInterval", new Vector2(2, 2));
+            go.SetActive(true);
+            Frames(75);
+            blink.Disable();
+            var color = go.GetComponent<SpriteRenderer>().color;
+            Frames(100);
+            Assert.Equal(color, go.GetComponent<SpriteRenderer>().color);
         }
     }
 }

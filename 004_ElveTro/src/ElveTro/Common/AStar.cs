@@ -26,11 +26,15 @@ namespace ElveTro.Common{
 			{
 				nodeAmount -= endOffset + startOffset;
 			}
+			else
+			{
+				endOffset = 0;
+			}
 
 			T[] path = new T[nodeAmount];
 			for (int i = 0; i < path.Length; i++)
 			{
-				path[i] = buffer[nodeAmount - 1 + startOffset - i] as T;
+				path[i] = buffer[nodeAmount - 1 + endOffset - i] as T;
 			}
 			return path;
 		}

@@ -181,9 +181,12 @@ namespace ElveTro.PathFind
 
                             gameObject.transform.position = currentPath[positionIndex + 1].Position;
                             positionIndex++;
+
+                            // A jump that lands on the last node leaves the finish to the next
+                            // frame.
+                            if (positionIndex == currentPath.Count - 1)
+                                return;
                         }
-                        // This index is unchecked. If the teleport jump above lands on the last
-                        // node, positionIndex + 1 equals currentPath.Count.
                         if (currentPath[positionIndex + 1] is WaypointConnector)
                         {
                             EM.Trigger(EventTypes.OnTeleportEnter);

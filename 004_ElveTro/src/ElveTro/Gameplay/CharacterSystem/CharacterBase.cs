@@ -95,8 +95,8 @@ namespace ElveTro.Gameplay.CharacterSystem
 
             if (isStarted)
             {
-                // Scans the whole scene. The bonus worker taken is the first one found, which may
-                // belong to another base.
+                // Scans the whole scene. The bonus worker taken is the first one found with this
+                // base's id.
                 var allCharacters = FindObjectsOfType<Character>();
 
                 var findedCharacters = allCharacters.Where(x => !x.IsBonusCharacter).ToList();
@@ -107,7 +107,7 @@ namespace ElveTro.Gameplay.CharacterSystem
                         characters.Add(character);
                 }
 
-                bonusCharacter = allCharacters.FirstOrDefault(x => x.IsBonusCharacter);
+                bonusCharacter = allCharacters.FirstOrDefault(x => x.IsBonusCharacter && x.ObjectId == characterId);
 
                 OnCharactersUpdated();
             }
@@ -193,7 +193,7 @@ namespace ElveTro.Gameplay.CharacterSystem
                 // worker.
                 var characters = this.characters[0].transform.parent.GetComponentsInChildren<Character>(true);
 
-                bonusCharacter = characters.FirstOrDefault(x => x.IsBonusCharacter);
+                bonusCharacter = characters.FirstOrDefault(x => x.IsBonusCharacter && x.ObjectId == characterId);
 
                 if (bonusCharacter != null)
                 {
@@ -221,7 +221,7 @@ namespace ElveTro.Gameplay.CharacterSystem
                     {
                         var characters = this.characters[0].transform.parent.GetComponentsInChildren<Character>(true);
 
-                        bonusCharacter = characters.FirstOrDefault(x => x.IsBonusCharacter);
+                        bonusCharacter = characters.FirstOrDefault(x => x.IsBonusCharacter && x.ObjectId == characterId);
 
                         if (bonusCharacter != null)
                         {
@@ -269,10 +269,15 @@ namespace ElveTro.Gameplay.CharacterSystem
         {
             if (debuffCharacter != null)
             {
-                debuffCharacter.disabledByDebuff = true;
+                var character = debuffCharacter;
+                character.disabledByDebuff = true;
 
-                // The timer ends the debuff automatically after the given time.
-                TimeManager.PutTimeAction(time, DeactivateDebuff);
+                // The timer ends this worker's debuff automatically after the given time.
+                TimeManager.PutTimeAction(time, () =>
+                {
+                    debuffCharacter = character;
+                    DeactivateDebuff();
+                });
             }
 
             EM.Trigger(278530);
