@@ -26,7 +26,8 @@ public class PauseAnimatorOnGamePause : MonoBehaviour
 	{
 		if (animator != null)
 		{
-			EM.StartListening(TimeEvents.Pause, OnPause);
+			EM.StopListening(TimeEvents.Pause, OnPause);
+			EM.StopListening(TimeEvents.WinDialog, WinDialog);
 		}
 	}
 

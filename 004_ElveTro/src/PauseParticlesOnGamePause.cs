@@ -20,7 +20,7 @@ public class PauseParticlesOnGamePause : MonoBehaviour {
 	{
 		if (GetComponent<ParticleSystem>() != null)
 		{
-			EM.StartListening(TimeEvents.Pause, OnPause);
+			EM.StopListening(TimeEvents.Pause, OnPause);
 		}
 	}
 

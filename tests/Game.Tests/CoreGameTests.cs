@@ -11,6 +11,7 @@ using ElveTro.Common.Times;
 using ElveTro.Common.UI;
 using ElveTro.Gameplay;
 using ElveTro.Gameplay.LevelResultSystem;
+using ElveTro.Gameplay.ObjectBehaviourSystem;
 using ElveTro.UI;
 using UnityEngine;
 using UnityEngine.Events;
@@ -141,6 +142,41 @@ namespace Game.Tests
             Assert.True(global);
         }
 
+        [Fact]
+        public void Frame_updates_skip_the_behaviours_of_inactive_objects()
+        {
+            new GameObject("systems").AddComponent<UpdateSystem>();
+            var counter = new GameObject("counter").AddComponent<Counter>();
+            Frames(3);
+            counter.gameObject.SetActive(false);
+            int updates = counter.updates;
+            Frames(3);
+            Assert.Equal(updates, counter.updates);
+        }
+
+        class Starter : ObjectBehaviour
+        {
+            public GameObject enables;
+            public string passes = "";
+            public override void OnStart() { passes += 1; enables?.SetActive(true); }
+            public override void OnStart2() => passes += 2;
+            public override void OnStart3() => passes += 3;
+        }
+
+        [Fact]
+        public void A_behaviour_enabled_by_a_start_pass_is_started_and_the_passes_go_on()
+        {
+            new GameObject("systems").AddComponent<ObjectBehaviourSystem>();
+            var hidden = new GameObject("hidden");
+            hidden.SetActive(false);
+            var enabled = hidden.AddComponent<Starter>();
+            var first = new GameObject("first").AddComponent<Starter>();
+            first.enables = hidden;
+            var second = new GameObject("second").AddComponent<Starter>();
+            Frames(1);
+            Assert.Equal(new[] { "123", "123", "123" }, new[] { first.passes, second.passes, enabled.passes });
+        }
+
         // Job 6
         [Fact]
         public void Bindings_installs_every_binding_so_an_open_dialog_pauses_the_level_timers()
@@ -157,6 +193,21 @@ namespace Game.Tests
             Assert.True(TimeManager.IsPaused);
             UIManager.RegisterActiveUI(false);
             Assert.False(TimeManager.IsPaused);
+        }
+
+        [Fact]
+        public void Paused_animators_and_particles_stop_listening_when_destroyed()
+        {
+            var animated = new GameObject("animated", typeof(Animator));
+            animated.AddComponent<PauseAnimatorOnGamePause>();
+            var particles = new GameObject("particles", typeof(ParticleSystem));
+            particles.AddComponent<PauseParticlesOnGamePause>();
+            Frames(1);
+            UnityEngine.Object.Destroy(animated);
+            UnityEngine.Object.Destroy(particles);
+            Frames(1);
+            Assert.Equal(0, Listeners(TimeEvents.Pause));
+            Assert.Equal(0, Listeners(TimeEvents.WinDialog));
         }
 
         // Job 7

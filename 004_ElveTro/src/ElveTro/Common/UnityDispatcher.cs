@@ -18,13 +18,19 @@ namespace ElveTro.Common
 				// Actions enqueued by a running action are also run in this same frame, because
 				// the loop drains until the queue is empty.
 				while (actions.Count != 0)
-					actions.Dequeue().Invoke();
+				{
+					Action action;
+					lock (actions)
+						action = actions.Dequeue();
+					action.Invoke();
+				}
 			}
 		}
 
 		public static void Register(Action action)
 		{
-			actions.Enqueue(action);
+			lock (actions)
+				actions.Enqueue(action);
 		}
 
 	}

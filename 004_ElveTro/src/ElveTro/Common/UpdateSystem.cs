@@ -6,7 +6,7 @@ namespace ElveTro.Common
 {
 	/// <summary>
 	/// Calls OnUpdate on every registered UpdateBehaviour once per frame in registration order, and
-	/// skips disabled ones.
+	/// skips disabled ones and those of inactive objects.
 	/// </summary>
 	public class UpdateSystem : MonoBehaviour
 	{
@@ -47,7 +47,7 @@ namespace ElveTro.Common
 					// stop the rest of the frame.
 					try
 					{
-						if (behaviour.enabled)
+						if (behaviour.isActiveAndEnabled)
 							behaviour.OnUpdate(dt);
 					}
 					catch (Exception ex)

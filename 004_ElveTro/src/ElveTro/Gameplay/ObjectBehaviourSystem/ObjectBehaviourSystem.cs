@@ -36,6 +36,9 @@ namespace ElveTro.Gameplay.ObjectBehaviourSystem
       private void Start()
       {
          if (instance == null) return;
+         // Set first, so behaviours that the passes enable are started at once instead of joining
+         // the list being walked.
+         isStarted = true;
          foreach (var behaviour in _instance.objectBehaviours)
             try
             {
@@ -66,7 +69,6 @@ namespace ElveTro.Gameplay.ObjectBehaviourSystem
 
          // The list is only needed until the first start; later registrations are started at once.
          instance.objectBehaviours.Clear();
-         isStarted = true;
       }
 
       /// <summary>
