@@ -425,7 +425,9 @@ namespace Game.Tests
             Ui("MAIN_CANVAS").AddComponent<Canvas>().GetComponent<RectTransform>().sizeDelta = new Vector2(800, 600);
             new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
             new GameObject("Resources").AddComponent<ElveTro.Gameplay.ResourceSystem.ResourceSystem>();
+            new GameObject("Cursor").AddComponent<CursorManager>();
             UiManager();
+            Frames(1);
             ElveTro.Gameplay.ResourceSystem.ResourceSystem.PutResources(new ObjectResources { { "wood", 5 } });
             var needs = new[] { Item() };
             Tip<TooltipInfoRadialWithoutText>("toolTip", Label(), "textSizeFilter", Filter(), "arrowObj", Ui("Arrow"), "needs_items", needs, "gives_items", new[] { Item() });
