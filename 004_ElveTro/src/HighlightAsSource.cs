@@ -15,6 +15,11 @@ public class HighlightAsSource : ObjectBehaviour
         EM.StartListening(ResourceEventTypes.MissingResources, OnMissingResourcesProcess);
     }
 
+    private void OnDestroy()
+    {
+        EM.StopListening(ResourceEventTypes.MissingResources, OnMissingResourcesProcess);
+    }
+
     private void OnMissingResourcesProcess(object data) 
     {
         if(data == null )

@@ -32,6 +32,11 @@ public class PotionHighlightAsSource : ObjectBehaviour {
 		}
 	}
 
+	private void OnDestroy()
+	{
+		EM.StopListening(ResourceEventTypes.MissingResources, OnMissingResourcesProcess);
+	}
+
 	private void OnMissingResourcesProcess(object data)
 	{
 		if (data == null) return;

@@ -310,6 +310,12 @@ namespace Game.Tests
             Frames(200);
             Assert.Equal(2, control.CurrentState);
             Assert.Equal(new ObjectResources { { "gold", 2 } }, spent.spentResources);
+
+            // The replaced radial state, once destroyed, takes its two resource listeners with it.
+            int listeners = Listeners(ResourceEventTypes.Update);
+            UnityEngine.Object.Destroy(states[1].gameObject);
+            Frames(1);
+            Assert.Equal(listeners - 2, Listeners(ResourceEventTypes.Update));
         }
 
         [Fact]
@@ -372,6 +378,22 @@ namespace Game.Tests
             Assert.Equal(1, errors);
             var line = UnityEngine.Object.FindObjectOfType<PathRendererPool>().GetComponentInChildren<CurvedLineRenderer>(true);
             Assert.True(line.line.positionCount > 0);
+        }
+
+        [Fact]
+        public void Object_blocked_again_shows_its_block_mark_again()
+        {
+            Level();
+            var mark = new GameObject("block", typeof(BlockIndicator));
+            var exchange = Thing<Exchange>("exchange_gold", fill: go => { mark.transform.SetParent(go.transform); go.AddComponent<BlockActivation>(); });
+            var block = exchange.GetComponent<BlockActivation>();
+            Frames(2);
+
+            block.Block(true);
+            block.Block(false);
+            Assert.False(mark.activeSelf);
+            block.Block(true);
+            Assert.True(mark.activeSelf);
         }
 
         [Fact]
@@ -438,8 +460,10 @@ namespace Game.Tests
             hud.SetActive(true);
             var berry = Set(Thing<Collect>("resource_berry", road[1], typeof(HoverActivationProcessor)), "afterActivationAction", ActionType.Remove);
             var wood = Thing<Collect>("resource_wood", road[1]);
+            Thing<Exchange>("exchange_gold", road[2], typeof(HoverActivationProcessor));
             Frames(2);
             Assert.Contains(new KeyValuePair<string, int>("berry", 0), Bank.Resources);
+            Assert.Contains(new KeyValuePair<string, int>("gold", 0), Bank.Resources);
             var door = berry.GetComponent<PathApproaches>().BlockedWaypoint;
             Assert.Equal(2, door.countBlockers);
 
@@ -448,6 +472,26 @@ namespace Game.Tests
             Assert.Equal(1, Count("berry"));
             Assert.True(berry == null);
             Assert.True(door.IsBlocked);
+        }
+
+        [Fact]
+        public void Objects_without_a_tooltip_indicator_start_on_click_or_hover()
+        {
+            Level();
+            var hud = Ui("hud", null, false);
+            var bars = new[] { "bar", "special" }.Select(n => Set(Ui(n, hud.transform).AddComponent<UIResourcesView>(), "resourcesView", new List<UIResourceItemBarView>())).ToArray();
+            Set(Set(hud.AddComponent<UIResourcesManager>(), "resourcesView", bars[0]), "specialResourcesView", bars[1]);
+            hud.SetActive(true);
+            var berry = Thing<Collect>("resource_berry", road[1], typeof(HoverActivationProcessor), tooltip: false);
+            var exchange = Thing<Exchange>("exchange_gold", tooltip: false);
+            Bank.PutResources(new ObjectResources { { "wood", 2 } });
+            Frames(2);
+
+            Click(exchange);
+            Assert.Equal(InteractableMechanic.States.WaitingQueue, exchange.State);
+            berry.GetComponentInChildren<ObjectTemplate>().SendMessage("OnMouseEnter");
+            Frames(3);
+            Assert.Equal(1, Count("berry"));
         }
         [Fact]
         public void Factory_produces_an_item_over_time_and_again_after_it_is_collected()
@@ -500,6 +544,22 @@ namespace Game.Tests
             Frames(150);
             Assert.False(fire.gameObject.activeSelf);
         }
+
+        [Fact]
+        public void Decaying_object_activated_from_zero_comes_back_at_its_top_up_share()
+        {
+            Level();
+            var fire = Thing<MaintainingState>("fire");
+            Set(Set(Set(fire, "afterActivationAction", ActionType.Inactivate), "intermediateSpriteStates", new Sprite[0]), "intermediateSpriteStatesPercents", new int[0]);
+            Frames(2);
+            // 19.8 s of its 20 s: drained to zero.
+            Frames(990);
+
+            fire.ActivateFromZero();
+            Frames(1);
+            Assert.True(fire.gameObject.activeSelf);
+            Assert.InRange(fire.rechargeAction.Progress, 0.45f, 0.55f);
+        }
         [Fact]
         public void Hovering_an_object_highlights_it_and_shows_its_worker_cursor_and_its_costs()
         {
@@ -547,6 +607,22 @@ namespace Game.Tests
             template.SendMessage("OnMouseExit");
             Frames(5);
             Assert.Equal("default", Cursor.texture.name);
+        }
+
+        [Fact]
+        public void Object_refreshes_its_highlight_on_resource_changes_only_while_enabled()
+        {
+            Level();
+            int before = Listeners(ResourceEventTypes.Update);
+            var exchange = Thing<Exchange>("exchange_gold");
+            Frames(2);
+
+            exchange.gameObject.SetActive(false);
+            exchange.gameObject.SetActive(true);
+            Assert.Equal(before + 1, Listeners(ResourceEventTypes.Update));
+            UnityEngine.Object.Destroy(exchange.gameObject);
+            Frames(1);
+            Assert.Equal(before, Listeners(ResourceEventTypes.Update));
         }
             static RadialMenuControl Radial(GameObject owner)
         {
@@ -653,6 +729,37 @@ namespace Game.Tests
             Frames(200);
             Assert.Equal(6, Count("gold"));
             Assert.Equal(InteractableMechanic.States.Normal, generationBoost.State);
+        }
+        [Fact]
+        public void Exchanges_disabled_while_recharging_recharge_again_when_enabled()
+        {
+            Level(2);
+            int before = Listeners(ResourceEventTypes.Update);
+            RadialMenuControl radial = null;
+            var choice = Thing<ExchangeWithChoice>("exchange_potions", fill: go => radial = Radial(go));
+            var exchange = Thing<Exchange>("factory_wood_lvl1", road[1]);
+            Bank.PutResources(new ObjectResources { { "wood", 1 }, { "gold", 1 } });
+            Frames(2);
+            Click(choice);
+            radial.GetComponentInChildren<RadialMenuButton>().SendMessage("OnMouseDown");
+            Click(exchange);
+            for (int i = 0; i < 500 && (Count("gold") < 2 || Count("wood") < 3); i++)
+                Frames(1);
+
+            foreach (var go in new[] { choice.gameObject, exchange.gameObject })
+            {
+                go.SetActive(false);
+                go.SetActive(true);
+            }
+            Assert.False(choice.CanUse || exchange.CanUse);
+            Frames(250);
+            Assert.True(choice.CanUse && exchange.CanUse);
+
+            // Destroyed, neither leaves a resource listener behind.
+            UnityEngine.Object.Destroy(choice.gameObject);
+            UnityEngine.Object.Destroy(exchange.gameObject);
+            Frames(1);
+            Assert.Equal(before, Listeners(ResourceEventTypes.Update));
         }
         [Fact]
         public void Hourglass_extends_the_level_timer()
@@ -806,6 +913,27 @@ namespace Game.Tests
             Frames(5);
             Assert.NotEqual(Color.white, slots[1].GetColor());
             Assert.Equal(Color.white, slots[0].GetColor());
+        }
+
+        [Fact]
+        public void Destroyed_sources_stop_listening_for_missing_resources()
+        {
+            Level();
+            int before = Listeners(ResourceEventTypes.MissingResources);
+            var wood = Thing<Collect>("resource_wood", fill: go => go.AddComponent<HighlightAsSource>());
+            var potions = Thing<ExchangeWithChoice>("exchange_potions", road[1], fill: go =>
+            {
+                Radial(go);
+                Set(go.GetComponent<ExchangeWithChoice>(), "specialList", "potion_red");
+                go.AddComponent<PotionHighlightAsSource>();
+            });
+            Frames(2);
+            Assert.Equal(before + 2, Listeners(ResourceEventTypes.MissingResources));
+
+            UnityEngine.Object.Destroy(wood.gameObject);
+            UnityEngine.Object.Destroy(potions.gameObject);
+            Frames(1);
+            Assert.Equal(before, Listeners(ResourceEventTypes.MissingResources));
         }
     }
 }

@@ -15,8 +15,9 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
         public void Block(bool isBlock)
         {
             isBlocked = isBlock;
-            // The indicator is optional; with none present the flag still changes.
-            GetComponentInChildren<BlockIndicator>()?.gameObject.SetActive(isBlocked);
+            // The indicator is optional; with none present the flag still changes. It is found
+            // while hidden too, so a second block shows it again.
+            GetComponentInChildren<BlockIndicator>(true)?.gameObject.SetActive(isBlocked);
         }
     }
 }

@@ -235,12 +235,20 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             }
         }
 
-        private void OnDisable()
+        private new void OnDisable()
         {
+            base.OnDisable();
             // In edit mode this component also runs because of ExecuteInEditMode, so the timer is
             // cancelled only during play.
             if(Application.isPlaying)
                 rechargeAction?.Cancel();
+        }
+
+        protected override void OnAfterEnable()
+        {
+            // A recharge cancelled on disable starts again.
+            if(isCooldown)
+                StartProcessing();
         }
 
         public void StartProcessing()

@@ -107,6 +107,8 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
         // флаг обработки
         private bool isCooldown;
 
+        private UnityAction<object> onResourcesUpdate;
+
 #region РЕАЛИЗАЦИЯ ИНТЕРФЕЙСОВ
         public string SpecialList => specialList;
 
@@ -179,7 +181,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             radialMenu = GetComponentInChildren<RadialMenuControl>(true);
             radialMenu.onClosed += () => { TooltipInfo.Deactivate(gameObject); };
             // On this event the menu refreshes which items can be afforded and updates selection.
-            EM.StartListening(143362, (data) => { radialMenu?.UpdateData(); OnUpdateSelection(); });
+            EM.StartListening(143362, onResourcesUpdate = (data) => { radialMenu?.UpdateData(); OnUpdateSelection(); });
 
             usingEffect = GetComponentInChildren<PlayUsingEffect>();
 
@@ -299,10 +301,23 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             }
         }
 
-        private void OnDisable()
+        private new void OnDisable()
         {
+            base.OnDisable();
             if(Application.isPlaying)
                 rechargeAction?.Cancel();
+        }
+
+        protected override void OnAfterEnable()
+        {
+            // A recharge cancelled on disable starts again.
+            if(isCooldown)
+                StartProcessing();
+        }
+
+        private void OnDestroy()
+        {
+            EM.StopListening(143362, onResourcesUpdate);
         }
 
         private void StartProcessing()

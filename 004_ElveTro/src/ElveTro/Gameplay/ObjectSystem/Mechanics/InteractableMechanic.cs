@@ -78,6 +78,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
         protected bool IsSelected => isSelected;
 
         private List<string> workers;
+        private UnityEngine.Events.UnityAction<object> onResourcesUpdate;
         public States State
         {
             get
@@ -138,9 +139,8 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             
             if (UpdateSelectionByResources)
             {
-                // This lambda is never unsubscribed, so every re-enable adds one more resource
-                // listener.
-                EM.StartListening(ResourceSystem.ResourceEventTypes.Update, (data) =>
+                // Removed again in OnDisable.
+                EM.StartListening(ResourceSystem.ResourceEventTypes.Update, onResourcesUpdate = (data) =>
                     {
                         OnUpdateSelection();
                     }
@@ -150,7 +150,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             OnAfterEnable();
         }
 
-        private void OnDisable()
+        protected void OnDisable()
         {
             if (template == null)
             {
@@ -160,6 +160,10 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             template.onMouseEnter -= OnMouseEnter;
             template.onMouseDown -= OnMouseDown;
             template.onMouseExit -= OnMouseExit;
+            if (onResourcesUpdate != null)
+            {
+                EM.StopListening(ResourceSystem.ResourceEventTypes.Update, onResourcesUpdate);
+            }
             OnAfterDisable();
         }
 
@@ -214,7 +218,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                 }
                 else
                 {
-                    tooltipIndicator.Hide();
+                    tooltipIndicator?.Hide();
                     
                     if (activateProcessor.PreProcessActivation(this))
                     {
@@ -274,7 +278,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             }
             else
             {
-                tooltipIndicator.Hide();
+                tooltipIndicator?.Hide();
                 if(activateProcessor.PreProcessActivation(this))
                 {
                     if (CanUse)

@@ -242,12 +242,12 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
         }
 
         /// <summary>
-        /// increaseHealth - 1 is negative, which appears intended to place progress at 1 -
-        /// increaseHealth so health equals increaseHealth, e.g. 0.25 gives 25%.
+        /// Moving the start time later winds a drained timer back to progress 1 - increaseHealth,
+        /// so health equals increaseHealth, e.g. 0.25 gives 25%.
         /// </summary>
         public void ActivateFromZero()
         {
-            var newStartTime = rechargeTime * (increaseHealth-1);
+            var newStartTime = rechargeTime * increaseHealth;
             rechargeAction.AddStartTime(newStartTime);
             if (intermediateSpriteStates.Length > 0)
             {

@@ -45,6 +45,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
         PlayUsingEffect usingEffect;
         ChainControl chainControl;
         ElveTro.Gameplay.Indicators.UpgradeIndicator upgradeIndicator;
+        UnityAction<object> updateRadialMenu;
 
         public override bool CanSelect => radialMenu == null || !radialMenu.IsEnabled;
 
@@ -85,7 +86,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             radialMenu.onClosed += () => UI.TooltipInfo.Deactivate(gameObject);
 
             // Refreshes menu interactability whenever resources change.
-            EM.StartListening(ResourceSystem.ResourceEventTypes.Update, data => radialMenu?.UpdateData());
+            EM.StartListening(ResourceSystem.ResourceEventTypes.Update, updateRadialMenu = data => radialMenu?.UpdateData());
 
             usingEffect = GetComponentInChildren<PlayUsingEffect>();
 
@@ -162,6 +163,13 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             // Sets the indicator once at start, then tracks resource changes.
             OnResourcesChanged(null);
             EM.StartListening(ResourceSystem.ResourceEventTypes.Update, OnResourcesChanged);
+        }
+
+        void OnDestroy()
+        {
+            if (updateRadialMenu != null)
+                EM.StopListening(ResourceSystem.ResourceEventTypes.Update, updateRadialMenu);
+            EM.StopListening(ResourceSystem.ResourceEventTypes.Update, OnResourcesChanged);
         }
 
         void OnResourcesChanged(object data)
