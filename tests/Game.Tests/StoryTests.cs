@@ -659,6 +659,74 @@ namespace Game.Tests
             Assert.False(go.activeSelf);
         }
 
+        [Fact]
+        public void The_win_button_plays_only_the_level_end_cutscene()
+        {
+            Level();
+            var ui = CutsceneUi(out _, out _, out _, out _);
+            Set(UnityEngine.Object.FindObjectOfType<CutsceneSystem>(), "slides", new List<SlideData>
+            {
+                new SlideData { description = "LVL-01_start_slide_0", image = Resources.Load<Sprite>("Cutscenes/1") },
+                new SlideData { description = "LVL-01_end_slide_0", image = Resources.Load<Sprite>("Cutscenes/3") },
+            });
+            var play = Ui("CutscenePlay");
+            play.AddComponent<Image>();
+            play.AddComponent<Button>();
+            play.AddComponent<CutsceneWinButtonPlay>();
+            Buffers();
+            Frames(1);
+
+            play.GetComponent<Button>().onClick.Invoke();
+            Frames(2);
+            Assert.Equal(Resources.Load<Sprite>("Cutscenes/3"), ui.transform.Find("Image").GetComponent<Image>().sprite);
+        }
+
+        [Fact]
+        public void A_cutscene_asked_for_in_a_scene_without_the_cutscene_dialog_shows_nothing_and_does_not_throw()
+        {
+            Level();
+            new GameObject("Cutscenes").AddComponent<CutsceneSystem>();
+            Buffers();
+            Frames(1);
+
+            CutsceneSystem.Show("LVL-01_end", true, false);
+            CutsceneSystem.ShowOnMap("LVL-01", true, true);
+        }
+
+        [Fact]
+        public void A_cutscene_case_runs_its_after_action_once_when_closed_and_not_again_with_its_scene()
+        {
+            Level();
+            var go = new GameObject("Cases");
+            go.SetActive(false);
+            var cases = go.AddComponent<CutsceneCases>();
+            int runs = 0;
+            foreach (var id in new[] { "page0", "page1" })
+            {
+                var page = new GameObject(id);
+                page.SetActive(false);
+                page.transform.SetParent(go.transform);
+                var c = page.AddComponent<CutsceneCase>();
+                Set(c, "cutsceneId", id);
+                c.afterAction = new UnityEvent();
+                c.afterActionOnMap = new UnityEvent();
+                c.afterAction.AddListener(() => runs++);
+            }
+            go.SetActive(true);
+            Frames(1);
+
+            // page0 shown, then hidden as the cutscene closes; page1 closed as its page is entered and
+            // still shown as the scene goes.
+            cases.Show("page0");
+            go.transform.Find("page0").gameObject.SetActive(false);
+            cases.Hide("page1");
+            cases.Show("page1");
+            Assert.Equal(1, runs);
+            LoadManager.Load("LVL-02");
+            Frames(5);
+            Assert.Equal(1, runs);
+        }
+
         // Job 51
         [Fact]
         public void Job51_a_level_hint_shows_localized_closes_on_OK_and_shows_once_per_level()
@@ -667,9 +735,11 @@ namespace Game.Tests
             new GameObject("Training").AddComponent<TrainingSystem>();
             var cases = new GameObject("Cases").AddComponent<TrainingCases>();
             var hint = Case("LVL-01_start", cases.transform);
-            int closes = 0;
+            int closes = 0, after = 0;
             EM.StartListening(EventTypes.CloseTraining, () => closes++);
+            hint.afterAction.AddListener(() => after++);
             Frames(1);
+            int listeners = Listeners(EventTypes.MinimapButtonClick);
 
             TrainingSystem.StartTraining("LVL-01_start");
             Assert.True(hint.gameObject.activeSelf);
@@ -678,8 +748,66 @@ namespace Game.Tests
             ClickOk(hint);
             Assert.False(hint.gameObject.activeSelf);
             Assert.Equal(1, closes);
+            Assert.Equal(listeners, Listeners(EventTypes.MinimapButtonClick));
             TrainingSystem.StartTraining("LVL-01_start");
             Assert.False(hint.gameObject.activeSelf);
+
+            // The closed hint goes with the scene without running its follow-ups again.
+            LoadManager.Load("LVL-02");
+            Frames(5);
+            Assert.Equal(1, after);
+        }
+
+        [Fact]
+        public void A_hint_closed_early_by_a_click_is_not_closed_again_by_its_timer()
+        {
+            Level();
+            new GameObject("Training").AddComponent<TrainingSystem>();
+            var cases = new GameObject("Cases").AddComponent<TrainingCases>();
+            var hint = Case("LVL-01_start", cases.transform);
+            Set(hint, "delayToDisable", 2f);
+            Set(hint, "clicksToClose", 1);
+            Set(hint, "blockClickingTimer", true);
+            Set(hint, "blockDuration", 0.2f);
+            int after = 0;
+            hint.afterAction.AddListener(() => after++);
+            Frames(1);
+
+            TrainingSystem.StartTraining("LVL-01_start");
+            Frames(20);
+            Input.SetMouseButton(0, true);
+            Frames(1);
+            Input.SetMouseButton(0, false);
+            Assert.False(hint.gameObject.activeSelf);
+            Frames(120);
+            Assert.Equal(1, after);
+        }
+
+        [Fact]
+        public void A_hint_callback_for_a_case_gone_after_its_close_runs_at_once()
+        {
+            Level();
+            new GameObject("Training").AddComponent<TrainingSystem>();
+            var hint = Case("LVL-01_start", new GameObject("Cases").AddComponent<TrainingCases>().transform);
+            Frames(1);
+            TrainingSystem.StartTraining("LVL-01_start");
+            ClickOk(hint);
+
+            bool called = false;
+            TrainingSystem.StartTraining("LVL-01_start", () => called = true);
+            Assert.True(called);
+        }
+
+        [Fact]
+        public void A_training_event_gone_with_its_scene_stops_listening()
+        {
+            Level();
+            int listeners = Listeners(EventTypes.AfterSlideTraining);
+            new GameObject("TrainingEvent").AddComponent<TrainingEvent>();
+            Frames(1);
+            LoadManager.Load("LVL-02");
+            Frames(5);
+            Assert.Equal(listeners, Listeners(EventTypes.AfterSlideTraining));
         }
 
         TraininngOnMap MapChain(out TrainingCase minimapHint, out Button mapButton)
@@ -716,7 +844,6 @@ namespace Game.Tests
 
             ClickOk(minimapHint);
             Assert.True(mapButton.interactable);
-            minimapHint.customAction = null; // else the case's OnDestroy runs the chain again as the test ends
         }
 
         [Fact]

@@ -17,6 +17,7 @@ namespace ElveTro.Cutscene
         [SerializeField] public bool useMapAction;
 
         private int countClick = 0;
+        private bool closed;
 
         public string CutsceneId => cutsceneId;
 
@@ -30,11 +31,13 @@ namespace ElveTro.Cutscene
         }
 
         /// <summary>
-        /// Destroying the object also runs the after action, so an explicit Close followed by
-        /// destruction fires it twice.
+        /// Destroying the object runs the after action only for a case still shown and not yet
+        /// closed, so an explicit Close followed by destruction does not fire it twice.
         /// </summary>
         private void OnDestroy()
         {
+            if (closed || !gameObject.activeSelf)
+                return;
             var mapScene = SceneManager.GetSceneByName("Map");
             // useMapAction picks which of the two events runs, and only one ever runs.
             if (useMapAction)
@@ -49,6 +52,7 @@ namespace ElveTro.Cutscene
 
         public virtual void Close()
         {
+            closed = true;
             var mapScene = SceneManager.GetSceneByName("Map");
             if (useMapAction)
             {

@@ -25,21 +25,22 @@ namespace ElveTro.Cutscene
         }
 
         /// <summary>
-        /// The id is not used here, so every slide is shown.
+        /// Shows the slides whose description key contains the id.
         /// </summary>
         void _Show(string id, bool fadeIn = true, bool fadeOut = true)
         {
             var c = UIManager.GetController<CutsceneUIControl>();
             if (c != null)
             {
+                var slides1 = slides.Where(x => x.description.Contains(id)).ToArray();
                 // Both localized and raw description keys are passed, so the controller gets each
                 // slide's text and its key.
-                c.Init(slides.Select(x => x.image).ToArray(),
-                    slides.Select(x => Localization.Get(x.description)).ToArray(),
+                c.Init(slides1.Select(x => x.image).ToArray(),
+                    slides1.Select(x => Localization.Get(x.description)).ToArray(),
                     fadeIn, fadeOut,
-                    slides.Select(x => x.description).ToArray());
+                    slides1.Select(x => x.description).ToArray());
+                c.gameObject.SetActive(true);
             }
-            c.gameObject.SetActive(true);
         }
 
         void _ShowOnMap(string id, bool fadeIn = true, bool fadeOut = true)
@@ -53,8 +54,8 @@ namespace ElveTro.Cutscene
                     slides1.Select(x => Localization.Get(x.description)).ToArray(),
                     fadeIn, fadeOut,
                     slides1.Select(x => x.description).ToArray());
+                c.gameObject.SetActive(true);
             }
-            c.gameObject.SetActive(true);
         }
     }
 }

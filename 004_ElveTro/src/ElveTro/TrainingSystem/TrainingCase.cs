@@ -95,28 +95,28 @@ namespace ElveTro.TrainingSystem
         public bool disableIfNotActive;
 
         private TimeActionAlterable timeActionAlterable;
+        private TimeActionAlterable unblockActionAlterable;
         private int countClick;
 
         public string TrainingId => trainingId;
 
         private void OnEnable()
         {
-            // Subscriptions are added on every enable and never removed in this class, so
-            // re-enabling adds further listeners.
+            // Subscriptions are added on every enable and removed again in OnDisable.
             startAction.Invoke();
             EM.StartListening(EventTypes.LanguageChanged, OnLanguageChanged);
 
             if (delayToDisable != 0)
             {
-                // With both the auto-close delay and click blocking set, the second timer
-                // overwrites the handle, so only the unblock timer can be cancelled on disable.
+                // The auto-close and unblock timers keep separate handles, so both are cancelled
+                // on disable.
                 timeActionAlterable = TimeManager.PutTimeGlobalActionAlterable(delayToDisable, Close);
             }
 
             if(blockClickingTimer && blockDuration!= 0)
             {
                 isBlocked = true;
-                timeActionAlterable = TimeManager.PutTimeGlobalActionAlterable(blockDuration, Unblock);
+                unblockActionAlterable = TimeManager.PutTimeGlobalActionAlterable(blockDuration, Unblock);
             }
 
             if (pauseGameplay)
@@ -135,11 +135,15 @@ namespace ElveTro.TrainingSystem
             {
                 timeActionAlterable.Cancel();
             }
+            unblockActionAlterable?.Cancel();
 
             if (pauseGameplay)
             {
                 UIManager.RegisterActiveUI(false);
             }   
+
+            EM.StopListening(EventTypes.LanguageChanged, OnLanguageChanged);
+            EM.StopListening(EventTypes.MinimapButtonClick, OnOpenButton);
         }
 
         /// <summary>
@@ -156,12 +160,14 @@ namespace ElveTro.TrainingSystem
 
         /// <summary>
         /// Destruction also fires afterAction and customAction, so a hint removed without closing
-        /// still runs its follow-ups.
+        /// still runs its follow-ups; a hint already closed (hidden) does not run them again.
         /// </summary>
         private void OnDestroy()
         {
             TrainingSystem.UnregisterCase(this);
 
+            if (!gameObject.activeSelf)
+                return;
             gameObject.SetActive(false);
             afterAction.Invoke();
             customAction?.Invoke();

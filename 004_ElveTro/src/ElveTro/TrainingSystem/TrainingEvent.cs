@@ -20,6 +20,11 @@ namespace ElveTro.TrainingSystem
             EM.StartListening(EventTypes.AfterSlideTraining, OnSlideDone);
         }
 
+        private void OnDestroy()
+        {
+            EM.StopListening(EventTypes.AfterSlideTraining, OnSlideDone);
+        }
+
         private void OnSlideDone(object data)
         {
             var slideId = (string)data;

@@ -105,17 +105,19 @@ namespace ElveTro.TrainingSystem
 
         /// <summary>
         /// The callback is added to the case's customAction before the checks run; when a gate
-        /// keeps the hint hidden it is taken off and run at once, so a chain waiting on it goes on.
+        /// keeps the hint hidden, or no such case is registered, it is taken off and run at once,
+        /// so a chain waiting on it goes on.
         /// </summary>
         void _StartTraining(string id, Action action)
         {
             var c = cases.Find(x => x.TrainingId == id);
-            if (action != null)
+            if (action != null && c != null)
                 c.customAction += action;
             _StartTraining(id);
-            if (action != null && !c.gameObject.activeSelf)
+            if (action != null && (c == null || !c.gameObject.activeSelf))
             {
-                c.customAction -= action;
+                if (c != null)
+                    c.customAction -= action;
                 action();
             }
         }
