@@ -17,6 +17,12 @@ public class DisableIfHintsDisabled : MonoBehaviour
         EM.StartListening(UserSettingsEventTypes.Changed, OnVisibilityUpdate);
     }
 
+    void OnDestroy()
+    {
+        EM.StopListening(86021, OnVisibilityUpdate);
+        EM.StopListening(UserSettingsEventTypes.Changed, OnVisibilityUpdate);
+    }
+
     void OnVisibilityUpdate()
     {
         var settings = ProfileManager.GetProfileData<CommonSettings>();

@@ -37,6 +37,13 @@ namespace ElveTro.Modules.Training.Scripts.UI
             });
         }
 
+        private void OnDestroy()
+        {
+            EM.StopListening(32770, OnVisibilityChanged);
+            EM.StopListening(12290, OnLevelStart);
+            EM.StopListening(32771, OnLevelStart);
+        }
+
         private void OnLevelStart()
         {
             var settings = ProfileManager.GetProfileData<CommonSettings>();
