@@ -149,9 +149,8 @@ namespace ElveTro.UI
 			}
 
 			int i = 0;
-			// Assumes data has no more rows than recordItems; more profiles than items would index
-			// past the array.
-			for (; i < data.Count; i++)
+			// Rows beyond the record item slots are not shown.
+			for (; i < data.Count && i < recordItems.Length; i++)
 			{
 				recordItems[i].Init(data[i][0], data[i][1], data[i][2]);
 			}
