@@ -19,6 +19,11 @@ public class DisableMapButton : UnityEngine.MonoBehaviour
         EM.StartListening(90115, RefreshMapButton);
     }
 
+    void OnDestroy()
+    {
+        EM.StopListening(90115, RefreshMapButton);
+    }
+
     /// <summary>
     /// The flags are checked one after another, so with both comics and puzzle set the puzzle
     /// result wins.

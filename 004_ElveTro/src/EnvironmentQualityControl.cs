@@ -13,6 +13,12 @@ public class EnvironmentQualityControl : MonoBehaviour
         UpdateVisible();
     }
 
+    private void OnDestroy()
+    {
+        EM.StopListening((int)UserSettingsEventTypes.Changed, UpdateVisible);
+        EM.StopListening((int)EventTypes.UpdateResolution, UpdateVisible);
+    }
+
     private void UpdateVisible()
     {
         var data = ProfileManager.GetProfileData<QualityProfileData>();
