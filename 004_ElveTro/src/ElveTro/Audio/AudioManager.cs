@@ -576,8 +576,7 @@ namespace ElveTro.Audio
         }
 
         /// <summary>
-        /// Play restarts every pooled source from the start, including ones idle with an old clip;
-        /// it also leaves pausedSources as it is.
+        /// Resumes the paused pooled sources where they stopped and frees them for PlaySound again.
         /// </summary>
         public static void ResumeSounds()
         {
@@ -585,7 +584,8 @@ namespace ElveTro.Audio
             {
                 for (var i = 0; i < instance.audioSources.Count; i++)
                 {
-                    instance.audioSources[i].Play();
+                    instance.pausedSources.Remove(instance.audioSources[i]);
+                    instance.audioSources[i].UnPause();
                 }
             }
             catch (Exception)
