@@ -179,6 +179,31 @@ namespace Game.Tests
             Assert.Equal(LevelComplexity.Hard, ProfileManager.GetProfileData<GameplayProfileData>().levelComplexity);
         }
 
+        // Job 7: saves of another main-profile version are cleared; the next start has no profile and lists none.
+        [Fact]
+        public void A_main_profile_of_another_version_starts_over_without_profiles()
+        {
+            CreateProfile("Ann");
+            var main = Path.Combine(ProfileManager.Saves_Path, "GameSettings.profile");
+            WaitFor(() => File.ReadAllText(main).Contains("\"version\": 3"));
+            File.WriteAllText(main, File.ReadAllText(main).Replace("\"version\": 3", "\"version\": 2"));
+
+            UnityEngine.Object.DestroyImmediate(UnityEngine.Object.FindObjectOfType<ProfileManager>().gameObject);
+
+            Assert.False(ProfileManager.HasProfile);
+            Assert.Equal("NONE", PlayerPrefs.GetString("SELECTED_PROFILE", "NONE"));
+            Assert.Empty(ProfileManager.GetProfileNames());
+        }
+
+        // Job 7: the backup a save keeps next to a profile is not a profile of its own.
+        [Fact]
+        public void A_backup_next_to_a_profile_is_not_listed_as_another_profile()
+        {
+            CreateProfile("Ann");
+            File.Copy(ProfileFile("Ann"), ProfileFile("Ann") + "_backup");
+            Assert.Equal(new[] { "Ann" }, Array.ConvertAll(ProfileManager.GetProfiles(), p => p.ProfileName));
+        }
+
         // Job 8
         [Fact]
         public void First_start_asks_for_a_profile_then_the_game_mode_and_the_menu_shows_it()

@@ -81,6 +81,8 @@ namespace ElveTro.Common.Profile
                 Directory.Delete(Saves_Path, true);
               }
               catch { }
+              Directory.CreateDirectory(PROFILES_PATH);
+              PlayerPrefs.DeleteKey("SELECTED_PROFILE");
 
               CreateNewMainProfile();
             }
@@ -301,7 +303,7 @@ namespace ElveTro.Common.Profile
 
     public static Profile[] GetProfiles()
     {
-      string[] filesPaths = Directory.GetFiles(PROFILES_PATH);
+      string[] filesPaths = Directory.GetFiles(PROFILES_PATH, "*.profile");
       List<Profile> profiles = new List<Profile>();
 
       foreach(string item in filesPaths)
