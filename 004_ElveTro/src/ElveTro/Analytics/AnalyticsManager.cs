@@ -9,6 +9,7 @@ using ElveTro.Gameplay.GameTimerSystem;
 using ElveTro.Gameplay.LevelResultSystem;
 using ElveTro.Gameplay.LoseSystem;
 using ElveTro.Gameplay.MagicSystem;
+using ElveTro.Gameplay.ObjectSystem.Mechanics;
 using ElveTro.Analytics.Providers;
 
 namespace ElveTro.Analytics {
@@ -64,11 +65,15 @@ namespace ElveTro.Analytics {
 		/// </summary>
 		protected override void OnInit() {
 			EM.StartListening(EventTypes.StartLevel, () => {
+				EM.StopListening(MagicEventTypes.StartUsing, OnMagicStartUse);
 				EM.StartListening(MagicEventTypes.StartUsing, OnMagicStartUse);
 				levelIsPlay = true;
-				lastTimeIteration = Time.time;
+				levelData = new LevelAnalyticsData();
+				iterBlock = false;
+				lastTimeIteration = GameTimerSystem.Time;
 				// Resets the idle baseline to the level start so time spent before the level is
-				// not counted as downtime.
+				// not counted as downtime; the one sampling loop restarts from here.
+				CancelInvoke("UpdateAnalytics");
 				UpdateAnalytics();
 			});
 
@@ -79,6 +84,7 @@ namespace ElveTro.Analytics {
 
 			EM.StartListening(LevelResultEventTypes.LevelResult, OnWin);
 			EM.StartListening(LoseEventTypes.Lose, OnLose);
+			EM.StartListening(InteractableMechanicEventTypes.StartUsing, OnClickObject);
 
 			// Starts the half-second sampling loop; it runs even when no level is active and only
 			// samples while levelIsPlay is set.
@@ -293,7 +299,7 @@ namespace ElveTro.Analytics {
 		}
 
 		private void OnClickObject(object data) {
-			lastTimeIteration = Time.time;
+			lastTimeIteration = GameTimerSystem.Time;
 
 			levelData.clickCount++;
 
