@@ -139,7 +139,10 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             
             if (UpdateSelectionByResources)
             {
-                // Removed again in OnDisable.
+                // Removed again in OnDisable; a re-enabled object first catches up on the changes
+                // it missed.
+                if (onResourcesUpdate != null)
+                    OnUpdateSelection();
                 EM.StartListening(ResourceSystem.ResourceEventTypes.Update, onResourcesUpdate = (data) =>
                     {
                         OnUpdateSelection();
