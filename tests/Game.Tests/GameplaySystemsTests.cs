@@ -363,6 +363,18 @@ namespace Game.Tests
             Assert.Equal(40500, exp.levelsExp.Single(x => x.levelKey == "LVL-01").score);
         }
 
+        // The bonus screen's experience bar, inactive until shown.
+        static (GameObject, Text) ExpBar()
+        {
+            var expBar = Ui("Exp");
+            expBar.SetActive(false);
+            var bonusUi = expBar.AddComponent<BonusUIController>();
+            Set(bonusUi, "expProgressBar", Set(Ui("Bar", expBar.transform).AddComponent<BluredProgressBar>(), "mat", Resources.Load<Material>("UI/ExpBar")));
+            var expText = Ui("Text", expBar.transform).AddComponent<Text>();
+            Set(bonusUi, "expText", expText);
+            return (expBar, expText);
+        }
+
         [Fact]
         public void Job44_bonuses_are_given_by_experience_level_announced_on_the_map_and_shown_on_the_bonus_screen()
         {
@@ -374,12 +386,7 @@ namespace Game.Tests
             var dialog = message.AddComponent<MessageDialog>();
             Set(dialog, "header", Ui("Header", message.transform).AddComponent<Text>());
             Set(dialog, "content", Ui("Content", message.transform).AddComponent<Text>());
-            var expBar = Ui("Exp");
-            expBar.SetActive(false);
-            var bonusUi = expBar.AddComponent<BonusUIController>();
-            Set(bonusUi, "expProgressBar", Set(Ui("Bar", expBar.transform).AddComponent<BluredProgressBar>(), "mat", Resources.Load<Material>("UI/ExpBar")));
-            var expText = Ui("Text", expBar.transform).AddComponent<Text>();
-            Set(bonusUi, "expText", expText);
+            var (expBar, expText) = ExpBar();
             new GameObject("LevelBuffer").AddComponent<LevelBuffer>();
             UiManager();
             Frames(2);
@@ -418,12 +425,7 @@ namespace Game.Tests
         {
             Level();
             new GameObject("BonusManager").AddComponent<BonusManager>();
-            var expBar = Ui("Exp");
-            expBar.SetActive(false);
-            var bonusUi = expBar.AddComponent<BonusUIController>();
-            Set(bonusUi, "expProgressBar", Set(Ui("Bar", expBar.transform).AddComponent<BluredProgressBar>(), "mat", Resources.Load<Material>("UI/ExpBar")));
-            var expText = Ui("Text", expBar.transform).AddComponent<Text>();
-            Set(bonusUi, "expText", expText);
+            var (expBar, expText) = ExpBar();
             new GameObject("LevelBuffer").AddComponent<LevelBuffer>();
             UiManager();
             Frames(2);
