@@ -10,6 +10,7 @@ using ElveTro.Common.Bindings;
 using ElveTro.Gameplay.MagicSystem;
 using ElveTro.Common.UI;
 using ElveTro.Audio;
+using ElveTro.Gameplay.LoseSystem;
 
 /// <summary>
 /// Биндинги событий для аудио
@@ -24,120 +25,120 @@ public class AudioEventBindings : Binding
     /// </summary>
     public override void Bind()
     {
-        EM.StartListening(4097, new UnityAction(() => AudioManager.PlaySound(GetSoundName("ButtonClickEvent"))));
-        EM.StartListening(4098, new UnityAction(() => AudioManager.PlaySound(GetSoundName("BackButtonClickEvent"))));
-        EM.StartListening(4134, new UnityAction(() => AudioManager.PlaySound(GetSoundName("NextButtonClickEvent"))));
-        EM.StartListening(4104, new UnityAction(() => AudioManager.PlaySound(GetSoundName("SwitchButtonClickEvent"))));
-        EM.StartListening(4148, new UnityAction(() => AudioManager.PlaySound(GetSoundName("ButtonHoverEvent"))));
-        EM.StartListening(4100, new UnityAction(() => AudioManager.PlaySound(GetSoundName("ErrorButtonClickEvent"))));
-        EM.StartListening(4102, new UnityAction(() => AudioManager.PlaySound(GetSoundName("CloseButtonClickEvent"))));
-        EM.StartListening(4165, new UnityAction(() => AudioManager.PlaySound(GetSoundName("NextDialogueButtonClickEvent"))));
+        EM.StartListening(EventTypes.ButtonClick, new UnityAction(() => AudioManager.PlaySound(GetSoundName("ButtonClickEvent"))));
+        EM.StartListening(EventTypes.ButtonBackClick, new UnityAction(() => AudioManager.PlaySound(GetSoundName("BackButtonClickEvent"))));
+        EM.StartListening(EventTypes.ButtonNextClick, new UnityAction(() => AudioManager.PlaySound(GetSoundName("NextButtonClickEvent"))));
+        EM.StartListening(EventTypes.SwitchClick, new UnityAction(() => AudioManager.PlaySound(GetSoundName("SwitchButtonClickEvent"))));
+        EM.StartListening(EventTypes.ButtonHover, new UnityAction(() => AudioManager.PlaySound(GetSoundName("ButtonHoverEvent"))));
+        EM.StartListening(EventTypes.ErrorClick, new UnityAction(() => AudioManager.PlaySound(GetSoundName("ErrorButtonClickEvent"))));
+        EM.StartListening(EventTypes.CloseClick, new UnityAction(() => AudioManager.PlaySound(GetSoundName("CloseButtonClickEvent"))));
+        EM.StartListening(EventTypes.ClickNextDialogue, new UnityAction(() => AudioManager.PlaySound(GetSoundName("NextDialogueButtonClickEvent"))));
 
-        EM.StartListening(12289, new UnityAction(() => AudioManager.PlaySound(GetSoundName("LoseDialogEvent"))));
-        EM.StartListening(4147, new UnityAction(() => AudioManager.PlaySound(GetSoundName("WinDialogStarEvent"))));
-        EM.StartListening(94217, new UnityAction(() => AudioManager.PlaySound(GetSoundName("AchievementLevelPopupEvent"))));
-        EM.StartListening(4166, new UnityAction(() => AudioManager.PlaySound(GetSoundName("AchievementMenuPopupEvent"))));
-        EM.StartListening(4197, new UnityAction(() => AudioManager.PlaySound(GetSoundName("WinDialogMusicEvent"))));
-        EM.StartListening(4198, new UnityAction(() => AudioManager.PlaySound(GetSoundName("WinDialogFireworksEvent"))));
+        EM.StartListening(LoseEventTypes.Lose, new UnityAction(() => AudioManager.PlaySound(GetSoundName("LoseDialogEvent"))));
+        EM.StartListening(EventTypes.PlayStarSound, new UnityAction(() => AudioManager.PlaySound(GetSoundName("WinDialogStarEvent"))));
+        EM.StartListening(EventTypes.AchievementReceived, new UnityAction(() => AudioManager.PlaySound(GetSoundName("AchievementLevelPopupEvent"))));
+        EM.StartListening(EventTypes.AchievementMenuPlaySound, new UnityAction(() => AudioManager.PlaySound(GetSoundName("AchievementMenuPopupEvent"))));
+        EM.StartListening(EventTypes.OpenWinDialogMusic, new UnityAction(() => AudioManager.PlaySound(GetSoundName("WinDialogMusicEvent"))));
+        EM.StartListening(EventTypes.OpenWinDialogFireworks, new UnityAction(() => AudioManager.PlaySound(GetSoundName("WinDialogFireworksEvent"))));
 
-        EM.StartListening(4103, new UnityAction(() => AudioManager.PlaySound(GetSoundName("CutsceneIconMapClickEvent"))));
+        EM.StartListening(EventTypes.CutsceneIconClick, new UnityAction(() => AudioManager.PlaySound(GetSoundName("CutsceneIconMapClickEvent"))));
 
-        EM.StartListening(4194, new UnityAction(() => AudioManager.PlaySound(GetSoundName("QuestCompleteEvent"))));
-        EM.StartListening(4135, new UnityAction(() => AudioManager.PlaySound(GetSoundName("TeleportEnterEvent"))));
+        EM.StartListening(EventTypes.OnQuestCompleteSound, new UnityAction(() => AudioManager.PlaySound(GetSoundName("QuestCompleteEvent"))));
+        EM.StartListening(EventTypes.OnTeleportEnter, new UnityAction(() => AudioManager.PlaySound(GetSoundName("TeleportEnterEvent"))));
 
-        EM.StartListening(4149, new UnityAction(() => AudioManager.PlaySound(GetSoundName("BaseIndicationEvent"))));
-        EM.StartListening(94211, new UnityAction(() => AudioManager.PlaySound(GetSoundName("PuzzlePieceClickEvent"))));
-        EM.StartListening(94210, new UnityAction(() => AudioManager.PlaySound(GetSoundName("ComicsPieceClickEvent"))));
+        EM.StartListening(EventTypes.BaseSoundIndication, new UnityAction(() => AudioManager.PlaySound(GetSoundName("BaseIndicationEvent"))));
+        EM.StartListening(EventTypes.PuzzleCollected, new UnityAction(() => AudioManager.PlaySound(GetSoundName("PuzzlePieceClickEvent"))));
+        EM.StartListening(EventTypes.ComicsPieceCollected, new UnityAction(() => AudioManager.PlaySound(GetSoundName("ComicsPieceClickEvent"))));
 
-        EM.StartListening(4167, new UnityAction(() => AudioManager.PlaySound(GetSoundName("ErrorObjectClickEvent"))));
-        EM.StartListening(4177, new UnityAction(() => AudioManager.PlaySound(GetSoundName("ExchangeWithChoiceObjectConfirmClickEvent"))));
-        EM.StartListening(4101, new UnityAction(() => AudioManager.PlaySound(GetSoundName("RadialUpgradeObjectConfirmClickEvent"))));
+        EM.StartListening(EventTypes.ErrorObjectClick, new UnityAction(() => AudioManager.PlaySound(GetSoundName("ErrorObjectClickEvent"))));
+        EM.StartListening(EventTypes.ExchangeWithChoiceConfirm, new UnityAction(() => AudioManager.PlaySound(GetSoundName("ExchangeWithChoiceObjectConfirmClickEvent"))));
+        EM.StartListening(EventTypes.ConfirmRadialClick, new UnityAction(() => AudioManager.PlaySound(GetSoundName("RadialUpgradeObjectConfirmClickEvent"))));
 
-        EM.StartListening(4105, new UnityAction(() => AudioManager.PlaySound(GetSoundName("RadialUpgradeObjectUpgradeClickEvent"))));
-        EM.StartListening(4099, new UnityAction(() => AudioManager.PlaySound(GetSoundName("UpgradeObjectClickEvent"))));
-        EM.StartListening(4178, new UnityAction(() => AudioManager.PlaySound(GetSoundName("ExchangeWithChoiceObjectRechargeEvent"))));
-        EM.StartListening(4179, new UnityAction(() => AudioManager.PlaySound(GetSoundName("ExchangeWithChoiceObjectUpgradeClickEvent"))));
-        EM.StartListening(4195, new UnityAction(() => AudioManager.PlaySound(GetSoundName("UpgradeActionApprovedEvent"))));
-        EM.StartListening(4196, new UnityAction(() => AudioManager.PlaySound(GetSoundName("UpgradeEndUsingEvent"))));
+        EM.StartListening(EventTypes.UpgradeRadialClick, new UnityAction(() => AudioManager.PlaySound(GetSoundName("RadialUpgradeObjectUpgradeClickEvent"))));
+        EM.StartListening(EventTypes.UpgradeClick, new UnityAction(() => AudioManager.PlaySound(GetSoundName("UpgradeObjectClickEvent"))));
+        EM.StartListening(EventTypes.ExchangeWithChoiceRechargeDone, new UnityAction(() => AudioManager.PlaySound(GetSoundName("ExchangeWithChoiceObjectRechargeEvent"))));
+        EM.StartListening(EventTypes.ExchangeWithChoiceUpgrade, new UnityAction(() => AudioManager.PlaySound(GetSoundName("ExchangeWithChoiceObjectUpgradeClickEvent"))));
+        EM.StartListening(EventTypes.UpgradeOnActionApprovedSound, new UnityAction(() => AudioManager.PlaySound(GetSoundName("UpgradeActionApprovedEvent"))));
+        EM.StartListening(EventTypes.UpgradeOnEndUsingBuilding, new UnityAction(() => AudioManager.PlaySound(GetSoundName("UpgradeEndUsingEvent"))));
 
-        EM.StartListening(4168, new UnityAction(() => AudioManager.PlaySound(GetSoundName("ConstructionEndUsingEvent"))));
-        EM.StartListening(4169, new UnityAction(() => AudioManager.PlaySound(GetSoundName("ConstructionDestroyConfirmClickEvent"))));
+        EM.StartListening(EventTypes.ConstructionEndUsingSound, new UnityAction(() => AudioManager.PlaySound(GetSoundName("ConstructionEndUsingEvent"))));
+        EM.StartListening(EventTypes.ConstructionDestroyConfirmSound, new UnityAction(() => AudioManager.PlaySound(GetSoundName("ConstructionDestroyConfirmClickEvent"))));
 
         // These handlers cast the payload to string, so the sender must pass an object id; any
         // other payload type throws inside the handler instead of reaching the lookup's catch.
-        EM.StartListening(4183, new UnityAction<System.Object>((data) => AudioManager.PlaySound(GetSoundName("InteractableObjectStartUsingEvent", (string)data))));
-        EM.StartListening(4185, new UnityAction<System.Object>((data) => AudioManager.PlaySound(GetSoundName("InteractableObjectEndUsingEvent", (string)data))));
-        EM.StartListening(4180, new UnityAction<System.Object>((data) => AudioManager.PlaySound(GetSoundName("GenerateObjectEvent", (string)data))));
-        EM.StartListening(4182, new UnityAction<System.Object>((data) => AudioManager.PlaySound(GetSoundName("InteractableObjectApprovedActionEvent", (string)data))));
-        EM.StartListening(4176, new UnityAction<System.Object>((data) => AudioManager.PlaySound(GetSoundName("ExchangeProcessingDoneEvent", (string)data))));
+        EM.StartListening(EventTypes.OnStartUsingSound, new UnityAction<System.Object>((data) => AudioManager.PlaySound(GetSoundName("InteractableObjectStartUsingEvent", (string)data))));
+        EM.StartListening(EventTypes.OnEndUsingSound, new UnityAction<System.Object>((data) => AudioManager.PlaySound(GetSoundName("InteractableObjectEndUsingEvent", (string)data))));
+        EM.StartListening(EventTypes.GenerateObjectDone, new UnityAction<System.Object>((data) => AudioManager.PlaySound(GetSoundName("GenerateObjectEvent", (string)data))));
+        EM.StartListening(EventTypes.OnActionApprovedSound, new UnityAction<System.Object>((data) => AudioManager.PlaySound(GetSoundName("InteractableObjectApprovedActionEvent", (string)data))));
+        EM.StartListening(EventTypes.ExchangeProcessingDone, new UnityAction<System.Object>((data) => AudioManager.PlaySound(GetSoundName("ExchangeProcessingDoneEvent", (string)data))));
         // Uses the magic settings, where the payload is matched against magic ids rather than
         // object ids.
-        EM.StartListening(4192, new UnityAction<System.Object>((data) => AudioManager.PlaySound(GetMagicSoundName("InteractableObjectEndUsingMagicEvent", (string)data))));
+        EM.StartListening(EventTypes.OnEndUsingSoundMagic, new UnityAction<System.Object>((data) => AudioManager.PlaySound(GetMagicSoundName("InteractableObjectEndUsingMagicEvent", (string)data))));
 
 
-        EM.StartListening(66936, new UnityAction(() => AudioManager.PlaySound("main_object")));
-        EM.StartListening(4112, new UnityAction(() => AudioManager.PlaySound("object_chosen")));
+        EM.StartListening(EventTypes.OnStartUsingSoundMainObject, new UnityAction(() => AudioManager.PlaySound("main_object")));
+        EM.StartListening(EventTypes.ObjectChosen, new UnityAction(() => AudioManager.PlaySound("object_chosen")));
         // Subscribed with an empty body, so this event plays nothing.
-        EM.StartListening(4181, new UnityAction<System.Object>((data) =>
+        EM.StartListening(EventTypes.OnActionApprovedSoundResourceType, new UnityAction<System.Object>((data) =>
         {
         }));
         // Here the payload is the ObjectControl itself, and its objectId drives the lookup.
-        EM.StartListening(4200, new UnityAction<System.Object>((data) =>
+        EM.StartListening(EventTypes.OnBeforeProcessTimeoutUpgrade, new UnityAction<System.Object>((data) =>
         {
             ObjectControl trueObj = (ObjectControl)data;
             AudioManager.PlaySound(GetSoundName("TimeoutUpgradeBeforeProcessEvent", trueObj.objectId));
         }));
-        EM.StartListening(4201, new UnityAction<System.Object>((data) => AudioManager.PlaySound(GetSoundName("TimeoutUpgradeAfterProcessEvent", (string)data))));
-        EM.StartListening(4208, new UnityAction<System.Object>((data) =>
+        EM.StartListening(EventTypes.OnAfterProcessTimeoutUpgrade, new UnityAction<System.Object>((data) => AudioManager.PlaySound(GetSoundName("TimeoutUpgradeAfterProcessEvent", (string)data))));
+        EM.StartListening(EventTypes.OnStartProcessTimeoutUpgrade, new UnityAction<System.Object>((data) =>
         {
             ObjectControl trueObject = (ObjectControl)data;
             // The sound is tied to the object, and the stop handler below must resolve the same
             // sound name to stop it.
             AudioManager.PlaySpecialSoundWithObject(trueObject, GetSoundName("TimeoutUpgradeStartProcessEvent", trueObject.objectId), true);
         }));
-        EM.StartListening(4209, new UnityAction<System.Object>((data) =>
+        EM.StartListening(EventTypes.OnStopProcessTimeoutUpgrade, new UnityAction<System.Object>((data) =>
         {
             ObjectControl trueObject = (ObjectControl)data;
             AudioManager.StopSpecialSoundWithObject(trueObject, GetSoundName("TimeoutUpgradeStartProcessEvent", trueObject.objectId));
         }));
 
-        EM.StartListening(36867, new UnityAction<System.Object>((data) => AudioManager.PlaySound("magic_using")));
-        EM.StartListening(36870, new UnityAction(() => AudioManager.PlaySound("magic_warning")));
-        EM.StartListening(36869, new UnityAction<System.Object>((data) => AudioManager.PlaySound("magic_renewal")));
-        EM.StartListening(36868, new UnityAction<System.Object>((t) =>
+        EM.StartListening(MagicEventTypes.StartUsing, new UnityAction<System.Object>((data) => AudioManager.PlaySound("magic_using")));
+        EM.StartListening(MagicEventTypes.StartWarning, new UnityAction(() => AudioManager.PlaySound("magic_warning")));
+        EM.StartListening(MagicEventTypes.StartRenewal, new UnityAction<System.Object>((data) => AudioManager.PlaySound("magic_renewal")));
+        EM.StartListening(MagicEventTypes.EndUsing, new UnityAction<System.Object>((t) =>
         {
             // A spell ending with Time equal to 0 plays no ending sound.
             if (((MagicData)t).Time != 0) AudioManager.PlaySound("magic_ending");
         }));
 
 
-        EM.StartListening(12290, new UnityAction(() => AudioManager.PlayAmbience("Ambient")));
-        EM.StartListening(4162, new UnityAction<System.Object>((data) => AudioManager.PlayAmbience((string)data)));
+        EM.StartListening(EventTypes.StartLevel, new UnityAction(() => AudioManager.PlayAmbience("Ambient")));
+        EM.StartListening(EventTypes.PlayAmbience, new UnityAction<System.Object>((data) => AudioManager.PlayAmbience((string)data)));
 
-        EM.StartListening(4152, new UnityAction<System.Object>((data) => AudioManager.PlaySound((string)data)));
-        EM.StartListening(4153, new UnityAction<System.Object>((data) => AudioManager.PlaySpecialSound((string)data, true)));
-        EM.StartListening(4160, new UnityAction<System.Object>((data) => AudioManager.PlaySpecialSound((string)data, false)));
+        EM.StartListening(EventTypes.AudioTriggerPlaySound, new UnityAction<System.Object>((data) => AudioManager.PlaySound((string)data)));
+        EM.StartListening(EventTypes.AudioTriggerPlaySpecialSoundLoop, new UnityAction<System.Object>((data) => AudioManager.PlaySpecialSound((string)data, true)));
+        EM.StartListening(EventTypes.AudioTriggerPlaySpecialSoundNoLoop, new UnityAction<System.Object>((data) => AudioManager.PlaySpecialSound((string)data, false)));
 
         // Passes true only while the ambient source is playing the clip named by "Ambient_2"; in
         // every other case it passes false.
-        EM.StartListening(4146, new UnityAction(() => AudioManager.StopAmbience(AudioManager.IsAmbientSourcePlaying() ? AudioManager.GetAmbienceName() == AudioManager.GetClipName("Ambient_2") : false)));
+        EM.StartListening(EventTypes.StopMenuAmbience, new UnityAction(() => AudioManager.StopAmbience(AudioManager.IsAmbientSourcePlaying() ? AudioManager.GetAmbienceName() == AudioManager.GetClipName("Ambient_2") : false)));
 
-        EM.StartListening(12294, new UnityAction<System.Object>((data) => OnOpenWinDialog()));
+        EM.StartListening(EventTypes.OpenWinDialog, new UnityAction<System.Object>((data) => OnOpenWinDialog()));
 
-        EM.StartListening(12292, new UnityAction(() => OnLevelUnloaded()));
+        EM.StartListening(EventTypes.LevelUnloaded, new UnityAction(() => OnLevelUnloaded()));
 
-        // Pause and resume carry a bool as object data; the 4212/4213 pair leaves the music
-        // untouched.
-        EM.StartListening(73734, new UnityAction(() => OnPause(true)));
-        EM.StartListening(73735, new UnityAction(() => OnPause(false)));
-        EM.StartListening(4215, new UnityAction(() => ResumeMusic()));
-        EM.StartListening(4212, new UnityAction(() => OnPause(true, false)));
-        EM.StartListening(4213, new UnityAction(() => OnPause(false, false)));
+        // Pause and resume carry a bool as object data; the PauseSounds/UnPauseSounds pair leaves
+        // the music untouched.
+        EM.StartListening(EventTypes.AppFocusOff, new UnityAction(() => OnPause(true)));
+        EM.StartListening(EventTypes.AppFocusOn, new UnityAction(() => OnPause(false)));
+        EM.StartListening(EventTypes.AppFocusOnMusic, new UnityAction(() => ResumeMusic()));
+        EM.StartListening(EventTypes.PauseSounds, new UnityAction(() => OnPause(true, false)));
+        EM.StartListening(EventTypes.UnPauseSounds, new UnityAction(() => OnPause(false, false)));
 
-        EM.StartListening(4161, new UnityAction<System.Object>((data) => AudioManager.StopSpecialSound((string)data)));
-        EM.StartListening(4164, new UnityAction(() => AudioManager.PauseSpecialSounds()));
-        EM.StartListening(4193, new UnityAction<System.Object>((data) => AudioManager.StopSound((ObjectControl)data)));
-        EM.StartListening(4163, new UnityAction(() => AudioManager.StopAmbience(AudioManager.IsAmbientSourcePlaying())));
+        EM.StartListening(EventTypes.AudioTriggerStopSpecialSoundLoop, new UnityAction<System.Object>((data) => AudioManager.StopSpecialSound((string)data)));
+        EM.StartListening(EventTypes.PauseSpecialSounds, new UnityAction(() => AudioManager.PauseSpecialSounds()));
+        EM.StartListening(EventTypes.StopSound, new UnityAction<System.Object>((data) => AudioManager.StopSound((ObjectControl)data)));
+        EM.StartListening(EventTypes.StopAmbience, new UnityAction(() => AudioManager.StopAmbience(AudioManager.IsAmbientSourcePlaying())));
     }
 
     #endregion Binding
@@ -256,8 +257,8 @@ public class AudioEventBindings : Binding
         AudioManager.StopMusic();
         AudioManager.StopSounds();
         AudioManager.StopSpecialSounds();
-        EM.Trigger(4197);
-        EM.Trigger(4198);
+        EM.Trigger(EventTypes.OpenWinDialogMusic);
+        EM.Trigger(EventTypes.OpenWinDialogFireworks);
     }
     private static void OnLevelUnloaded()
     {
@@ -284,7 +285,7 @@ public class AudioEventBindings : Binding
             AudioManager.PauseAmbience();
             AudioManager.PauseSounds();
             // Raised after all channels are paused, so listeners see the audio already paused.
-            EM.Trigger(4137);
+            EM.Trigger(EventTypes.PauseMusicDelay);
         }
         else
         {
@@ -296,7 +297,7 @@ public class AudioEventBindings : Binding
             AudioManager.ResumeSpecialSounds();
             AudioManager.ResumeAmbience();
             AudioManager.UnPauseSounds();
-            EM.Trigger(4144);
+            EM.Trigger(EventTypes.UnpauseMusicDelay);
         }
     }
     /// <summary>

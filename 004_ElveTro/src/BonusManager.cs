@@ -22,9 +22,9 @@ public class BonusManager : MonoBehaviour, IManager, IObject
 
     private void Awake()
     {
-        EM.StartListening(94209, FindLevelIndex);
-        EM.StartListening(94214, ApplyBonusToStillObject);
-        EM.StartListening(94215, ApplyBonusToCharacter);
+        EM.StartListening(EventTypes.RecieveExperience, FindLevelIndex);
+        EM.StartListening(EventTypes.StillObjectInitialized, ApplyBonusToStillObject);
+        EM.StartListening(EventTypes.CharacterInitialized, ApplyBonusToCharacter);
     }
 
     private void Start()

@@ -144,7 +144,7 @@ public class DialogueUIController : UIDialog, IUIController
         {
             var dialogueManager = LevelBuffer.GetManager<DialogueManager>();
             dialogueManager.Next();
-            EM.Trigger(4165);
+            EM.Trigger(EventTypes.ClickNextDialogue);
         }
         this.clickBlocker = true;
         // Invoke by name: ResetBlocker must keep this name.
@@ -170,7 +170,7 @@ public class DialogueUIController : UIDialog, IUIController
                     var dialogueManager = LevelBuffer.GetManager<DialogueManager>();
                     dialogueManager.Close();
                     // Broadcasts the new setting after the dialogue is closed.
-                    EM.Trigger(32770, commonSettings.disableDialogs);
+                    EM.Trigger(EventTypes.DialogsVisibilityChanged, commonSettings.disableDialogs);
                 }
             ));
     }

@@ -131,7 +131,7 @@ public class DialogueUIControllerOld : UIDialog, IUIController
 
                     var dialogueManager = LevelBuffer.GetManager<DialogueManager>();
                     dialogueManager.Close();
-                    EM.Trigger(32770, commonSettings.disableDialogs);
+                    EM.Trigger(EventTypes.DialogsVisibilityChanged, commonSettings.disableDialogs);
                 }
             ));
     }

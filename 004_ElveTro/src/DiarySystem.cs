@@ -6,6 +6,7 @@ using ElveTro.Common;
 using ElveTro.Common.Generic;
 using ElveTro.Common.UI;
 using ElveTro.Dialogues;
+using ElveTro.Gameplay.LevelResultSystem;
 
 /// <summary>
 /// Tracks whether the level just finished has a map diary page and shows diary pages.
@@ -16,9 +17,9 @@ public class DiarySystem : SingleObjectInScene<DiarySystem>
 
     protected override void OnAwake()
     {
-        EM.StartListening(12292, OnLevelUnloaded);
+        EM.StartListening(EventTypes.LevelUnloaded, OnLevelUnloaded);
 
-        EM.StartListening(102401, OnLevelResult);
+        EM.StartListening(LevelResultEventTypes.LevelResult, OnLevelResult);
 
     }
 

@@ -13,13 +13,13 @@ public class DisableIfHintsDisabled : MonoBehaviour
         // later.
         gameObject.SetActive(settings.hints);
 
-        EM.StartListening(86021, OnVisibilityUpdate);
+        EM.StartListening(EventTypes.TrainingVisibilityUpdate, OnVisibilityUpdate);
         EM.StartListening(UserSettingsEventTypes.Changed, OnVisibilityUpdate);
     }
 
     void OnDestroy()
     {
-        EM.StopListening(86021, OnVisibilityUpdate);
+        EM.StopListening(EventTypes.TrainingVisibilityUpdate, OnVisibilityUpdate);
         EM.StopListening(UserSettingsEventTypes.Changed, OnVisibilityUpdate);
     }
 

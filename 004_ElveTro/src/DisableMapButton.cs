@@ -12,16 +12,16 @@ public class DisableMapButton : UnityEngine.MonoBehaviour
     [UnityEngine.SerializeField] bool minimapButton;
 
     /// <summary>
-    /// Nothing is refreshed here; the button keeps its scene state until event 90115 fires.
+    /// Nothing is refreshed here; the button keeps its scene state until RefreshMapButton fires.
     /// </summary>
     void Awake()
     {
-        EM.StartListening(90115, RefreshMapButton);
+        EM.StartListening(EventTypes.RefreshMapButton, RefreshMapButton);
     }
 
     void OnDestroy()
     {
-        EM.StopListening(90115, RefreshMapButton);
+        EM.StopListening(EventTypes.RefreshMapButton, RefreshMapButton);
     }
 
     /// <summary>

@@ -5,6 +5,7 @@ using UnityEngine.Events;
 using ElveTro.Puzzle;
 using ElveTro.Base.Profile;
 using ElveTro.Common.Profile;
+using ElveTro.Common.UserSettingsSystem;
 
 /// <summary>
 /// A collectible piece. Its pieceIndex is stored in PuzzleProfileSettings.collectPieces when
@@ -32,7 +33,7 @@ public class PuzzleObject : MonoBehaviour {
             // The piece stays hidden while hints are on. The listener re-applies this rule
             // whenever that event fires.
             gameObject.SetActive (!commonData.hints);
-            EM.StartListening (200705, OnVisibilityChanged);
+            EM.StartListening (UserSettingsEventTypes.Changed, OnVisibilityChanged);
         } else if (!showOnlyIfHintsDisabled && isTrainingOnly) {
             try {
                 destroyEffect.GetComponent<ParticleSystemRenderer> ().enabled = false;
@@ -45,7 +46,7 @@ public class PuzzleObject : MonoBehaviour {
     }
 
     private void OnDestroy () {
-        EM.StopListening (200705, OnVisibilityChanged);
+        EM.StopListening (UserSettingsEventTypes.Changed, OnVisibilityChanged);
     }
 
     private void OnCollected () {
@@ -109,7 +110,7 @@ public class PuzzleObject : MonoBehaviour {
             // piece.
             ProfileManager.Save();
             
-            EM.Trigger(94211);
+            EM.Trigger(EventTypes.PuzzleCollected);
 
             destroyEffect.SetActive(true);
             // The effect is unparented so it outlives the piece, and it is removed one second

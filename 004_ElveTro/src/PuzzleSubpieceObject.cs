@@ -5,6 +5,7 @@ using UnityEngine.Events;
 using ElveTro.Puzzle;
 using ElveTro.Base.Profile;
 using ElveTro.Common.Profile;
+using ElveTro.Common.UserSettingsSystem;
 
 /// <summary>
 /// This mirrors PuzzleObject but records into PuzzleProfileSubpieceSettings. A collection also
@@ -28,7 +29,7 @@ public class PuzzleSubpieceObject : MonoBehaviour {
             Destroy (gameObject);
         } else if (showOnlyIfHintsDisabled) {
             gameObject.SetActive (!commonData.hints);
-            EM.StartListening (200705, OnVisibilityChanged);
+            EM.StartListening (UserSettingsEventTypes.Changed, OnVisibilityChanged);
         } else if (!showOnlyIfHintsDisabled && isTrainingOnly) {
             try {
                 destroyEffect.GetComponent<ParticleSystemRenderer> ().enabled = false;
@@ -41,7 +42,7 @@ public class PuzzleSubpieceObject : MonoBehaviour {
     }
 
     private void OnDestroy () {
-        EM.StopListening (200705, OnVisibilityChanged);
+        EM.StopListening (UserSettingsEventTypes.Changed, OnVisibilityChanged);
     }
 
     private void OnCollected () {
@@ -98,14 +99,14 @@ public class PuzzleSubpieceObject : MonoBehaviour {
             
             ProfileManager.Save();
             
-            EM.Trigger(94211);
+            EM.Trigger(EventTypes.PuzzleCollected);
 
             destroyEffect.SetActive(true);
             destroyEffect.transform.parent = null;
             Destroy (destroyEffect, 1f);
             Destroy (gameObject);
             
-            EM.Trigger(4151);
+            EM.Trigger(EventTypes.UpdatePuzzleBarFromPiece);
         } else {
             destroyEffect.SetActive(true);
             destroyEffect.transform.parent = null;
@@ -142,15 +143,15 @@ public class PuzzleSubpieceObject : MonoBehaviour {
             
             ProfileManager.Save();
             
-            EM.Trigger(94211);
+            EM.Trigger(EventTypes.PuzzleCollected);
 
             destroyEffect.SetActive(true);
             destroyEffect.transform.parent = null;
             Destroy (destroyEffect, 1f);
             Destroy (gameObject);
-            // onCollected listeners run before the 4151 event is raised.
+            // onCollected listeners run before the UpdatePuzzleBarFromPiece event is raised.
             OnCollected();
-            EM.Trigger(4151);
+            EM.Trigger(EventTypes.UpdatePuzzleBarFromPiece);
         } else {
             destroyEffect.SetActive(true);
             destroyEffect.transform.parent = null;

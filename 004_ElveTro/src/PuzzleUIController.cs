@@ -7,10 +7,10 @@ using UnityEngine;
 public class PuzzleUIController : MonoBehaviour
 {
     public void Hint () {
-        EM.Trigger(94212);
+        EM.Trigger(EventTypes.PuzzleHint);
     }
 
     public void SavePuzzle () {
-        EM.Trigger(94224);
+        EM.Trigger(EventTypes.PuzzleSave);
     }
 }

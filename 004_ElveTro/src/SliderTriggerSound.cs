@@ -16,7 +16,7 @@ public class SliderTriggerSound : MonoBehaviour, IPointerDownHandler, IPointerUp
         {
             // Reset first, so a single press yields exactly one click.
             downCalled = false;
-            EM.Trigger(4097);
+            EM.Trigger(EventTypes.ButtonClick);
         }       
     }
 

@@ -33,12 +33,12 @@ namespace ElveTro.Comics
         private void Awake()
         {
             // Subscribed in Awake so change events raised in another Start are not missed.
-            EM.StartListening(94213, SetActiveImage);
+            EM.StartListening(EventTypes.OnComicsChanged, SetActiveImage);
         }
 
         private void OnDestroy()
         {
-            EM.StopListening(94213, SetActiveImage);
+            EM.StopListening(EventTypes.OnComicsChanged, SetActiveImage);
         }
 
         private void Start()

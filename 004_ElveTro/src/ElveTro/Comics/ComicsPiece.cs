@@ -72,7 +72,7 @@ namespace ElveTro.Comics {
             data.paintCount++;
             ProfileManager.Save();
 
-            EM.Trigger(94210);
+            EM.Trigger(EventTypes.ComicsPieceCollected);
 
             destroyEffect.SetActive(true);
             // Unparent the effect so it outlives this object, which is destroyed a few lines

@@ -70,7 +70,7 @@ namespace ElveTro.Comics
             var unlockedIndex = ++data.unlockedIndexs[CurrentPageIndex];
             ProfileManager.Save();
 
-            EM.Trigger(94213, new ComicsChangeEventData() {
+            EM.Trigger(EventTypes.OnComicsChanged, new ComicsChangeEventData() {
                 currentPageIndex = CurrentPageIndex, 
                 unlockedIndex = unlockedIndex
             });
@@ -118,7 +118,7 @@ namespace ElveTro.Comics
                 paintPanel.SetActive(true);
             }
 
-            EM.Trigger(94213, new ComicsChangeEventData() {
+            EM.Trigger(EventTypes.OnComicsChanged, new ComicsChangeEventData() {
                 currentPageIndex = pageIndex,
                 unlockedIndex = unlockedIndex
             });

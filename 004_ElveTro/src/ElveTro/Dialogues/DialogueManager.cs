@@ -4,6 +4,7 @@ using UnityEngine;
 using ElveTro.Base.Profile;
 using ElveTro.Common.Profile;
 using ElveTro.Common.UI;
+using ElveTro.Gameplay.LevelResultSystem;
 
 namespace ElveTro.Dialogues
 {
@@ -28,7 +29,7 @@ namespace ElveTro.Dialogues
 
         private void Awake()
         {
-            EM.StartListening(102401, OnLevelResult);
+            EM.StartListening(LevelResultEventTypes.LevelResult, OnLevelResult);
         }
 
         public void Skip()

@@ -98,7 +98,7 @@ namespace ElveTro.UI
             }
 
             window.SetActive(true);
-            EM.Trigger(4146);
+            EM.Trigger(EventTypes.StopMenuAmbience);
             isDisplayed = true;
             toProgress = 0f;
             currentProgress = 0f;

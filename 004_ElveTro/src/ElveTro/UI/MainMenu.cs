@@ -27,8 +27,8 @@ namespace ElveTro.UI
 		{
 
 			UpdateProfile();
-			EM.StartListening(73733, LastProfileDeleted);
-			EM.StartListening(28673, UpdateProfile);
+			EM.StartListening(EventTypes.LastProfileDeleted, LastProfileDeleted);
+			EM.StartListening(ProfileEventTypes.ProfileChanged, UpdateProfile);
 			EM.StartListening(EventTypes.GameModeChanged, UpdateProfile);
 
 			playNextLavel.onClick.AddListener(
@@ -84,8 +84,8 @@ namespace ElveTro.UI
 
 		private void OnDestroy()
 		{
-			EM.StopListening(73733, LastProfileDeleted);
-			EM.StopListening(28673, UpdateProfile);
+			EM.StopListening(EventTypes.LastProfileDeleted, LastProfileDeleted);
+			EM.StopListening(ProfileEventTypes.ProfileChanged, UpdateProfile);
 			EM.StopListening(EventTypes.GameModeChanged, UpdateProfile);
 		}
 

@@ -7,6 +7,7 @@ using ElveTro.Common.Profile;
 using ElveTro.Common.UI;
 using ElveTro.Gameplay.LevelResultSystem;
 using ElveTro.TrainingSystem;
+using ElveTro.Common.UserSettingsSystem;
 
 namespace ElveTro.UI
 {
@@ -34,11 +35,11 @@ namespace ElveTro.UI
         /// </summary>
         private void OnDisableClick()
         {
-            EM.Trigger(4097);
+            EM.Trigger(EventTypes.ButtonClick);
             
             ProfileManager.GetProfileData<CommonSettings>().hints = false;
             TrainingSystem.TrainingSystem.CloseTraining();
-            EM.Trigger(200705);
+            EM.Trigger(UserSettingsEventTypes.Changed);
             ProfileManager.Save();
 
             Close();

@@ -58,7 +58,7 @@ namespace ElveTro.UI
 		{
 			// Resource changes arrive through this event, so the shown counts and the completion
 			// marks refresh while the tooltip is open.
-			EM.StartListening(143362, UpdateData);
+			EM.StartListening(ResourceEventTypes.Update, UpdateData);
 		}
 		/// <summary>
 		/// The original text and both resource sets are cached because UpdateData reruns on every
@@ -167,7 +167,7 @@ namespace ElveTro.UI
 					// resource update.
 					if (!blinked)
 					{
-						EM.Trigger(143363, requiredResources);
+						EM.Trigger(ResourceEventTypes.MissingResources, requiredResources);
 						blinked = true;
 					}
 				}

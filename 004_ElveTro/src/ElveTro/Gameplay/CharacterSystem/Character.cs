@@ -174,9 +174,9 @@ namespace ElveTro.Gameplay.CharacterSystem
 
             SetSkinEnable(false);
 
-            EM.StartListening(278530, UpdateBaseAfterDebuff);
+            EM.StartListening(EventTypes.UpdateBaseAfterDebuff, UpdateBaseAfterDebuff);
 
-            EM.StartListening(12294, (data) =>
+            EM.StartListening(EventTypes.OpenWinDialog, (data) =>
             {
                 if (hasWinAnimation)
                 {
@@ -214,7 +214,7 @@ namespace ElveTro.Gameplay.CharacterSystem
 
             // InvertLocalScale runs after the spawn decision so the skin faces the base-side
             // direction.
-            EM.Trigger(94215, this);
+            EM.Trigger(EventTypes.CharacterInitialized, this);
 
             InvertLocalScale(true);
 
@@ -465,7 +465,7 @@ namespace ElveTro.Gameplay.CharacterSystem
                 }
                 catch
                 {
-                    EM.Trigger(4119);
+                    EM.Trigger(EventTypes.UpdateCharacters);
                 }
 
                 _characterBase = null;
@@ -514,11 +514,11 @@ namespace ElveTro.Gameplay.CharacterSystem
                 disableOnBase = false;
             }
 
-            EM.Trigger(24577, this);
+            EM.Trigger(CharacterEventTypes.ReachBase, this);
 
             if (IsBonusCharacter)
             {
-                EM.Trigger(4120);
+                EM.Trigger(EventTypes.ReachBaseBonusCharacter);
             }
 
             if (id.Contains("tweedle"))

@@ -65,18 +65,18 @@ namespace ElveTro.Gameplay.CharacterSystem
             {
                 TimeManager.PutTimeAction(0.5f, () =>
                 {
-                    EM.Trigger(4149);
+                    EM.Trigger(EventTypes.BaseSoundIndication);
                     startBaseEffect.GetComponent<ParticleSystem>().Play();
                 });
             }
 
-            EM.StartListening(36867, OnStartMagic);
-            EM.StartListening(36868, OnEndMagic);
+            EM.StartListening(MagicEventTypes.StartUsing, OnStartMagic);
+            EM.StartListening(MagicEventTypes.EndUsing, OnEndMagic);
 
-            EM.StartListening(36882, OnStartMagicByInvoker);
-            EM.StartListening(36883, OnEndMagicByInvoker);
+            EM.StartListening(MagicEventTypes.StartUsingByInvoker, OnStartMagicByInvoker);
+            EM.StartListening(MagicEventTypes.EndUsingByInvoker, OnEndMagicByInvoker);
 
-            EM.StartListening(4119, OnCharactersUpdated);
+            EM.StartListening(EventTypes.UpdateCharacters, OnCharactersUpdated);
         }
 
         public override void OnStart2()
@@ -113,7 +113,7 @@ namespace ElveTro.Gameplay.CharacterSystem
             }
 
             // Makes workers re-read IsReady and re-resolve their base.
-            EM.Trigger(278530);
+            EM.Trigger(EventTypes.UpdateBaseAfterDebuff);
         }
 
         private void OnDisable()
@@ -280,7 +280,7 @@ namespace ElveTro.Gameplay.CharacterSystem
                 });
             }
 
-            EM.Trigger(278530);
+            EM.Trigger(EventTypes.UpdateBaseAfterDebuff);
 
             OnCharactersUpdated();
         }
@@ -296,7 +296,7 @@ namespace ElveTro.Gameplay.CharacterSystem
                 debuffCharacter = null;
             }
 
-            EM.Trigger(278530);
+            EM.Trigger(EventTypes.UpdateBaseAfterDebuff);
 
             OnCharactersUpdated();
         }

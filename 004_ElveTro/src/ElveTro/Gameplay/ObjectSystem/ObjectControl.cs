@@ -68,7 +68,7 @@ namespace ElveTro.Gameplay.ObjectSystem
         public override void OnStart3()
         {
             // The still-object counterpart of the Character's 94215: the level's bonuses apply now.
-            EM.Trigger(94214, this);
+            EM.Trigger(EventTypes.StillObjectInitialized, this);
         }
 
         public bool IsBusy

@@ -18,7 +18,7 @@ public class Listener : ObjectBehaviour
     {
         if (!isStarted)
         {
-            EM.Trigger(167937, this);
+            EM.Trigger(ProcessorEventTypes.AddListener, this);
             isStarted = true;
         }
     }
@@ -28,14 +28,14 @@ public class Listener : ObjectBehaviour
         // Skips the first OnEnable, which runs before start, so registration is not doubled.
         if (isStarted)
         {
-            EM.Trigger(167937, this);
+            EM.Trigger(ProcessorEventTypes.AddListener, this);
         }
     }
 
     private void OnDisable()
     {
         // Unregisters on every disable; re-registration happens on the next enable.
-        EM.Trigger(167938, this);
+        EM.Trigger(ProcessorEventTypes.RemoveListener, this);
     }
 }
 }

@@ -23,18 +23,18 @@ public class ProcessorSystem : MonoBehaviour
 
     private void Awake()
     {
-        EM.StartListening(167937, OnAddListener);
-        EM.StartListening(167938, OnRemoveListener);
-        EM.StartListening(167939, OnAddProcessor);
-        EM.StartListening(167940, OnRemoveProcessor);
+        EM.StartListening(ProcessorEventTypes.AddListener, OnAddListener);
+        EM.StartListening(ProcessorEventTypes.RemoveListener, OnRemoveListener);
+        EM.StartListening(ProcessorEventTypes.AddProcessor, OnAddProcessor);
+        EM.StartListening(ProcessorEventTypes.RemoveProcessor, OnRemoveProcessor);
     }
 
     private void OnDestroy()
     {
-        EM.StopListening(167937, OnAddListener);
-        EM.StopListening(167938, OnRemoveListener);
-        EM.StopListening(167939, OnAddProcessor);
-        EM.StopListening(167940, OnRemoveProcessor);
+        EM.StopListening(ProcessorEventTypes.AddListener, OnAddListener);
+        EM.StopListening(ProcessorEventTypes.RemoveListener, OnRemoveListener);
+        EM.StopListening(ProcessorEventTypes.AddProcessor, OnAddProcessor);
+        EM.StopListening(ProcessorEventTypes.RemoveProcessor, OnRemoveProcessor);
     }
 
     private void OnAddListener(object data)

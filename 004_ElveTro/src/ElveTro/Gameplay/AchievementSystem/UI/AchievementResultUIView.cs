@@ -17,8 +17,8 @@ namespace ElveTro.Gameplay.AchievementSystem.UI
         {
             // Only stores the list here, and OnEnable draws it, so the result data must arrive
             // before this view is enabled.
-            EM.StartListening(139266, OnAchievementLevelResult);
-            EM.StartListening(12292, OnLevelUnloaded);
+            EM.StartListening(AchievementEventTypes.AchievementLevelResult, OnAchievementLevelResult);
+            EM.StartListening(EventTypes.LevelUnloaded, OnLevelUnloaded);
 
         }
 

@@ -80,7 +80,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
         {
             // ПОДПИСКИ
 
-            EM.StartListening(278529, OnResourcesUpdated);
+            EM.StartListening(EventTypes.UpdateConstruction, OnResourcesUpdated);
 
             // ИНИЦИАЛИЗИРУЕМ КОМПОНЕНТЫ
 
@@ -88,7 +88,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             radialMenu = GetComponentInChildren<RadialMenuControl>(true);
             radialMenu.onClosed += () => TooltipInfo.Deactivate(gameObject);
 
-            EM.StartListening(143362, (object data) => radialMenu?.UpdateData());
+            EM.StartListening(ResourceEventTypes.Update, (object data) => radialMenu?.UpdateData());
 
             usingEffect = GetComponentInChildren<PlayUsingEffect>();
 
@@ -185,7 +185,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                                 State = States.WaitingQueue;
                                 currentOptionIndex = index;
                                 ResourceSystem.ResourceSystem.GetResources(constructionOptions[index].takeResources);
-                                EM.Trigger(4099);
+                                EM.Trigger(EventTypes.UpgradeClick);
 
                                 var constructionResources = GetComponentInParent<ConstructionResources>();
 
@@ -201,7 +201,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                             // Unaffordable choice: the tooltip is shown in its alternate form and
                             // a separate event fires instead of building.
                             tooltipIndicator?.Show(Localization.Get(objControlLvl1.ObjectId), gameObject, constructionOptions[index].takeResources, null, true);
-                            EM.Trigger(4100);
+                            EM.Trigger(EventTypes.ErrorClick);
                         }
                     },
                     onExit = () => TooltipInfo.Deactivate(gameObject)
@@ -252,7 +252,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
 
             base.OnEndUsing();
 
-            EM.Trigger(4168);
+            EM.Trigger(EventTypes.ConstructionEndUsingSound);
 
             progressBar?.HideProgressBar();
 

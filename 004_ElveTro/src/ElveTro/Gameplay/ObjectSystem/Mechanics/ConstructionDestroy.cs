@@ -1,6 +1,7 @@
 using UnityEngine;
 using ElveTro.Common.UI.Controls;
 using ElveTro.UI;
+using ElveTro.Gameplay.ResourceSystem;
 
 namespace ElveTro.Gameplay.ObjectSystem.Mechanics
 {
@@ -28,7 +29,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             radialMenu = GetComponentInChildren<RadialMenuControl>(true);
             radialMenu.onClosed += () => TooltipInfo.Deactivate(gameObject);
 
-            EM.StartListening(143362, (object data) => radialMenu?.UpdateData());
+            EM.StartListening(ResourceEventTypes.Update, (object data) => radialMenu?.UpdateData());
 
             // Looked up once when the object wakes, so a component added later is not seen here.
             var constructionResources = GetComponentInParent<ConstructionResources>();
@@ -45,7 +46,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                 },
                 onDown = (bool interactable) =>
                 {
-                    EM.Trigger(4169);
+                    EM.Trigger(EventTypes.ConstructionDestroyConfirmSound);
 
                     // Two chain levels are reset: the building's own chain goes back to state 1,
                     // and the plot chain above goes back to state 0.

@@ -322,7 +322,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             // The short delay lets state changes settle before selection is recalculated.
             TimeManager.PutTimeAction(0.05f, () => OnUpdateSelection());
 
-            EM.Trigger(4176, objectControl.ObjectId);
+            EM.Trigger(EventTypes.ExchangeProcessingDone, objectControl.ObjectId);
         }
 
         protected override void OnSelectionApproved()

@@ -181,7 +181,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             radialMenu = GetComponentInChildren<RadialMenuControl>(true);
             radialMenu.onClosed += () => { TooltipInfo.Deactivate(gameObject); };
             // On this event the menu refreshes which items can be afforded and updates selection.
-            EM.StartListening(143362, onResourcesUpdate = (data) => { radialMenu?.UpdateData(); OnUpdateSelection(); });
+            EM.StartListening(ResourceEventTypes.Update, onResourcesUpdate = (data) => { radialMenu?.UpdateData(); OnUpdateSelection(); });
 
             usingEffect = GetComponentInChildren<PlayUsingEffect>();
 
@@ -244,7 +244,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                                 activateProcessor.ProcessActivation(this);
                                 tooltipIndicator?.Hide();
 
-                                EM.Trigger(4177);
+                                EM.Trigger(EventTypes.ExchangeWithChoiceConfirm);
                                 HideSelection();
                                 State = States.WaitingQueue;
                                 currentOption = exchangeOptions[index];
@@ -276,7 +276,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                         else
                         {
                             tooltipIndicator?.Show(Localization.Get(exchangeOptions[index].id), gameObject, exchangeOptions[index].takeResources, null, true);
-                            EM.Trigger(4100);
+                            EM.Trigger(EventTypes.ErrorClick);
                         }
                         
                     },
@@ -317,7 +317,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
 
         private void OnDestroy()
         {
-            EM.StopListening(143362, onResourcesUpdate);
+            EM.StopListening(ResourceEventTypes.Update, onResourcesUpdate);
         }
 
         private void StartProcessing()
@@ -348,7 +348,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
         private void OnProcessingDone()
         {
             if(!disableProccesingDoneSound)
-                EM.Trigger(4178);
+                EM.Trigger(EventTypes.ExchangeWithChoiceRechargeDone);
 
             isCooldown = false;
             if(rechargeTime != 0)
@@ -403,7 +403,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             base.OnEndUsing();
 
             if(playEndActionSound)
-                EM.Trigger(4179);
+                EM.Trigger(EventTypes.ExchangeWithChoiceUpgrade);
 
             OnUpdateSelection();
 

@@ -13,16 +13,16 @@ namespace ElveTro.Modules.Training.Scripts.UI
         private void Awake()
         {
             // The event's payload is a bool that sets this button's visibility.
-            EM.StartListening(32770, OnVisibilityChanged);
+            EM.StartListening(EventTypes.DialogsVisibilityChanged, OnVisibilityChanged);
 
             // On level start, the button is shown only while dialogs are disabled in the saved
             // settings.
-            EM.StartListening(12290, OnLevelStart);
-            EM.StartListening(32771, OnLevelStart);
+            EM.StartListening(EventTypes.StartLevel, OnLevelStart);
+            EM.StartListening(EventTypes.DialogsVisibilityUpdate, OnLevelStart);
 
             GetComponent<Button>().onClick.AddListener(() =>
             {
-                EM.Trigger(4097);
+                EM.Trigger(EventTypes.ButtonClick);
                 UIManager.GetController<MessageYesNoDialog>().Show(Localization.Get("ENABLE_DIALOGS_QUESTION"), Localization.Get("Information"),
                 () =>
                 {
@@ -32,16 +32,16 @@ namespace ElveTro.Modules.Training.Scripts.UI
 
                     // Sends false, which hides this button and any other listener on the same
                     // event.
-                    EM.Trigger(32770, settings.disableDialogs);
+                    EM.Trigger(EventTypes.DialogsVisibilityChanged, settings.disableDialogs);
                 });
             });
         }
 
         private void OnDestroy()
         {
-            EM.StopListening(32770, OnVisibilityChanged);
-            EM.StopListening(12290, OnLevelStart);
-            EM.StopListening(32771, OnLevelStart);
+            EM.StopListening(EventTypes.DialogsVisibilityChanged, OnVisibilityChanged);
+            EM.StopListening(EventTypes.StartLevel, OnLevelStart);
+            EM.StopListening(EventTypes.DialogsVisibilityUpdate, OnLevelStart);
         }
 
         private void OnLevelStart()

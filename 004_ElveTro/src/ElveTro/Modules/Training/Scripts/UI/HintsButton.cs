@@ -4,6 +4,7 @@ using ElveTro.Base.Profile;
 using UnityEngine.UI;
 using ElveTro.UI;
 using ElveTro.Common.UI;
+using ElveTro.Common.UserSettingsSystem;
 
 namespace ElveTro.Modules.Training.Scripts.UI
 {
@@ -22,9 +23,9 @@ namespace ElveTro.Modules.Training.Scripts.UI
 
         private void Awake()
         {
-            EM.StartListening(12290, OnVisibilityUpdate);
-            EM.StartListening(200705, OnVisibilityUpdate);
-            EM.StartListening(86022, DisableButtonOnEvent);
+            EM.StartListening(EventTypes.StartLevel, OnVisibilityUpdate);
+            EM.StartListening(UserSettingsEventTypes.Changed, OnVisibilityUpdate);
+            EM.StartListening(EventTypes.DisableHintsButton, DisableButtonOnEvent);
 
             // With hideEnableButton set, the enable button is never shown; OnVisibilityUpdate
             // skips it too.
@@ -33,10 +34,10 @@ namespace ElveTro.Modules.Training.Scripts.UI
 
             enableHintsButton.onClick.AddListener(() =>
             {
-                EM.Trigger(4097);
+                EM.Trigger(EventTypes.ButtonClick);
                 var data = ProfileManager.GetProfileData<CommonSettings>();
                 data.hints = true;
-                EM.Trigger(86021);
+                EM.Trigger(EventTypes.TrainingVisibilityUpdate);
 
                 ProfileManager.Save();
                 OnVisibilityUpdate();
@@ -50,8 +51,8 @@ namespace ElveTro.Modules.Training.Scripts.UI
                 {
                     var data = ProfileManager.GetProfileData<CommonSettings>();
                     data.hints = false;
-                    EM.Trigger(86021);
-                    EM.Trigger(4116);
+                    EM.Trigger(EventTypes.TrainingVisibilityUpdate);
+                    EM.Trigger(EventTypes.DisableHintsButtonClicked);
 
                     ProfileManager.Save();
                     OnVisibilityUpdate();
