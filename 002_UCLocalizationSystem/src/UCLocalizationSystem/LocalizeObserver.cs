@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using UCLocalizationSystem.Common;
+using UCLocalizationSystem.Consts;
 using System;
 
 namespace UCLocalizationSystem
@@ -141,9 +142,7 @@ namespace UCLocalizationSystem
             // With no instance, nothing happens and the choice is not even saved to player prefs.
             if (_instance != null)
             {
-                // This key must match UCLocalizationConsts.LANGUAGE_KEY, which LanguageSheet
-                // reads.
-                PlayerPrefs.SetString("LANG_KEY", language);
+                PlayerPrefs.SetString(UCLocalizationConsts.LANGUAGE_KEY, language);
                 _instance._Localize();
                 if (_instance.changeLanguageEventHandler != null)
                     _instance.changeLanguageEventHandler(new ChangeLanguageEventArgs() { languageKey = language });

@@ -24,13 +24,12 @@ namespace UCLocalizationSystem.Common
             if (currentItem == null || currentItem.LanguageKey != lastLanguageKey || string.IsNullOrEmpty(currentItem.LanguageKey))
             {
                 Load();
-                var languageKey = PlayerPrefs.GetString("LANG_KEY");
+                var languageKey = PlayerPrefs.GetString(UCLocalizationConsts.LANGUAGE_KEY);
                 // With no stored language the current item stays unchanged, possibly null.
                 if (string.IsNullOrEmpty(languageKey))
                     return;
-                var ttype = GetType().Name;
                 // Loads every asset under RESOURCES_RUNTIME_PATH/<type name>.
-                var array = Resources.LoadAll(System.IO.Path.Combine(UCLocalizationConsts.RESOURCES_RUNTIME_PATH, ttype));
+                var array = Resources.LoadAll(System.IO.Path.Combine(UCLocalizationConsts.RESOURCES_RUNTIME_PATH, GetType().Name));
                 for (int i = 0; i < array.Length; i++)
                 {
                     var item = array[i] as TSheetItem;

@@ -29,7 +29,7 @@ namespace UCLocalizationSystem.Consts
             get { return Path.Combine(RESOURCES_RUNTIME_PATH, LOCALIZE_SCRIPTABLE_SOURCE_FILE_NAME); }
         }
         /// <summary>
-        /// Must match the player-prefs key used literally by LocalizeObserver and LanguageSheet.
+        /// Player-prefs key of the chosen language.
         /// </summary>
         public const string LANGUAGE_KEY = "LANG_KEY";
     }
