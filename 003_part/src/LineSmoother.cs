@@ -55,7 +55,7 @@ public class LineSmoother : MonoBehaviour
                 int l = (int)(Vector3.Distance(inputPoints[k], inputPoints[k + 1]) / segmentSize);
                 for (int i = 1; i < l; i++)
                 {
-                    float t = (float)i / (float)l + (float)k;
+                    float t = (float)i / l + k;
                     Vector3 point = new(curveX.Evaluate(t), curveY.Evaluate(t), curveZ.Evaluate(t));
                     verticesList.Add(point);
                 }
