@@ -43,14 +43,14 @@ public class ClickToContinueDialog : UIDialog, IUIController
     {
         tasksHeader.text = Localization.Get("TASKS");
 
-        EM.StartListening((int)EventTypes.GameModeChanged, UpdateGameMode);
+        EM.StartListening(EventTypes.GameModeChanged, UpdateGameMode);
         // Each toggle saves the profile and triggers Changed before refreshing its own buttons,
         // so listeners such as EnvironmentQualityControl re-read settings.
         enableHintsButton.onClick.AddListener(() =>
         {
             ProfileManager.GetProfileData<CommonSettings>().hints = true;
             ProfileManager.Save();
-            EM.Trigger((int)UserSettingsEventTypes.Changed);
+            EM.Trigger(UserSettingsEventTypes.Changed);
             UpdateHintButtons();
         });
 
@@ -58,7 +58,7 @@ public class ClickToContinueDialog : UIDialog, IUIController
         {
             ProfileManager.GetProfileData<CommonSettings>().hints = false;
             ProfileManager.Save();
-            EM.Trigger((int)UserSettingsEventTypes.Changed);
+            EM.Trigger(UserSettingsEventTypes.Changed);
             UpdateHintButtons();
         });
 
@@ -66,7 +66,7 @@ public class ClickToContinueDialog : UIDialog, IUIController
         {
             ProfileManager.GetProfileData<CommonSettings>().disableDialogs = false;
             ProfileManager.Save();
-            EM.Trigger((int)UserSettingsEventTypes.Changed);
+            EM.Trigger(UserSettingsEventTypes.Changed);
             UpdateDialogButtons();
         });
 
@@ -74,7 +74,7 @@ public class ClickToContinueDialog : UIDialog, IUIController
         {
             ProfileManager.GetProfileData<CommonSettings>().disableDialogs = true;
             ProfileManager.Save();
-            EM.Trigger((int)UserSettingsEventTypes.Changed);
+            EM.Trigger(UserSettingsEventTypes.Changed);
             UpdateDialogButtons();
         });
 
@@ -87,7 +87,7 @@ public class ClickToContinueDialog : UIDialog, IUIController
             gameModeButton.onClick.AddListener(() =>
             {
                 // Plays the click before opening the mode dialog.
-                EM.Trigger((int)EventTypes.ButtonClick);
+                EM.Trigger(EventTypes.ButtonClick);
                 UIManager.GetController<GameModeDialog>().Show(null);
             });
         }
@@ -107,8 +107,8 @@ public class ClickToContinueDialog : UIDialog, IUIController
     {
         // Close plays the click as well. ClickToContinueDialogAction listens for the
         // StartLevelDialogClose event.
-        EM.Trigger((int)EventTypes.ButtonClick);
-        EM.Trigger((int)EventTypes.StartLevelDialogClose);
+        EM.Trigger(EventTypes.ButtonClick);
+        EM.Trigger(EventTypes.StartLevelDialogClose);
     }
 
     protected override void OnEnable()

@@ -11,7 +11,7 @@ public class ClickToContinueDialogAction : MonoBehaviour
 
     private void Awake()
     {
-        EM.StartListening((int)EventTypes.StartLevelDialogClose, OnSlideDone);
+        EM.StartListening(EventTypes.StartLevelDialogClose, OnSlideDone);
     }
 
     private void OnSlideDone()

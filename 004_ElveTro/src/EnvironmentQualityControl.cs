@@ -8,15 +8,15 @@ public class EnvironmentQualityControl : MonoBehaviour
     {
         // Subscribes before the first refresh so that later Changed and quality (UpdateResolution)
         // events re-apply the quality setting. The direct call covers the state at load time.
-        EM.StartListening((int)UserSettingsEventTypes.Changed, UpdateVisible);
-        EM.StartListening((int)EventTypes.UpdateResolution, UpdateVisible);
+        EM.StartListening(UserSettingsEventTypes.Changed, UpdateVisible);
+        EM.StartListening(EventTypes.UpdateResolution, UpdateVisible);
         UpdateVisible();
     }
 
     private void OnDestroy()
     {
-        EM.StopListening((int)UserSettingsEventTypes.Changed, UpdateVisible);
-        EM.StopListening((int)EventTypes.UpdateResolution, UpdateVisible);
+        EM.StopListening(UserSettingsEventTypes.Changed, UpdateVisible);
+        EM.StopListening(EventTypes.UpdateResolution, UpdateVisible);
     }
 
     private void UpdateVisible()
