@@ -85,21 +85,21 @@ public class AudioEventBindings : Binding
         // Here the payload is the ObjectControl itself, and its objectId drives the lookup.
         EM.StartListening(EventTypes.OnBeforeProcessTimeoutUpgrade, new UnityAction<System.Object>((data) =>
         {
-            ObjectControl trueObj = (ObjectControl)data;
-            AudioManager.PlaySound(GetSoundName("TimeoutUpgradeBeforeProcessEvent", trueObj.objectId));
+            ObjectControl objectControl = (ObjectControl)data;
+            AudioManager.PlaySound(GetSoundName("TimeoutUpgradeBeforeProcessEvent", objectControl.objectId));
         }));
         EM.StartListening(EventTypes.OnAfterProcessTimeoutUpgrade, new UnityAction<System.Object>((data) => AudioManager.PlaySound(GetSoundName("TimeoutUpgradeAfterProcessEvent", (string)data))));
         EM.StartListening(EventTypes.OnStartProcessTimeoutUpgrade, new UnityAction<System.Object>((data) =>
         {
-            ObjectControl trueObject = (ObjectControl)data;
+            ObjectControl objectControl = (ObjectControl)data;
             // The sound is tied to the object, and the stop handler below must resolve the same
             // sound name to stop it.
-            AudioManager.PlaySpecialSoundWithObject(trueObject, GetSoundName("TimeoutUpgradeStartProcessEvent", trueObject.objectId), true);
+            AudioManager.PlaySpecialSoundWithObject(objectControl, GetSoundName("TimeoutUpgradeStartProcessEvent", objectControl.objectId), true);
         }));
         EM.StartListening(EventTypes.OnStopProcessTimeoutUpgrade, new UnityAction<System.Object>((data) =>
         {
-            ObjectControl trueObject = (ObjectControl)data;
-            AudioManager.StopSpecialSoundWithObject(trueObject, GetSoundName("TimeoutUpgradeStartProcessEvent", trueObject.objectId));
+            ObjectControl objectControl = (ObjectControl)data;
+            AudioManager.StopSpecialSoundWithObject(objectControl, GetSoundName("TimeoutUpgradeStartProcessEvent", objectControl.objectId));
         }));
 
         EM.StartListening(MagicEventTypes.StartUsing, new UnityAction<System.Object>((data) => AudioManager.PlaySound("magic_using")));
