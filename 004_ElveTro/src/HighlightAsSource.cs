@@ -34,7 +34,7 @@ public class HighlightAsSource : ObjectBehaviour
 
         if(resources != null && resources.Keys.Any(x=>missingResources.ContainsKey(x)))
         {
-            bool actionPosibility = false;
+            bool isBlocked = false;
 
             CharacterActivationProcessor characterActivation = GetComponent<CharacterActivationProcessor>();
 
@@ -42,10 +42,10 @@ public class HighlightAsSource : ObjectBehaviour
             {
                 // True means the object cannot be activated right now, and the effect then uses
                 // the blocked colours.
-                actionPosibility = !characterActivation.CheckActivationPosibility();
+                isBlocked = !characterActivation.CheckActivationPosibility();
             }
 
-            gameObject.BroadcastMessage("OnMissingResources", actionPosibility, SendMessageOptions.DontRequireReceiver);
+            gameObject.BroadcastMessage("OnMissingResources", isBlocked, SendMessageOptions.DontRequireReceiver);
         }
     }
 }
