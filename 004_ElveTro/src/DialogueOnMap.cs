@@ -26,13 +26,13 @@ public class DialogueOnMap : MonoBehaviour
     {
         ProfileManager.GetProfileData<MinimapProfileSettings>();
         ComicsProfileData profileData = ProfileManager.GetProfileData<ComicsProfileData>();
-        PuzzleProfileSettings profileData2 = ProfileManager.GetProfileData<PuzzleProfileSettings>();
-        PuzzleProfileSubpieceSettings profileData3 = ProfileManager.GetProfileData<PuzzleProfileSubpieceSettings>();
+        PuzzleProfileSettings puzzleProfileData = ProfileManager.GetProfileData<PuzzleProfileSettings>();
+        PuzzleProfileSubpieceSettings subpieceProfileData = ProfileManager.GetProfileData<PuzzleProfileSubpieceSettings>();
         // Both first-collection flags plus owned paint pick the combined tutorial, and it only
         // runs if pieces were also collected.
         if (PuzzleController.FirstPuzzleCollected && ComicsManager.FirstPaintCollected && profileData.paintCount > 0)
         {
-            if (profileData2.collectPieces.Count > 0 || profileData3.collectPieces.Count > 0)
+            if (puzzleProfileData.collectPieces.Count > 0 || subpieceProfileData.collectPieces.Count > 0)
             {
                 // The second case starts only from the first case's completion callback, so they
                 // run one after another.
@@ -46,7 +46,7 @@ public class DialogueOnMap : MonoBehaviour
         {
             TrainingSystem.StartTraining("case_map_2");
         }
-        else if (PuzzleController.FirstPuzzleCollected && (profileData2.collectPieces.Count > 0 || profileData3.collectPieces.Count > 0))
+        else if (PuzzleController.FirstPuzzleCollected && (puzzleProfileData.collectPieces.Count > 0 || subpieceProfileData.collectPieces.Count > 0))
         {
             TrainingSystem.StartTraining("case_map_6", delegate
             {
