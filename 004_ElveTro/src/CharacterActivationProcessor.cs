@@ -256,8 +256,8 @@ public class CharacterActivationProcessor : ActivateProcessor
     gameObject.SendMessage("OnUpdateSelection", SendMessageOptions.DontRequireReceiver);
   }
 
-  public void FreeOnBase(bool _bool)
+  public void FreeOnBase(bool freeOnBase)
   {
-    freeOnBase = _bool;
+    this.freeOnBase = freeOnBase;
   }
 }
