@@ -63,23 +63,23 @@ public class GenerateAutoSystem : SingleObjectInScene<GenerateAutoSystem>
     }
   }
   
-  public static void Register(GenerateAuto generateDirect)
+  public static void Register(GenerateAuto generateMechanic)
   {
     if (instance == null)
       return;
 
     // Register and Unregister do nothing before the instance exists, and duplicates are ignored.
-    if(!instance.generateMechanics.Contains(generateDirect))
-      instance.generateMechanics.Add(generateDirect);
+    if(!instance.generateMechanics.Contains(generateMechanic))
+      instance.generateMechanics.Add(generateMechanic);
   }
 
-  public static void Unregister(GenerateAuto generateDirect)
+  public static void Unregister(GenerateAuto generateMechanic)
   {
     if (instance == null)
       return;
 
-    if (instance.generateMechanics.Contains(generateDirect))
-      instance.generateMechanics.Remove(generateDirect);
+    if (instance.generateMechanics.Contains(generateMechanic))
+      instance.generateMechanics.Remove(generateMechanic);
   }
 
   void Start()
