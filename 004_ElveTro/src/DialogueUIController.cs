@@ -158,9 +158,9 @@ public class DialogueUIController : UIDialog, IUIController
 
     public void HideAllDialogs()
     {
-        var uiManager = UIManager.GetController<MessageYesNoDialog>();
+        var yesNoDialog = UIManager.GetController<MessageYesNoDialog>();
         // Dialogs are only disabled once the player confirms.
-        uiManager.Show(Localization.Get("DISABLE_DIALOGS_QUESTION"), Localization.Get("Information"),
+        yesNoDialog.Show(Localization.Get("DISABLE_DIALOGS_QUESTION"), Localization.Get("Information"),
             new UnityEngine.Events.UnityAction(
                 delegate
                 {

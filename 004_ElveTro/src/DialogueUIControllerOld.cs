@@ -119,10 +119,10 @@ public class DialogueUIControllerOld : UIDialog, IUIController
 
     public void HideAllDialogs()
     {
-        var uiManager = UIManager.GetController<MessageYesNoDialog>();
+        var yesNoDialog = UIManager.GetController<MessageYesNoDialog>();
         // The setting is only changed after confirmation; the event fires after the dialogue
         // closes.
-        uiManager.Show(Localization.Get("DISABLE_DIALOGS_QUESTION"), Localization.Get("Information"),
+        yesNoDialog.Show(Localization.Get("DISABLE_DIALOGS_QUESTION"), Localization.Get("Information"),
             new UnityEngine.Events.UnityAction(
                 delegate
                 {
