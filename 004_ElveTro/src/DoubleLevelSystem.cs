@@ -123,14 +123,14 @@ public class DoubleLevelSystem : ObjectBehaviour
 
         foreach (var item in ActionQueue.Workers)
         {
-            var n = item.characterBase?.GetComponentInParent<NeighborObject>();
+            var baseNeighbor = item.characterBase?.GetComponentInParent<NeighborObject>();
 
-            if(n != null)
+            if(baseNeighbor != null)
             {
-                var nList = n.Neighbors;
-                if(nList != null)
+                var neighbors = baseNeighbor.Neighbors;
+                if(neighbors != null)
                 {
-                    foreach (var neighbor in nList)
+                    foreach (var neighbor in neighbors)
                     {
                         neighbor.gameObject.BroadcastMessage("OnUnblocked", SendMessageOptions.DontRequireReceiver);
                     }
