@@ -1,5 +1,6 @@
 using UnityEngine;
 using ElveTro.Common.Times;
+using ElveTro.Animation;
 
 /// <summary>
 /// Fires the animator trigger "Wait" at random intervals.
@@ -27,7 +28,7 @@ public class ChangeAnimationStateByInterval : MonoBehaviour
             // If the Animator is missing, no new interval is scheduled and the loop stops.
             if (animator != null)
             {
-                animator.SetTrigger("Wait");
+                animator.SetTrigger(AnimationTriggers.WAIT);
                 OnNextInterval();
             }
         });
