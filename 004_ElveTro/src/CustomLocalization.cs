@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UCLocalizationSystem.Common;
+using UCLocalizationSystem.Consts;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -23,7 +24,7 @@ public class CustomLocalization : LocalizeComponent
     {
         // The current language is read from the PlayerPrefs key "LANG_KEY". If no entry matches
         // it, nothing is prepared after the clear.
-        string currentLanguageKey = PlayerPrefs.GetString("LANG_KEY");
+        string currentLanguageKey = PlayerPrefs.GetString(UCLocalizationConsts.LANGUAGE_KEY);
 
         foreach (var item in events)
         {
