@@ -195,8 +195,7 @@ public class AudioEventBindings : Binding
     {
         try
         {
-            var valueToReturn = SGContainer.Get<AudioEventSettings>().events.FirstOrDefault(x => x.eventId == eventName);
-            return valueToReturn.soundId;
+            return SGContainer.Get<AudioEventSettings>().events.FirstOrDefault(x => x.eventId == eventName).soundId;
         }
         catch (Exception e)
         {

@@ -115,8 +115,7 @@ public class ClickToContinueDialog : UIDialog, IUIController
     {
         base.OnEnable();
         // The level title key is the current level id with "-Name" appended.
-        string text = Localization.Get($"{LoadManager.CurrentLevel}-Name");
-        header.text = text;
+        header.text = Localization.Get($"{LoadManager.CurrentLevel}-Name");
 
         tasksHeader.text = Localization.Get("TASKS");
 
