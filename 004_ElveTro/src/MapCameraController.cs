@@ -77,22 +77,22 @@ public class MapCameraController : MonoBehaviour {
             // Начало перетаскивания
             if (Input.GetMouseButtonDown(0) && Camera.main.orthographicSize < 10.63f) {
                 // Кешируем позицию мыши в мировых координатах
-                Vector3 temp1 = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-                startMouseDragPos = new Vector3(temp1.x, temp1.y, tr.position.z);
+                Vector3 mouseWorldPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                startMouseDragPos = new Vector3(mouseWorldPos.x, mouseWorldPos.y, tr.position.z);
             }
 
             // Перетаскивание карты
             if (Input.GetMouseButton(0) && startMouseDragPos != Vector3.zero
                 && Camera.main.orthographicSize < 10.63f) {
                 // Вычисляем смещение мыши
-                Vector3 temp1 = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                Vector3 mouseWorldPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                 // Start minus current cursor world point. Moving the camera by this offset puts
                 // the grabbed point back under the cursor, so the offset shrinks toward zero as
                 // the view catches up.
-                Vector3 temp2 = startMouseDragPos - temp1;
+                Vector3 dragOffset = startMouseDragPos - mouseWorldPos;
 
                 // Создаем целевую позицию
-                Vector3 targetPos = new Vector3(tr.position.x + temp2.x, tr.position.y + temp2.y, tr.position.z);
+                Vector3 targetPos = new Vector3(tr.position.x + dragOffset.x, tr.position.y + dragOffset.y, tr.position.z);
 
                 // Применяем плавное перемещение с ограничением границ
                 tr.position = Vector3.MoveTowards(tr.position, targetPos, Time.deltaTime * 50f);
