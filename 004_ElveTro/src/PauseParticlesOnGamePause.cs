@@ -27,9 +27,9 @@ public class PauseParticlesOnGamePause : MonoBehaviour {
 	void OnPause(object data)
 	{
 		// The payload must be a bool, where true means paused.
-		bool flag = (bool) data;
+		bool paused = (bool) data;
 		ParticleSystem particleSystem = GetComponent<ParticleSystem>();
-		if (!flag)
+		if (!paused)
 		{
 			if (wasPlaying || particleSystem.main.playOnAwake)
 				particleSystem.Play(true);
