@@ -226,7 +226,7 @@ public class SaveAdditionalAssets : MonoBehaviour
         /// </summary>
         private void WriteHeader(FileStream fileStream, AudioData data)
         {
-            int pcmByteRate = data.freq;
+            int frequency = data.freq;
             int numChanels = data.chanels;
             int samplesCount = data.samplesCount;
             fileStream.Seek(0, SeekOrigin.Begin);
@@ -257,11 +257,11 @@ public class SaveAdditionalAssets : MonoBehaviour
             byte[] numChannels = BitConverter.GetBytes(numChanels);
             fileStream.Write(numChannels, 0, 2);
 
-            byte[] sampleRate = BitConverter.GetBytes((int)pcmByteRate);
+            byte[] sampleRate = BitConverter.GetBytes((int)frequency);
             fileStream.Write(sampleRate, 0, 4);
 
             // Bytes per second at 16 bits, e.g. 44100 Hz stereo gives 44100 × 2 × 2 = 176400.
-            byte[] byteRate = BitConverter.GetBytes(pcmByteRate * numChanels * 2); // sampleRate * bytesPerSample * number of channels
+            byte[] byteRate = BitConverter.GetBytes(frequency * numChanels * 2); // sampleRate * bytesPerSample * number of channels
             fileStream.Write(byteRate, 0, 4);
 
             UInt16 blockAlign = (ushort)(numChanels * 2);
