@@ -106,14 +106,14 @@ public class RadialExchange : InteractableMechanic, IUsingTimeMultiplier
                                     // worker arrives; OnActionCanceled returns it.
                                     ResourceSystem.GetResources(takeResources);
 
-                                    if (activateProcessor is CharacterActivationProcessor)
+                                    if (activateProcessor is CharacterActivationProcessor characterProcessor)
                                     {
                                       // "Give On Base" is read again on each click so the
                                       // processor gets the current value.
                                       if (objectControl.Params["Give On Base"] != null)
                                         freeOnBase = (bool)objectControl.Params["Give On Base"];
 
-                                      (activateProcessor as CharacterActivationProcessor).FreeOnBase(freeOnBase);
+                                      characterProcessor.FreeOnBase(freeOnBase);
                                     }
                                   }
                                 }

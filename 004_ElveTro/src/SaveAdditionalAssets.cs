@@ -257,7 +257,7 @@ public class SaveAdditionalAssets : MonoBehaviour
             byte[] numChannels = BitConverter.GetBytes(numChanels);
             fileStream.Write(numChannels, 0, 2);
 
-            byte[] sampleRate = BitConverter.GetBytes((int)frequency);
+            byte[] sampleRate = BitConverter.GetBytes(frequency);
             fileStream.Write(sampleRate, 0, 4);
 
             // Bytes per second at 16 bits, e.g. 44100 Hz stereo gives 44100 × 2 × 2 = 176400.
