@@ -9,7 +9,7 @@ using ElveTro.Common.UserSettingsSystem;
 
 /// <summary>
 /// This mirrors PuzzleObject but records into PuzzleProfileSubpieceSettings. A collection also
-/// raises 4151 after the shared 94211.
+/// raises UpdatePuzzleBarFromPiece after the shared PuzzleCollected.
 /// </summary>
 public class PuzzleSubpieceObject : MonoBehaviour {
     [SerializeField] [Range(0, 300)] private int pieceIndex;
