@@ -11,7 +11,7 @@ public class LevelIndexUIController : MonoBehaviour
 
     private void Awake()
     {
-        EM.StartListening((int)EventTypes.LevelLoaded, OnLevelLoaded);
+        EM.StartListening(EventTypes.LevelLoaded, OnLevelLoaded);
     }
 
     private void OnLevelLoaded(object data)

@@ -70,22 +70,22 @@ public class LevelSetup : MonoBehaviour
     {
         // The order matters: the level start and loaded messages go out before the listeners below
         // are added. InitUI sends LevelLoaded again so UI created later still receives it.
-        EM.Trigger((int)EventTypes.LevelPlayed);
-        EM.Trigger((int)EventTypes.StartLevel);
+        EM.Trigger(EventTypes.LevelPlayed);
+        EM.Trigger(EventTypes.StartLevel);
         UpdateTimerVisibility();
-        EM.Trigger((int) EventTypes.UpdateGameModeState);
-        EM.Trigger((int) EventTypes.ScoreChanged);
-        EM.Trigger((int) EventTypes.LevelLoaded, LoadManager.CurrentLevel);
-        EM.StartListening((int)EventTypes.InitUI, onInitUI = () => EM.Trigger((int)EventTypes.LevelLoaded, LoadManager.CurrentLevel));
-        EM.StartListening((int) LevelResultEventTypes.LevelResult, OnLevelResult);
-        EM.StartListening((int) EventTypes.GameModeChanged, OnGameModeChanged);
-        EM.StartListening((int) CutsceneEventTypes.Close, OnCutsceneClose);
-        EM.StartListening((int) CharacterEventTypes.CharactersFinished, OnCharactersFinished);
-        EM.StartListening((int) EventTypes.EnableDebug, EnableDebug);
-        EM.StartListening((int) EventTypes.LevelRestart, OnLevelRestart);
+        EM.Trigger(EventTypes.UpdateGameModeState);
+        EM.Trigger(EventTypes.ScoreChanged);
+        EM.Trigger(EventTypes.LevelLoaded, LoadManager.CurrentLevel);
+        EM.StartListening(EventTypes.InitUI, onInitUI = () => EM.Trigger(EventTypes.LevelLoaded, LoadManager.CurrentLevel));
+        EM.StartListening(LevelResultEventTypes.LevelResult, OnLevelResult);
+        EM.StartListening(EventTypes.GameModeChanged, OnGameModeChanged);
+        EM.StartListening(CutsceneEventTypes.Close, OnCutsceneClose);
+        EM.StartListening(CharacterEventTypes.CharactersFinished, OnCharactersFinished);
+        EM.StartListening(EventTypes.EnableDebug, EnableDebug);
+        EM.StartListening(EventTypes.LevelRestart, OnLevelRestart);
         // Hides every active object whose name contains any of the given tags. The match is a
         // substring match, so a short tag can catch unrelated objects.
-        EM.StartListening((int) EventTypes.DisableGameObjectsWithName, onDisableGameObjectsWithName = (data) =>
+        EM.StartListening(EventTypes.DisableGameObjectsWithName, onDisableGameObjectsWithName = (data) =>
         {
             var tags = (string[]) data;
 
@@ -170,15 +170,15 @@ public class LevelSetup : MonoBehaviour
 
     void OnDestroy()
     {
-        EM.Trigger((int) EventTypes.LevelUnloaded);
-        EM.StopListening((int)EventTypes.InitUI, onInitUI);
-        EM.StopListening((int) LevelResultEventTypes.LevelResult, OnLevelResult);
-        EM.StopListening((int) EventTypes.GameModeChanged, OnGameModeChanged);
-        EM.StopListening((int) CutsceneEventTypes.Close, OnCutsceneClose);
-        EM.StopListening((int) CharacterEventTypes.CharactersFinished, OnCharactersFinished);
-        EM.StopListening((int) EventTypes.EnableDebug, EnableDebug);
-        EM.StopListening((int) EventTypes.LevelRestart, OnLevelRestart);
-        EM.StopListening((int) EventTypes.DisableGameObjectsWithName, onDisableGameObjectsWithName);
+        EM.Trigger(EventTypes.LevelUnloaded);
+        EM.StopListening(EventTypes.InitUI, onInitUI);
+        EM.StopListening(LevelResultEventTypes.LevelResult, OnLevelResult);
+        EM.StopListening(EventTypes.GameModeChanged, OnGameModeChanged);
+        EM.StopListening(CutsceneEventTypes.Close, OnCutsceneClose);
+        EM.StopListening(CharacterEventTypes.CharactersFinished, OnCharactersFinished);
+        EM.StopListening(EventTypes.EnableDebug, EnableDebug);
+        EM.StopListening(EventTypes.LevelRestart, OnLevelRestart);
+        EM.StopListening(EventTypes.DisableGameObjectsWithName, onDisableGameObjectsWithName);
     }
     
     /// <summary>
@@ -190,7 +190,7 @@ public class LevelSetup : MonoBehaviour
         gameIsFinished = true;
         GoToFinishPoint(() =>
         {
-            EM.Trigger((int) CharacterEventTypes.CharactersFinished);
+            EM.Trigger(CharacterEventTypes.CharactersFinished);
         });
     }
 
@@ -276,7 +276,7 @@ public class LevelSetup : MonoBehaviour
 
     void StartClickToContinueScreen()
     {
-        EM.Trigger((int) EventTypes.TutorialStart);
+        EM.Trigger(EventTypes.TutorialStart);
         // Every level except LVL-01 shows the click-to-continue screen.
         if (LoadManager.CurrentLevel != "LVL-01")
         {

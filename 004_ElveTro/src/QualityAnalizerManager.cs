@@ -50,7 +50,7 @@ public class QualityAnalizerManager : MonoBehaviour, IManager
 
                 ResolutionControl.UpdateResolution();
 
-                EM.Trigger((int)EventTypes.UpdateResolution);
+                EM.Trigger(EventTypes.UpdateResolution);
 
                 // Every branch that ends the check calls resultCallback exactly once, whatever the
                 // player answers.

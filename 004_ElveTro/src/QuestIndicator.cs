@@ -40,9 +40,9 @@ public class QuestIndicator : MonoBehaviour
                 questId = trigger.QuestId;
         }
             
-        EM.StartListening((int) QuestEventTypes.QuestsUpdate, OnQuestsUpdate);
-        EM.StartListening((int) QuestEventTypes.QuestPointerEnter, OnTaskPointerEnter);
-        EM.StartListening((int) QuestEventTypes.QuestPointerExit, OnTaskPointerExit);
+        EM.StartListening(QuestEventTypes.QuestsUpdate, OnQuestsUpdate);
+        EM.StartListening(QuestEventTypes.QuestPointerEnter, OnTaskPointerEnter);
+        EM.StartListening(QuestEventTypes.QuestPointerExit, OnTaskPointerExit);
         // Applies the current quest state straight away, because the first QuestsUpdate message
         // may already have gone out before this subscription.
         OnQuestsUpdate(QuestSystem.Quests);
@@ -88,25 +88,25 @@ public class QuestIndicator : MonoBehaviour
     /// </summary>
     public void Hide()
     {
-        EM.StopListening((int) QuestEventTypes.QuestsUpdate, OnQuestsUpdate);
-        EM.StopListening((int) QuestEventTypes.QuestPointerEnter, OnTaskPointerEnter);
-        EM.StopListening((int) QuestEventTypes.QuestPointerExit, OnTaskPointerExit);
+        EM.StopListening(QuestEventTypes.QuestsUpdate, OnQuestsUpdate);
+        EM.StopListening(QuestEventTypes.QuestPointerEnter, OnTaskPointerEnter);
+        EM.StopListening(QuestEventTypes.QuestPointerExit, OnTaskPointerExit);
         gameObject.SetActive(false);
     }
 
     public void Show()
     {
-        EM.StartListening((int) QuestEventTypes.QuestsUpdate, OnQuestsUpdate);
-        EM.StartListening((int) QuestEventTypes.QuestPointerEnter, OnTaskPointerEnter);
-        EM.StartListening((int) QuestEventTypes.QuestPointerExit, OnTaskPointerExit);
+        EM.StartListening(QuestEventTypes.QuestsUpdate, OnQuestsUpdate);
+        EM.StartListening(QuestEventTypes.QuestPointerEnter, OnTaskPointerEnter);
+        EM.StartListening(QuestEventTypes.QuestPointerExit, OnTaskPointerExit);
         gameObject.SetActive(true);
     }
 
     private void OnDestroy()
     {
-        EM.StopListening((int) QuestEventTypes.QuestsUpdate, OnQuestsUpdate);
-        EM.StopListening((int) QuestEventTypes.QuestPointerEnter, OnTaskPointerEnter);
-        EM.StopListening((int) QuestEventTypes.QuestPointerExit, OnTaskPointerExit);
+        EM.StopListening(QuestEventTypes.QuestsUpdate, OnQuestsUpdate);
+        EM.StopListening(QuestEventTypes.QuestPointerEnter, OnTaskPointerEnter);
+        EM.StopListening(QuestEventTypes.QuestPointerExit, OnTaskPointerExit);
     }
     
     private void ShowHelp()

@@ -20,7 +20,7 @@ public class Tooltip<T> : MonoBehaviour where T : Tooltip<T>
         // is hidden.
         _instance = this as T;
 
-        EM.StartListening((int)UIEventTypes.UIDialogVisibileChanged, OnUIDialogVisibileChanged);
+        EM.StartListening(UIEventTypes.UIDialogVisibileChanged, OnUIDialogVisibileChanged);
         m_Transform = GetComponent<RectTransform>();
         // Starts hidden and transparent. The fader is built after the alpha is zeroed.
         gameObject.SetActive(false);

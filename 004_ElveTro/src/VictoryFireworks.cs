@@ -13,7 +13,7 @@ public class VictoryFireworks : MonoBehaviour
     /// </summary>
     void Start()
     {
-        EM.StartListening((int) LevelResultEventTypes.LevelResult, onLevelResult = data =>
+        EM.StartListening(LevelResultEventTypes.LevelResult, onLevelResult = data =>
         {
             obj.SetActive(true);
         });
@@ -21,6 +21,6 @@ public class VictoryFireworks : MonoBehaviour
 
     void OnDestroy()
     {
-        EM.StopListening((int) LevelResultEventTypes.LevelResult, onLevelResult);
+        EM.StopListening(LevelResultEventTypes.LevelResult, onLevelResult);
     }
 }
