@@ -23,11 +23,11 @@ namespace ElveTro.Gameplay.DebuffSystem
             DebuffData data = SGContainer.Get<DebuffSettings>().Get(debuffId);
             IProcessor processor = DebuffProcessorFactory.GetProcessor(data);
             processors.Enqueue(processor);
-            EM.Trigger((int)ProcessorEventTypes.AddProcessor, processor);
+            EM.Trigger(ProcessorEventTypes.AddProcessor, processor);
             // A time of zero keeps the debuff active until Deactivate is called.
             if( time != 0) TimeManager.PutTimeAction(time, Deactivate);
             // The production debuff also toggles the HUD icon through separate events.
-            if ( debuffId == "DebuffSpeedDownProduction" ) EM.Trigger((int)EventTypes.SpeedDownIconOn);
+            if ( debuffId == "DebuffSpeedDownProduction" ) EM.Trigger(EventTypes.SpeedDownIconOn);
         }
 
         public void Deactivate()
@@ -35,8 +35,8 @@ namespace ElveTro.Gameplay.DebuffSystem
             // Does nothing unless Activate ran first.
             if (processors.Count > 0)
             {
-                EM.Trigger((int)ProcessorEventTypes.RemoveProcessor, processors.Dequeue());
-                if ( debuffId == "DebuffSpeedDownProduction" ) EM.Trigger((int)EventTypes.SpeedDownIconOff);
+                EM.Trigger(ProcessorEventTypes.RemoveProcessor, processors.Dequeue());
+                if ( debuffId == "DebuffSpeedDownProduction" ) EM.Trigger(EventTypes.SpeedDownIconOff);
             }
         }
     }

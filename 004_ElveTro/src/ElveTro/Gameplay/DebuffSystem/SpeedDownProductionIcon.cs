@@ -12,8 +12,8 @@ namespace ElveTro.Gameplay.DebuffSystem
         public GameObject debuffIcon;
         void Awake()
         {
-            EM.StartListening((int)EventTypes.SpeedDownIconOn, this.Show);
-            EM.StartListening((int)EventTypes.SpeedDownIconOff, this.Hide);
+            EM.StartListening(EventTypes.SpeedDownIconOn, this.Show);
+            EM.StartListening(EventTypes.SpeedDownIconOff, this.Hide);
         }
 
         public void Show()

@@ -167,7 +167,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                         {
                             // Workers are set before pre-processing so the processor checks for
                             // the right worker type.
-                            if (activateProcessor is CharacterActivationProcessor) { (activateProcessor as CharacterActivationProcessor).SetWorkers(workers); }
+                            if (activateProcessor is CharacterActivationProcessor characterProcessor) { characterProcessor.SetWorkers(workers); }
 
                             if (activateProcessor.PreProcessActivation(this))
                             {
@@ -266,7 +266,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
 
             // Restores the worker list of this object after a build temporarily set the chosen
             // option's workers.
-            if (activateProcessor is CharacterActivationProcessor) { (activateProcessor as CharacterActivationProcessor).SetWorkers((List<string>)objectControl.Params["Workers"]); }
+            if (activateProcessor is CharacterActivationProcessor characterProcessor) { characterProcessor.SetWorkers((List<string>)objectControl.Params["Workers"]); }
         }
 
         protected override void OnSelectionApproved()
