@@ -28,8 +28,7 @@ namespace ElveTro.Gameplay.MagicSystem
         {
             // Start and End must both pass this check, otherwise the multiply and divide go out of
             // step.
-            var fit = obj.CheckPosibility(this);
-            if (!fit) return;
+            if (!obj.CheckPosibility(this)) return;
 
             var recharge = obj.GetComponent<IRechargeTimeMultiplier>();
             if (recharge == null)
@@ -60,8 +59,7 @@ namespace ElveTro.Gameplay.MagicSystem
 
         public override void End(ObjectMagicListener obj)
         {
-            var fit = obj.CheckPosibility(this);
-            if (!fit) return;
+            if (!obj.CheckPosibility(this)) return;
 
             var recharge = obj.GetComponent<IRechargeTimeMultiplier>();
             if (recharge == null)

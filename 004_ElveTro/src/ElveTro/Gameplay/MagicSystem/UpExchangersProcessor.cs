@@ -26,8 +26,7 @@ namespace ElveTro.Gameplay.MagicSystem
 
         public override void Start(ObjectMagicListener obj)
         {
-            var fit = obj.CheckPosibility(this);
-            if (!fit) return;
+            if (!obj.CheckPosibility(this)) return;
 
             // Throws if the object has no ObjectControl or the "Give Resources" key is missing,
             // depending on the Params indexer.
@@ -46,8 +45,7 @@ namespace ElveTro.Gameplay.MagicSystem
 
         public override void End(ObjectMagicListener obj)
         {
-            var fit = obj.CheckPosibility(this);
-            if (!fit) return;
+            if (!obj.CheckPosibility(this)) return;
 
 
             var resources = obj.GetComponent<ObjectControl>().Params["Give Resources"] as ObjectResources;

@@ -24,8 +24,7 @@ namespace ElveTro.Gameplay.MagicSystem
 
         public override void Start(ObjectMagicListener obj)
         {
-            var fit = obj.CheckPosibility(this);
-            if (!fit) return;
+            if (!obj.CheckPosibility(this)) return;
             
             // GetComponent returns null on objects without ExchangeWithChoice, and reading
             // exchangeOptions then throws before the null check.
@@ -37,8 +36,7 @@ namespace ElveTro.Gameplay.MagicSystem
 
         public override void End(ObjectMagicListener obj)
         {
-            var fit = obj.CheckPosibility(this);
-            if (!fit) return;
+            if (!obj.CheckPosibility(this)) return;
 
             var config = obj.GetComponent<ExchangeWithChoice>().exchangeOptions;
             if (config != null)

@@ -23,8 +23,7 @@ namespace ElveTro.Gameplay.MagicSystem
 
         public override void Start(ObjectMagicListener obj)
         {
-            var fit = obj.CheckPosibility(this);
-            if (!fit) return;
+            if (!obj.CheckPosibility(this)) return;
 
             // Same ObjectControl Params lookup; ObjectResources must handle += for the change to
             // stick.
@@ -35,8 +34,7 @@ namespace ElveTro.Gameplay.MagicSystem
 
         public override void End(ObjectMagicListener obj)
         {
-            var fit = obj.CheckPosibility(this);
-            if (!fit) return;
+            if (!obj.CheckPosibility(this)) return;
 
             var resources = obj.GetComponent<ObjectControl>().Params["Give Resources"] as ObjectResources;
             // Reverting relies on End running after a Start that passed the same CheckPosibility.

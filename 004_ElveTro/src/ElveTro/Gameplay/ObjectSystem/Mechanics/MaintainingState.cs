@@ -231,12 +231,10 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             
             if (rechargeAction.Progress > increaseHealth)
             {
-                var newStartTime = rechargeTime*increaseHealth;
-                rechargeAction.AddStartTime(newStartTime);
+                rechargeAction.AddStartTime(rechargeTime*increaseHealth);
             } else
             {
-                var newStartTime = rechargeTime*rechargeAction.Progress;
-                rechargeAction.AddStartTime(newStartTime);
+                rechargeAction.AddStartTime(rechargeTime*rechargeAction.Progress);
             }
             
         }
@@ -247,8 +245,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
         /// </summary>
         public void ActivateFromZero()
         {
-            var newStartTime = rechargeTime * increaseHealth;
-            rechargeAction.AddStartTime(newStartTime);
+            rechargeAction.AddStartTime(rechargeTime * increaseHealth);
             if (intermediateSpriteStates.Length > 0)
             {
                 int i = 0;
