@@ -276,7 +276,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                             ResetAnimator();
                         }
                         // State 8 is the recharge animation state; state 0 returns to idle.
-                        a.SetInteger("State", 8);
+                        a.SetInteger("State", (int)AnimationStates.RECHARGE);
                     }
                 }
                 rechargeAction = TimeManager.PutTimeActionAlterable(rechargeTime * RechargeTimeMultiplier,
@@ -315,7 +315,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             {
                 foreach(var a in animators)
                 {
-                    a.SetInteger("State", 0);
+                    a.SetInteger("State", (int)AnimationStates.IDLE);
                 }
             }
             progressBar?.HideProgressBar();
@@ -452,7 +452,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                     {
                         foreach(var a in animators)
                         {
-                            a.SetInteger("State", 0);
+                            a.SetInteger("State", (int)AnimationStates.IDLE);
                         }
                     }
                     GetComponentInChildren<ChangeAnimationStateByInterval>()?.Enable();
@@ -464,7 +464,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                     {
                         foreach(var a in animators)
                         {
-                            a.SetInteger("State", 0);
+                            a.SetInteger("State", (int)AnimationStates.IDLE);
                         }
                     }
                 }
@@ -564,7 +564,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                     foreach(var a in animators)
                     {
                         a.PlayInFixedTime("Recharge", 0, 0);
-                        a.SetInteger("State", 0);
+                        a.SetInteger("State", (int)AnimationStates.IDLE);
                     }
                 }
                 // The bad-harvest recharge uses a fixed 10000 s, scaled by the multiplier, until
@@ -602,7 +602,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                 {
                     foreach(var a in animators)
                     {
-                        a.SetInteger("State", 8);
+                        a.SetInteger("State", (int)AnimationStates.RECHARGE);
                     }
                 }
                 rechargeAction = TimeManager.PutTimeActionAlterable(rechargeTime * RechargeTimeMultiplier,

@@ -331,7 +331,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                 {
                     foreach(var a in animators)
                     {
-                        a.SetInteger("State", 8);
+                        a.SetInteger("State", (int)AnimationStates.RECHARGE);
                     }
                 }
                 rechargeAction = TimeManager.PutTimeActionAlterable(rechargeTime * RechargeTimeMultiplier,
@@ -358,7 +358,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                 {
                     foreach(var a in animators)
                     {
-                        a.SetInteger("State", 0);
+                        a.SetInteger("State", (int)AnimationStates.IDLE);
                     }
                 }
                 progressBar?.HideProgressBar();

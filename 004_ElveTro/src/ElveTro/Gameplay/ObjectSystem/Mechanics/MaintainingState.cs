@@ -1,5 +1,6 @@
 using UnityEngine;
 using ElveTro.Common.Times;
+using ElveTro.Animation;
 
 namespace ElveTro.Gameplay.ObjectSystem.Mechanics
 {
@@ -88,7 +89,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             {
                 foreach (var animator in animators)
                 {
-                    animator.SetInteger("State", 8);
+                    animator.SetInteger("State", (int)AnimationStates.RECHARGE);
                 }
             }
 
