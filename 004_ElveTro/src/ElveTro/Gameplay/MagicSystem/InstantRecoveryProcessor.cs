@@ -28,8 +28,8 @@ namespace ElveTro.Gameplay.MagicSystem
          }
 
          // Objects without Generate log an error and are left unchanged.
-         var hidden = obj.GetComponent<Generate>();
-         if (!hidden)
+         var generate = obj.GetComponent<Generate>();
+         if (!generate)
          {
             Debug.LogError("Не удалось активировать InstantRecovery на объекте " + obj.name + "!");
             return;

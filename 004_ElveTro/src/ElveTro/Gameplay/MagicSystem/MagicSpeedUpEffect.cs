@@ -10,15 +10,15 @@ namespace ElveTro.Gameplay.MagicSystem
       private bool isMagicActive = false;
       public void PlayEffect()
       {
-         ParticleSystem.EmissionModule t = GetComponent<ParticleSystem>().emission;
-         t.enabled = true;
+         ParticleSystem.EmissionModule emission = GetComponent<ParticleSystem>().emission;
+         emission.enabled = true;
          isMagicActive = true;
       }
       
       public void StopEffect()
       {
-         ParticleSystem.EmissionModule t = GetComponent<ParticleSystem>().emission;
-         t.enabled = false;
+         ParticleSystem.EmissionModule emission = GetComponent<ParticleSystem>().emission;
+         emission.enabled = false;
          isMagicActive = false;
       }
 
@@ -26,8 +26,8 @@ namespace ElveTro.Gameplay.MagicSystem
       {
          if (isMagicActive)
          {
-            ParticleSystem.EmissionModule t = GetComponent<ParticleSystem>().emission;
-            t.enabled = false;
+            ParticleSystem.EmissionModule emission = GetComponent<ParticleSystem>().emission;
+            emission.enabled = false;
             // Restarting after 0.1 s, rather than leaving emission on, avoids particles trailing
             // across the teleport.
             Invoke("PlayFromTeleport", 0.1f);
@@ -37,8 +37,8 @@ namespace ElveTro.Gameplay.MagicSystem
       {
          if (isMagicActive)
          {
-            ParticleSystem.EmissionModule t = GetComponent<ParticleSystem>().emission;
-            t.enabled = true;
+            ParticleSystem.EmissionModule emission = GetComponent<ParticleSystem>().emission;
+            emission.enabled = true;
          }
       }
    }
