@@ -31,12 +31,12 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                 gameObject.transform.position.z);
         }
 
-        public void EnableSkin(bool _bool)
+        public void EnableSkin(bool enable)
         {
-            skinToEnable.gameObject.SetActive(_bool);
-            colliderToEnable.enabled = _bool;
+            skinToEnable.gameObject.SetActive(enable);
+            colliderToEnable.enabled = enable;
 
-            if (_bool)
+            if (enable)
             {
                 selectionToEnable.MakeVisible();
             } else

@@ -104,7 +104,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                 // bounce ends so it cannot be clicked mid-motion.
                 var startPosition = new Vector3(endPosition.x, endPosition.y + 0.3f);
                 var targetPosition = new Vector3(endPosition.x, endPosition.y + 0.15f);
-                var tempPos = new Vector3(endPosition.x, endPosition.y + 0.2f);
+                var bouncePosition = new Vector3(endPosition.x, endPosition.y + 0.2f);
 
                 TimeManager.PutTimeAction(0.25f, p =>
                 {
@@ -113,13 +113,13 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                 {
                     TimeManager.PutTimeAction(0.25f, p =>
                     {
-                        this.transform.position = Vector3.Lerp(targetPosition, tempPos, p);
+                        this.transform.position = Vector3.Lerp(targetPosition, bouncePosition, p);
 
                     }, () =>
                     {
                         TimeManager.PutTimeAction(0.25f, p =>
                         {
-                            this.transform.position = Vector3.Lerp(tempPos, targetPosition, p);
+                            this.transform.position = Vector3.Lerp(bouncePosition, targetPosition, p);
 
                         }, () =>
                         {
@@ -261,10 +261,10 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                     EffectLauncher.ShowDisappearEffect(this.template.Position);
                     break;
                 case ActionType.InactivateParent:
-                    Transform transform = this.transform.parent;
-                    if (transform != null)
+                    Transform parentTransform = this.transform.parent;
+                    if (parentTransform != null)
                     {
-                        transform.gameObject.SetActive(false);
+                        parentTransform.gameObject.SetActive(false);
                     }
                     else
                     {

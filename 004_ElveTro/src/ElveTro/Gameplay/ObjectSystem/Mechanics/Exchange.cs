@@ -176,21 +176,21 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                 var endPosition = transform.position;
                 // Four 0.25 s steps: from 0.3 above the base down to 0.15, up to 0.2, back to
                 // 0.15, then onto the base position.
-                var third = new Vector3(endPosition.x, endPosition.y + 0.3f);
-                var second = new Vector3(endPosition.x, endPosition.y + 0.15f);
-                var third2 = new Vector3(endPosition.x, endPosition.y + 0.2f);
+                var startPosition = new Vector3(endPosition.x, endPosition.y + 0.3f);
+                var targetPosition = new Vector3(endPosition.x, endPosition.y + 0.15f);
+                var bouncePosition = new Vector3(endPosition.x, endPosition.y + 0.2f);
 
                 TimeManager.PutTimeAction(0.25f, 
-                    (p) => { transform.position = Vector3.Lerp(third, second, p); },
+                    (p) => { transform.position = Vector3.Lerp(startPosition, targetPosition, p); },
                     () => {
                         TimeManager.PutTimeAction(0.25f, 
-                            (p) => { transform.position = Vector3.Lerp(second, third2, p); },
+                            (p) => { transform.position = Vector3.Lerp(targetPosition, bouncePosition, p); },
                             () => {
                                 TimeManager.PutTimeAction(0.25f, 
-                                    (p) => { transform.position = Vector3.Lerp(third2, second, p); },
+                                    (p) => { transform.position = Vector3.Lerp(bouncePosition, targetPosition, p); },
                                     () => {
                                         TimeManager.PutTimeAction(0.25f, 
-                                            (p) => { transform.position = Vector3.Lerp(second, endPosition, p); },
+                                            (p) => { transform.position = Vector3.Lerp(targetPosition, endPosition, p); },
                                             () => {
                                                 if(coll2D != null)
                                                 {
@@ -224,12 +224,12 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                         // Length divided by recharge time gives the playback speed that makes the
                         // clip last the whole recharge, e.g. a 2 s clip with 10 s recharge gives
                         // 0.2; rechargeTime 0 yields infinity or NaN here.
-                        float animLength = a.GetAnimationLength(this.objectControl.ObjectId + "_recharge")/this.rechargeTime;
+                        float rechargeSpeed = a.GetAnimationLength(this.objectControl.ObjectId + "_recharge")/this.rechargeTime;
                         // Toggling the animator's object off and on restarts it before the new
                         // speed is set.
                         a.gameObject.SetActive(false);
                         a.gameObject.SetActive(true);
-                        a.SetFloat("RechargeSpeed", animLength);
+                        a.SetFloat("RechargeSpeed", rechargeSpeed);
                     }
                 }
             }
@@ -367,15 +367,15 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                 {
                     var pair = _toSend.FirstOrDefault();
                     Vector3 startPosition = this.transform.position;
-                    bool isX;
+                    bool isSpecial;
                     // The object flies toward the first give resource's on-screen counter; without
                     // a counter position the usage time becomes 0 and there is no flight.
-                    var pos = UIResourcesManager.GetResourcePosition(pair.Key, out isX);
+                    var pos = UIResourcesManager.GetResourcePosition(pair.Key, out isSpecial);
                     if(pos != null)
                     {
                         usingTime = 1;
                         Vector3 endPosition = Camera.main.ScreenToWorldPoint((Vector3)pos);
-                        if(!isX)
+                        if(!isSpecial)
                         {
                             // Offsets depend on whether the counter is laid out along X; z of -10
                             // keeps the object in front during the flight.
@@ -514,8 +514,8 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                         {
                             // Each extra resource tooltip is stacked 0.5 higher: the first at
                             // +0.5, the second at +1.0, the third at +1.5.
-                            float man = count * 0.5f;
-                            Vector3 pos2 = new Vector3(transform.position.x, transform.position.y + 0.5f + man, transform.position.z);
+                            float offset = count * 0.5f;
+                            Vector3 pos2 = new Vector3(transform.position.x, transform.position.y + 0.5f + offset, transform.position.z);
                             ObjectTooltipManager.ShowTooltip(p.Key, "+" + p.Value, pos2);
                         }
                         else

@@ -294,8 +294,8 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                 {
                     foreach(var a in animators)
                     {
-                        float animLength = a.GetAnimationLength(this.objectControl.ObjectId + "_recharge")/this.rechargeTime;
-                        a.SetFloat("RechargeSpeed", animLength);
+                        float rechargeSpeed = a.GetAnimationLength(this.objectControl.ObjectId + "_recharge")/this.rechargeTime;
+                        a.SetFloat("RechargeSpeed", rechargeSpeed);
                     }
                 }
             }

@@ -38,7 +38,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             // cast throws.
             usingTime = (float)data["Using Time"];
             var constructorResources = GetComponentInParent<ConstructionResources>();
-            RadialMenuItemData windowData = new RadialMenuItemData()
+            RadialMenuItemData boostRadialMenuItem = new RadialMenuItemData()
             {
                 iconName = "boost",
                 checkInteractable = () =>
@@ -72,7 +72,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                 },
                 onExit = () => { TooltipInfo.Deactivate(gameObject); }
             };
-            radialMenu.Init( windowData);
+            radialMenu.Init( boostRadialMenuItem);
         }
 
         protected override void OnMouseDown()

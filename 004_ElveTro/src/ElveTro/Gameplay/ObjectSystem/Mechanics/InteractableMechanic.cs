@@ -348,7 +348,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
         /// </summary>
         protected virtual void OnActionApprovedSound()
         {
-            var objectType = this.objectControl.GetResourceType();
+            var resourceType = this.objectControl.GetResourceType();
             EM.Trigger(EventTypes.OnActionApprovedSound, objectControl.objectId);
         }
     

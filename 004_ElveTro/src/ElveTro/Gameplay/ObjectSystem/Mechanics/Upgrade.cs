@@ -170,14 +170,14 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
                 {
                     if (i > 0)
                     {
-                        var setOffsetForMSDotValue = i * 0.5f;
-                        var tempPosition = new Vector3(transform.position.x, transform.position.y + .5f + setOffsetForMSDotValue, transform.position.z);
-                        ObjectTooltipManager.ShowTooltip(giveResource.Key, "+" + giveResource.Value, tempPosition);
+                        var offset = i * 0.5f;
+                        var tooltipPosition = new Vector3(transform.position.x, transform.position.y + .5f + offset, transform.position.z);
+                        ObjectTooltipManager.ShowTooltip(giveResource.Key, "+" + giveResource.Value, tooltipPosition);
                     }
                     else
                     {
-                        var tempPosition = new Vector3(transform.position.x, transform.position.y + .5f, transform.position.z);
-                        ObjectTooltipManager.ShowTooltip(giveResource.Key, "+" + giveResource.Value, tempPosition);
+                        var tooltipPosition = new Vector3(transform.position.x, transform.position.y + .5f, transform.position.z);
+                        ObjectTooltipManager.ShowTooltip(giveResource.Key, "+" + giveResource.Value, tooltipPosition);
                     }
                     i++;
                 }
