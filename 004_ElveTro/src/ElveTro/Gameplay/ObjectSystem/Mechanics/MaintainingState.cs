@@ -1,5 +1,6 @@
 using UnityEngine;
 using ElveTro.Common.Times;
+using ElveTro.Animation;
 
 namespace ElveTro.Gameplay.ObjectSystem.Mechanics
 {
@@ -88,7 +89,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             {
                 foreach (var animator in animators)
                 {
-                    animator.SetInteger("State", 8);
+                    animator.SetInteger("State", (int)AnimationStates.RECHARGE);
                 }
             }
 
@@ -231,12 +232,10 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
             
             if (rechargeAction.Progress > increaseHealth)
             {
-                var newStartTime = rechargeTime*increaseHealth;
-                rechargeAction.AddStartTime(newStartTime);
+                rechargeAction.AddStartTime(rechargeTime*increaseHealth);
             } else
             {
-                var newStartTime = rechargeTime*rechargeAction.Progress;
-                rechargeAction.AddStartTime(newStartTime);
+                rechargeAction.AddStartTime(rechargeTime*rechargeAction.Progress);
             }
             
         }
@@ -247,8 +246,7 @@ namespace ElveTro.Gameplay.ObjectSystem.Mechanics
         /// </summary>
         public void ActivateFromZero()
         {
-            var newStartTime = rechargeTime * increaseHealth;
-            rechargeAction.AddStartTime(newStartTime);
+            rechargeAction.AddStartTime(rechargeTime * increaseHealth);
             if (intermediateSpriteStates.Length > 0)
             {
                 int i = 0;
