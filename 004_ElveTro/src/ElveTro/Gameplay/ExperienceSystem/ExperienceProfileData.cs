@@ -28,7 +28,7 @@ namespace ElveTro.Gameplay.ExperienceSystem
         public ExperienceProfileData()
         {
             // Subscribes in the constructor, so every instance listens for level loads.
-            EM.StartListening((int) EventTypes.LevelLoaded, OnLevelLoaded);
+            EM.StartListening(EventTypes.LevelLoaded, OnLevelLoaded);
         }
 
         /// <summary>

@@ -20,9 +20,9 @@ namespace ElveTro.Gameplay.ExperienceSystem
         
         void Awake()
         {
-            EM.StartListening((int)EventTypes.LevelLoaded, OnStartLevel);
-            EM.StartListening((int)InteractableMechanicEventTypes.EndUsing, OnObjectEndUsing);
-            EM.StartListening((int)LevelResultEventTypes.LevelResult, OnLevelResult);
+            EM.StartListening(EventTypes.LevelLoaded, OnStartLevel);
+            EM.StartListening(InteractableMechanicEventTypes.EndUsing, OnObjectEndUsing);
+            EM.StartListening(LevelResultEventTypes.LevelResult, OnLevelResult);
         }
 
         void OnStartLevel(object data)
@@ -195,7 +195,7 @@ namespace ElveTro.Gameplay.ExperienceSystem
 
             expData.mainScore += diff.score;
             
-            EM.Trigger((int) ExperienceEventTypes.ExperienceResult, expData);
+            EM.Trigger(ExperienceEventTypes.ExperienceResult, expData);
             
             // Listeners see expData before the save.
             ProfileManager.Save();

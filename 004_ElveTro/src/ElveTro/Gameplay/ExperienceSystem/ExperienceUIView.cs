@@ -21,8 +21,8 @@ namespace ElveTro.Gameplay.ExperienceSystem
         
         void Awake()
         {
-            EM.StartListening((int)ExperienceEventTypes.ExperienceResult, OnExperienceResult);
-            EM.StartListening((int) EventTypes.LevelUnloaded, OnLevelUnloaded);
+            EM.StartListening(ExperienceEventTypes.ExperienceResult, OnExperienceResult);
+            EM.StartListening(EventTypes.LevelUnloaded, OnLevelUnloaded);
         }
 
         void OnLevelUnloaded()

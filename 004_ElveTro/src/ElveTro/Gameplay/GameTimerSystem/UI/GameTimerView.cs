@@ -38,7 +38,7 @@ namespace ElveTro.Gameplay.GameTimerSystem.UI
         {
             // Freeze can come from a buff (MagicData) or a debuff (a plain string id), so both
             // event pairs toggle the same overlay.
-            EM.StartListening((int)MagicEventTypes.StartUsing, onStartUsing = (data) =>
+            EM.StartListening(MagicEventTypes.StartUsing, onStartUsing = (data) =>
             {
                 if (((MagicData)data).Id == "MagicTimeFreeze")
                 {
@@ -46,7 +46,7 @@ namespace ElveTro.Gameplay.GameTimerSystem.UI
                 }
             });
 
-            EM.StartListening((int)MagicEventTypes.EndUsing, onEndUsing = (data) =>
+            EM.StartListening(MagicEventTypes.EndUsing, onEndUsing = (data) =>
             {
                 if (((MagicData)data).Id == "MagicTimeFreeze")
                 {
@@ -54,7 +54,7 @@ namespace ElveTro.Gameplay.GameTimerSystem.UI
                 }
             });
 
-            EM.StartListening((int)MagicEventTypes.StartUsingByInvoker, onStartUsingByInvoker = (data) =>
+            EM.StartListening(MagicEventTypes.StartUsingByInvoker, onStartUsingByInvoker = (data) =>
             {
                 if ((string)data == "MagicTimeFreeze")
                 {
@@ -62,7 +62,7 @@ namespace ElveTro.Gameplay.GameTimerSystem.UI
                 }
             });
 
-            EM.StartListening((int)MagicEventTypes.EndUsingByInvoker, onEndUsingByInvoker = (data) =>
+            EM.StartListening(MagicEventTypes.EndUsingByInvoker, onEndUsingByInvoker = (data) =>
             {
                 if ((string)data == "MagicTimeFreeze")
                 {
@@ -75,10 +75,10 @@ namespace ElveTro.Gameplay.GameTimerSystem.UI
 
         private void OnDestroy()
         {
-            EM.StopListening((int)MagicEventTypes.StartUsing, onStartUsing);
-            EM.StopListening((int)MagicEventTypes.EndUsing, onEndUsing);
-            EM.StopListening((int)MagicEventTypes.StartUsingByInvoker, onStartUsingByInvoker);
-            EM.StopListening((int)MagicEventTypes.EndUsingByInvoker, onEndUsingByInvoker);
+            EM.StopListening(MagicEventTypes.StartUsing, onStartUsing);
+            EM.StopListening(MagicEventTypes.EndUsing, onEndUsing);
+            EM.StopListening(MagicEventTypes.StartUsingByInvoker, onStartUsingByInvoker);
+            EM.StopListening(MagicEventTypes.EndUsingByInvoker, onEndUsingByInvoker);
         }
         
         /// <summary>
