@@ -25,11 +25,11 @@ namespace ElveTro.Gameplay.LevelResultSystem
         {
             var timeIndex = (int) data;
             
-            if (timeIndex == 1)
+            if (timeIndex == GameTimerSystem.GameTimerSystem.TIME_2_MARK)
             {
                 currentStars = 2;
             }
-            else if (timeIndex == 2)
+            else if (timeIndex == GameTimerSystem.GameTimerSystem.TIME_1_MARK)
             {
                 currentStars = 1;
             }
