@@ -76,7 +76,7 @@ public sealed class QuestListView : MonoBehaviour, IUIController
 
         // Counts displayed quests that just turned complete; their slots are about to free up, so
         // they do not count against the limit.
-        var nonCompletedTasksCount = activeItemsPool.Count(x =>
+        var justCompletedTasksCount = activeItemsPool.Count(x =>
             x.linkedQuest.State == Quest.States.Complete && x.linkedQuest.LastState != x.linkedQuest.State);
 
         // Inactive quests are skipped; active ones come before completed ones, the stable second
@@ -97,7 +97,7 @@ public sealed class QuestListView : MonoBehaviour, IUIController
             // 0 + 1 <= 3.
             if ((quest.State == Quest.States.Active) &&
                 !activeItemsPool.Exists((x) => x.linkedQuest == quest)
-                && ((activeItemsPool.Count - nonCompletedTasksCount) + showQueueItem.toAddTasks.Count + 1) <= MAX_DISPLAYED)
+                && ((activeItemsPool.Count - justCompletedTasksCount) + showQueueItem.toAddTasks.Count + 1) <= MAX_DISPLAYED)
             {
                 showQueueItem.toAddTasks.Add(quest);
             }
