@@ -14,19 +14,19 @@ namespace ElveTro.Gameplay.ResourceSystem.UI
         /// </summary>
         public static Vector3? GetResourcePosition(string resourceId, out bool isSpecial)
         {
-            var result = instance.resourcesView.GetResourcePosition(resourceId);
-            var result2 = instance.specialResourcesView.GetResourcePosition(resourceId);
+            var position = instance.resourcesView.GetResourcePosition(resourceId);
+            var specialPosition = instance.specialResourcesView.GetResourcePosition(resourceId);
 
-            if (result.HasValue)
+            if (position.HasValue)
             {
                 isSpecial = false;
-                return result;
+                return position;
             }
 
-            if (result2.HasValue)
+            if (specialPosition.HasValue)
             {
                 isSpecial = true;
-                return result2;
+                return specialPosition;
             }
             
             isSpecial = false;
