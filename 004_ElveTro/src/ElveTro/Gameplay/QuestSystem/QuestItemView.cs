@@ -78,8 +78,8 @@ public class QuestItemView : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
             xSize = maxWidth;
         }
 
-        RectTransform temp = GetComponent<RectTransform>();
-        temp.sizeDelta = new Vector2((xSize * 0.5f) + marginX, temp.sizeDelta.y);
+        RectTransform itemRect = GetComponent<RectTransform>();
+        itemRect.sizeDelta = new Vector2((xSize * 0.5f) + marginX, itemRect.sizeDelta.y);
         this.questText.GetComponent<RectTransform>().sizeDelta = new Vector2(xSize + marginX, size.y);
     }
 }
