@@ -65,26 +65,26 @@ namespace ElveTro.Gameplay.ExperienceSystem
 
             ExperienceSettings setting = SGContainer.Get<ExperienceSettings>();
 
-            var s2 = LevelTimesHelper.GetTimesByComplexity(ProfileManager.GetProfileData<GameplayProfileData>().levelComplexity);
+            var levelTimes = LevelTimesHelper.GetTimesByComplexity(ProfileManager.GetProfileData<GameplayProfileData>().levelComplexity);
 
             currentLevelExp.timeScore = 0;
             
             // Seconds left under each threshold. For example, Time2 60, Time1 90, timeout 120 and
             // a finish at 50 give 10*250 + 40*100 + 70*50 = 10000.
-            int i = (int) s2.time2 - result.time;
+            int i = (int) levelTimes.time2 - result.time;
             if (i > 0)
             {
                 // Negative rates are treated as zero.
                 currentLevelExp.timeScore += (setting.expPerSecondFor3Star > 0 ? setting.expPerSecondFor3Star : 0) * i;
             }
 
-            int i1 = (int) s2.time1 - result.time;
+            int i1 = (int) levelTimes.time1 - result.time;
             if (i1 > 0)
             {
                 currentLevelExp.timeScore += (setting.expPerSecondFor2Star > 0 ? setting.expPerSecondFor2Star : 0) * i1;
             }
 
-            int i2 = (int) s2.timeout - result.time;
+            int i2 = (int) levelTimes.timeout - result.time;
             if (i2 > 0)
             {
                 currentLevelExp.timeScore += (setting.expPerSecondFor1Star > 0 ? setting.expPerSecondFor1Star : 0) * i2;
