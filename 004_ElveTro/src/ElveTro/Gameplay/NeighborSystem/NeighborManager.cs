@@ -76,8 +76,7 @@ public class NeighborManager : SingleObjectInScene<NeighborManager>
             if (to == current)
             {
                 // The path is rebuilt from FromNode links set during this search.
-                var path = AStar.GetPathForNode(current, 1, 1);
-                result.path = path;
+                result.path = AStar.GetPathForNode(current, 1, 1);
                 result.completePath = true;
                 return result;
             }

@@ -102,9 +102,7 @@ namespace ElveTro.Gameplay.ResourceSystem
         {
             if (startResources.Count > 0)
             {
-                var _startResources = startResources.ToObjectResources();
-                
-                _PutResources(_startResources);
+                _PutResources(startResources.ToObjectResources());
             }
         }
 

@@ -55,8 +55,7 @@ namespace ElveTro.Gameplay.AchievementSystem.UI
         /// </summary>
         IEnumerator ShowAchivments(List<int> achievements)
         {
-            var pl = SGContainer.Get<AchievementSettings>();
-            var achievementDatas = pl.Achievements;
+            var achievementDatas = SGContainer.Get<AchievementSettings>().Achievements;
 
             yield return new WaitForSeconds(0.3f);
             // For example, with seven achievements only indices 0 to 3 are looked at.
