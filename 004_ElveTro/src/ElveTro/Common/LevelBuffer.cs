@@ -38,7 +38,7 @@ namespace ElveTro.Common
             // Both a scene load and a SceneLoaded event rebuild the lists, so objects added with
             // RegisterObject are dropped at the next scene.
             SceneManager.sceneLoaded += (s, l) => OnInitScene();
-            EM.StartListening((int) EventTypes.SceneLoaded, s => OnInitScene());
+            EM.StartListening(EventTypes.SceneLoaded, s => OnInitScene());
 		}
 
         private void OnInitScene()

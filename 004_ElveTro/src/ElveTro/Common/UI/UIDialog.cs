@@ -61,7 +61,7 @@ namespace ElveTro.Common.UI
 				{
 					if (playDefaultCloseSound)
 					{
-						EM.Trigger((int)EventTypes.CloseClick);
+						EM.Trigger(EventTypes.CloseClick);
 					}
 					
 					Close();
@@ -101,7 +101,7 @@ namespace ElveTro.Common.UI
 				}
 			}
 			
-			EM.Trigger((int)UIEventTypes.OpenDialog, DialogId);
+			EM.Trigger(UIEventTypes.OpenDialog, DialogId);
 		}
 
 		protected virtual void OnClosed()

@@ -80,11 +80,11 @@ namespace ElveTro.Common.UI
 
             if (CountActiveDialogs == 0)
             {
-				EM.Trigger((int)UIEventTypes.UIDialogVisibileChanged, false);
+				EM.Trigger(UIEventTypes.UIDialogVisibileChanged, false);
             }
             else
             {
-				EM.Trigger((int)UIEventTypes.UIDialogVisibileChanged, true);
+				EM.Trigger(UIEventTypes.UIDialogVisibileChanged, true);
 			}
         }
 
@@ -92,7 +92,7 @@ namespace ElveTro.Common.UI
         {
             OnInitScene();
             SceneManager.sceneLoaded += (s, l) => OnInitScene();
-            EM.StartListening((int)EventTypes.SceneLoaded, s => OnInitScene());
+            EM.StartListening(EventTypes.SceneLoaded, s => OnInitScene());
 		}
 
         private void OnInitScene()

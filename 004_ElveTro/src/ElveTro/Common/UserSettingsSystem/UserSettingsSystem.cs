@@ -15,8 +15,8 @@ namespace ElveTro.Common.UserSettingsSystem
 	{
 		private void Awake()
 		{
-			EM.StartListening((int) UserSettingsEventTypes.Reset, ApplyUserSetting);
-			EM.StartListening((int)ProfileEventTypes.ProfileChanged, ApplyUserSetting);
+			EM.StartListening(UserSettingsEventTypes.Reset, ApplyUserSetting);
+			EM.StartListening(ProfileEventTypes.ProfileChanged, ApplyUserSetting);
 		}
 
 		private void Start()
@@ -61,7 +61,7 @@ namespace ElveTro.Common.UserSettingsSystem
 				if (graphicsSettings.isLowQuality != isLowQuality || Screen.fullScreen != commonSettings.fullScreen)
 				{
 					ResolutionControl.UpdateResolution();
-					EM.Trigger((int) EventTypes.UpdateResolution);
+					EM.Trigger(EventTypes.UpdateResolution);
 				}
 
 				var musicSettings = ProfileManager.GetProfileData<AudioProfileData>();
@@ -75,7 +75,7 @@ namespace ElveTro.Common.UserSettingsSystem
 
 				LocalizeObserver.SetLanguage(commonSettings.language);
 
-				EM.Trigger((int) UserSettingsEventTypes.Apply);
+				EM.Trigger(UserSettingsEventTypes.Apply);
 			}
 			else
 			{
