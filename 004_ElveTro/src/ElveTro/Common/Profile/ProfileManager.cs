@@ -31,9 +31,8 @@ namespace ElveTro.Common.Profile
     {
       get
       {
-        string name = Application.productName.Replace(":", "");
+        string productName = Application.productName.Replace(":", "");
         string localSaves = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "Low";
-        string productName = name;
         string path = Path.Combine(localSaves, Path.Combine("solroZo", productName));
         if(!Directory.Exists(path))
         {
@@ -236,8 +235,7 @@ namespace ElveTro.Common.Profile
     {
       if(mainProfile != null)
       {
-        SerializeAndSaveAsync asyncEnumerable = new SerializeAndSaveAsync(mainProfile, MAIN_SETTINGS_PATH);
-        asyncEnumerable.Save();
+        new SerializeAndSaveAsync(mainProfile, MAIN_SETTINGS_PATH).Save();
       }
 
       if(currentProfile != null)
@@ -252,8 +250,7 @@ namespace ElveTro.Common.Profile
             Directory.CreateDirectory(PROFILES_PATH);
           }
 
-          SerializeAndSaveAsync asyncEnumerable = new SerializeAndSaveAsync(currentProfile, path);
-          asyncEnumerable.Save();
+          new SerializeAndSaveAsync(currentProfile, path).Save();
         }
       }
     }

@@ -38,10 +38,9 @@ namespace ElveTro.Common.UserSettingsSystem
 				{
 					try
 					{
-						var line = File.ReadAllText(Path.Combine(Application.dataPath, "default_language.txt"));
 						// The file text is used as is, so trailing whitespace or a newline becomes
 						// part of the language name.
-						commonSettings.language = line;
+						commonSettings.language = File.ReadAllText(Path.Combine(Application.dataPath, "default_language.txt"));
 					}
 					catch (System.Exception)
 					{
@@ -87,8 +86,7 @@ namespace ElveTro.Common.UserSettingsSystem
 
 				try
 				{
-					var line = File.ReadAllText(Path.Combine(Application.dataPath, "default_language.txt"));
-					lang = line;
+					lang = File.ReadAllText(Path.Combine(Application.dataPath, "default_language.txt"));
 				}
 				catch (System.Exception)
 				{
