@@ -8,6 +8,7 @@ using ElveTro.Gameplay.QuestSystem;
 using ElveTro.Common.UI;
 using SYROVIO.Container;
 using UCLocalizationSystem;
+using UCLocalizationSystem.Consts;
 using ElveTro.Common.UserSettingsSystem;
 
 namespace ElveTro.UI
@@ -158,7 +159,7 @@ namespace ElveTro.UI
                     commonSettings.language = languages[languageDropdown.value];
                     // Compares against the language stored in PlayerPrefs so the relocalize
                     // messages fire only when the language actually changes.
-                    if (PlayerPrefs.GetString("LANG_KEY") != commonSettings.language)
+                    if (PlayerPrefs.GetString(UCLocalizationConsts.LANGUAGE_KEY) != commonSettings.language)
                     {
                         LocalizeObserver.SetLanguage(commonSettings.language);
                         WindowsTitleNameControl.UpdateTitle();
