@@ -73,9 +73,9 @@ namespace ElveTro.UI
         {
             // Only enables OK; the name saved is the raw text, and these characters are not
             // removed from it. Example: "  #;" leaves nothing, so OK stays disabled.
-            var regex = Regex.Replace(source, "[\\*\\/\\.\\&\\^\\<\\>\\|\\+\\(\\)\\\\\\@\\\\%\\?\\`\\\"\\'\\;\\:\\,\\#]", "");
-            regex = regex.TrimStart();            
-            ok.interactable = !string.IsNullOrEmpty(regex);
+            var cleanedName = Regex.Replace(source, "[\\*\\/\\.\\&\\^\\<\\>\\|\\+\\(\\)\\\\\\@\\\\%\\?\\`\\\"\\'\\;\\:\\,\\#]", "");
+            cleanedName = cleanedName.TrimStart();            
+            ok.interactable = !string.IsNullOrEmpty(cleanedName);
         }
 
     }
