@@ -79,7 +79,7 @@ namespace ElveTro.UI
                     // Dropdown indexes line up with this list, which is why OnSave can look up
                     // languages[languageDropdown.value].
                     languages = Localization.Languages;
-                    List<Dropdown.OptionData> languages1 = new List<Dropdown.OptionData>();
+                    List<Dropdown.OptionData> languageOptions = new List<Dropdown.OptionData>();
                     foreach (var lanuage in languages)
                     {
                         // A language not matched below gets an empty label but still takes its
@@ -107,9 +107,9 @@ namespace ElveTro.UI
                                 break;
 
                         }
-                        languages1.Add(new Dropdown.OptionData(l));
+                        languageOptions.Add(new Dropdown.OptionData(l));
                     }
-                    languageDropdown.AddOptions(languages1);
+                    languageDropdown.AddOptions(languageOptions);
                 }
 
                 // IndexOf gives -1 when the saved language is not in the list.
