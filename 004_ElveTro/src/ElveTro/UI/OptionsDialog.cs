@@ -8,6 +8,7 @@ using ElveTro.Gameplay.QuestSystem;
 using ElveTro.Common.UI;
 using SYROVIO.Container;
 using UCLocalizationSystem;
+using UCLocalizationSystem.Consts;
 using ElveTro.Common.UserSettingsSystem;
 
 namespace ElveTro.UI
@@ -78,7 +79,7 @@ namespace ElveTro.UI
                     // Dropdown indexes line up with this list, which is why OnSave can look up
                     // languages[languageDropdown.value].
                     languages = Localization.Languages;
-                    List<Dropdown.OptionData> languages1 = new List<Dropdown.OptionData>();
+                    List<Dropdown.OptionData> languageOptions = new List<Dropdown.OptionData>();
                     foreach (var lanuage in languages)
                     {
                         // A language not matched below gets an empty label but still takes its
@@ -106,9 +107,9 @@ namespace ElveTro.UI
                                 break;
 
                         }
-                        languages1.Add(new Dropdown.OptionData(l));
+                        languageOptions.Add(new Dropdown.OptionData(l));
                     }
-                    languageDropdown.AddOptions(languages1);
+                    languageDropdown.AddOptions(languageOptions);
                 }
 
                 // IndexOf gives -1 when the saved language is not in the list.
@@ -158,7 +159,7 @@ namespace ElveTro.UI
                     commonSettings.language = languages[languageDropdown.value];
                     // Compares against the language stored in PlayerPrefs so the relocalize
                     // messages fire only when the language actually changes.
-                    if (PlayerPrefs.GetString("LANG_KEY") != commonSettings.language)
+                    if (PlayerPrefs.GetString(UCLocalizationConsts.LANGUAGE_KEY) != commonSettings.language)
                     {
                         LocalizeObserver.SetLanguage(commonSettings.language);
                         WindowsTitleNameControl.UpdateTitle();

@@ -15,8 +15,8 @@ namespace ElveTro.Common.UserSettingsSystem
 	{
 		private void Awake()
 		{
-			EM.StartListening((int) UserSettingsEventTypes.Reset, ApplyUserSetting);
-			EM.StartListening((int)ProfileEventTypes.ProfileChanged, ApplyUserSetting);
+			EM.StartListening(UserSettingsEventTypes.Reset, ApplyUserSetting);
+			EM.StartListening(ProfileEventTypes.ProfileChanged, ApplyUserSetting);
 		}
 
 		private void Start()
@@ -38,10 +38,9 @@ namespace ElveTro.Common.UserSettingsSystem
 				{
 					try
 					{
-						var line = File.ReadAllText(Path.Combine(Application.dataPath, "default_language.txt"));
 						// The file text is used as is, so trailing whitespace or a newline becomes
 						// part of the language name.
-						commonSettings.language = line;
+						commonSettings.language = File.ReadAllText(Path.Combine(Application.dataPath, "default_language.txt"));
 					}
 					catch (System.Exception)
 					{
@@ -61,7 +60,7 @@ namespace ElveTro.Common.UserSettingsSystem
 				if (graphicsSettings.isLowQuality != isLowQuality || Screen.fullScreen != commonSettings.fullScreen)
 				{
 					ResolutionControl.UpdateResolution();
-					EM.Trigger((int) EventTypes.UpdateResolution);
+					EM.Trigger(EventTypes.UpdateResolution);
 				}
 
 				var musicSettings = ProfileManager.GetProfileData<AudioProfileData>();
@@ -75,7 +74,7 @@ namespace ElveTro.Common.UserSettingsSystem
 
 				LocalizeObserver.SetLanguage(commonSettings.language);
 
-				EM.Trigger((int) UserSettingsEventTypes.Apply);
+				EM.Trigger(UserSettingsEventTypes.Apply);
 			}
 			else
 			{
@@ -87,8 +86,7 @@ namespace ElveTro.Common.UserSettingsSystem
 
 				try
 				{
-					var line = File.ReadAllText(Path.Combine(Application.dataPath, "default_language.txt"));
-					lang = line;
+					lang = File.ReadAllText(Path.Combine(Application.dataPath, "default_language.txt"));
 				}
 				catch (System.Exception)
 				{
