@@ -32,13 +32,13 @@ namespace ElveTro.Cutscene
             var c = UIManager.GetController<CutsceneUIControl>();
             if (c != null)
             {
-                var slides1 = slides.Where(x => x.description.Contains(id)).ToArray();
+                var matchingSlides = slides.Where(x => x.description.Contains(id)).ToArray();
                 // Both localized and raw description keys are passed, so the controller gets each
                 // slide's text and its key.
-                c.Init(slides1.Select(x => x.image).ToArray(),
-                    slides1.Select(x => Localization.Get(x.description)).ToArray(),
+                c.Init(matchingSlides.Select(x => x.image).ToArray(),
+                    matchingSlides.Select(x => Localization.Get(x.description)).ToArray(),
                     fadeIn, fadeOut,
-                    slides1.Select(x => x.description).ToArray());
+                    matchingSlides.Select(x => x.description).ToArray());
                 c.gameObject.SetActive(true);
             }
         }
@@ -49,11 +49,11 @@ namespace ElveTro.Cutscene
             if (c != null)
             {
                 // Picks the slides whose description key contains the id as a substring.
-                var slides1 = slides.Where(x => x.description.Contains(id)).ToArray();
-                c.Init(slides1.Select(x => x.image).ToArray(),
-                    slides1.Select(x => Localization.Get(x.description)).ToArray(),
+                var matchingSlides = slides.Where(x => x.description.Contains(id)).ToArray();
+                c.Init(matchingSlides.Select(x => x.image).ToArray(),
+                    matchingSlides.Select(x => Localization.Get(x.description)).ToArray(),
                     fadeIn, fadeOut,
-                    slides1.Select(x => x.description).ToArray());
+                    matchingSlides.Select(x => x.description).ToArray());
                 c.gameObject.SetActive(true);
             }
         }
