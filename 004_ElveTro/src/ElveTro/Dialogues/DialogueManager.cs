@@ -114,10 +114,10 @@ namespace ElveTro.Dialogues
             if (dialogueSettings == null)
                 dialogueSettings = SGContainer.Get<DialogueSettings>();
             var levelKey = LoadManager.CurrentLevel;
-            var data1 = dialogueSettings.MapBlocks.Find(x => x.levelKey == levelKey);
-            if(data1 != null)
+            var mapBlock = dialogueSettings.MapBlocks.Find(x => x.levelKey == levelKey);
+            if(mapBlock != null)
             {
-                mapDialogId = data1.blockId;
+                mapDialogId = mapBlock.blockId;
             }
         }
 
