@@ -93,9 +93,9 @@ namespace ElveTro.Minimap
                 int allStars = 0;
                 try
                 {
-                    foreach(var book in levelStatistics.LevelResults)
+                    foreach(var levelResult in levelStatistics.LevelResults)
                     {
-                        allStars = allStars + book.stars;
+                        allStars = allStars + levelResult.stars;
                     }
                 }
                 catch
@@ -224,9 +224,9 @@ namespace ElveTro.Minimap
                 int allStars = 0;
                 try
                 {
-                    foreach (var book in levelStatistics.LevelResults)
+                    foreach (var levelResult in levelStatistics.LevelResults)
                     {
-                        allStars = allStars + book.stars;
+                        allStars = allStars + levelResult.stars;
                     }
                 }
                 catch
