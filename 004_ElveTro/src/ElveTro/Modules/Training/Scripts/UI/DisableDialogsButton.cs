@@ -51,8 +51,8 @@ namespace ElveTro.Modules.Training.Scripts.UI
         }
 
         private void OnVisibilityChanged(object data) {
-            bool hintsEnable = (bool)data;
-            gameObject.SetActive(hintsEnable);
+            bool dialogsDisabled = (bool)data;
+            gameObject.SetActive(dialogsDisabled);
         }
     }
 }
