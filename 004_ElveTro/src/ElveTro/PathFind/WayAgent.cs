@@ -164,9 +164,9 @@ namespace ElveTro.PathFind
                         {
                             // The callback is cleared only if the invoked callback did not start a
                             // new move that set its own.
-                            var temp = onCompletePath;
-                            temp.Invoke();
-                            if(temp == onCompletePath)
+                            var invokedCallback = onCompletePath;
+                            invokedCallback.Invoke();
+                            if(invokedCallback == onCompletePath)
                             {
                                 onCompletePath = null; 
                             }
