@@ -210,8 +210,7 @@ namespace ElveTro.TrainingSystem
                     var pSub= ProfileManager.GetProfileData<PuzzleProfileSubpieceSettings>();
                     // Index 0 is checked, so the puzzle hint is skipped once complete piece 0 or
                     // any subpiece has been collected.
-                    var index = 0;
-                    if (pCommon.collectPieces.Contains(index))
+                    if (pCommon.collectPieces.Contains(0))
                         return;
                     if (pSub.collectPieces.Count!=0)
                         return;
