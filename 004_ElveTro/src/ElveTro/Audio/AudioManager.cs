@@ -493,19 +493,19 @@ namespace ElveTro.Audio
         /// <summary>
         /// Выключает или включает музыку.
         /// </summary>
-        /// <param name="_bool">True - выключает, false - включает</param>
-        public static void MuteMusic(bool _bool)
+        /// <param name="mute">True - выключает, false - включает</param>
+        public static void MuteMusic(bool mute)
         {
-            instance.musicSource.mute = _bool;
+            instance.musicSource.mute = mute;
         }
 
         /// <summary>
         /// Прекращает амбиент, если передано true.
         /// </summary>
-        /// <param name="_bool">True - прекращает, false - ничего не делает</param>
-        public static void StopAmbience(bool _bool)
+        /// <param name="stop">True - прекращает, false - ничего не делает</param>
+        public static void StopAmbience(bool stop)
         {
-            if (_bool)
+            if (stop)
                 instance.ambienceSource.Stop();
         }
 

@@ -86,7 +86,7 @@ namespace ElveTro.Comics
                 if (achievementData.picturesPaintedCount == 3) {
                     AchievementMenuPopup achievementPopup = UIManager.GetController<AchievementMenuPopup>();
 
-                    const int achievementId = 31;
+                    const int achievementId = (int)AchievenentTypes.a_artist;
 
                     if (achievementData.collected.Contains(achievementId) == false) {
                         achievementData.collected.Add(achievementId);

@@ -173,14 +173,14 @@ namespace ElveTro.TrainingSystem
             customAction?.Invoke();
         }
 
-        public void BlockUI(bool _bool)
+        public void BlockUI(bool block)
         {
-            UIManager.IsBlockedOnMap = _bool;
+            UIManager.IsBlockedOnMap = block;
         }
 
-        public void BlockUIWithScroll(bool _bool)
+        public void BlockUIWithScroll(bool block)
         {
-            UIManager.IsBlockedScroll = _bool;
+            UIManager.IsBlockedScroll = block;
         }
 
         public virtual void Unblock()

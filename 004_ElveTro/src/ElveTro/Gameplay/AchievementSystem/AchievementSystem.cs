@@ -95,7 +95,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 				clickCount++;
 				if (clickCount >= 150)
 				{
-					GiveAchievments(14);
+					GiveAchievments((int)AchievenentTypes.a_bee);
 					achievementsStatistics.clicksCompleted = true;
 				}
 			}
@@ -143,7 +143,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 		void OnStartLevel()
 		{
 			achievementsInLevel = null;
-			GiveAchievments(27);
+			GiveAchievments((int)AchievenentTypes.a_start);
 
 			isGiveUpMagic = false;
 			isSpeedUpMagic = false;
@@ -159,15 +159,15 @@ namespace ElveTro.Gameplay.AchievementSystem
 			var count = statistics.Find(x => x.levelKey.Contains("LVL-") && x.stars == 3).Count();
 			if (count >= 5)
 			{
-				GiveAchievments(12);
+				GiveAchievments((int)AchievenentTypes.a_5_levels);
 			}
 			if (count >= 20)
 			{
-				GiveAchievments(7);
+				GiveAchievments((int)AchievenentTypes.a_20gold_levels);
 			}
 			if (count >= 40)
 			{
-				GiveAchievments(11);
+				GiveAchievments((int)AchievenentTypes.a_40gold_levels);
 			}
 
 			var completedChapter3 = statistics.Find(x => (x.levelKey.Contains("LVL_B") || x.levelKey.Contains("LVL_P")) && x.stars == 3).Count();
@@ -175,7 +175,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 			// Fires only when the completed count equals exactly 52 (33 + 19), not at or above it.
 			if (statistics.CompleteLevelsCount == (33 + 19))
 			{
-				GiveAchievments(16);
+				GiveAchievments((int)AchievenentTypes.a_game_finished);
 			}
 		}
 		
@@ -194,7 +194,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 					{
 						if (result.stars == 3)
 						{
-							GiveAchievments(18);
+							GiveAchievments((int)AchievenentTypes.a_level_replay);
 						}
 					}
 				}
@@ -213,7 +213,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 		{
 			// Fires only while speed-up magic is active, with more than 2 busy workers and at
 			// least one busy elf_alice.
-			if (isSpeedUpMagic && !ProfileManager.GetProfileData<AchievementProfileData>().collected.Contains(21))
+			if (isSpeedUpMagic && !ProfileManager.GetProfileData<AchievementProfileData>().collected.Contains((int)AchievenentTypes.a_marathon))
 			{
 				var list = (List<Character>)data;
 				var peopleCount = list.Where(x => x.ObjectId == "worker").Where(x => !x.IsFree).Count();
@@ -223,7 +223,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 					{
 						if (elfCount > 0)
 						{
-							GiveAchievments(21);
+							GiveAchievments((int)AchievenentTypes.a_marathon);
 						}
 					}
 				}
@@ -241,7 +241,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 				statistics.magicUseCount++;
 				if (statistics.magicUseCount >= 300)
 				{
-					GiveAchievments(9);
+					GiveAchievments((int)AchievenentTypes.a_300_magic);
 				}
 			}
 			if (statistics.magicFreezeCount < 50)
@@ -251,7 +251,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 					statistics.magicFreezeCount++;
 					if (statistics.magicFreezeCount >= 50)
 					{
-						GiveAchievments(13);
+						GiveAchievments((int)AchievenentTypes.a_50_frozen_time);
 					}
 				}
 			}
@@ -273,7 +273,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 				}
 				if (statistics.usedMagics.Count == 10)
 				{
-					GiveAchievments(17);
+					GiveAchievments((int)AchievenentTypes.a_great_mage);
 				}
 			}
 
@@ -309,7 +309,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 				statistics.magicUseCount++;
 				if (statistics.magicUseCount >= 300)
 				{
-					GiveAchievments(9);
+					GiveAchievments((int)AchievenentTypes.a_300_magic);
 				}
 			}
 		}
@@ -343,7 +343,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 			var pieceProfile = ProfileManager.GetProfileData<PuzzleProfileSettings>();
 			if(pieceProfile.collectPieces.Count >= 28)
 			{
-				GiveAchievments(28);
+				GiveAchievments((int)AchievenentTypes.a_junior_collector);
 			}
 		}
 		
@@ -353,12 +353,12 @@ namespace ElveTro.Gameplay.AchievementSystem
 
 		void OnPuzzleAssembled()
 		{
-			GiveMenuAchievments(29);
+			GiveMenuAchievments((int)AchievenentTypes.a_senior_collector);
 		}
 
 		void OnAllComicsPainted()
 		{
-			GiveMenuAchievments(31);
+			GiveMenuAchievments((int)AchievenentTypes.a_artist);
 		}
 		#endregion
 
@@ -390,7 +390,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 						magicStatistics.magicGiveupResourcesCount += give.Values.Sum();
 						if(magicStatistics.magicGiveupResourcesCount >= 30)
 						{
-							GiveAchievments(8);
+							GiveAchievments((int)AchievenentTypes.a_30_resources);
 						}
 					}
 				}
@@ -402,7 +402,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 					statistics.collectResourcesCount += give.Values.Sum();
 					if (statistics.collectResourcesCount >= 1500)
 					{
-						GiveAchievments(6);
+						GiveAchievments((int)AchievenentTypes.a_1500_resources);
 					}
 				}
 			}
@@ -414,7 +414,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 					statistics.spendImaginationCount += manaSpend;
 					if (statistics.spendImaginationCount >= 500)
 					{
-						GiveAchievments(23);
+						GiveAchievments((int)AchievenentTypes.a_minus500_imagination);
 					}
 				}
 			}
@@ -426,7 +426,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 					statistics.spendCoinsCount += goldSpend;
 					if (statistics.spendCoinsCount >= 500)
 					{
-						GiveAchievments(22);
+						GiveAchievments((int)AchievenentTypes.a_minus500_coins);
 					}
 				}
 			}
@@ -440,7 +440,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 					statistics.repairedCount++;
 					if (statistics.repairedCount >= 100)
 					{
-						GiveAchievments(2);
+						GiveAchievments((int)AchievenentTypes.a_100_repaired);
 					}
 				}
 			}
@@ -452,7 +452,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 					statistics.improvedCount++;
 					if (statistics.improvedCount >= 100)
 					{
-						GiveAchievments(1);
+						GiveAchievments((int)AchievenentTypes.a_100_improved);
 					}
 				}
 			}
@@ -464,7 +464,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 					statistics.removeChainsCount++;
 					if(statistics.removeChainsCount >= 50)
 					{
-						GiveAchievments(5);
+						GiveAchievments((int)AchievenentTypes.a_150_chains);
 					}
 				}
 			}
@@ -475,7 +475,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 				statistics.giveImaginationCount += imagination;
 				if(statistics.giveImaginationCount >=  500)
 				{
-					GiveAchievments(25);
+					GiveAchievments((int)AchievenentTypes.a_plus500_imagination);
 				}
 			}
 			if (hasGive && give.TryGetValue("gold", out var coins))
@@ -490,14 +490,14 @@ namespace ElveTro.Gameplay.AchievementSystem
 						statistics.coinsCountFromChest += coins;
 						if (statistics.coinsCountFromChest >= 150)
 						{
-							GiveAchievments(15);
+							GiveAchievments((int)AchievenentTypes.a_chest);
 						}
 					}
 				}
 
 				if (statistics.giveCoinsCount >= 500)
 				{
-					GiveAchievments(24);
+					GiveAchievments((int)AchievenentTypes.a_plus500_coins);
 				}
 			}
 			if (hasGive && give.TryGetValue("mana", out var magic))
@@ -505,7 +505,7 @@ namespace ElveTro.Gameplay.AchievementSystem
 				statistics.imaginationCountFromBook += magic;
 				if (statistics.imaginationCountFromBook >= 150)
 				{
-					GiveAchievments(19);
+					GiveAchievments((int)AchievenentTypes.a_magic_book);
 				}
 			}
 			if (hasGive && give.TryGetValue("food", out var food))
@@ -513,12 +513,12 @@ namespace ElveTro.Gameplay.AchievementSystem
 				statistics.giveCandiesCount += food;
 				if (statistics.giveCandiesCount >= 100)
 				{
-					GiveAchievments(0);
+					GiveAchievments((int)AchievenentTypes.a_100_candy_magic);
 				}
 
 				if (statistics.giveCandiesCount >= 1000)
 				{
-					GiveAchievments(3);
+					GiveAchievments((int)AchievenentTypes.a_1000_candies);
 				}
 			}
 			if (hasGive && give.TryGetValue("wood", out var wood))
@@ -527,11 +527,11 @@ namespace ElveTro.Gameplay.AchievementSystem
 
 				if (statistics.giveWoodCount >= 250)
 				{
-					GiveAchievments(20);
+					GiveAchievments((int)AchievenentTypes.a_magic_tree);
 				}
 				if (statistics.giveWoodCount >= 1000)
 				{
-					GiveAchievments(4);
+					GiveAchievments((int)AchievenentTypes.a_1000_wood);
 				}
 			}
 		}
