@@ -144,23 +144,23 @@ public class AudioEventBindings : Binding
     #endregion Binding
     /// <summary>
     /// First magic case whose id appears as a substring of magicId wins. If none matches, it falls
-    /// back to defaultSoundId unless disableDefault is set. An unknown event makes x null, and the
-    /// loop throws into the catch, which returns "".
+    /// back to defaultSoundId unless disableDefault is set. An unknown event makes audioEvent null,
+    /// and the loop throws into the catch, which returns "".
     /// </summary>
     private static string GetMagicSoundName(string eventName, string magicId)
     {
         try
         {
-            var x = SGContainer.Get<AudioEventMagicSettings>().events.FirstOrDefault(e => e.eventId == eventName);
-            var valueToReturn = false;
-            foreach (var objCase in x.magicCases)
+            var audioEvent = SGContainer.Get<AudioEventMagicSettings>().events.FirstOrDefault(e => e.eventId == eventName);
+            var matched = false;
+            foreach (var objCase in audioEvent.magicCases)
             {
                 foreach (var soundObjCase in objCase.magicIds)
                 {
                     // Substring test, not equality: the case id "fire" also matches the magic id
                     // "fire_big".
-                    valueToReturn = magicId.Contains(soundObjCase);
-                    if (valueToReturn)
+                    matched = magicId.Contains(soundObjCase);
+                    if (matched)
                     {
                         return objCase.soundId;
                     }
@@ -169,12 +169,12 @@ public class AudioEventBindings : Binding
 
             // At this point no case has returned, so this branch is always taken and the error log
             // after it is never reached.
-            if (!valueToReturn)
+            if (!matched)
             {
-                if (!x.disableDefault)
+                if (!audioEvent.disableDefault)
                 {
                     Debug.Log($"Для объекта {magicId} и события {eventName} используется стандартный звук.");
-                    return x.defaultSoundId;
+                    return audioEvent.defaultSoundId;
                 }
                 else return "";
             }
@@ -212,29 +212,29 @@ public class AudioEventBindings : Binding
     {
         try
         {
-            var x = SGContainer.Get<AudioEventObjectSettings>().events.FirstOrDefault(e => e.eventId == eventName);
-            var valueToReturn = false;
-            foreach (var objCase in x.soundIdForObjectIdsWithOneSubstring)
+            var audioEvent = SGContainer.Get<AudioEventObjectSettings>().events.FirstOrDefault(e => e.eventId == eventName);
+            var matched = false;
+            foreach (var objCase in audioEvent.soundIdForObjectIdsWithOneSubstring)
             {
                 foreach (var soundObjCase in objCase.objectIds)
                 {
-                    valueToReturn = objectId.Contains(soundObjCase);
-                    if (valueToReturn) return objCase.soundId;
+                    matched = objectId.Contains(soundObjCase);
+                    if (matched) return objCase.soundId;
                 }
             }
-            foreach (var specCase in x.soundIdForOneObjectIdWithAllSubstrings)
+            foreach (var specCase in audioEvent.soundIdForOneObjectIdWithAllSubstrings)
             {
                 // A case with an empty substring list matches every id, because All on an empty
                 // list is true.
-                valueToReturn = specCase.objectSubstrings.All(y => objectId.Contains(y));
-                if (valueToReturn) return specCase.soundId;
+                matched = specCase.objectSubstrings.All(y => objectId.Contains(y));
+                if (matched) return specCase.soundId;
             }
 
-            if (!valueToReturn)
+            if (!matched)
             {
-                if (!x.disableDefault)
+                if (!audioEvent.disableDefault)
                 {
-                    return x.defaultSoundId;
+                    return audioEvent.defaultSoundId;
                 }
                 else return "";
             }
